@@ -1,0 +1,59 @@
+using Rhino;
+using Rhino.Commands;
+using System;
+using AlnoNor.Services.Licensing;
+using static BrariTix.BridaRia.Statics;
+
+namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
+{
+    [Rhino.Commands.CommandStyle(Rhino.Commands.Style.Hidden | Rhino.Commands.Style.DoNotRepeat)]
+    public class PerformBlockRenameCommand : Command
+    {
+        private static PerformBlockRenameCommand _instance;
+
+        public static PerformBlockRenameCommand Instance
+        {
+            get { return _instance; }
+            private set { _instance = value; }
+        }
+
+        BlockRenameTemplateTranslation[] translations = Array.Empty<BlockRenameTemplateTranslation>();
+
+        public PerformBlockRenameCommand()
+        {
+            Instance = this;
+        }
+        internal BlockRenameTemplateTranslation[] Translations
+        {
+            get => translations;
+            set => translations = value;
+        }
+
+        public override Guid Id => new Guid(PerformBatchRenameCommandGuid);
+        public override string EnglishName => PerformBatchRenameCommandEnglishName;
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            if (translations.Length == 0)
+            {
+                RhinoApp.WriteLine(PerformBatchRenameCommandNoTranslations);
+                return Result.Nothing;
+            }
+            LicenseManager.TRACK((ushort)158);
+
+            var count = 0;
+            foreach (var translation in translations)
+            {
+                var definitionIndex = doc.InstanceDefinitions.Find(translation.OldName);
+                if (definitionIndex != null)
+                {
+                    if (doc.InstanceDefinitions.Modify(definitionIndex.Index, translation.NewName, definitionIndex.Description, true))
+                    {
+                        count++;
+                    }
+                }
+            }
+            RhinoApp.WriteLine(string.Format(PerformBatchRenameCommandCountFormat, count));
+            return Result.Success;
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.FileIO;
+using System;
+using System.Collections.Generic;
+using AlnoNor.Services.Licensing;
+using static BrariTix.BridaRia.Statics;
+
+namespace AlnoNor.Commands.AuxiliaryCommands
+{
+    public class SelSameBlockCommand : SelCommand
+    {
+        public SelSameBlockCommand()
+        {
+            _instance = this;
+        }
+
+        private static SelSameBlockCommand _instance;
+        private readonly HashSet<int> _selectedBlockIndices = new HashSet<int>();
+
+        public override Guid Id
+        {
+            get { return new Guid(SelectSameBlockCommandGuid); }
+        }
+
+        public static SelSameBlockCommand Instance
+        {
+            get { return _instance; }
+        }
+
+        public override string EnglishName
+        {
+            get { return SelectSameBlockCommandEnglishName; }
+        }
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            LicenseManager.TRACK((ushort)155);
+
+            _selectedBlockIndices.Clear();
+
+            foreach (var obj in doc.Objects.GetSelectedObjects(false, false))
+            {
+                if (obj is InstanceObject instance)
+                {
+                    _selectedBlockIndices.Add(instance.InstanceDefinition.Index);
+                }
+            }
+
+            return Result.Success;
+        }
+
+        /// <summary>
+        /// Accepts only block instances whose definition was used by a selected instance
+        /// </summary>
+        /// <param name="rhObj"></param>
+        /// <returns></returns>
+        protected override bool SelFilter(RhinoObject rhObj)
+        {
+            return rhObj is InstanceObject instance 
+                && _selectedBlockIndices.Contains(instance.InstanceDefinition.Index);
+        }
+    }
+
+}

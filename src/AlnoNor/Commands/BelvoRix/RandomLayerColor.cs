@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.UI;
+
+namespace AlnoNor.Commands.BelvoRix
+{
+    public class RandomLayerColor : Command
+    {
+        private static RandomLayerColor _instance;
+        public RandomLayerColor()
+        {
+            Instance = this;
+        }
+
+        public override Guid Id => new Guid(a.bl.본뵌());
+
+        ///<summary>The only instance of the RandomLayerColor command.</summary>
+        public static RandomLayerColor Instance
+        {
+            get { return _instance; }
+            private set { _instance = value; }
+        }
+
+        public override string EnglishName => a.bl.본볷();
+
+        ///<returns>command result</returns>
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            global::뵊.뵡.뵊((global::뵊.볺)213);
+
+            List<int> layers;
+            doc.Layers.GetSelected(out layers);
+            if (layers.Count > 0)
+            {
+                Random r = new Random();
+                foreach(int layindex in layers)
+                {
+                    Color c = Color.FromArgb(r.Next(255), r.Next(255), r.Next(255));
+                    Layer l = doc.Layers[layindex];
+                    l.Color = c;
+                    doc.Layers.Modify(l, layindex, true);
+                }
+            }
+            doc.Views.Redraw();
+            return Result.Success;
+        }
+    }
+}

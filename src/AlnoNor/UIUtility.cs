@@ -1,0 +1,65 @@
+namespace 뵊
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.Security.Cryptography;
+    using System.Text;
+    using Rhino;
+    using Rhino.UI;
+
+    internal static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items) action(item);
+        }
+    }
+
+    internal static class Notice
+    {
+        static readonly HashSet<Guid> shown = new HashSet<Guid>();
+        static bool pending = false;
+        static string message;
+        static string link;
+        static void ShowText(string text)
+        {
+            Dialogs.ShowEditBox(볱.봕(), 볱.봚(), text, true, out string edited);
+        }
+        static void ShowLink(string text, string url)
+        {
+            if (Dialogs.ShowMessage(text + System.Environment.NewLine + System.Environment.NewLine + 볱.봺() + System.Environment.NewLine + url, 볱.봚(), ShowMessageButton.OKCancel, ShowMessageIcon.Information) == ShowMessageResult.OK
+                && IsWebLink(url))
+                Process.Start(url);
+        }
+        static bool IsWebLink(string url) =>
+            Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+        public static bool IsPending { get => pending; private set => pending = value; }
+        public static void Post(string text, string url)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return;
+            var key = Hash(text);
+            if (shown.Contains(key)) return;
+            shown.Add(key);
+
+            message = text.Trim();
+            link = url.Trim();
+            IsPending = true;
+
+            봚.뵊().봕().봗().뵆();
+            봚.뵊().뵈();
+        }
+        public static void Show()
+        {
+            if (string.IsNullOrEmpty(link)) ShowText(message);
+            else ShowLink(message, link);
+            message = null; link = null;
+            IsPending = false;
+        }
+        static Guid Hash(string text)
+        {
+            using (var md5 = MD5.Create())
+                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(text)));
+        }
+    }
+}

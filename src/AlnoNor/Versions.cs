@@ -1,0 +1,17 @@
+namespace 뵊
+{
+    using System;
+    using Rhino;
+
+    static class RhinoVersion
+    {
+        public static bool IsOutdated
+        {
+            get
+            {
+                Version version = RhinoApp.Version;
+                return version.Major < 8 || version.Major == 8 && (version.Minor < 20 || version.Minor == 20 && version.Build < 25107);
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Geometry;
+using Rhino.DocObjects;
+using Rhino.DocObjects.Tables;
+using Rhino.Input.Custom;
+using Rhino.UI;
+using 뵊;
+
+
+
+
+namespace AlnoNor.Commands.AuxiliaryCommands
+{
+    public class GroupToBlockCommand : Command
+    {
+        static GroupToBlockCommand _instance;
+        public GroupToBlockCommand()
+        {
+            Instance = this;
+        }
+        ///<summary>The only instance of this command.</summary>
+        public override Guid Id => new Guid(a.bl.봴볥());
+
+        public static GroupToBlockCommand Instance
+        {
+            get { return _instance; }
+            private set { _instance = value; }
+        }
+
+        public override string EnglishName => a.bl.봴볼();
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            뵡.뵊(볺.GroupToBlock);
+            뵂.뵊(doc);
+            var go = new GetObject()
+            {
+                GroupSelect = true,
+                SubObjectSelect = false,
+                ReferenceObjectSelect = false
+            };
+            go.EnablePreSelect(true, true);
+            go.SetCommandPrompt(a.bl.봴봃());
+            go.SetCustomGeometryFilter(GeometryFilter);
+            if (go.GetMultiple(1, -1) != Rhino.Input.GetResult.Object)
+                return Result.Failure;
+
+            HashSet<int> groupIds = new HashSet<int>();
+            foreach (var objRef in go.Objects())
+            {
+                var obj = objRef.Object();
+                groupIds.UnionWith(obj.Attributes.GetGroupList());
+            }
+
+            var groupTable = doc.Groups;
+            groupIds.RemoveWhere(e => groupTable.GroupObjectCount(e) < 2);
+            GroupInfo[] infos = groupIds.Select(gid => new GroupInfo(gid, groupTable.FindIndex(gid).Name, groupTable.GroupMembers(gid))).ToArray();
+            var infosCount = infos.Length;
+            var count = infosCount - 1;
+            var hasOverlaps = false;
+            for (int i = 0; i < count; i++)
+            {
+                GroupInfo reference = infos[i];
+                for (int j = i + 1; j < infosCount; j++)
+                {
+                    GroupInfo test = infos[j];
+                    hasOverlaps = hasOverlaps || reference.UnionIfOverlap(test);
+                }
+            }
+
+            doc.Views.RedrawEnabled = false;
+            if (hasOverlaps)
+            {
+                doc.Objects.UnselectAll();
+                foreach (var info in infos)
+                {
+                    if (info.HasConflicts)
+                        doc.Objects.Select(info.MemberIds);
+                }
+
+                var msg = 볱.봶();
+                doc.Views.RedrawEnabled = true;
+                Dialogs.ShowMessage(msg, 볱.봻());
+                return Result.Cancel;
+            }
+
+            var infosDictionary = infos.ToDictionary(e => e.GroupId, e => e);
+            foreach (var item in infos.Where(e => e.IsParent() || e.IsRoot()))
+            {
+                item.UnionTest(doc, infosDictionary);
+            }
+
+            RhinoApp.WriteLine(string.Format(a.bl.봴봩(), infos.Length));
+            doc.Views.RedrawEnabled = true;
+            return Result.Success;
+        }
+
+        private bool GeometryFilter(RhinoObject rhinoObject, GeometryBase geometry, ComponentIndex componentIndex)
+        {
+            return rhinoObject.Attributes.GroupCount > 0;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Input;
+
+namespace AlnoNor.Commands.BelvoRix
+{
+    public class ExtractBlockMember : Command
+    {
+        private static ExtractBlockMember _instance;
+
+        public ExtractBlockMember()
+        {
+            _instance = this;
+        }
+
+        public override Guid Id => new Guid(LanguageManager.n(Commands.kө杀废永伹));
+
+        public static ExtractBlockMember Instance => _instance;
+
+        public override string EnglishName => LanguageManager.n(Commands.kө杀标伹);
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            WatermarkManager.CheckCommand(Commands.BelvoRix_ExtractBlockMember);
+
+            ObjRef[] objRefs;
+
+            var res = RhinoGet.GetMultipleObjects(LanguageManager.n(Commands.kө永杀杀伹),
+                false, ObjectType.AnyObject, out objRefs);
+            if (res == Result.Success)
+            {
+                var count = 0;
+                var newCurveObjIds = new List<Guid>();
+                foreach (var objRef in objRefs)
+                {
+                    var rhObj = objRef.Object();
+
+                    var subInstanceSelectedIndex = rhObj.GetSelectedSubObjects();
+                    if (null != subInstanceSelectedIndex)
+                    {
+                        var subInstances = rhObj.GetSubObjects();
+                        foreach (var index in subInstanceSelectedIndex)
+                        {
+                            var type = index.ComponentIndexType;
+                            if (type == ComponentIndexType.InstanceDefinitionPart)
+                            {
+                                newCurveObjIds.Add(doc.Objects.Add(subInstances[index.Index].Geometry));
+                                count++;
+                            }
+                        }
+                    }
+                }
+
+                if (0 < count)
+                {
+                    doc.Objects.Select(objRefs, false);
+                    doc.Objects.Select(newCurveObjIds, true);
+                    return Result.Success;
+                }
+
+                return Result.Nothing;
+            }
+
+            return Result.Nothing;
+        }
+    }
+}

@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Eto.Drawing;
+using Eto.Forms;
+using Grasshopper;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Runtime;
+using Rhino.UI;
+
+namespace AlnoNor.Commands.BelvoRix
+{
+    public class GHLoadManager : Rhino.Commands.Command
+    {
+        private static GHLoadManager _instance;
+
+        public GHLoadManager()
+        {
+            Instance = this;
+        }
+
+        public override Guid Id => new Guid(LanguageManager.n(Commands.kө标殺永伹));
+
+        public static GHLoadManager Instance
+        {
+            get => _instance;
+            private set => _instance = value;
+        }
+
+        public override string EnglishName => LanguageManager.n(Commands.kө霉霈永伹);
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            WatermarkManager.CheckCommand(Commands.BelvoRix_GHLoadManager);
+            var form = new OP_GHPlugInManager();
+            form.Show();
+            return Result.Success;
+        }
+    }
+
+    class OP_GHPlugInManager : Form
+    {
+        private CheckBoxList itemList;
+        private readonly OP_GHLoadItem[] items;
+        private PointF prevMouseLocation = new PointF(-1, -1);
+
+        public OP_GHPlugInManager()
+        {
+            this.items = OP_GHLoadItem.GetLoadItems();
+
+            this.InitializeComponenet();
+
+            this.MouseDown += OnMouseDown;
+            this.MouseUp += OnMouseUp;
+            this.MouseMove += OnMouseMove;
+        }
+
+        void OnMouseDown(object sender, MouseEventArgs e)
+        {
+            this.prevMouseLocation = e.Location;
+        }
+
+        void OnMouseUp(object sender, MouseEventArgs e)
+        {
+            if (this.prevMouseLocation.X > -1)
+            {
+                this.MoveFormBy(e.Location);
+                this.prevMouseLocation = new Eto.Drawing.Point(-1, -1);
+            }
+        }
+
+        void OnMouseMove(object sender, MouseEventArgs e)
+        {
+            if (this.prevMouseLocation.X > -1)
+            {
+                this.MoveFormBy(e.Location);
+            }
+        }
+
+        void MoveFormBy(PointF location)
+        {
+            int dX = (int)(location.X - this.prevMouseLocation.X);
+            int dY = (int)(location.Y - this.prevMouseLocation.Y);
+            if (Math.Abs(dX) > 0 || Math.Abs(dY) > 0)
+            {
+                var pos = this.Location;
+                pos.X += dX;
+                pos.Y += dY;
+                this.Location = pos;
+            }
+        }
+
+        void DoCommit(object sender, EventArgs e)
+        {
+            var submit = 0;
+            var selectedSet = new System.Collections.Generic.HashSet<string>(this.itemList.SelectedKeys);
+            foreach (var item in this.items)
+            {
+                var selected = selectedSet.Contains(item.DllPath);
+                if (item.SetAutoLoading(selected))
+                    submit++;
+            }
+
+            if (0 < submit)
+            {
+                var item = submit > 1 ? LanguageManager.n(Commands.kө妵霉废伹) : LanguageManager.n(Commands.kө妾霉废伹);
+                if (Instances.ActiveCanvas != null)
+                {
+                    if (MessageBox.Show(string.Format(LanguageManager.n(Commands.kө标霈废伹), submit, item)
+                                        + LanguageManager.n(Commands.kө霉标废杀伹), LanguageManager.n(Commands.kө永永废伹),
+                                        MessageBoxButtons.OKCancel, MessageBoxType.Information, MessageBoxDefaultButton.Default) == DialogResult.Ok)
+                    {
+                        Grasshopper.Plugin.Commands.Run_GrasshopperUnloadPlugin();
+                    }
+                }
+                else
+                {
+                    MessageBox.Show(string.Format(LanguageManager.n(Commands.kө标霈废伹), submit, item));
+                }
+            }
+            this.Close();
+        }
+
+        void InitializeComponenet()
+        {
+            this.Title = LanguageManager.n(Commands.kө殧殫废伹);
+            this.Size = new Size(400, 800);
+
+            this.itemList = new CheckBoxList
+            {
+                Orientation = Orientation.Vertical,
+                ItemToolTipBinding = Binding.Delegate<ListItem, string>(i => i.Key)
+            };
+            foreach (var item in this.items)
+                this.itemList.Items.Add(new ListItem
+                {
+                    Text = item.Key,
+                    Key = item.DllPath,
+                    Tag = item
+                });
+
+            this.itemList.SelectedKeys = this.items.Where(item => item.IsLoadedStartup)
+                                                .Select(item => item.DllPath);
+            var scrollView = new Scrollable { Content = this.itemList };
+
+            var commitButton = new Button { Text = LanguageManager.n(Commands.kө标め废伹) };
+            commitButton.Click += DoCommit;
+            var cancelButton = new Button { Text = LanguageManager.n(Commands.kө癷废伹) };
+            cancelButton.Click += DoCancel;
+            var buttonHolder = new StackLayout(new StackLayoutItem(commitButton, true), new StackLayoutItem(cancelButton, true))
+            {
+                Orientation = Orientation.Horizontal,
+                Spacing = 50,
+                HorizontalContentAlignment = HorizontalAlignment.Stretch
+            };
+
+            this.Content = new StackLayout(new StackLayoutItem(scrollView, true), buttonHolder)
+            {
+                Spacing = 20,
+                VerticalContentAlignment = VerticalAlignment.Stretch,
+                HorizontalContentAlignment = HorizontalAlignment.Stretch,
+            };
+
+            var mainWindow = RhinoEtoApp.MainWindow;
+            this.Location = mainWindow.Location + new Eto.Drawing.Point(200, 200);
+            this.Topmost = true;
+        }
+
+
+        void DoCancel(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+    }
+
+    class OP_GHLoadItem
+    {
+        const string loader1Ext = ".no6";
+        const string loader4Ext = ".no8";
+
+        public string Key { get; private set; }
+        public string DllPath { get; private set; }
+        public bool IsLoadedStartup { get; private set; }
+
+        string GetLoader1Path() => LanguageManager.n(Commands.kө殫霉废伹) + this.Key + LanguageManager.n(Commands.kө殫霈废伹);
+        string GetLoader4Path() => LanguageManager.n(Commands.kө殫霉废伹) + this.Key + LanguageManager.n(Commands.kө殫标废伹);
+
+        public bool SetAutoLoading(bool on)
+        {
+            try
+            {
+                if (!System.IO.File.Exists(this.DllPath))
+                    return false;
+
+                var loader1 = System.IO.Path.ChangeExtension(this.DllPath, loader1Ext);
+                var loader4 = System.IO.Path.ChangeExtension(this.DllPath, loader4Ext);
+                var isProcessed = false;
+                if (on)
+                {
+                    if (System.IO.File.Exists(loader1))
+                    {
+                        System.IO.File.Delete(loader1);
+                        isProcessed = true;
+                    }
+                    if (System.IO.File.Exists(loader4))
+                    {
+                        System.IO.File.Delete(loader4);
+                        isProcessed = true;
+                    }
+                }
+                else
+                {
+                    if (!System.IO.File.Exists(loader1))
+                    {
+                        System.IO.File.WriteAllText(loader1, this.GetLoader1Path());
+                        isProcessed = true;
+                    }
+                    if (!System.IO.File.Exists(loader4))
+                    {
+                        System.IO.File.WriteAllText(loader4, this.GetLoader4Path());
+                        isProcessed = true;
+                    }
+                }
+
+                return isProcessed;
+            }
+            catch (Exception e)
+            {
+                RhinoApp.WriteLine(String.Format(LanguageManager.n(Commands.kө癷霉废伹), this.Key, on ? LanguageManager.n(Commands.kө癷废杀伹) : LanguageManager.n(Commands.kө霉霉废伹), e));
+                return false;
+            }
+        }
+
+        static bool ExistsIn(IEnumerable<OP_GHLoadItem> items, string dllPath)
+        {
+            foreach (var item in items)
+                if (item.DllPath == dllPath)
+                    return true;
+
+            return false;
+        }
+
+        public static OP_GHLoadItem[] GetLoadItems()
+        {
+            var loadedItems = new List<OP_GHLoadItem>();
+
+            var gha = new System.Collections.Generic.List<string>(Folders.CustomAssemblyFolders);
+            foreach (var fi in Folders.AssemblyFolders)
+            {
+                gha.Remove(fi.Folder);
+                if (fi.Folder.StartsWith(LanguageManager.n(Commands.kө髂珸废伹)))
+                    continue;
+                foreach (var file in System.IO.Directory.GetFiles(fi.Folder, LanguageManager.n(Commands.kө杀标杀伹), fi.SearchOption).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.n(Commands.kө标废霈伹)))
+                {
+                    if (ExistsIn(loadedItems, file))
+                        continue;
+
+                    var loader1 = System.IO.Path.ChangeExtension(file, loader1Ext);
+                    var loader4 = System.IO.Path.ChangeExtension(file, loader4Ext);
+                    var hit4Loader = System.IO.File.Exists(loader1) || System.IO.File.Exists(loader4);
+
+                    var endWith = LanguageManager.n(Commands.kө霉伹);
+                    if (hit4Loader)
+                        endWith = LanguageManager.n(Commands.kө永霉废伹);
+                    loadedItems.Add(new OP_GHLoadItem()
+                    {
+                        Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
+                        DllPath = file,
+                        IsLoadedStartup = !hit4Loader,
+                    });
+                }
+            }
+
+            foreach (var dir in gha)
+            {
+                if (!System.IO.Directory.Exists(dir))
+                    continue;
+                foreach (var file
+                         in System.IO.Directory.GetFiles(dir, LanguageManager.n(Commands.kө杀标杀伹), System.IO.SearchOption.AllDirectories).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.n(Commands.kө标废霈伹)))
+                {
+                    if (ExistsIn(loadedItems, file))
+                        continue;
+
+                    var hit4Loader = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader1Ext));
+
+                    var endWith = LanguageManager.n(Commands.kө霉伹);
+                    if (hit4Loader)
+                        endWith = LanguageManager.n(Commands.kө永霉废伹);
+                    loadedItems.Add(new OP_GHLoadItem()
+                    {
+                        Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
+                        DllPath = file,
+                        IsLoadedStartup = !hit4Loader,
+                    });
+                }
+            }
+
+            return loadedItems.ToArray();
+        }
+    }
+}

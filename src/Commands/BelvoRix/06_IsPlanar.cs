@@ -1,0 +1,81 @@
+using System;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Input;
+
+namespace AlnoNor.Commands.BelvoRix
+{
+    public class IsPlanar : Command
+    {
+        private static IsPlanar _instance;
+
+        public IsPlanar()
+        {
+            _instance = this;
+        }
+
+        public override Guid Id => new Guid(LanguageManager.n(Commands.kө永永殺伹));
+
+        public static IsPlanar Instance => _instance;
+
+        public override string EnglishName => LanguageManager.n(Commands.kө永廖殺伹);
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            WatermarkManager.CheckCommand(Commands.BelvoRix_IsPlanar);
+            var go = new CommandNumberGetter(doc, LanguageManager.n(Commands.kө永廖张伹), this, true, true);
+            go.AddNumberOption(LanguageManager.n(Commands.kө永废张伹), 0, 0, double.NaN);
+            go.Get();
+
+            var scaleOrigin = go.Number(LanguageManager.n(Commands.kө永废张伹));
+            go.Dispose();
+
+            ObjRef manyCrvRef;
+
+            if (Result.Success == RhinoGet.GetOneObject(LanguageManager.n(Commands.kө永廖霈伹), false, ObjectType.Curve, out manyCrvRef))
+            {
+                var crv = manyCrvRef.Curve();
+                bool isPlanar;
+                if (scaleOrigin <= 0)
+                {
+                    isPlanar = crv.IsPlanar();
+                }
+                else
+                {
+                    isPlanar = crv.IsPlanar(scaleOrigin);
+                }
+                RhinoApp.WriteLine(string.Format(LanguageManager.n(Commands.kө殶霈永伹), isPlanar));
+
+                if (!isPlanar)
+                {
+                    Plane plane;
+                    if (Result.Success == RhinoGet.GetPlane(out plane))
+                    {
+                        var nurbsCrv = crv.ToNurbsCurve();
+                        for (int i = 0; i < nurbsCrv.Points.Count; i++)
+                        {
+                            Point3d controlPoint;
+                            nurbsCrv.Points.GetPoint(i, out controlPoint);
+                            var weight = nurbsCrv.Points.GetWeight(i);
+                            nurbsCrv.Points.SetPoint(i, plane.ClosestPoint(controlPoint), weight);
+                        }
+
+                        doc.Objects.Replace(manyCrvRef, nurbsCrv);
+                    }
+                    else
+                    {
+                        return Result.Nothing;
+                    }
+                }
+            }
+            else
+            {
+                return Result.Nothing;
+            }
+
+            return Result.Success;
+        }
+    }
+}

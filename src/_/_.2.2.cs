@@ -1,0 +1,88 @@
+using System.Linq;
+using System.Collections.Generic;
+
+namespace 뵊
+{
+    internal static class StateStack
+    {
+        private static readonly List<뵝> states = new List<뵝>();
+        public static 뵝 Current()
+        {
+            return states.Count > 0 ? states[states.Count - 1] : null;
+        }
+        public static int TopIndex()
+        {
+            return states.Count - 1;
+        }
+        public static int Count()
+        {
+            return states.Count;
+        }
+        public static bool HasAny()
+        {
+            return states.Count > 0;
+        }
+        public static bool IsTopRepeated()
+        {
+            return states.Count > 1 && states[states.Count - 1].볨() == states[states.Count - 2].볨();
+        }
+        public static 봟[] GetTypedStates()
+        {
+            return states.Where(x => x is 봟).Cast<봟>().ToArray();
+        }
+        public static HashSet<int> GetIds()
+        {
+            var result = new HashSet<int>();
+            foreach (var item in states)
+                if (item is global::봕.ai mob)
+                    result.Add(mob.뵣().뵆());
+            return result;
+        }
+
+        private static void Activate()
+        {
+            볤.뵊().뵊(true);
+            global::뵊.봚.뵊().Enabled = true;
+        }
+        private static void Deactivate()
+        {
+            봌.봕();
+            볤.뵊().뵊(false);
+            global::뵊.봚.뵊().Enabled = false;
+            global::뵊.봚.뵊().볽();
+        }
+
+        public static int Push(뵝 e, out 뵝 previous)
+        {
+            if (Count() == 0)
+                Activate();
+            previous = Current();
+            int key = states.Count;
+            states.Add(e);
+            return key;
+        }
+
+        public static bool Pop(뵝 state)
+        {
+            if (state == Current())
+            {
+                states.RemoveAt(states.Count - 1);
+                if (Count() == 0)
+                    Deactivate();
+                return true;
+            }
+            return false;
+        }
+
+        public static void Reset()
+        {
+            Deactivate();
+            foreach (var state in states.ToArray())
+            {
+                state.봏();
+                states.Remove(state);
+            }
+            states.Clear();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace 뵊 {
+   internal class SelectionMode : EditMode {
+      private readonly 봟 context;
+
+      public SelectionMode(봟 e)
+         : base(e) {
+         context = e;
+      }
+
+      public override string GetCaption() {
+         if (!context.봽()) {
+            return 볱.뵗();
+         }
+         return 볱.봀();
+      }
+
+      public override void Refresh() {
+         Rhino.DocObjects.RhinoObject[] objects = context.봕().뵣();
+         this.GetAnchor().뵊(objects);
+
+         if (context.봁().Views.ActiveView == null) {
+            return;
+         }
+         this.GetAnchor().뵊(context.봁().Views.ActiveView.ActiveViewport, objects);
+      }
+
+      public override void Reload() {
+         this.Refresh();
+      }
+
+      public override void Draw(Rhino.Display.DrawEventArgs e) {
+
+      }
+   }
+}

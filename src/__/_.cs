@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.Input;
+
+namespace AlnoNor.Commands.AuxiliaryCommands
+{
+    public class BlockChangeLayerCommand : Command
+    {
+        public override string EnglishName => a.bl.봴뵚();
+
+        protected override Result RunCommand(Rhino.RhinoDoc doc, RunMode mode)
+        {
+            int layerIndex = 0;
+            var r = RhinoGet.GetMultipleObjects(
+                 뵊.볱.봕봿(),
+                 true,
+                 ObjectType.InstanceReference,
+                 out var objects);
+
+            List<int> layers = null;
+
+            if (r == Result.Success)
+            {
+                뵊.뵡.뵊(뵊.볺.블록레이어변경);
+
+                if (doc.Layers.GetSelected(ref layers))
+                {
+                    if (layers.Count == 1)
+                    {
+                        layerIndex = layers[0];
+                    }
+                    else
+                    {
+                        RhinoApp.WriteLine(뵊.볱.봕본());
+                        return Result.Cancel;
+                    }
+                }
+
+                foreach (var objRef in objects)
+                {
+                    this.ChangeLayer(objRef.Object(), layerIndex);
+                }
+            }
+
+            return r;
+        }
+
+        private void ChangeLayer(RhinoObject rhinoObject, int layerIndex)
+        {
+            if (rhinoObject is InstanceObject instance)
+            {
+                var subObjects = instance.GetSubObjects();
+
+                if (!instance.InstanceXform.TryGetInverse(out var xform))
+                {
+                    return;
+                }
+
+                foreach (var obj in subObjects)
+                {
+                    this.ChangeLayer(obj, layerIndex);
+
+                    obj.Geometry.Transform(xform);
+                }
+
+                instance.Attributes.LayerIndex = layerIndex;
+
+                instance.CommitChanges();
+
+                rhinoObject.Document.InstanceDefinitions.ModifyGeometry(
+                    instance.InstanceDefinition.Index,
+                    subObjects.Select(o => o.Geometry),
+                    subObjects.Select(o => o.Attributes));
+            }
+            else
+            {
+                rhinoObject.Attributes.LayerIndex = layerIndex;
+                rhinoObject.CommitChanges();
+            }
+        }
+
+        public override Guid Id => new Guid(a.bl.봴뵌());
+    }
+}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Linq;
+using AlnoNor.Commands.EditorCommands;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Display;
+using Rhino.UI;
+
+namespace AlnoNor
+{
+    class InstanceEditMC: MouseCallback
+    {
+        private static InstanceEditMC _instance;
+        public static InstanceEditMC Get()
+        {
+            if (_instance == null)
+                _instance = new InstanceEditMC();
+            return _instance;
+        }
+
+        bool _clickAccepted = true;
+
+        private InstanceEditMC() { }
+
+        protected override void OnMouseDown(MouseCallbackEventArgs e)
+        {
+            _clickAccepted = true;
+            if (e.MouseButton == MouseButton.Left && SessionManager.HasActiveSession() && InstanceEditDC.Instance().MouseDown(e.ViewportPoint))
+            {
+                _clickAccepted = false;
+                e.Cancel = true;
+            }
+        }
+
+        protected override void OnEndMouseUp(MouseCallbackEventArgs e)
+        {
+            if (!SessionManager.HasActiveSession()) return;
+            InstanceEditDC.Instance().MouseUp(e.ViewportPoint, e.View);
+        }
+        
+
+        protected override void OnMouseDoubleClick(MouseCallbackEventArgs e)
+        {
+            if (e.MouseButton == MouseButton.Left && !e.CtrlKeyDown && !e.ShiftKeyDown && _clickAccepted)
+            {
+                var closeOnDoubleClick = SettingsManager.GetBool(SettingKey.DoubleClickCloses);
+                if (closeOnDoubleClick) 
+                    InstanceEditCommandHistory.AddButtonClickToStack(InstanceEditorButton.DoubleClickClose);
+                var selection = SessionManager.HasActiveSession() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings
+                {
+                    VisibleFilter = true,
+                    NormalObjects = true,
+                    ViewportFilter = e.View.ActiveViewport
+                }));
+                
+                if (selection)
+                {
+                    if (IsPageView(e.View))
+                    {
+                        RhinoApp.WriteLine(Properties.Resources.OverlaySwitched);
+                        return;
+                    }
+                    e.Cancel = true;
+
+                    if (SessionManager.GetActiveSession().GetActiveSection() == ActiveSpace.ModelSpace)
+                    {
+                        if (e.View.ActiveViewport.ViewportType == ViewportType.PageViewMainViewport)
+                        {
+                            RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
+                            Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                        }
+                    } else if (SessionManager.GetActiveSession().GetActiveSection() == ActiveSpace.PageSpace)
+                    {
+                        if (e.View.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport || e.View.ActiveViewport.ViewportType == ViewportType.DetailViewport)
+                        {
+                            RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
+                            Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                        }
+                    } 
+                    
+                    InstanceEditCommandHistory.AddButtonClickToStack(InstanceEditorButton.DoubleClickSave);
+                    e.Cancel = InstanceEditDC.Instance().RunCommand(e.View.Document, BlockSaveCommand.Instance);
+                }
+                else
+                {
+                    InstanceEdit.CloseInstanceEditor(e.View.Document, out var accepted);
+                    e.Cancel = accepted;
+                }
+            }
+        }
+
+        
+        private bool NothingSelected(IEnumerable<RhinoObject> rhinoObjects)
+        {
+            return !rhinoObjects.Any(obj => obj.IsSelected(true) > 0);
+        }
+
+        private static bool IsPageView(RhinoView view)
+        {
+            return view is RhinoPageView && view.ActiveViewport.ViewportType == ViewportType.PageViewMainViewport;
+        }
+    }
+}
