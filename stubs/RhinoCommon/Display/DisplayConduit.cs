@@ -1,0 +1,100 @@
+// Stand-in for the host's API (RhinoCommon): display conduits and the arguments of their draw callbacks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Rhino.Geometry;
+
+namespace Rhino.Display
+{
+    /// <summary>
+    /// Draws into the views. An enabled conduit is called at each redraw of the active view, in the order
+    /// the conduits were enabled: CalculateBoundingBox, PreDrawObjects, PostDrawObjects, DrawForeground, DrawOverlay.
+    /// </summary>
+    public class DisplayConduit
+    {
+        static readonly List<DisplayConduit> enabled = new List<DisplayConduit>();
+
+        protected DisplayConduit() { }
+
+        public bool Enabled
+        {
+            get => enabled.Contains(this);
+            set
+            {
+                if (value == Enabled) return;
+                if (value) enabled.Add(this);
+                else enabled.Remove(this);
+            }
+        }
+
+        protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
+        protected virtual void PreDrawObjects(DrawEventArgs e) { }
+        protected virtual void PostDrawObjects(DrawEventArgs e) { }
+        protected virtual void DrawForeground(DrawEventArgs e) { }
+        protected virtual void DrawOverlay(DrawEventArgs e) { }
+
+        static readonly string[] phases = { nameof(CalculateBoundingBox), nameof(PreDrawObjects), nameof(PostDrawObjects), nameof(DrawForeground), nameof(DrawOverlay) };
+
+        /// <summary>
+        /// Calls every enabled conduit, phase by phase, with one recording pipeline for the viewport.
+        /// An exception in a conduit is reported (as Rhino reports it) and the redraw goes on.
+        /// </summary>
+        internal static DisplayPipeline DrawAll(RhinoViewport viewport)
+        {
+            var pipeline = new DisplayPipeline(viewport);
+            var conduits = enabled.ToList();
+            var bounds = new CalculateBoundingBoxEventArgs(pipeline);
+            var draw = new DrawEventArgs(pipeline);
+            foreach (string phase in phases)
+                foreach (var conduit in conduits.Where(c => c.Enabled))
+                {
+                    try
+                    {
+                        switch (phase)
+                        {
+                            case nameof(CalculateBoundingBox): conduit.CalculateBoundingBox(bounds); break;
+                            case nameof(PreDrawObjects): conduit.PreDrawObjects(draw); break;
+                            case nameof(PostDrawObjects): conduit.PostDrawObjects(draw); break;
+                            case nameof(DrawForeground): conduit.DrawForeground(draw); break;
+                            default: conduit.DrawOverlay(draw); break;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        RhinoApp.WriteLine($"{conduit.GetType().Name}.{phase} failed: {ex.GetType().Name}: {ex.Message}");
+                    }
+                }
+            return pipeline;
+        }
+    }
+
+    public class DrawEventArgs : EventArgs
+    {
+        /// <summary>Arguments with a fresh recording pipeline for the viewport (used for a GetPoint's dynamic drawing).</summary>
+        internal DrawEventArgs(RhinoViewport viewport) : this(new DisplayPipeline(viewport)) { }
+
+        internal DrawEventArgs(DisplayPipeline pipeline) { Display = pipeline; }
+
+        public DisplayPipeline Display { get; }
+        public RhinoViewport Viewport => Display.Viewport;
+        public RhinoDoc RhinoDoc => Viewport?.ParentView?.Document;
+    }
+
+    public class CalculateBoundingBoxEventArgs : DrawEventArgs
+    {
+        BoundingBox box = BoundingBox.Empty;
+
+        internal CalculateBoundingBoxEventArgs(DisplayPipeline pipeline) : base(pipeline) { }
+
+        /// <summary>The union of the boxes the conduits included.</summary>
+        internal BoundingBox BoundingBox => box;
+
+        public void IncludeBoundingBox(BoundingBox box)
+        {
+            if (!box.IsValid) return;
+            if (this.box.IsValid) this.box.Union(box);
+            else this.box = box;
+            Display.Record($"IncludeBoundingBox {DisplayPipeline.Text(box.Min)} - {DisplayPipeline.Text(box.Max)}");
+        }
+    }
+}
