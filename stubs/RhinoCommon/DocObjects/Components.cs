@@ -15,7 +15,14 @@ namespace Rhino.DocObjects
         public string Name { get; set; } = "";
         public Guid ParentLayerId { get; set; }
         public Color Color { get; set; } = Color.Black;
-        public bool IsVisible { get; set; } = true;
+        bool visible = true;
+
+        /// <summary>On or off; the current layer stays on, as in Rhino.</summary>
+        public bool IsVisible
+        {
+            get => visible;
+            set { if (value || Document == null || Document.Layers.CurrentLayerIndex != Index) visible = value; }
+        }
         public bool IsLocked { get; set; }
         public bool IsDeleted { get; internal set; }
         public bool IsReference => false;
@@ -30,12 +37,12 @@ namespace Rhino.DocObjects
             }
         }
 
-        internal Layer Copy() => new Layer { Id = Id, Document = Document, Index = Index, Name = Name, ParentLayerId = ParentLayerId, Color = Color, IsVisible = IsVisible, IsLocked = IsLocked, IsDeleted = IsDeleted };
+        internal Layer Copy() => new Layer { Id = Id, Document = Document, Index = Index, Name = Name, ParentLayerId = ParentLayerId, Color = Color, visible = visible, IsLocked = IsLocked, IsDeleted = IsDeleted };
 
         internal void SetFrom(Layer other)
         {
             Name = other.Name; ParentLayerId = other.ParentLayerId; Color = other.Color;
-            IsVisible = other.IsVisible; IsLocked = other.IsLocked; IsDeleted = other.IsDeleted;
+            visible = other.visible; IsLocked = other.IsLocked; IsDeleted = other.IsDeleted;
         }
 
         public override string ToString() => FullPath;

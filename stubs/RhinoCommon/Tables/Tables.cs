@@ -120,7 +120,7 @@ namespace Rhino.DocObjects.Tables
         internal bool IsVisible(int index)
         {
             for (var l = FindIndex(index); l != null; l = l.ParentLayerId == Guid.Empty ? null : FindId(l.ParentLayerId))
-                if (!l.IsVisible && l.Index != current) return false;
+                if (!l.IsVisible) return false;
             return true;
         }
 

@@ -434,7 +434,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
         public override string ToString()
         {
-            return $"{Statics.BracketOpen}{OldName}{Statics.FollowsCurlyBracket}{NewName}{Statics.BracketOpen}";
+            return $"{Statics.BracketOpen}{OldName}{Statics.FollowsCurlyBracket}{NewName}{Statics.BracketClose}";
         }
     }
     internal class InstanceName

@@ -1,0 +1,17 @@
+// AlnoNor.Resources.StringResources: the messages and undo-name parts of the EditObjects layer (src/____).
+namespace AlnoNor.Resources
+{
+    internal static class StringResources
+    {
+        public static string Message_EditObj_EditObjectState_Head => "The edit state of ";
+        public static string Message_EditObj_EditObjectState_Miss => " could not be applied.";
+        public static string Message_EditObj_ColumnChange => "\n";
+        public static string Message_EditObj_None => "(none)";
+        public static string UI_Ellipsis => "…";
+        public static string Message_EditObj_Add => "Set the name of ";
+        public static string Name_BriroNo => " (BriroNo)";
+        public static string Message_EditObj_UnprepareUndoRedo => "No edit session is open; Esc no longer closes the editor.";
+        public static string Message_EditObj_EditSelecteds => "Focus the selected objects in ";
+        public static string Message_EditObj_EditSelectedsNoting => "Clear the focus in ";
+    }
+}
