@@ -1,5 +1,5 @@
 #pragma warning disable RECS0017
-using AlnoNor.Core;
+using 뵊;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -39,19 +39,19 @@ namespace AlnoNor.Commands.BelvoRix
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            CommandTracker.Start(CommandCode.CurveToColumns);
+            뵡.뵊(볺.CurveToColumns);
             Result result = RhinoGet.GetMultipleObjects("Select curves", false, new GetObjectGeometryFilter(curveFilter), out ObjRef[] selected);
             if (result == Result.Success)
             {
-                CommandOptions con = new CommandOptions(doc, "CurveToColumns", this, true,true);
-                con.AddToggle("opt.one_line", true, "Draw thickness line instead of two points", "Draw two points");
-                con.AddToggle("opt.3d_block", true, "Create 3 dimensional block insgead of list of boxes", "Create list of boxes within block");
-                con.AddToggle("opt.curve_plane", true, "World Z direction oriented columns", "Oriented according to axis of the first selected curve");
-                con.Show();
+                봎 con = new 봎(doc, "CurveToColumns", this, true,true);
+                con.뵊("ProfilePlane", true, "CurveFrame", "CPlane");
+                con.뵊("Thickness", true, "Pick", "CPlaneY");
+                con.뵊("PickWith", true, "Curve", "Line");
+                con.뵊();
 
-                var flgOneLine = con.GetToggle("opt.one_line");
-                var fgl3dm = con.GetToggle("opt.3d_block");
-                var flgInCp = con.GetToggle("opt.curve_plane");
+                var flgOneLine = con.뵊("ProfilePlane");
+                var fgl3dm = con.뵊("Thickness");
+                var flgInCp = con.뵊("PickWith");
 
                 con.Dispose();
 
@@ -101,13 +101,13 @@ namespace AlnoNor.Commands.BelvoRix
                 
                 // columnHeight and columnThickness are the same val
                 columnThickness = columnHeight;
-                CommandOptions con2 = new CommandOptions(doc, "Actions", this, true, true);
-                con2.AddNumber("opt.column_height", columnHeight, 0.0,
+                봎 con2 = new 봎(doc, "Actions", this, true, true);
+                con2.AddDouble("ColumnHeight", columnHeight, 0.0,
                     double.NaN);
-                con2.AddNumber("opt.column_thickness", columnThickness,
+                con2.AddDouble("ColumnThickness", columnThickness,
                     0.0, double.NaN);
-                con2.SetPreview(new CommandOptions.PreviewCallback(getOptions));
-                if (con2.Show() == GetResult.Cancel) return Result.Cancel;
+                con2.Changed += getOptions;
+                if (con2.뵊() == GetResult.Cancel) return Result.Cancel;
 
                 List<Brep> solids = GetSolids();
                 foreach (var t in solids)
@@ -142,14 +142,14 @@ namespace AlnoNor.Commands.BelvoRix
             return solids;
         }
 
-        void getOptions(RhinoDoc doc, CommandOptions con, PreviewGeometry conclass)
+        void getOptions(RhinoDoc doc, 봎 con, 봜 conclass)
         {
-            columnHeight = con.GetNumber("opt.column_height");
-            columnThickness = con.GetNumber("opt.column_thickness");
+            columnHeight = con.GetDouble("ColumnHeight");
+            columnThickness = con.GetDouble("ColumnThickness");
             var solids = GetSolids();
             foreach (Brep solid in solids)
             {
-                conclass.Add(solid);
+                conclass.뵊(solid);
             }
         }
 

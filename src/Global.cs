@@ -1,5 +1,4 @@
 #pragma warning disable RECS0017
-using AlnoNor.Editing;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -7,9 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace AlnoNor.Core
+namespace 뵊
 {
-    static class BriroNoSave
+    static class 봤
     {
         /// <summary>
         ///     It purges the objects that belong to the source block and registers the other
@@ -19,21 +18,19 @@ namespace AlnoNor.Core
         /// <returns>
         ///     A list of RhinoObjects
         /// </returns>
-        public static RhinoObject[] CollectEditedObjects(
-            BriroNoForm frmBriroNo)
+        public static RhinoObject[] 뵊(
+            global::봕.ai frmBriroNo)
         {
             List<RhinoObject> objectList = new List<RhinoObject>();
 
-            foreach (RhinoObject rhinoObject in frmBriroNo.Workspace().Objects())
+            foreach (RhinoObject rhinoObject in frmBriroNo.봕().뵣())
             {
-                if (frmBriroNo.Block().IsSourceObject(rhinoObject))
+                if (frmBriroNo.뵣().뵊(rhinoObject))
                 {
-                    frmBriroNo.ObjectHandler().Purge(rhinoObject);
+                    frmBriroNo.뵀().뵊(rhinoObject);
                 }
                 else
                 {
-                    frmBriroNo.ObjectHandler().Register(rhinoObject);
-
                     objectList.Add(rhinoObject);
                 }
             }
@@ -50,21 +47,11 @@ namespace AlnoNor.Core
         ///     The list of objects that are currently in the instance
         ///     definition.
         /// </param>
-        public static void CheckEditedObjects(
-            BriroNoForm frmBriroNo,
+        public static void 뵊(
+            global::봕.ai frmBriroNo,
             RhinoObject[] selectOldObjects)
         {
-            if (selectOldObjects.Length == 0)
-            {
-                foreach (InstanceObject instanceObject in frmBriroNo.Document().InstanceDefinitions[frmBriroNo.Block().DefinitionIndex()].GetReferences(1))
-                {
-                    frmBriroNo.History().Record(instanceObject);
-
-                    frmBriroNo.ObjectHandler().Register(instanceObject);
-                }
-            }
-
-            if (BriroNoSettings.IsEnabled(BriroNoSetting.RenameBlock))
+            if (frmBriroNo.봚().봚())
             {
                 // There are some blocks are grouped, need filter research
                 var objectList = selectOldObjects.Where(e =>
@@ -84,8 +71,8 @@ namespace AlnoNor.Core
         /// <param name="selectOldObjects">
         ///     The objects to put into the instance definition.
         /// </param>
-        public static void SaveToDefinition(
-            BriroNoForm frmBriroNo,
+        public static void 뵊(
+            global::봕.ai frmBriroNo,
             IEnumerable<RhinoObject> selectOldObjects)
         {
             List<GeometryBase> selectOldObjectsNew = new List<GeometryBase>();
@@ -93,7 +80,7 @@ namespace AlnoNor.Core
 
             foreach (RhinoObject rh in selectOldObjects)
             {
-                var xform = frmBriroNo.Block().Xform();
+                var xform = frmBriroNo.뵣().봕();
                 var geometry = rh.DuplicateGeometry();
 
                 {
@@ -103,7 +90,7 @@ namespace AlnoNor.Core
                             h.Transform(xform);
                             break;
                         case TextEntity t:
-                            var ds = frmBriroNo.Document().DimStyles.Find(t.DimensionStyleId, true);
+                            var ds = ((뵝)frmBriroNo).봁().DimStyles.Find(t.DimensionStyleId, true);
                             if (ds != null)
                             {
                                 t.Transform(xform, ds);
@@ -114,7 +101,7 @@ namespace AlnoNor.Core
                             }
                             break;
                         default:
-                            if (frmBriroNo.Block().Solidify())
+                            if (frmBriroNo.뵣().뵈())
                             {
                                 MakeDeformable(ref geometry);
                             }
@@ -128,25 +115,24 @@ namespace AlnoNor.Core
                 var attributes = rh.Attributes.Duplicate();
                 attributes.Transform(xform);
 
-                TextureMappingHelper.AdjustMaterials(attributes);
                 attributesList.Add(attributes);
             }
 
-            int instanceDefinitionIndex = frmBriroNo.Block().DefinitionIndex();
-            Guid _readOnlyInstanceId = frmBriroNo.Block().InstanceId();
-            if (frmBriroNo.CreatesNewDefinition())
+            int instanceDefinitionIndex = frmBriroNo.뵣().뵆();
+            Guid _readOnlyInstanceId = frmBriroNo.뵣().봚();
+            if (frmBriroNo.봁())
             {
                 if (selectOldObjectsNew.Any())
                 {
-                    String blockName = frmBriroNo.Document().InstanceDefinitions.GetUnusedInstanceDefinitionName(frmBriroNo.Source().BlockName()); // get new unique name even it's a copy
-                    instanceDefinitionIndex = frmBriroNo.Document().InstanceDefinitions.Add
+                    String blockName = ((뵝)frmBriroNo).봁().InstanceDefinitions.GetUnusedInstanceDefinitionName(frmBriroNo.뵣().본()); // get new unique name even it's a copy
+                    instanceDefinitionIndex = ((뵝)frmBriroNo).봁().InstanceDefinitions.Add
                     (blockName,
                                         string.Empty,
                                         Point3d.Origin,
                                         selectOldObjectsNew,
                                         attributesList);
-                    frmBriroNo.Block().SetDefinitionIndex(instanceDefinitionIndex);
-                    if (!frmBriroNo.Document().Objects.ReplaceInstanceObject(frmBriroNo.Block().InstanceId(), instanceDefinitionIndex))
+                    frmBriroNo.뵣().봕(instanceDefinitionIndex);
+                    if (!((뵝)frmBriroNo).봁().Objects.ReplaceInstanceObject(frmBriroNo.뵣().봚(), instanceDefinitionIndex))
                     {
                         Rhino.RhinoApp.WriteLine("{0}", _readOnlyInstanceId);
                         return;
@@ -155,7 +141,7 @@ namespace AlnoNor.Core
             }
             else if (selectOldObjectsNew.Any())
             {
-                bool replaced = frmBriroNo.Document().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, selectOldObjectsNew, attributesList);
+                bool replaced = ((뵝)frmBriroNo).봁().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, selectOldObjectsNew, attributesList);
                 if (!replaced)
                 {
                     RhinoApp.WriteLine("{0}", _readOnlyInstanceId);
@@ -164,18 +150,18 @@ namespace AlnoNor.Core
             }
             else
             {
-                HardDeleteOriginalSelectObject(frmBriroNo.Document(), frmBriroNo.ObjectHandler(), instanceDefinitionIndex, frmBriroNo.Block().DefinitionName());
+                HardDeleteOriginalSelectObject(((뵝)frmBriroNo).봁(), frmBriroNo.뵀(), instanceDefinitionIndex, frmBriroNo.뵣().본());
             }
         }
 
         private static void HardDeleteOriginalSelectObject(
         RhinoDoc doc, 
-        NewObjectHandler newObjectHandler, 
+        뵎 newObjectHandler, 
         int instanceDefinitionIndex, 
         string instanceDefinitionName)
         {
             var git = doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(0);
-            newObjectHandler.Purge(git);
+            newObjectHandler.뵊(git);
 
             foreach (var instanceDefinitionGeometry in doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(1))
             {

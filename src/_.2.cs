@@ -11,9 +11,9 @@ namespace 뵊
 {
     using Strings = a.bl;
     using LanguageHelper = 볱;
-    using RenamePair = 봡;
-    using RenameToken = 뵢;
-    using TokenError = 볫;
+    using RenamePair = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplateTranslation;
+    using RenameToken = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplate;
+    using TokenError = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.InstanceName;
     using PerformBlockRenameCommand = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.PerformBlockRenameCommand;
 
     internal class BlockRenameForm : Form
@@ -87,7 +87,7 @@ namespace 뵊
             string replace = replaceTextBox.Text;
             bool tokenMode = tokenModeCheckBox.Checked ?? false;
             RenameToken token = null;
-            if (tokenMode && !RenameToken.뵊(find, replace, useLocalizedText, out token, out string tokenError))
+            if (tokenMode && !RenameToken.Create(find, replace, useLocalizedText, out token, out string tokenError))
             {
                 MessageBox.Show(tokenError);
                 return;
@@ -108,7 +108,7 @@ namespace 뵊
                 {
                     if (this.TryApplyToken(token, newNames, i, out message)) continue;
                     MessageBox.Show(useLocalizedText ? Strings.볺볶() + newNames[i] + Strings.뵆봆() + Environment.NewLine + message : Strings.볺봰() + newNames[i] + Strings.뵆봆() + Environment.NewLine + message);
-                    break;
+                    return;
                 }
                 string replaced = newNames[i].Replace(find, replace);
                 newNames[i] = replaced;
@@ -127,11 +127,11 @@ namespace 뵊
                 arrowTextBox.Text = Strings.뵊();
                 return;
             }
-            List<string> oldLines = changed.Select(pair => pair.뵊()).ToList();
+            List<string> oldLines = changed.Select(pair => pair.OldName).ToList();
             if (selectedOnly) oldLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봂(), oldNames.Length, NewLine) : string.Format(Strings.볺볮(), oldNames.Length, NewLine));
             else oldLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봌(), oldNames.Length, NewLine) : string.Format(Strings.볺봹(), oldNames.Length, NewLine));
             oldNamesTextBox.Text = string.Join(NewLine, oldLines);
-            List<string> newLines = changed.Select(pair => pair.봕()).ToList();
+            List<string> newLines = changed.Select(pair => pair.NewName).ToList();
             newLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봧(), changed.Count, NewLine) : string.Format(Strings.볺봼(), changed.Count, NewLine));
             newNamesTextBox.Text = string.Join(NewLine, newLines);
             arrowTextBox.Text = NewLine + NewLine + string.Join(NewLine, changed.Select(pair => Strings.뵔뵜()));
@@ -139,10 +139,10 @@ namespace 뵊
 
         private bool TryApplyToken(RenameToken token, string[] names, int index, out string message)
         {
-            if (!token.뵊(names[index], useLocalizedText, out message, out TokenError error))
+            if (!token.Match(names[index], useLocalizedText, out message, out TokenError error))
                 return true;
 
-            if (!token.뵊(error, useLocalizedText, out string newName, out message))
+            if (!token.GetNewName(error, useLocalizedText, out string newName, out message))
                 return false;
 
             if (names.Contains(newName))

@@ -67,6 +67,11 @@ namespace 뵊
         public static bool VersionChecked = false;
 
         public static string GetCurrentVersion() { return currentVersion; }
+        public static string GetVersion() { return currentVersion; }
+        // No licence exists and none is granted; there is no trial data, so no trial is running.
+        public static bool IsLicensed => false;
+        public static bool IsTrial => false;
+        public static int TrialDaysLeft => 0;
 
         public static bool IsValidVersion(string majorVer)
         {

@@ -4,18 +4,19 @@ using System.Linq;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.UI;
-namespace AlnoNor
+using BlockRestorer = 뵊.뵙;
+namespace 뵊
 {
-	internal class BlockRestorer
+	internal class 뵙
 	{
 		private readonly RhinoDoc _doc;
 
-		public BlockRestorer(RhinoDoc currentDocument)
+		public 뵙(RhinoDoc currentDocument)
 		{
 			_doc = currentDocument;
 		}
 
-		public void Restore(int expectedCount)
+		public void 뵊(int expectedCount)
 		{
 			BlockRestorer.BlockData[] array;
 			if ((array = this.CollectBlocks()) == null || array.Length == 0)
@@ -27,7 +28,7 @@ namespace AlnoNor
 			{
 				this.Report(a.bl.볽봿());
 			}
-			UndoRecords.EndPendingRecord(_doc, true);
+			봺.뵊(_doc, true);
 			if (볶.뵆())
 			{
 				this.Report(a.bl.볽봍());

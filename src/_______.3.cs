@@ -6,37 +6,37 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
-namespace AlnoNor
+namespace 뵊
 {
-	internal abstract class ObjectPicker
+	internal abstract class 봐
 	{
 		private readonly 뵝 _session;
 
-		public ObjectPicker(뵝 session)
+		public 봐(뵝 session)
 		{
 			_session = session;
 		}
 
-		protected abstract void ProcessObjects(RhinoObject[] inspectedObjects);
+		protected abstract void 뵊(RhinoObject[] inspectedObjects);
 
-		protected virtual GetObjectGeometryFilter GeometryFilter()
+		protected virtual GetObjectGeometryFilter 뵊()
 		{
 			return new GetObjectGeometryFilter(this.IsNotTrackedInstance);
 		}
 
-		public void Run()
+		public void 봕()
 		{
 			RhinoApp.WriteLine(볱.뵔());
 			RhinoObject[] objects;
 			if (this.SelectObjects(out objects) == Result.Success)
 			{
-				this.ProcessObjects(objects);
+				this.뵊(objects);
 			}
 		}
 
 		private bool IsNotTrackedInstance(RhinoObject obj, GeometryBase geom, ComponentIndex compIndex)
 		{
-			return !_session.봕().InstanceActions().ContainsKey(obj.Id);
+			return !_session.봕().볺().ContainsKey(obj.Id);
 		}
 
 		private Result SelectObjects(out RhinoObject[] objects)
@@ -47,7 +47,7 @@ namespace AlnoNor
 			getObject.SubObjectSelect = false;
 			getObject.GroupSelect = true;
 			getObject.ReferenceObjectSelect = false;
-			GetObjectGeometryFilter filter = this.GeometryFilter();
+			GetObjectGeometryFilter filter = this.뵊();
 			if (filter != null)
 			{
 				getObject.SetCustomGeometryFilter(filter);

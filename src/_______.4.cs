@@ -1,17 +1,17 @@
 using System;
 using Rhino;
-namespace AlnoNor
+namespace 뵊
 {
-	internal class DocumentCloseWatcher
+	internal class 뵒
 	{
 		private readonly 뵝 _session;
 
-		public DocumentCloseWatcher(뵝 session)
+		public 뵒(뵝 session)
 		{
 			_session = session;
 		}
 
-		public void Subscribe()
+		public void 뵊()
 		{
 			RhinoDoc.CloseDocument -= new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
 			RhinoDoc.CloseDocument += new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
@@ -27,7 +27,7 @@ namespace AlnoNor
 			}
 		}
 
-		public void Unsubscribe()
+		public void 봕()
 		{
 			RhinoDoc.CloseDocument -= new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
 		}

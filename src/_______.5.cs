@@ -1,11 +1,11 @@
 using System;
 using Rhino;
 using Rhino.Commands;
-namespace AlnoNor
+namespace 뵊
 {
-	internal class InstanceModeSwitch
+	internal class 뵁
 	{
-		public 봰 Mode()
+		public 봰 뵊()
 		{
 			return _mode;
 		}
@@ -15,7 +15,7 @@ namespace AlnoNor
 		private 봰 _mode;
 		private 봰 _previousMode = 봰.뵆;
 
-		public InstanceModeSwitch(뵝 session)
+		public 뵁(뵝 session)
 		{
 			_session = session;
 			_kind = session.볨();
@@ -41,13 +41,13 @@ namespace AlnoNor
 			return _kind == 봒.봕 && 봉.뵊(봁.봎);
 		}
 
-		public void Cycle()
+		public void 봚()
 		{
 			봰 previous = _mode;
 			_mode = this.NextMode();
 			this.SaveSettings();
 			_session.봎().뵊(true);
-			using (new UndoRecords.Record(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), _session.봁()))
+			using (new 봺.ae(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), _session.봁()))
 			{
 				_session.봁().AddCustomUndoEvent(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), new EventHandler<CustomUndoEventArgs>(this.OnUndo), previous);
 			}
@@ -61,7 +61,7 @@ namespace AlnoNor
 				_mode = (봰)tag;
 				this.SaveSettings();
 				_session.봎().뵊(true);
-				봚.뵊().봕().봗().뵆();
+				global::뵊.봚.뵊().봕().봗().뵆();
 				_session.봁().ClearRedoRecords();
 			}
 		}
@@ -94,7 +94,7 @@ namespace AlnoNor
 			봉.뵊(봁.볨, (_mode == 봰.봚) ? true : false, true);
 		}
 
-		public bool ToggleOtherInstances()
+		public bool 뵈()
 		{
 			global::봕.ai instanceBlock = _session as global::봕.ai;
 			if (instanceBlock == null)
@@ -125,7 +125,7 @@ namespace AlnoNor
 			default:
 				return false;
 			}
-			봚.뵊().봕().봗().뵆();
+			global::뵊.봚.뵊().봕().봗().뵆();
 			_session.봎().뵊(true);
 			return true;
 		}
@@ -138,7 +138,7 @@ namespace AlnoNor
 			}
 			_mode = 봰.봚;
 			this.SaveSettings();
-			봚.뵊().봕().봗().뵆();
+			global::뵊.봚.뵊().봕().봗().뵆();
 			_session.봎().뵊(true);
 			return true;
 		}

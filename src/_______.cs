@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Rhino;
 using Rhino.DocObjects;
-namespace AlnoNor
+namespace 뵊
 {
-	internal class EditStateTracker
+	internal class 뵉
 	{
-		public HashSet<Guid> MarkedIds()
+		public HashSet<Guid> 뵊()
 		{
 			return _markedIds;
 		}
@@ -17,27 +17,27 @@ namespace AlnoNor
 			return _taggedIds;
 		}
 
-		public HashSet<Guid> EditableIds()
+		public HashSet<Guid> 봚()
 		{
 			return _editableIds;
 		}
 
-		public HashSet<Guid> HiddenIds()
+		public HashSet<Guid> 뵆()
 		{
 			return _hiddenIds;
 		}
 
-		public HashSet<Guid> LockedIds()
+		public HashSet<Guid> 봪()
 		{
 			return _lockedIds;
 		}
 
-		public HashSet<Guid> PinnedIds()
+		public HashSet<Guid> 뵈()
 		{
 			return _pinnedIds;
 		}
 
-		public HashSet<Guid> OriginalIds()
+		public HashSet<Guid> 볽()
 		{
 			return _originalIds;
 		}
@@ -52,7 +52,7 @@ namespace AlnoNor
 			return _nestedIds;
 		}
 
-		public Dictionary<Guid, 뵑> InstanceActions()
+		public Dictionary<Guid, 뵑> 볺()
 		{
 			return _instanceActions;
 		}
@@ -68,12 +68,12 @@ namespace AlnoNor
 		private readonly HashSet<Guid> _nestedIds = new HashSet<Guid>();
 		private readonly Dictionary<Guid, 뵑> _instanceActions = new Dictionary<Guid, 뵑>();
 
-		public EditStateTracker(뵝 session)
+		public 뵉(뵝 session)
 		{
 			_session = session;
 		}
 
-		public void Initialize(int instanceIndex, IEnumerable<Guid> blockObjectIds, bool restoring = false)
+		public void 뵊(int instanceIndex, IEnumerable<Guid> blockObjectIds, bool restoring = false)
 		{
 			foreach (RhinoObject rhinoObject in SpaceObjects())
 			{
@@ -83,7 +83,7 @@ namespace AlnoNor
 				if (blockObjectIds.Contains(rhinoObject.Id))
 				{
 					볳 newState = (볳)((_session.볨() == 봒.봕) ? 64 : 16384);
-					this.AddState(rhinoObject, newState, false, !restoring);
+					this.봕(rhinoObject, newState, false, !restoring);
 				}
 				else
 				{
@@ -115,12 +115,12 @@ namespace AlnoNor
 						{
 							continue;
 						}
-						this.AddState(rhinoObject, 볳.뵈, !restoring, !restoring);
+						this.봕(rhinoObject, 볳.뵈, !restoring, !restoring);
 						continue;
 					case 봫.볽:
 						break;
 					default:
-						RhinoApp.WriteLine(string.Format(a.bl.볽봏(), new object[] { _session.볪(), 뵊.봕<봫>(check), instanceIndex, rhinoObject.Id }));
+						RhinoApp.WriteLine(string.Format(a.bl.볽봏(), new object[] { _session.볪(), AlnoNor.CustomAttributeHelper.GetCustomAttributeText<봫>(check), instanceIndex, rhinoObject.Id }));
 						continue;
 					}
 					if (state == 0)
@@ -132,13 +132,13 @@ namespace AlnoNor
 					}
 					else
 					{
-						this.AddState(rhinoObject, state, false, false);
+						this.봕(rhinoObject, state, false, false);
 					}
 				}
 			}
 		}
 
-		public void RemoveState(RhinoObject obj, 볳 removedState, bool updateHistory, bool clearEditable)
+		public void 뵊(RhinoObject obj, 볳 removedState, bool updateHistory, bool clearEditable)
 		{
 			if (obj == null || obj.Attributes.Space != _session.볧())
 			{
@@ -148,7 +148,7 @@ namespace AlnoNor
 			_session.뵊().봕(obj, removedState);
 			if (removedState.HasFlag(볳.뵈))
 			{
-				HiddenIds().Remove(id);
+				뵆().Remove(id);
 				if (updateHistory)
 				{
 					_session.뵀().봚(id);
@@ -156,7 +156,7 @@ namespace AlnoNor
 			}
 			if (removedState.HasFlag(볳.볽))
 			{
-				LockedIds().Remove(id);
+				봪().Remove(id);
 				if (updateHistory)
 				{
 					_session.뵀().봚(id);
@@ -164,7 +164,7 @@ namespace AlnoNor
 			}
 			if (removedState.HasFlag(볳.본))
 			{
-				OriginalIds().Remove(id);
+				볽().Remove(id);
 			}
 			if (removedState.HasFlag(볳.봁))
 			{
@@ -176,11 +176,11 @@ namespace AlnoNor
 			}
 			if (removedState.HasFlag(볳.볺))
 			{
-				PinnedIds().Remove(id);
+				뵈().Remove(id);
 			}
 			if (removedState.HasFlag(볳.뵔))
 			{
-				MarkedIds().Remove(id);
+				뵊().Remove(id);
 			}
 			if (removedState.HasFlag(볳.볪))
 			{
@@ -188,15 +188,15 @@ namespace AlnoNor
 			}
 			if (removedState.HasFlag(볳.봪))
 			{
-				InstanceActions().Remove(id);
+				볺().Remove(id);
 			}
 			if (clearEditable)
 			{
-				EditableIds().Remove(id);
+				봚().Remove(id);
 			}
 		}
 
-		public void ClearStates(RhinoObject obj)
+		public void 뵊(RhinoObject obj)
 		{
 			if (obj == null || obj.Attributes.Space != _session.볧())
 			{
@@ -205,17 +205,17 @@ namespace AlnoNor
 			Guid id = obj.Id;
 			_session.뵊().봕(obj);
 			NestedIds().Remove(id);
-			OriginalIds().Remove(id);
+			볽().Remove(id);
 			GroupIds().Remove(id);
 			TaggedIds().Remove(id);
-			EditableIds().Remove(id);
-			LockedIds().Remove(id);
-			HiddenIds().Remove(id);
-			MarkedIds().Remove(id);
-			PinnedIds().Remove(id);
+			봚().Remove(id);
+			봪().Remove(id);
+			뵆().Remove(id);
+			뵊().Remove(id);
+			뵈().Remove(id);
 		}
 
-		public void AddState(RhinoObject obj, 볳 state, bool updateHistory = true, bool apply = true)
+		public void 봕(RhinoObject obj, 볳 state, bool updateHistory = true, bool apply = true)
 		{
 			if (obj == null || obj.Attributes.Space != _session.볧())
 			{
@@ -227,12 +227,12 @@ namespace AlnoNor
 			{
 				editable = false;
 				state |= 볳.뵈;
-				OriginalIds().Add(id);
+				볽().Add(id);
 			}
 			if (state.HasFlag(볳.뵈))
 			{
 				editable = false;
-				HiddenIds().Add(id);
+				뵆().Add(id);
 				if (updateHistory)
 				{
 					_session.뵀().봕(id);
@@ -241,7 +241,7 @@ namespace AlnoNor
 			else if (state.HasFlag(볳.볽))
 			{
 				editable = false;
-				LockedIds().Add(id);
+				봪().Add(id);
 				if (updateHistory)
 				{
 					_session.뵀().뵆(id);
@@ -250,7 +250,7 @@ namespace AlnoNor
 			if (state.HasFlag(볳.뵔))
 			{
 				editable = false;
-				MarkedIds().Add(id);
+				뵊().Add(id);
 			}
 			if (state.HasFlag(볳.봪))
 			{
@@ -268,7 +268,7 @@ namespace AlnoNor
 			}
 			if (state.HasFlag(볳.볺))
 			{
-				PinnedIds().Add(id);
+				뵈().Add(id);
 			}
 			if (state.HasFlag(볳.볪))
 			{
@@ -276,7 +276,7 @@ namespace AlnoNor
 			}
 			if (editable)
 			{
-				EditableIds().Add(id);
+				봚().Add(id);
 			}
 			if (apply)
 			{
@@ -287,7 +287,7 @@ namespace AlnoNor
 		private void RegisterInstance(RhinoObject obj)
 		{
 			뵑 action = _session.뵀().봕(obj);
-			InstanceActions()[obj.Id] = action;
+			볺()[obj.Id] = action;
 			switch (action)
 			{
 			case 뵑.봕:
@@ -308,42 +308,42 @@ namespace AlnoNor
 		{
 			if (newState.HasFlag(볳.뵜))
 			{
-				InstanceActions()[instanceObject.Id] = 뵑.봕;
+				볺()[instanceObject.Id] = 뵑.봕;
 				return;
 			}
 			if (newState.HasFlag(볳.뵣))
 			{
-				InstanceActions()[instanceObject.Id] = 뵑.봚;
+				볺()[instanceObject.Id] = 뵑.봚;
 				return;
 			}
 			if (newState.HasFlag(볳.볨))
 			{
-				InstanceActions()[instanceObject.Id] = 뵑.뵊;
+				볺()[instanceObject.Id] = 뵑.뵊;
 			}
 		}
 
-		public void CommitNested()
+		public void 뵔()
 		{
 			_session.뵀().뵊(NestedIds());
 		}
 
-		public void StoreAll()
+		public void 뵜()
 		{
 			_session.뵊().뵊(SpaceObjects());
 		}
 
-		public virtual void AddEditable(Guid id)
+		public virtual void 뵊(Guid id)
 		{
-			if (HiddenIds().Contains(id) || LockedIds().Contains(id) || InstanceActions().ContainsKey(id))
+			if (뵆().Contains(id) || 봪().Contains(id) || 볺().ContainsKey(id))
 			{
 				return;
 			}
-			EditableIds().Add(id);
+			봚().Add(id);
 		}
 
-		public RhinoObject[] EditableObjects()
+		public RhinoObject[] 뵣()
 		{
-			return (from guid in EditableIds().Where(new Func<Guid, bool>(this.IsNotExcluded))
+			return (from guid in 봚().Where(new Func<Guid, bool>(this.IsNotExcluded))
 				select this.FindObject(guid) into e
 				where e != null && !e.IsInstanceDefinitionGeometry
 				select e).ToArray<RhinoObject>();
@@ -364,7 +364,7 @@ namespace AlnoNor
 
 		private bool IsNotExcluded(Guid id)
 		{
-			return !this.HiddenIds().Contains(id) && !this.LockedIds().Contains(id);
+			return !this.뵆().Contains(id) && !this.봪().Contains(id);
 		}
 
 		private RhinoObject FindObject(Guid objectId)

@@ -1,8 +1,8 @@
 using System;
 using Rhino;
-namespace AlnoNor
+namespace 뵊
 {
-	internal static class UndoRecords
+	internal static class 봺
 	{
 		private static uint _recordSerial;
 		private static bool _endFailed;
@@ -17,24 +17,24 @@ namespace AlnoNor
 			_recordSerial = value;
 		}
 
-		public static void InheritRecord(uint inheritUndoRecordSerialNumber)
+		public static void 봕(uint inheritUndoRecordSerialNumber)
 		{
 			SetRecordSerial(inheritUndoRecordSerialNumber);
 		}
 
-		public static void NextRecord()
+		public static void 봕()
 		{
 			SetRecordSerial(RecordSerial() + 1U);
 		}
 
-		public static void ClearRecords(RhinoDoc document)
+		public static void 뵊(RhinoDoc document)
 		{
 			document.ClearUndoRecords(RecordSerial(), true);
 		}
 
-		public static void EndPendingRecord(RhinoDoc document, bool immediately = false)
+		public static void 뵊(RhinoDoc document, bool immediately = false)
 		{
-			UndoRecords.IdleEnder ender = new UndoRecords.IdleEnder();
+			봺.IdleEnder ender = new 봺.IdleEnder();
 			ender.Document = document;
 			if (!_endFailed && !ender.Document.UndoRecordingIsActive)
 			{
@@ -49,33 +49,33 @@ namespace AlnoNor
 			RhinoApp.Idle += new EventHandler(ender.End);
 		}
 
-		public class SharedRecord : IDisposable
+		public class ad : IDisposable
 		{
 			private readonly RhinoDoc _document;
 
-			public SharedRecord(string undoRecordName, RhinoDoc document)
+			public ad(string undoRecordName, RhinoDoc document)
 			{
 				_document = document;
-				UndoRecords.SetRecordSerial(document.BeginUndoRecord(undoRecordName));
+				봺.SetRecordSerial(document.BeginUndoRecord(undoRecordName));
 			}
 
 			public void Dispose()
 			{
-				bool flag = !_document.EndUndoRecord(UndoRecords.RecordSerial());
-				UndoRecords._endFailed = flag;
+				bool flag = !_document.EndUndoRecord(봺.RecordSerial());
+				봺._endFailed = flag;
 				if (flag)
 				{
-					RhinoApp.WriteLine(string.Format(a.bl.뵔봪(), UndoRecords.RecordSerial()));
+					RhinoApp.WriteLine(string.Format(a.bl.뵔봪(), 봺.RecordSerial()));
 				}
 			}
 		}
 
-		public class Record : IDisposable
+		public class ae : IDisposable
 		{
 			private readonly RhinoDoc _document;
 			private readonly uint _serial;
 
-			public Record(string undoRecordName, RhinoDoc document)
+			public ae(string undoRecordName, RhinoDoc document)
 			{
 				_document = document;
 				_serial = document.BeginUndoRecord(undoRecordName);
@@ -98,13 +98,13 @@ namespace AlnoNor
 				{
 					if (Document.EndUndoRecord(Document.CurrentUndoRecordSerialNumber))
 					{
-						UndoRecords._endFailed = false;
+						봺._endFailed = false;
 						return;
 					}
 				}
 				else
 				{
-					UndoRecords._endFailed = false;
+					봺._endFailed = false;
 				}
 			}
 		}

@@ -144,7 +144,7 @@ namespace AlnoNor.Tests
         public void GizmoDrawsTheAxesAndTheScalesThatAreNotOne()
         {
             TestHost.NewDoc();
-            var conduit = new GizmoConduit { Gizmo = new TransformGizmo(Transform.Scale(Point3d.Origin, 2) * Transform.Translation(new Vector3d(1, 0, 0))), Enabled = true };
+            var conduit = new GizmoConduit { Gizmo = new 뵜(Transform.Scale(Point3d.Origin, 2) * Transform.Translation(new Vector3d(1, 0, 0))), Enabled = true };
             var lines = TestHost.Run("Redraw").Split('\n');
             conduit.Enabled = false;
             Assert.Equal(3, lines.Count(l => l.StartsWith("DrawArrow")));
@@ -155,8 +155,8 @@ namespace AlnoNor.Tests
 
     class GizmoConduit : Rhino.Display.DisplayConduit
     {
-        public TransformGizmo Gizmo;
-        protected override void DrawForeground(Rhino.Display.DrawEventArgs e) => Gizmo.Draw(e);
+        public 뵜 Gizmo;
+        protected override void DrawForeground(Rhino.Display.DrawEventArgs e) => Gizmo.뵊(e);
     }
 
     public class ProductInfoTests

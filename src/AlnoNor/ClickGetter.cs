@@ -7,16 +7,16 @@ namespace 뵊
     using Rhino.Input;
     using Rhino.Input.Custom;
 
-    class OptionGetter : IDisposable
+    class 봎 : IDisposable
     {
-        public delegate void Callback(RhinoDoc doc, OptionGetter getter, 봜 preview);
+        public delegate void Callback(RhinoDoc doc, 봎 getter, 봜 preview);
         readonly Command command;
         readonly GetOption getOption;
         readonly RhinoDoc doc;
         readonly List<OptionEntry> options = new List<OptionEntry>();
         readonly 봜 preview = new 봜();
         readonly bool persist;
-        public OptionGetter(RhinoDoc doc, string prompt, Command command = null, bool acceptNothing = true, bool persist = true)
+        public 봎(RhinoDoc doc, string prompt, Command command = null, bool acceptNothing = true, bool persist = true)
         {
             this.doc = doc;
             this.doc.Views.Redraw();
@@ -40,7 +40,7 @@ namespace 뵊
             }
             options.Add(new OptionEntry { Name = name, DoubleOption = option, Kind = 볧.뵊, Value = value });
         }
-        public void AddToggle(string name, bool value, string offValue, string onValue)
+        public void 뵊(string name, bool value, string offValue, string onValue)
         {
             if (command != null && persist) value = command.Settings.GetBool(name, value);
             options.Add(new OptionEntry { Name = name, ToggleOption = new OptionToggle(value, offValue, onValue), Kind = 볧.봚, Value = value });
@@ -50,7 +50,7 @@ namespace 뵊
             if (command != null && persist) value = command.Settings.GetInteger(name, value);
             options.Add(new OptionEntry { Name = name, IntegerOption = new OptionInteger(value, lower, upper), Kind = 볧.봕, Value = value });
         }
-        public GetResult Get()
+        public GetResult 뵊()
         {
             if (Changed != null) { preview.Enabled = true; preview.뵊(); Changed(doc, this, preview); doc.Views.Redraw(); }
             GetResult result;
@@ -104,7 +104,7 @@ namespace 뵊
             if (Changed != null) { preview.뵊(); preview.Enabled = false; }
             return result;
         }
-        public bool GetBool(string name)
+        public bool 뵊(string name)
         {
             foreach (var entry in options)
                 if (name == entry.Name) return (bool)entry.Value;

@@ -7,7 +7,7 @@ namespace 뵊
     using Rhino;
     using Rhino.UI;
 
-    internal class Preferences
+    internal class 봉
     {
         static readonly Dictionary<봁, string> labels = new Dictionary<봁, string>
         {
@@ -173,32 +173,32 @@ namespace 뵊
             }
             return defaults;
         }
-        public static bool Get(봁 option) => Get((int)option);
+        public static bool 뵊(봁 option) => Get((int)option);
         static bool IsListed(봁 option) => has[option] > LET;
         private static bool Get(int index)
         {
             if (reload) { reload = false; Load(values); }
             return values[index];
         }
-        public static void Set(봁 option, bool value, bool save = true) => Set((int)option, value, save);
+        public static void 뵊(봁 option, bool value, bool save = true) => Set((int)option, value, save);
         private static void Set(int index, bool value, bool save)
         {
             values[index] = value;
             if (save) { reload = true; Save(values); }
         }
-        public static void ShowDialog(bool primary)
+        public static void 뵊(bool primary)
         {
             var title = primary ? a.bl.뵔() : a.bl.볺();
             var message = primary ? a.bl.뵣() : a.bl.뵜();
             var options = new List<봁>();
             var states = new List<bool>();
             foreach (var option in Enum.GetValues(typeof(봁)).Cast<봁>())
-                if (IsListed(option)) { options.Add(option); states.Add(Get(option)); }
+                if (IsListed(option)) { options.Add(option); states.Add(뵊(option)); }
             var result = Dialogs.ShowCheckListBox(title, message, options.Select(item => primary ? labels[item] : alternateLabels[item]).ToArray(), states);
             if (result != null)
                 for (int i = 0; i < result.Length; i++)
-                    if (i == result.Length - 1) Set(options[i], result[i], true);
-                    else Set(options[i], result[i], false);
+                    if (i == result.Length - 1) 뵊(options[i], result[i], true);
+                    else 뵊(options[i], result[i], false);
         }
     }
 }

@@ -3,7 +3,7 @@ namespace 뵊
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources
+    internal class 볦
     {
 
         static global::System.Resources.ResourceManager resourceMan;
@@ -11,7 +11,7 @@ namespace 뵊
         static global::System.Globalization.CultureInfo resourceCulture;
 
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources()
+        internal 볦()
         {
         }
 
@@ -22,7 +22,7 @@ namespace 뵊
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new global::System.Resources.ResourceManager("뵊.볦", typeof(Resources).Assembly);
+                    resourceMan = new global::System.Resources.ResourceManager("뵊.볦", typeof(볦).Assembly);
                 }
                 return resourceMan;
             }
@@ -41,22 +41,27 @@ namespace 뵊
             }
         }
 
-        internal static global::System.Drawing.Bitmap MainIcon
+        internal static global::System.Drawing.Bitmap 뵆()
         {
-            get
             {
-                object obj = ResourceManager.GetObject(a.bl.복(), resourceCulture);
+                object obj = GetImage(a.bl.복());
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static global::System.Drawing.Bitmap SecondaryIcon
+        internal static global::System.Drawing.Bitmap 봚()
         {
-            get
             {
-                object obj = ResourceManager.GetObject(a.bl.봠(), resourceCulture);
+                object obj = GetImage(a.bl.봠());
                 return ((global::System.Drawing.Bitmap)(obj));
             }
+        }
+
+        // The guide image by name; the plug-in carries no image resources, so a missing one is a blank 626x831 placeholder.
+        static object GetImage(string name)
+        {
+            return ResourceManager.GetResourceSet(global::System.Globalization.CultureInfo.InvariantCulture, true, false)?.GetObject(name)
+                ?? new global::System.Drawing.Bitmap(626, 831);
         }
     }
 }

@@ -8,15 +8,15 @@ namespace 뵊
     using Rhino;
     using Rhino.UI;
 
-    internal static class EnumerableExtensions
+    internal static class 봽
     {
-        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        public static void 뵊<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items) action(item);
         }
     }
 
-    internal static class Notice
+    internal static class 봗
     {
         static readonly HashSet<Guid> shown = new HashSet<Guid>();
         static bool pending = false;
@@ -34,8 +34,8 @@ namespace 뵊
         }
         static bool IsWebLink(string url) =>
             Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
-        public static bool IsPending { get => pending; private set => pending = value; }
-        public static void Post(string text, string url)
+        public static bool 뵊() => pending;
+        public static void 뵊(string text, string url)
         {
             if (string.IsNullOrWhiteSpace(text)) return;
             var key = Hash(text);
@@ -44,7 +44,7 @@ namespace 뵊
 
             message = text.Trim();
             link = url.Trim();
-            IsPending = true;
+            pending = true;
 
             봚.뵊().봕().봗().뵆();
             봚.뵊().뵈();
@@ -54,7 +54,7 @@ namespace 뵊
             if (string.IsNullOrEmpty(link)) ShowText(message);
             else ShowLink(message, link);
             message = null; link = null;
-            IsPending = false;
+            pending = false;
         }
         static Guid Hash(string text)
         {

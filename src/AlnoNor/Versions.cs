@@ -3,15 +3,12 @@ namespace 뵊
     using System;
     using Rhino;
 
-    static class RhinoVersion
+    static class 봢
     {
-        public static bool IsOutdated
+        public static bool 뵊()
         {
-            get
-            {
-                Version version = RhinoApp.Version;
-                return version.Major < 8 || version.Major == 8 && (version.Minor < 20 || version.Minor == 20 && version.Build < 25107);
-            }
+            Version version = RhinoApp.Version;
+            return version.Major < 8 || version.Major == 8 && (version.Minor < 20 || version.Minor == 20 && version.Build < 25107);
         }
     }
 }

@@ -5,12 +5,12 @@ using System.Linq;
 
 namespace 봕;
 
-internal class SplitBlockStep : 뵊.봐
+internal class 봉 : 뵊.봐
 {
     private readonly ai _runner;
     private bool _needUndoUpdated = false;
 
-    public SplitBlockStep(ai runner) : base(runner)
+    public 봉(ai runner) : base(runner)
     {
         _runner = runner;
     }
@@ -44,7 +44,7 @@ internal class SplitBlockStep : 뵊.봐
         ((global::뵊.뵝)_runner).봁().ClearRedoRecords();
     }
 
-    public void RestoreLockedChildren()
+    public void 봕()
     {
         if (_runner.뵀().뵊(_runner.봕().뵈(), out var objs))
         {
@@ -53,7 +53,7 @@ internal class SplitBlockStep : 뵊.봐
         }
     }
 
-    public void AddRestoreUndo()
+    public void 봚()
     {
         if (_needUndoUpdated)
         {

@@ -3,22 +3,22 @@ using System.Collections.Generic;
 
 namespace 뵊
 {
-    internal static class StateStack
+    internal static class 볶
     {
         private static readonly List<뵝> states = new List<뵝>();
-        public static 뵝 Current()
+        public static 뵝 뵊()
         {
             return states.Count > 0 ? states[states.Count - 1] : null;
         }
-        public static int TopIndex()
+        public static int 봕()
         {
             return states.Count - 1;
         }
-        public static int Count()
+        public static int 봚()
         {
             return states.Count;
         }
-        public static bool HasAny()
+        public static bool 뵆()
         {
             return states.Count > 0;
         }
@@ -26,11 +26,11 @@ namespace 뵊
         {
             return states.Count > 1 && states[states.Count - 1].볨() == states[states.Count - 2].볨();
         }
-        public static 봟[] GetTypedStates()
+        public static 봟[] 뵈()
         {
             return states.Where(x => x is 봟).Cast<봟>().ToArray();
         }
-        public static HashSet<int> GetIds()
+        public static HashSet<int> 볽()
         {
             var result = new HashSet<int>();
             foreach (var item in states)
@@ -52,32 +52,32 @@ namespace 뵊
             global::뵊.봚.뵊().볽();
         }
 
-        public static int Push(뵝 e, out 뵝 previous)
+        public static int 뵊(뵝 e, out 뵝 previous)
         {
-            if (Count() == 0)
+            if (봚() == 0)
                 Activate();
-            previous = Current();
+            previous = 뵊();
             int key = states.Count;
             states.Add(e);
             return key;
         }
 
-        public static bool Pop(뵝 state)
+        public static bool 뵊(뵝 state)
         {
-            if (state == Current())
+            if (state == 뵊())
             {
                 states.RemoveAt(states.Count - 1);
-                if (Count() == 0)
+                if (봚() == 0)
                     Deactivate();
                 return true;
             }
             return false;
         }
 
-        public static void Reset()
+        public static void 볺()
         {
             Deactivate();
-            foreach (var state in states.ToArray())
+            foreach (var state in states.ToArray().Reverse())
             {
                 state.봏();
                 states.Remove(state);

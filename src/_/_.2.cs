@@ -1,8 +1,8 @@
 namespace 뵊 {
-   internal class SelectionMode : EditMode {
+   internal class 봾 : 볽 {
       private readonly 봟 context;
 
-      public SelectionMode(봟 e)
+      public 봾(봟 e)
          : base(e) {
          context = e;
       }

@@ -1,5 +1,5 @@
 namespace 뵊 {
-   internal abstract class EditMode : System.IDisposable {
+   internal abstract class 볽 : System.IDisposable {
       private readonly 뵝 owner;
       private readonly 뵣 anchor;
 
@@ -19,7 +19,7 @@ namespace 뵊 {
          return owner;
       }
 
-      public EditMode(뵝 e) {
+      public 볽(뵝 e) {
          owner = e;
          anchor = new 뵣(e);
       }

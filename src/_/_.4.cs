@@ -1,5 +1,5 @@
 namespace 뵊 {
-   internal class Widget {
+   internal class 본 {
       private 볺 kind;
       private float width;
       private float height;
@@ -19,14 +19,14 @@ namespace 뵊 {
       private 봴 placement = 봴.뵊;
       private bool shown = true;
 
-      public Widget(볺 kind, int order) {
+      public 본(볺 kind, int order) {
          this.SetKind(kind);
          this.order = order;
       }
 
       private readonly int order;
 
-      public 볺 GetKind() {
+      public 볺 GetId() {
          return kind;
       }
 
@@ -38,7 +38,7 @@ namespace 뵊 {
          return active;
       }
 
-      public void SetActive(bool value) {
+      public void SetPressed(bool value) {
          active = value;
       }
 
@@ -49,11 +49,11 @@ namespace 뵊 {
          cornerRadius = radius;
       }
 
-      public float GetWidth() {
+      public float 봚() {
          return width;
       }
 
-      public float GetHeight() {
+      public float 뵆() {
          return height;
       }
 
@@ -69,7 +69,7 @@ namespace 뵊 {
          float scaledWidth = width * scale;
          float scaledHeight = height * scale;
 
-         System.Drawing.PointF topLeft = new System.Drawing.PointF(origin.X + this.GetOffset().X * scale, origin.Y + this.GetOffset().Y * scale);
+         System.Drawing.PointF topLeft = new System.Drawing.PointF(origin.X + this.뵜().X * scale, origin.Y + this.뵜().Y * scale);
          this.SetBounds(new System.Drawing.RectangleF(topLeft.X, topLeft.Y, scaledWidth, scaledHeight));
 
          this.SetCenter(new System.Drawing.PointF(topLeft.X + scaledWidth / 2f, topLeft.Y + scaledHeight / 2f));
@@ -107,7 +107,7 @@ namespace 뵊 {
          placement = value;
       }
 
-      public int GetOrder() {
+      public int ff() {
          return order;
       }
 
@@ -135,15 +135,15 @@ namespace 뵊 {
          center = value;
       }
 
-      public System.Drawing.PointF GetOffset() {
+      public System.Drawing.PointF 뵜() {
          return offset;
       }
 
-      public void SetOffset(System.Drawing.PointF value) {
+      public void 봕(System.Drawing.PointF value) {
          offset = value;
       }
 
-      public static System.Drawing.SizeF MeasureText(string text, double textHeight, string fontName) {
+      public static System.Drawing.SizeF 뵊(string text, double textHeight, string fontName) {
          using (Rhino.Geometry.TextEntity entity = new Rhino.Geometry.TextEntity {
             PlainText = text,
             Font = new Rhino.DocObjects.Font(fontName),
@@ -162,7 +162,7 @@ namespace 뵊 {
       private System.Drawing.PointF center;
       private System.Drawing.PointF offset;
 
-      public bool HitTest(System.Drawing.PointF point) {
+      public bool IsHit(System.Drawing.PointF point) {
          if (this.IsVisible()) {
             return this.GetBounds().Contains(point);
          }

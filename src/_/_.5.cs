@@ -1,5 +1,5 @@
 namespace 뵊 {
-   internal class ArrowWidget : Widget {
+   internal class ArrowWidget : 본 {
       private readonly float lineWidth;
 
       private readonly System.Drawing.Color normalColor = System.Drawing.Color.White;
@@ -28,7 +28,7 @@ namespace 뵊 {
          this.SetSize(size, size, size, 1.5f);
          lineWidth = thickness;
 
-         this.SetPlacement(봴.봪);
+         this.SetPlacement(봴.뵊);
       }
 
       public override void Draw(Rhino.Display.DisplayPipeline pipeline, float scale) {

@@ -1,6 +1,6 @@
 namespace 뵊 {
    // Label / Text Box
-   internal class LabelWidget : Widget {
+   internal class 봅 : 본 {
       private static readonly float FullWidth = 106f;
       private static readonly float HalfWidth = (FullWidth / 2f) - Padding / 2f;
 
@@ -42,16 +42,16 @@ namespace 뵊 {
          }
       }
 
-      public static LabelWidget CreateEmpty() {
-         return new LabelWidget((볺)100, -1);
+      public static 봅 CreateEmpty() {
+         return new 봅((볺)100, -1);
       }
 
-      private LabelWidget(볺 kind, int order)
+      private 봅(볺 kind, int order)
          : base(kind, order) {
 
       }
 
-      public LabelWidget(볺 kind, float textHeight, int order, bool bold = false, float textOffset = 0f, bool hasCaption = false)
+      public 봅(볺 kind, float textHeight, int order, bool bold = false, float textOffset = 0f, bool hasCaption = false)
       : base(kind, order) {
          this.textHeight = textHeight;
          this.fontName = bold ? GetBoldFontName() : GetFontName();
@@ -64,14 +64,14 @@ namespace 뵊 {
          textColor = color;
          edgeColor = edge;
 
-         System.Drawing.SizeF textSize = Widget.MeasureText(value, this.textHeight, fontName);
+         System.Drawing.SizeF textSize = 본.뵊(value, this.textHeight, fontName);
 
          float minWidth = GetMinWidth(this.GetPlacement());
          this.SetSize(System.Math.Max(minWidth, textSize.Width + Padding * 2f),
             System.Math.Max(this.textHeight * 1.3f, textSize.Height) + Padding * 2f);
       }
 
-      public void Resize(float newWidth, float newHeight) {
+      public void 뵊(float newWidth, float newHeight) {
          this.SetSize(newWidth, newHeight, this.GetCornerRadius(), this.GetBorderWidth());
       }
 
@@ -79,8 +79,8 @@ namespace 뵊 {
          float size = this.textHeight * scale;
 
          if (hasCaption) {
-            float height = this.GetHeight() * scale;
-            float width = this.GetWidth() * scale;
+            float height = this.뵆() * scale;
+            float width = this.봚() * scale;
 
             Rhino.Geometry.Point2d captionPoint =
                   new Rhino.Geometry.Point2d(this.GetCenter().X, this.GetCenter().Y + height * 1.38);

@@ -1,33 +1,33 @@
 namespace 뵊 {
    internal readonly struct LabelItem : 뵔 {
-      private readonly LabelWidget label;
+      private readonly 봅 label;
 
       public int 뵊() {
-         return label.GetOrder();
+         return label.ff();
       }
 
       public float 봕() {
-         return label.GetWidth();
+         return label.봚();
       }
 
       public float 봚() {
-         return label.GetHeight();
+         return label.뵆();
       }
 
       public System.Drawing.PointF 뵆() {
-         return label.GetOffset();
+         return label.뵜();
       }
 
-      public LabelItem(LabelWidget widget) {
+      public LabelItem(봅 widget) {
          label = widget;
       }
 
       public void 뵊(float width) {
-         label.Resize(width, this.봚());
+         label.뵊(width, this.봚());
       }
 
       public void 뵊(float x, float y) {
-         label.SetOffset(new System.Drawing.PointF(x, y));
+         label.봕(new System.Drawing.PointF(x, y));
       }
    }
 }

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace 뵊 {
-   internal class OverlayPanel {
+   internal class 뵈 {
       private static readonly float EdgeMargin = 5f;
       private static readonly float TopMargin = 15f;
       private static readonly float BottomMargin = 5f;
-      public static readonly float Spacing = 2.5f;
+      public static readonly float dj = 2.5f;
 
       private readonly 봪 widgets;
 
@@ -15,7 +15,7 @@ namespace 뵊 {
 
       public float Scale = 1f;
 
-      public OverlayPanel(봪 e) {
+      public 뵈(봪 e) {
          widgets = e;
          e.뵊(this.ToggleExpanded);
       }
@@ -38,8 +38,8 @@ namespace 뵊 {
          expanded = value;
       }
 
-      private void Layout(EditMode mode) {
-         bool isSelectionMode = mode is SelectionMode;
+      private void Layout(볽 mode) {
+         bool isSelectionMode = mode is 봾;
          this.Scale = 봉.뵊(봁.봏) ? 1.3f : 1f;
 
          bool firstPairShown = 봉.뵊(봁.뵊);
@@ -69,7 +69,7 @@ namespace 뵊 {
 
          widgets.볪().SetShown(봗.뵊());
 
-         System.Drawing.Color background = Widget.GetBackgroundColor(mode.GetOwner().볨());
+         System.Drawing.Color background = 본.GetBackgroundColor(mode.GetOwner().볨());
          System.Drawing.Color foreground = System.Drawing.Color.White;
          System.Drawing.Color dimmed = System.Drawing.Color.LightGray;
          widgets.뵊().SetColors(background, foreground, true);
@@ -120,7 +120,7 @@ namespace 뵊 {
             widgets.뵔().SetText(optionOn ? 볱.봕봼() : 볱.봕봧(), optionOn ? foreground : dimmed, background);
          }
 
-         widgets.뵜().SetText(뵞.kf ? 볱.봖() : 볱.봕뵙(), foreground, background);
+         widgets.뵜().SetText(ProductInfo.UpdateAvailable ? 볱.봖() : 볱.봕뵙(), foreground, background);
          if (봗.뵊()) {
             widgets.볪().SetText(볱.봕(), System.Drawing.Color.Red, background);
          }
@@ -129,7 +129,7 @@ namespace 뵊 {
 
          widgets.뵣().SetText(볱.봕뵑(), foreground, background);
 
-         IEnumerable<뵔> mainItems = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵊 && w is LabelWidget).Cast<LabelWidget>()
+         IEnumerable<뵔> mainItems = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵊 && w is 봅).Cast<봅>()
             .Select(w => (뵔)new LabelItem(w));
          if (firstPairShown && !isSelectionMode) {
             mainItems = mainItems.Append(new 봦(widgets.봴(), widgets.볺()));
@@ -139,19 +139,19 @@ namespace 뵊 {
          }
          뵔[] mainColumn = mainItems.OrderBy(item => item.뵊()).ToArray();
 
-         뵔[] sideColumn = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵆 && w is LabelWidget).Cast<LabelWidget>()
+         뵔[] sideColumn = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵆 && w is 봅).Cast<봅>()
             .Select(w => (뵔)new LabelItem(w)).OrderBy(item => item.뵊()).ToArray();
 
          float mainWidth = mainColumn.Max(item => item.봕());
          봽.뵊(mainColumn, item => item.뵊(mainWidth));
 
-         float mainHeight = mainColumn.Sum(item => item.봚()) + Spacing * (mainColumn.Length - 2);
+         float mainHeight = mainColumn.Sum(item => item.봚()) + dj * (mainColumn.Length - 1);
 
          widgets.뵊().SetExpanded(this.IsExpanded());
          if (this.IsExpanded()) {
             float sideWidth = sideColumn.Max(item => item.봕());
 
-            float totalWidth = mainWidth + Spacing * 2f + sideWidth + widgets.뵊().GetWidth();
+            float totalWidth = mainWidth + dj * 2f + sideWidth + widgets.뵊().봚();
 
             this.SetSize(new System.Drawing.SizeF(totalWidth, mainHeight));
 
@@ -162,23 +162,23 @@ namespace 뵊 {
                mainColumn[i].뵊(0, y);
                lastY = y;
 
-               y += mainColumn[i].봚() + Spacing;
+               y += mainColumn[i].봚() + dj;
             }
-            widgets.뵊().SetOffset(new System.Drawing.PointF(mainWidth + Spacing, lastY));
+            widgets.뵊().봕(new System.Drawing.PointF(mainWidth + dj, lastY));
 
-            float sideX = mainWidth + Spacing * 2f + widgets.뵊().GetWidth();
+            float sideX = mainWidth + dj * 2f + widgets.뵊().봚();
 
             int firstAligned = System.Math.Max(0, mainColumn.Length - sideColumn.Length);
             float sideY = mainColumn[firstAligned].뵆().Y;
             for (int i = 0; i < sideColumn.Length; i++) {
                sideColumn[i].뵊(sideX, sideY);
 
-               sideY += sideColumn[i].봚() + Spacing;
+               sideY += sideColumn[i].봚() + dj;
             }
 
 
          } else {
-            float totalWidth = mainWidth + Spacing + widgets.뵊().GetWidth();
+            float totalWidth = mainWidth + dj + widgets.뵊().봚();
             float totalHeight = mainHeight;
 
             this.SetSize(new System.Drawing.SizeF(totalWidth, totalHeight));
@@ -188,28 +188,28 @@ namespace 뵊 {
             for (int i = 0; i < mainColumn.Length; i++) {
                mainColumn[i].뵊(0, y);
 
-               y += mainColumn[i].봚() + Spacing;
+               y += mainColumn[i].봚() + dj;
             }
-            widgets.뵊().SetOffset(new System.Drawing.PointF(mainWidth + Spacing, mainColumn[mainColumn.Length - 1].뵆().Y));
+            widgets.뵊().봕(new System.Drawing.PointF(mainWidth + dj, mainColumn[mainColumn.Length - 1].뵆().Y));
          }
 
-         System.Drawing.PointF captionOffset = widgets.봕().GetOffset();
-         captionOffset.X += Spacing * 4f;
-         captionOffset.Y += Spacing * 3f;
+         System.Drawing.PointF captionOffset = widgets.봕().뵜();
+         captionOffset.X += dj * 4f;
+         captionOffset.Y += dj * 3f;
 
-         widgets.봕().Resize(mainWidth - Spacing * 8f, widgets.봕().GetHeight());
-         widgets.봕().SetOffset(captionOffset);
+         widgets.봕().뵊(mainWidth - dj * 8f, widgets.봕().뵆());
+         widgets.봕().봕(captionOffset);
       }
 
       private void ToggleExpanded() {
          this.SetExpanded(!this.IsExpanded());
       }
 
-      public void Invalidate() {
+      public void 뵆() {
          layoutDirty = true;
       }
 
-      public void Draw(EditMode mode, Rhino.Display.DrawEventArgs args) {
+      public void Draw(볽 mode, Rhino.Display.DrawEventArgs args) {
          if (layoutDirty) {
             this.Layout(mode);
             layoutDirty = false;
@@ -233,7 +233,7 @@ namespace 뵊 {
             float x = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Left + EdgeMargin, anchor.X - scaledSize.Width / 2f),
                args.Viewport.Bounds.Right - scaledSize.Width - EdgeMargin);
 
-            float y = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale, anchor.Y - Spacing * 10f - scaledSize.Height),
+            float y = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale, anchor.Y - dj * 10f - scaledSize.Height),
                args.Viewport.Bounds.Bottom - scaledSize.Height - BottomMargin);
 
             origin = new System.Drawing.PointF(x, y);
@@ -244,7 +244,7 @@ namespace 뵊 {
             w.Draw(args.Display, scale);
          });
 
-         if (뵞.kf) {
+         if (ProductInfo.UpdateAvailable) {
             widgets.뵊().DrawBadge(args.Display, scale);
             widgets.뵜().DrawBadge(args.Display, scale);
          }

@@ -8,17 +8,18 @@ using System.Text;
 using System.IO;
 using System.Threading;
 using System.Net;
+using AlnoNor;
 
 namespace 뵊
 {
-    internal static partial class UsageReporter
+    internal static partial class 뵡
     {
         private static readonly ConcurrentDictionary<ushort, int> usageCounts = new ConcurrentDictionary<ushort, int>();
         private static double lastSendMinutes = -100;
         private static readonly double sendIntervalMinutes = 0.5;
         private static readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
 
-        public static void Record(볺 e)
+        public static void 뵊(볺 e)
         {
             double min = System.DateTime.Now.TimeOfDay.TotalMinutes;
             if (lastSendMinutes > min)
@@ -45,7 +46,7 @@ namespace 뵊
                 var ip = await ResolveServerAsync();
                 if (ip == null)
                     return;
-                await SendAsync(ip, data);
+                await ConnectAndSendAsync(ip, data);
             }
             finally { sendLock.Release(); }
         }

@@ -1,7 +1,7 @@
 using System.Linq;
 
 namespace 뵊 {
-   internal class InstanceEditMode : EditMode {
+   internal class 봷 : 볽 {
       private readonly global::봕.ai context;
       private bool showPreviews;
 
@@ -14,7 +14,7 @@ namespace 뵊 {
          return (context.봽() ? 볱.봓() : 볱.볿()) + string.Format(a.bl.볺봘(), context.볦().봕());
       }
 
-      public InstanceEditMode(global::봕.ai e)
+      public 봷(global::봕.ai e)
          : base(e) {
          context = e;
 
@@ -43,7 +43,7 @@ namespace 뵊 {
          }
       }
 
-      public void SetPendingTransform(Rhino.Geometry.Transform transform) {
+      public void 뵊(Rhino.Geometry.Transform transform) {
          pendingFrame?.Dispose();
          pendingFrame = transform.IsValid ? new 뵜(transform, true) : null;
       }

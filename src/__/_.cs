@@ -27,7 +27,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             {
                 뵊.뵡.뵊(뵊.볺.블록레이어변경);
 
-                if (doc.Layers.GetSelected(ref layers))
+                if (doc.Layers.GetSelected(out layers))
                 {
                     if (layers.Count == 1)
                     {

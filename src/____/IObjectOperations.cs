@@ -5,264 +5,238 @@ using AlnoNor.Editor.EditInfo;
 using Rhino;
 using Rhino.DocObjects;
 
-namespace AlnoNor.EditObjects
+namespace 뵊
 {
-    internal class ObjectOperations
+    internal class 봹
     {
-        private readonly BaseEditObject mo;
-        private ObjectOperations[] mp;
-        private ObjectOperations[] mEditObjectOperationsList
+        private readonly 뵝 mo;
+        private 봹[] mp;
+        private 봹[] mEditObjectOperationsList
         {
             get
             {
                 if (mp == null)
                 {
-                    mp = m_EditObjOperators().ToArray();
+                    mp = m_EditObjOperators().Reverse().ToArray();
                 }
                 return mp;
             }
         }
 
-        private IEnumerable<ObjectOperations> m_EditObjOperators()
+        private IEnumerable<봹> m_EditObjOperators()
         {
-            if (mo.Document != null)
+            for (var op = mo; op != null; op = op.볦())
             {
-                foreach (var op in mo.Document.EditObjects().EditObjectOperations)
-                {
-                    yield return op;
-                }
+                yield return op.뵊();
             }
         }
 
-        public ObjectOperations(BaseEditObject baseEditObject)
+        public 봹(뵝 baseEditObject)
         {
             mo = baseEditObject;
         }
 
-        public virtual DuplicatedInfoContainer SetDuplicatedObjectStates(Guid duplicateId)
+        public virtual 볲 뵊(Guid duplicateId)
         {
-            return SetDuplicatedObjectStates(duplicateId, EditObjectDuplicateState.DrawForeground, false);
+            return 뵊(duplicateId, 볳.봚, false);
         }
 
-        public DuplicatedInfoContainer SetDuplicatedObjectStates(
+        protected 볲 뵊(
           Guid duplicateId,
-          EditObjectDuplicateState editObjState,
+          볳 editObjState,
           bool applyToAll = false)
         {
             var editObjOperations = mEditObjectOperationsList;
-            var editObjectContainers = new EditObjContainer[editObjOperations.Length];
+            var editObjectContainers = new 볰[editObjOperations.Length];
             for (int index = 0; index < editObjOperations.Length; ++index)
             {
                 var temporyState = applyToAll ? editObjState :
-                    index == mo.Index ? editObjState : EditObjectDuplicateState.Normal;
+                    index == mo.봉() ? editObjState : 볳.뵊;
                 editObjectContainers[index] = editObjOperations[index].SetCurrentObjectStates(temporyState);
             }
-            return new DuplicatedInfoContainer(duplicateId, editObjectContainers);
+            return new 볲(duplicateId, editObjectContainers);
         }
 
-        private DuplicatedInfoContainer SetDuplicatedObjectStates(
+        private 볲 뵊(
           Guid duplicateId,
-          EditObjectDuplicateState editObjState,
-          DuplicatedInfoContainer otherContainer)
+          볳 editObjState,
+          볲 otherContainer)
         {
             var editObjOperations = mEditObjectOperationsList;
-            var editObjectContainers = new EditObjContainer[editObjOperations.Length];
+            var editObjectContainers = new 볰[editObjOperations.Length];
             for (int index = 0; index < editObjOperations.Length; ++index)
             {
-                EditObjectDuplicateState temporyState;
-                if (index == mo.Index)
+                볳 temporyState;
+                if (index == mo.봉())
                 {
                     temporyState = editObjState;
                 }
-                else if (index < otherContainer.EditObjContainers.Length)
+                else if (index < otherContainer.봕().Length)
                 {
-                    temporyState = otherContainer.EditObjContainers[index].EditObjState;
+                    temporyState = otherContainer.봕()[index].뵊();
                 }
                 else
                 {
-                    temporyState = EditObjectDuplicateState.Normal;
+                    temporyState = 볳.뵊;
                 }
                 editObjectContainers[index] = editObjOperations[index].SetCurrentObjectStates(temporyState);
             }
-            return new DuplicatedInfoContainer(duplicateId, editObjectContainers);
+            return new 볲(duplicateId, editObjectContainers);
         }
 
-        private EditObjContainer SetCurrentObjectStates(EditObjectDuplicateState editObjStateFlag)
+        private 볰 SetCurrentObjectStates(볳 editObjStateFlag)
         {
-            return new EditObjContainer(editObjStateFlag, mo.EditSpaceId(), mo.IsThisVisible());
+            return new 볰(editObjStateFlag, mo.뵣(), mo.볨());
         }
 
-        public bool IsInSameSpace(RhinoObject rhObj)
+        public bool 뵊(RhinoObject rhObj)
         {
-            if (mo.CurrentSpace != rhObj.Attributes.Space)
+            if (mo.볧() != rhObj.Attributes.Space)
             {
                 return false;
             }
-            if (rhObj.IsDuplicateObject(out BriroNoUserData userData))
+            if (볬.뵊(rhObj, out 볲 objDic))
             {
-                var objDic = userData.DuplicatedObjInfo();
-                if (!objDic.IsBlock(rhObj))
+                if (objDic.뵊() != rhObj.Id || !objDic.MatchesPalette(mo, out _))
                 {
-                    return DuplicatedObjInfoUtil.IsInBlockInfo(mo.BlockInstances().BlockInstance(rhObj.Id), userData);
+                    return IsInBlockInfo(rhObj);
                 }
-                if (!objDic.IsSameDupObjectState(mo, out bool applyToAll))
-                {
-                    return DuplicatedObjInfoUtil.IsInBlockInfo(mo.BlockInstances().BlockInstance(rhObj.Id), userData);
-                }
-                if (objDic.EditObjectsStateContainCount(mo.Index))
-                {
-                    if (objDic.EditObjectState() == EditObjectDuplicateState.Unknown)
-                    {
-                        objDic.SetEditObjectsState(mo.Index, EditObjectDuplicateState.DrawForeground);
-                    }
-                    DuplicatedObjInfoUtil.SetBriroNoUserdata(objDic, userData);
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-
+                return true;
             }
             else
             {
-                BriroNoUserData newBriroNoUserData = BriroNoUserDataUtil.SetBriroNoUserdata(rhObj);
-                return DuplicatedObjInfoUtil.IsInBlockInfo(mo.BlockInstances().BlockInstance(rhObj.Id), newBriroNoUserData);
+                return IsInBlockInfo(rhObj);
             }
         }
 
-        public OBJECT_SPACE_FLAG IsInSameSpace(
-          RhinoObject rhObj,
-          out EditObjectDuplicateState briroNoObjStateFlag,
-          out DuplicatedInfoContainer duplicatedInfoDic)
+        private bool IsInBlockInfo(RhinoObject rhObj)
         {
-            briroNoObjStateFlag = EditObjectDuplicateState.Normal;
+            return 뵊(rhObj.Id).WriteTo(rhObj.GetOrCreateUserData());
+        }
+
+        public 봫 뵊(
+          RhinoObject rhObj,
+          out 볳 briroNoObjStateFlag,
+          out 볲 duplicatedInfoDic)
+        {
+            briroNoObjStateFlag = 볳.뵊;
             BriroNoUserData userData;
-            if (rhObj == null || !rhObj.IsDuplicateObject(out userData))
+            if (rhObj == null || !rhObj.TryGetUserData(out userData))
             {
                 duplicatedInfoDic = default;
-                return OBJECT_SPACE_FLAG.NOT_DUPLICATED;
+                return 봫.뵊;
             }
-            if (mo.Index < 0)
+            if (mo.봉() < 0)
             {
                 duplicatedInfoDic = default;
-                return OBJECT_SPACE_FLAG.UNKNOWN;
+                return 봫.봕;
             }
-            duplicatedInfoDic = userData.DuplicatedObjInfo();
-            if (!duplicatedInfoDic.Is())
+            duplicatedInfoDic = userData.ToEditRecord();
+            if (!duplicatedInfoDic.봚())
             {
-                return OBJECT_SPACE_FLAG.NOT_YET_DUPLICATED;
+                return 봫.봚;
             }
-            if (!duplicatedInfoDic.IsBlock(rhObj))
+            if (duplicatedInfoDic.뵊() != rhObj.Id)
             {
-                return OBJECT_SPACE_FLAG.INVISIBLE;
+                return 봫.뵆;
             }
-            if (mo.Index >= duplicatedInfoDic.EditObjContainers.Length)
+            if (mo.봉() >= duplicatedInfoDic.봕().Length)
             {
-                return OBJECT_SPACE_FLAG.ETC;
+                return 봫.봪;
             }
-            var ss = duplicatedInfoDic.EditObjContainers[mo.Index];
-            briroNoObjStateFlag = ss.EditObjState;
-            if (mo.EditSpaceId() != ss.EditSpaceId)
+            var ss = duplicatedInfoDic.봕()[mo.봉()];
+            briroNoObjStateFlag = ss.뵊();
+            if (mo.뵣() != ss.봕())
             {
-                return OBJECT_SPACE_FLAG.IN_OTHER_BRIRONO_SPACE;
+                return 봫.뵈;
             }
-            return OBJECT_SPACE_FLAG.IN_SAME_SPACE;
+            return 봫.볽;
         }
 
-        public EditObjectDuplicateState GetCurrentEditObjectState(
+        public 볳 뵊(
           RhinoObject rhObj,
-          EditObjectDuplicateState editObjStateFlag)
+          볳 editObjStateFlag)
         {
-            if (rhObj == null || mo.CurrentSpace != rhObj.Attributes.Space)
+            if (rhObj == null || mo.볧() != rhObj.Attributes.Space)
             {
-                return EditObjectDuplicateState.Normal;
+                return 볳.뵊;
             }
-            BriroNoUserData briroNoUserData = BriroNoUserDataUtil.GetBriroNoUserData(rhObj);
-            var duplicatedObjInfo = briroNoUserData.DuplicatedObjInfo();
-            if (!duplicatedObjInfo.IsBlock(rhObj))
+            BriroNoUserData briroNoUserData = rhObj.GetOrCreateUserData();
+            var duplicatedObjInfo = briroNoUserData.ToEditRecord();
+            if (!duplicatedObjInfo.봚() || duplicatedObjInfo.뵊() != rhObj.Id)
             {
-                duplicatedObjInfo = SetDuplicatedObjectStates(rhObj.Id, editObjStateFlag, false);
-                DuplicatedObjInfoUtil.SetBriroNoUserdata(duplicatedObjInfo, briroNoUserData);
+                duplicatedObjInfo = 뵊(rhObj.Id, editObjStateFlag, false);
+                duplicatedObjInfo.WriteTo(briroNoUserData);
                 return editObjStateFlag;
             }
-            if (!duplicatedObjInfo.IsSameDupObjectState(mo, out bool applyToAll))
+            if (!duplicatedObjInfo.MatchesPalette(mo, out _))
             {
-                if (applyToAll)
-                {
-                    DuplicatedObjInfoUtil.SetBriroNoUserdata(SetDuplicatedObjectStates(rhObj.Id, editObjStateFlag, false), briroNoUserData);
-                    return editObjStateFlag;
-                }
-                else
-                {
-                    DuplicatedObjInfoUtil.SetBriroNoUserdata(SetDuplicatedObjectStates(rhObj.Id, editObjStateFlag, duplicatedObjInfo), briroNoUserData);
-                    return editObjStateFlag;
-                }
+                duplicatedObjInfo = 뵊(rhObj.Id, editObjStateFlag, duplicatedObjInfo);
+                duplicatedObjInfo.WriteTo(briroNoUserData);
+                return editObjStateFlag;
             }
-            if (!duplicatedObjInfo.TryStateApply(mo.Index, editObjStateFlag, out EditObjectDuplicateState state))
+            if (!duplicatedObjInfo.AddMask(mo.봉(), editObjStateFlag, out 볳 state))
             {
-                RhinoApp.WriteLine(Resources.StringResources.Message_EditObj_EditObjectState_Head + mo.Name + Resources.StringResources.Message_EditObj_EditObjectState_Miss);
+                RhinoApp.WriteLine(AlnoNor.Resources.StringResources.Message_EditObj_EditObjectState_Head + mo.볪() + AlnoNor.Resources.StringResources.Message_EditObj_EditObjectState_Miss);
             }
-            DuplicatedObjInfoUtil.SetBriroNoUserdata(duplicatedObjInfo, briroNoUserData);
+            duplicatedObjInfo.WriteTo(briroNoUserData);
             return state;
         }
 
-        public void SetDuplicatedObjectsState(
+        public void 봕(
           RhinoObject rhObj,
-          EditObjectDuplicateState editObjState)
+          볳 editObjState)
         {
             BriroNoUserData userData;
-            if (rhObj == null || !rhObj.IsDuplicateObject(out userData))
+            if (rhObj == null || !rhObj.TryGetUserData(out userData))
             {
                 return;
             }
 
-            var duplicatedObjInfo = userData.DuplicatedObjInfo();
-            if (!duplicatedObjInfo.IsBlock(rhObj) || !duplicatedObjInfo.IsSameDupObjectState(mo, out _))
+            var duplicatedObjInfo = userData.ToEditRecord();
+            if (!duplicatedObjInfo.봚() || duplicatedObjInfo.뵊() != rhObj.Id || !duplicatedObjInfo.MatchesPalette(mo, out _))
             {
                 return;
             }
 
-            duplicatedObjInfo.UpdateState(mo.Index, editObjState);
-            DuplicatedObjInfoUtil.SetBriroNoUserdata(duplicatedObjInfo, userData);
+            duplicatedObjInfo.RemoveMask(mo.봉(), editObjState);
+            duplicatedObjInfo.WriteTo(userData);
         }
 
-        public void RestoreDupObjectState(RhinoObject rhObj)
+        public void 봕(RhinoObject rhObj)
         {
-            if (rhObj != null && rhObj.IsDuplicateObject(out BriroNoUserData userData))
+            if (rhObj != null && rhObj.TryGetUserData(out BriroNoUserData userData))
             {
-                if (mo.Index == 0)
+                var duplicatedObjInfo = userData.ToEditRecord();
+                if (mo.봉() > 0 && !duplicatedObjInfo.KeepBelow(mo.봉()))
                 {
-                    BriroNoUserDataUtil.SetBriroNoUserdata(rhObj.Attributes, userData);
                     return;
                 }
-                var duplicatedObjInfo = userData.DuplicatedObjInfo();
-                duplicatedObjInfo.RemoveDupInfo(mo.Index);
-                if (duplicatedObjInfo.CanRemoveBlockInfo())
+                if (mo.봉() == 0 || duplicatedObjInfo.AllMasksEmpty())
                 {
-                    BriroNoUserDataUtil.SetBriroNoUserdata(rhObj.Attributes, userData);
+                    UserDataAccess.RemoveUserData(rhObj.Attributes, userData);
                     return;
                 }
-                DuplicatedObjInfoUtil.SetBriroNoUserdata(duplicatedObjInfo, userData);
+                duplicatedObjInfo.WriteTo(userData);
             }
         }
 
-        public void RestoreDupObjectState(IEnumerable<RhinoObject> rhObjs)
+        public void 뵊(IEnumerable<RhinoObject> rhObjs)
         {
             foreach (var rhObj in rhObjs)
             {
-                RestoreDupObjectState(rhObj);
+                봕(rhObj);
             }
         }
 
-        public void RestoreDupObjectState2(RhinoObject rhObj)
+        public void 봚(RhinoObject rhObj)
         {
-            if (rhObj != null && rhObj.IsDuplicateObject(out BriroNoUserData userData))
+            if (rhObj != null && rhObj.TryGetUserData(out BriroNoUserData userData))
             {
-                var duplicatedObjInfo = userData.DuplicatedObjInfo();
-                if (duplicatedObjInfo.EditObjectsStateContainCount(mo.Index))
+                var duplicatedObjInfo = userData.ToEditRecord();
+                if (duplicatedObjInfo.KeepUpTo(mo.봉()))
                 {
-                    DuplicatedObjInfoUtil.SetBriroNoUserdata(duplicatedObjInfo, userData);
+                    duplicatedObjInfo.WriteTo(userData);
                 }
             }
         }

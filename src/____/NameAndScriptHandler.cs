@@ -3,18 +3,18 @@ using System.Text;
 using Rhino.Commands;
 using Rhino.DocObjects;
 
-namespace AlnoNor.EditObjects
+namespace 뵊
 {
-    internal abstract class BriroNoName
+    internal abstract class 봧
     {
-        private readonly BaseEditObject mSelf;
+        private readonly 뵝 mSelf;
         private string mUserDefinedName;
 
-        public abstract string DocName();
-        protected abstract bool TryGetUserInputtedName(out string result);
-        protected abstract bool CheckCanNaming(string name);
+        public abstract string 뵊();
+        protected abstract bool 뵊(out string result);
+        protected abstract bool 뵊(string name);
 
-        public BriroNoName(BaseEditObject baseEditObj)
+        public 봧(뵝 baseEditObj)
         {
             mSelf = baseEditObj;
         }
@@ -29,24 +29,24 @@ namespace AlnoNor.EditObjects
             mUserDefinedName = value;
         }
 
-        public bool IsUserDefined()
+        public bool 봚()
         {
             return !string.IsNullOrEmpty(UserDefinedName());
         }
 
-        public string ToLocalizedModeString(bool useColumnChange)
+        public string 뵊(bool useColumnChange)
         {
             if (useColumnChange)
             {
-                if (!IsUserDefined())
+                if (!봚())
                 {
-                    return ToColumnChangeString(DocName());
+                    return ToColumnChangeString(뵊());
                 }
                 return ToColumnChangeString(UserDefinedName());
             }
-            if (!IsUserDefined())
+            if (!봚())
             {
-                return ToOmissionString(DocName());
+                return ToOmissionString(뵊());
             }
             return ToOmissionString(UserDefinedName());
         }
@@ -65,7 +65,7 @@ namespace AlnoNor.EditObjects
                 maxlength++;
                 if (maxlength % 14 == 0 && maxlength < i.Length)
                 {
-                    stringBuilder.Append(Resources.StringResources.Message_EditObj_ColumnChange);
+                    stringBuilder.Append(AlnoNor.Resources.StringResources.Message_EditObj_ColumnChange);
                 }
             }
             return stringBuilder.ToString();
@@ -75,24 +75,24 @@ namespace AlnoNor.EditObjects
         {
             if (string.IsNullOrEmpty(i))
             {
-                return Resources.StringResources.Message_EditObj_None;
+                return AlnoNor.Resources.StringResources.Message_EditObj_None;
             }
             if (i.Length > 14)
             {
-                return i.Substring(0, 5) + Resources.StringResources.UI_Ellipsis + i.Substring(i.Length - 5, 5);
+                return i.Substring(0, 5) + AlnoNor.Resources.StringResources.UI_Ellipsis + i.Substring(i.Length - 5, 5);
             }
             return i;
         }
 
-        public bool TrySetDocName()
+        public bool 뵆()
         {
-            if (TryGetUserInputtedName(out string resultName))
+            if (뵊(out string resultName))
             {
-                if (!mSelf.TopDoc().UndoRecordingIsActive)
+                if (!mSelf.봁().UndoRecordingIsActive)
                 {
-                    using (var editObjRecord = new UndoRecorder.Scope(Resources.StringResources.Message_EditObj_Add + mSelf.Name + Resources.StringResources.Name_BriroNo, mSelf.TopDoc()))
+                    using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_Add + mSelf.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mSelf.봁()))
                     {
-                        mSelf.TopDoc().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_Add + mSelf.Name + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), UserDefinedName());
+                        mSelf.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_Add + mSelf.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), UserDefinedName());
                     }
                 }
                 UserDefinedName(resultName);
@@ -104,158 +104,102 @@ namespace AlnoNor.EditObjects
         private void UndoAction(object sender, CustomUndoEventArgs e)
         {
             UserDefinedName(e.Tag?.ToString());
-            EditObjManager.Mana().CurrentEditObject().NameHandler().RestoreBriroNoNameAndDescription();
-            mSelf.TopDoc().ClearRedoRecords();
+            mSelf.봁().Views.Redraw();
+            mSelf.봁().ClearRedoRecords();
         }
 
-        public void TentativeNameShow()
+        public void 봪()
         {
-            if (IsUserDefined() && UserDefinedName() != DocName() && CheckCanNaming(UserDefinedName()))
+            if (봚() && UserDefinedName() != 뵊() && 뵊(UserDefinedName()))
             {
                 UserDefinedName(null);
             }
         }
     }
 
-    internal class EditingStateDraw
+    internal class 봱
     {
-        private readonly BaseEditObject na;
-        public EditingStateDraw(BaseEditObject baseEditObject)
+        private readonly 뵝 na;
+        public 봱(뵝 baseEditObject)
         {
             na = baseEditObject;
         }
 
-        public void RestoreAllBriroNoDisplay()
+        public void 뵊()
         {
-            foreach (var keyValuePair in na.CurBlockInsts().BlockInstanceIds())
+            foreach (var keyValuePair in na.봕().볺())
             {
-                if (na.EditObjectDrawFlag().TryGetElementGuidToObject(keyValuePair.Key, out RhinoObject rhinoObject))
+                if (na.뵀().뵊(keyValuePair.Key, out RhinoObject rhinoObject))
                 {
-                    na.EditObjectDrawFlag().SetDuplicatedObjectsState(keyValuePair.Value, rhinoObject);
+                    na.뵀().뵊(keyValuePair.Value, rhinoObject);
                 }
             }
         }
 
-        public void UpdateObjStateDrawToFlagState(bool ManualOperation = true)
+        public void 뵊(bool ManualOperation = true)
         {
-            switch (na.EditingControlFlag().Value())
+            foreach (var keyValuePair in na.봕().볺())
             {
-                case EditingTypeFlag.Manual:
-                    {
-                        if (na is BriroNoObjectWrapper wrapper)
-                        {
-                            UpdateObjStateDrawToFlagStateAsManual(wrapper);
-                            break;
-                        }
-                        UpdateObjStateDrawToFlagStateAsSelected();
-                        break;
-                    }
-
-                case EditingTypeFlag.Normal:
-                    UpdateObjStateDrawToFlagStateAsNormal();
-                    break;
-                case EditingTypeFlag.Selecteds:
-                    UpdateObjStateDrawToFlagStateAsSelected();
-                    break;
-                case EditingTypeFlag.ContrastMove:
-                    UpdateObjStateDrawToFlagStateAsContrasMove(true);
-                    break;
-                case EditingTypeFlag.ContrastVisible:
-                    UpdateObjStateDrawToFlagStateAsContrasMove(false);
-                    break;
+                if (na.뵀().뵊(keyValuePair.Key, out RhinoObject objPeeker))
+                {
+                    na.뵀().뵊(FlagState(keyValuePair.Value, objPeeker), objPeeker);
+                }
             }
             if (ManualOperation)
             {
-                na.TopDoc().Views.Redraw();
+                na.봁().Views.Redraw();
             }
         }
 
-        private void UpdateObjStateDrawToFlagStateAsContrasMove(bool Alpha)
+        private 뵑 FlagState(뵑 original, RhinoObject objPeeker)
         {
-            if (na is BriroNoObjectWrapper wrapper)
+            var state = original;
+            switch (na.봗().뵊())
             {
-                var primaryDocSpaceIndex = wrapper.PrimaryDocCurSpaceIndex().Value();
-                foreach (var keyValuePair in na.CurBlockInsts().BlockInstanceIds())
-                {
-                    if (na.EditObjectDrawFlag().TryGetElementGuidToObject(keyValuePair.Key, out RhinoObject objPeeker))
+                case 봰.뵊:
                     {
-                        if (objPeeker is DetailViewObject)
+                        if (original != 뵑.봚)
                         {
-                            wrapper.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
+                            state = 뵑.뵊;
                         }
-                        else if (objPeeker is InstanceObject instObjPeeker && instObjPeeker.InstanceDefinition.Index == primaryDocSpaceIndex)
+                        break;
+                    }
+
+                case 봰.봕:
+                    state = 뵑.봚;
+                    break;
+                case 봰.뵆:
+                    {
+                        if (IsSameInstance(objPeeker))
                         {
-                            if (Alpha)
-                            {
-                                wrapper.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
-                            }
-                            else
-                            {
-                                wrapper.EditObjectDrawFlag().InvisibleByContrastMode(objPeeker);
-                            }
+                            state = 뵑.뵊;
                         }
+                        else
+                        {
+                            state = 뵑.봚;
+                        }
+                        break;
                     }
-                }
+
+                case 봰.봪:
+                    {
+                        if (IsSameInstance(objPeeker))
+                        {
+                            state = 뵑.봚;
+                        }
+                        else if (original != 뵑.봚)
+                        {
+                            state = 뵑.뵊;
+                        }
+                        break;
+                    }
             }
+            return state;
         }
 
-        private void UpdateObjStateDrawToFlagStateAsManual(BriroNoObjectWrapper briroNoObjectWrapper)
+        private bool IsSameInstance(RhinoObject objPeeker)
         {
-            var primaryDocSpaceIndex = briroNoObjectWrapper.PrimaryDocCurSpaceIndex().Value();
-            foreach (var keyValuePair in na.CurBlockInsts().BlockInstanceIds())
-            {
-                if (na.EditObjectDrawFlag().TryGetElementGuidToObject(keyValuePair.Key, out RhinoObject objPeeker))
-                {
-                    if (objPeeker is DetailViewObject)
-                    {
-                        briroNoObjectWrapper.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
-                    }
-                    else if (objPeeker is InstanceObject instObjPeeker && instObjPeeker.InstanceDefinition.Index == primaryDocSpaceIndex && keyValuePair.Value != EditObjectDrawState.CurBlockInstsNormal)
-                    {
-                        briroNoObjectWrapper.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
-                    }
-                    else
-                    {
-                        briroNoObjectWrapper.EditObjectDrawFlag().InvisibleByContrastMode(objPeeker);
-                    }
-                }
-            }
-        }
-
-        private void UpdateObjStateDrawToFlagStateAsNormal()
-        {
-            foreach (var keyValuePair in na.CurBlockInsts().BlockInstanceIds())
-            {
-                if (na.EditObjectDrawFlag().TryGetElementGuidToObject(keyValuePair.Key, out RhinoObject objPeeker))
-                {
-                    if (keyValuePair.Value == EditObjectDrawState.CurBlockInstsNormal)
-                    {
-                        na.EditObjectDrawFlag().InvisibleByContrastMode(objPeeker);
-                    }
-                    else
-                    {
-                        na.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
-                    }
-                }
-            }
-        }
-
-        private void UpdateObjStateDrawToFlagStateAsSelected()
-        {
-            foreach (var keyValuePair in na.CurBlockInsts().BlockInstanceIds())
-            {
-                if (na.EditObjectDrawFlag().TryGetElementGuidToObject(keyValuePair.Key, out RhinoObject objPeeker))
-                {
-                    if (objPeeker is DetailViewObject)
-                    {
-                        na.EditObjectDrawFlag().ContrastModeModifyToFlagState(objPeeker);
-                    }
-                    else
-                    {
-                        na.EditObjectDrawFlag().InvisibleByContrastMode(objPeeker);
-                    }
-                }
-            }
+            return na is global::봕.ai block && objPeeker is InstanceObject instObjPeeker && instObjPeeker.InstanceDefinition.Index == block.뵣().뵆();
         }
     }
 }

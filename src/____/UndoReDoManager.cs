@@ -4,68 +4,69 @@ using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
 
-namespace AlnoNor.EditObjects
+namespace 뵊
 {
-    internal static class UndoAvailableCheck
+    internal static class 봌
     {
-        public static void Start()
+        private static uint startSerial;
+
+        public static void 뵊()
         {
+            startSerial = 볶.뵊().봁().NextUndoRecordSerialNumber;
             RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
             RhinoApp.EscapeKeyPressed += Keyboard_EscapeKeyPressed;
         }
 
-        public static void End()
+        public static void 봕()
         {
             RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
         }
 
         private static void Keyboard_EscapeKeyPressed(object sender, EventArgs e)
         {
-            if (EditControl.IsEditing())
+            if (볶.뵆())
             {
                 if (!Command.InCommand())
                 {
-                    var briroNoObj = EditControl.GetEditObject();
-                    if (EditStateCheck.IsState(ObjectState.Cancel))
+                    var briroNoObj = 볶.뵊();
+                    if (briroNoObj.봁().NextUndoRecordSerialNumber <= startSerial)
                     {
-                        ScriptUpdateHandler.QueueUpdate(CloseBriroNoClient.cnBlockCancel);
-                        RhinoApp.ExecuteCommand(briroNoObj.TopDoc(), AlnoNor.Commands.EditorCommands.BlockCancelCommand.Instance.EnglishName);
+                        RhinoApp.ExecuteCommand(briroNoObj.봁(), AlnoNor.Commands.EditorCommands.BlockCancelCommand.Instance.EnglishName);
                     }
-                    else if (EditStateCheck.IsState(ObjectState.Save))
+                    else
                     {
-                        ScriptUpdateHandler.QueueUpdate(CloseBriroNoClient.cnBlockSave);
-                        RhinoApp.ExecuteCommand(briroNoObj.TopDoc(), AlnoNor.Commands.EditorCommands.BlockSaveCommand.Instance.EnglishName);
+                        RhinoApp.ExecuteCommand(briroNoObj.봁(), AlnoNor.Commands.EditorCommands.BlockSaveCommand.Instance.EnglishName);
                     }
                 }
             }
             else
             {
-                RhinoApp.WriteLine(Resources.StringResources.Message_EditObj_UnprepareUndoRedo);
+                RhinoApp.WriteLine(AlnoNor.Resources.StringResources.Message_EditObj_UnprepareUndoRedo);
                 RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
             }
         }
     }
 
-    internal class TempUndoManager
+    internal class 봼
     {
         private readonly struct DuplicatedInfoDicHolder
         {
-            private readonly KeyValuePair<Guid, EditObjectDrawState>[] mx;
-            public KeyValuePair<Guid, EditObjectDrawState>[] Dict()
+            private readonly KeyValuePair<Guid, 뵑>[] mx;
+            public KeyValuePair<Guid, 뵑>[] Dict()
             {
                 return mx;
             }
             public DuplicatedInfoDicHolder(
-              Dictionary<Guid, EditObjectDrawState> duplicatedInfoDic)
+              Dictionary<Guid, 뵑> duplicatedInfoDic)
             {
                 mx = [.. duplicatedInfoDic];
             }
         }
 
-        private readonly BaseEditObject mv;
-        private readonly Dictionary<Guid, EditObjectDrawState> mw = [];
+        private readonly 뵝 mv;
+        private readonly Dictionary<Guid, 뵑> mw = new Dictionary<Guid, 뵑>();
 
-        public TempUndoManager(BaseEditObject baseEditObject)
+        public 봼(뵝 baseEditObject)
         {
             mv = baseEditObject;
         }
@@ -85,44 +86,40 @@ namespace AlnoNor.EditObjects
             }
         }
 
-        public void SetTempDuplicatedObjectsState(HashSet<Guid> selectedIds)
+        public void 뵊(HashSet<Guid> selectedIds)
         {
-            selectedIds.ExceptWith(mv.CurBlockInsts().BlockInstanceIds().Keys);
+            selectedIds.ExceptWith(mv.봕().볺().Keys);
             if (selectedIds != null && selectedIds.Count > 0)
             {
-                var objects = mv.CurBlockInsts().GetInstanceObjects();
-                using (var editObjRecord = new UndoRecorder.Scope(Resources.StringResources.Message_EditObj_EditSelecteds + mv.Name + Resources.StringResources.Name_BriroNo, mv.TopDoc()))
+                var objects = mv.봕().뵣();
+                using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_EditSelecteds + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mv.봁()))
                 {
                     var dictHolder = new DuplicatedInfoDicHolder(mw);
-                    mv.TopDoc().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_EditSelecteds + mv.Name + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
+                    mv.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_EditSelecteds + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
                     foreach (var rhinoObject in objects)
                     {
                         if (!mw.ContainsKey(rhinoObject.Id))
                         {
-                            mw[rhinoObject.Id] = mv.EditObjectDrawFlag().GetCurrentEditObjectState(rhinoObject);
+                            mw[rhinoObject.Id] = mv.뵀().봕(rhinoObject);
                         }
                         if (selectedIds.Contains(rhinoObject.Id))
                         {
-                            mv.EditObjectDrawFlag().SetDuplicatedObjectsState(EditObjectDrawState.DrawForeground, rhinoObject);
+                            mv.뵀().뵊(뵑.봕, rhinoObject);
                         }
                         else
                         {
-                            mv.EditObjectDrawFlag().SetDuplicatedObjectsState(EditObjectDrawState.CurBlockInstsNormal, rhinoObject);
+                            mv.뵀().뵊(뵑.봚, rhinoObject);
                         }
-                    }
-                    foreach (var edget in mv.CurBlockInsts().BlockInstanceIds())
-                    {
-                        mv.EditObjectDrawFlag().SetDuplicatedObjectsState(EditObjectDrawState.CurBlockInstsNormal, edget.Key);
                     }
                     return;
                 }
             }
             if (mw.Count > 0)
             {
-                using (var editObjRecord = new UndoRecorder.Scope(Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.Name + Resources.StringResources.Name_BriroNo, mv.TopDoc()))
+                using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mv.봁()))
                 {
                     var dictHolder = new DuplicatedInfoDicHolder(mw);
-                    mv.TopDoc().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.Name + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
+                    mv.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
                     DoInTemporyChanged();
                 }
             }
@@ -132,17 +129,17 @@ namespace AlnoNor.EditObjects
         {
             if (mw.Count > 0)
             {
-                mv.EditingStateDraw().UpdateObjStateDrawToFlagState(false);
+                mv.봎().뵊(false);
 
-                foreach (var rhinoObject in mv.CurBlockInsts().GetInstanceObjects())
+                foreach (var rhinoObject in mv.봕().뵣())
                 {
                     if (!mw.TryGetValue(rhinoObject.Id, out var originalState))
                     {
-                        mv.EditObjectDrawFlag().SetDuplicatedObjectsState(EditObjectDrawState.DrawForeground, rhinoObject);
+                        mv.뵀().뵊(뵑.봕, rhinoObject);
                     }
                     else if (!rhinoObject.IsNormal)
                     {
-                        mv.EditObjectDrawFlag().SetDuplicatedObjectsState(originalState, rhinoObject);
+                        mv.뵀().뵊(originalState, rhinoObject);
                     }
 
                 }
@@ -150,7 +147,7 @@ namespace AlnoNor.EditObjects
             }
         }
 
-        public void WithdrawTempGeometry()
+        public void 봕()
         {
             DoInTemporyChanged();
         }

@@ -3,12 +3,12 @@ using Rhino.UI;
 
 namespace 봕;
 
-internal class RenameDefinitionStep : 뵊.봧
+internal class 볪 : 뵊.봧
 {
     private readonly ai _runner;
     public override string 뵊() => _runner.뵣().본();
 
-    public RenameDefinitionStep(ai runner) : base(runner)
+    public 볪(ai runner) : base(runner)
     {
         _runner = runner;
     }

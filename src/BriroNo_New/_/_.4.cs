@@ -6,19 +6,19 @@ using System.Linq;
 
 namespace 뵊;
 
-internal class InstanceBoundsCollector
+internal class 뵟
 {
     private readonly global::봕.ai _runner;
-    public BoundingBox[] InnerBounds { get => _innerBounds; private set => _innerBounds = value; }
+    public BoundingBox[] 뵊() => _innerBounds;
     private BoundingBox[] _innerBounds = Array.Empty<BoundingBox>();
-    public int BoxCount => InnerBounds.Length + 1;
+    public int 봕() => _innerBounds.Length + 1;
 
-    public InstanceBoundsCollector(global::봕.ai runner)
+    public 뵟(global::봕.ai runner)
     {
         _runner = runner;
     }
 
-    public void Collect()
+    public void 봚()
     {
         List<BoundingBox> list = new List<BoundingBox>();
         if (_runner.뵀().뵊(_runner.봕().볺().Keys, out var objs))
@@ -32,7 +32,7 @@ internal class InstanceBoundsCollector
 
             if (list.Count > 0)
             {
-                InnerBounds = list.ToArray();
+                _innerBounds = list.ToArray();
             }
         }
     }

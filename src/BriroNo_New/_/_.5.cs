@@ -7,14 +7,14 @@ using System.Linq;
 
 namespace 뵊;
 
-internal class OriginEditor
+internal class 볷
 {
     private readonly global::봕.ai _runner;
-    public bool HasTransform => _matrix.IsValid && _matrix.IsIdentity == false;
+    public bool 뵊() => _matrix.IsValid && _matrix.IsIdentity == false;
     private Transform _matrix = Transform.Unset;
     private bool _showOffset = true;
 
-    public OriginEditor(global::봕.ai runner)
+    public 볷(global::봕.ai runner)
     {
         _runner = runner;
     }
@@ -22,7 +22,7 @@ internal class OriginEditor
     /// <summary>
     /// Creates an object at the new matrix to allow the user to move them the origin point
     /// </summary>
-    public Guid AddOriginMarker(Transform trans)
+    public Guid 뵊(Transform trans)
     {
         var pt = Point3d.Origin;
         pt.Transform(trans);
@@ -32,7 +32,7 @@ internal class OriginEditor
         return guid;
     }
 
-    public void EditOrigin()
+    public void 봕()
     {
         using (new 봚.b())
         {
@@ -69,7 +69,7 @@ internal class OriginEditor
             return;
         _matrix = undoStruct.Matrix;
         _runner.뵀().뵊(undoStruct.ObjectGuid);
-        if (HasTransform && _matrix.IsValid)
+        if (뵊() && _matrix.IsValid)
         {
             jig.뵊(_runner.뵣().뵊()* _matrix);
         }
@@ -78,7 +78,7 @@ internal class OriginEditor
             jig.뵊(Transform.Unset);
         }
 
-        봚.뵊().봕().봗().뵆();
+        global::뵊.봚.뵊().봕().봗().뵆();
         ((뵝)_runner).봁().ClearRedoRecords();
     }
 
@@ -117,7 +117,7 @@ internal class OriginEditor
         }
         else
         {
-            selectionPlane = 볹.뵊();
+            selectionPlane = AlnoNor.补助命令.设定工作平面();
         }
 
 
@@ -150,7 +150,7 @@ internal class OriginEditor
                     inputTransform = Transform.PlaneToPlane(Plane.WorldXY, selectionPlane);
                 }
 
-                selectedObjGuid = AddOriginMarker(Transform.Translation(ofs));
+                selectedObjGuid = 뵊(Transform.Translation(ofs));
 
                 return true;
             }
@@ -158,10 +158,10 @@ internal class OriginEditor
         return false;
     }
 
-    public void ApplyTransform()
+    public void 봚()
     {
         int currIndex = _runner.뵣().뵆();
-        if (HasTransform && _matrix.TryGetInverse(out var inverse))
+        if (뵊() && _matrix.TryGetInverse(out var inverse))
         {
             var idef = ((뵝)_runner).봁().InstanceDefinitions;
             var def = idef[currIndex];

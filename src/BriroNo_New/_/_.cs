@@ -5,12 +5,12 @@ using System.IO;
 
 namespace 뵊;
 
-internal class SourceArchiveEditor
+internal class 뵚
 {
     /// <summary>
     /// Checking of block definition is originally from a external block definition file
     /// </summary>
-    public static bool TryOpenSourceArchive(
+    public static bool 뵊(
         InstanceDefinition? idef, out bool shouldStop, out string reason)
     {
         shouldStop = false;

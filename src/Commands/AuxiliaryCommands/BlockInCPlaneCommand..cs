@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlnoNor.Helpers;
+using 뵊;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -59,7 +60,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             var result = RhinoGet.GetMultipleObjects(Briritix_Util.BlockSelectObjectsPrompt(), true, GeometryFilter, out ObjRef[] objRefs);
             if (result == Result.Success && objRefs.Length > 0)
             {
-                UsageTracker.Track(TrackedCommand.BlockInCPlane);
+                뵡.뵊(볺.BlockInCPlane);
                 Plane plane = Plane3Point.GetPlane();
                 if (!plane.IsValid)
                     return Result.Cancel;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -35,7 +36,7 @@ namespace AlnoNor.Commands.BelvoRix
             {
                 var count = 0;
                 var newCurveObjIds = new List<Guid>();
-                foreach (var objRef in objRefs)
+                foreach (var objRef in objRefs.GroupBy(r => r.ObjectId).Select(g => g.First()))
                 {
                     var rhObj = objRef.Object();
 

@@ -18,11 +18,11 @@ namespace AlnoNor.Commands.BelvoRix
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             WatermarkManager.CheckCommand(Commands.BelvoRix_ExtendBothSide);
-            var go = new CommandNumberGetter(doc, LanguageManager.n(Commands.kө永殿张伹), this, true, true);
-            go.AddNumberOption(LanguageManager.n(Commands.kө永殿永伹), 1, 0, double.NaN);
-            go.Get();
+            var go = new 뵊.봎(doc, LanguageManager.n(Commands.kө永殿张伹), this, true, true);
+            go.AddDouble(LanguageManager.n(Commands.kө永殿永伹), 1, 0, double.NaN);
+            go.뵊();
 
-            var extLength = go.Number(LanguageManager.n(Commands.kө永殿永伹));
+            var extLength = go.GetDouble(LanguageManager.n(Commands.kө永殿永伹));
 
             ObjRef[] manyCrvRefs;
 

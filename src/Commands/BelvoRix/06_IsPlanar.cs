@@ -25,11 +25,11 @@ namespace AlnoNor.Commands.BelvoRix
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             WatermarkManager.CheckCommand(Commands.BelvoRix_IsPlanar);
-            var go = new CommandNumberGetter(doc, LanguageManager.n(Commands.kө永廖张伹), this, true, true);
-            go.AddNumberOption(LanguageManager.n(Commands.kө永废张伹), 0, 0, double.NaN);
-            go.Get();
+            var go = new 뵊.봎(doc, LanguageManager.n(Commands.kө永廖张伹), this, true, true);
+            go.AddDouble(LanguageManager.n(Commands.kө永废张伹), 0, 0, double.NaN);
+            go.뵊();
 
-            var scaleOrigin = go.Number(LanguageManager.n(Commands.kө永废张伹));
+            var scaleOrigin = go.GetDouble(LanguageManager.n(Commands.kө永废张伹));
             go.Dispose();
 
             ObjRef manyCrvRef;

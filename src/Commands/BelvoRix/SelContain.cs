@@ -207,10 +207,10 @@ namespace AlnoNor.Commands.BelvoRix
                         Ray3d ray = new Ray3d(pt3d + plane.Normal, -plane.Normal);
                         GeometryBase[] gBases = new[] { brep };
 
-                        if (Intersection.RayShoot(ray, gBases, 1) != null) return true;
+                        if (Intersection.RayShoot(ray, gBases, 1).Length > 0) return true;
 
                         ray = new Ray3d(pt3d, plane.Normal);
-                        return Intersection.RayShoot(ray, gBases, 1) != null;
+                        return Intersection.RayShoot(ray, gBases, 1).Length > 0;
                     }
                     else
                     {

@@ -8,6 +8,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
 using AlnoNor.Common;
+using 뵊;
 
 namespace AlnoNor.Commands.BelvoRix {
 	public class SelectEveryNth : Command {
@@ -31,7 +32,7 @@ namespace AlnoNor.Commands.BelvoRix {
 			Localization.CommandOrangeSelectEveryNth;
 
 		protected override Result RunCommand(RhinoDoc doc, RunMode mode) {
-			StatisticsUtility.sendUsage( UserInput.Ids.SelectEveryNth );
+			뵡.뵊( 볺.SelectEveryNth );
 
 			Result getMultipleObjectsResult = RhinoGet.GetMultipleObjects(Localization.CommandOrangeSelectEveryNthObjects, false, ObjectType.AnyObject, out var inputObjects);
 
@@ -39,11 +40,11 @@ namespace AlnoNor.Commands.BelvoRix {
 				Point3d[] points = inputObjects.Select( r => r.Geometry().GetBoundingBox( false ).Center ).ToArray();
 				this._conduit.Update( this.SortPoints( points ) );
 
-				OptionGetter nthInput = new OptionGetter( doc, Localization.CommandOrangeSelectEveryNthPrompt, this, true, true );
-				nthInput.AddToggle( Localization.CommandOrangeSelectEveryNthAutoSort, true, Localization.CommandOrangeSelectEveryNthAutoSortOff, Localization.CommandOrangeSelectEveryNthAutoSortOn );
+				봎 nthInput = new 봎( doc, Localization.CommandOrangeSelectEveryNthPrompt, this, true, true );
+				nthInput.뵊( Localization.CommandOrangeSelectEveryNthAutoSort, true, Localization.CommandOrangeSelectEveryNthAutoSortOff, Localization.CommandOrangeSelectEveryNthAutoSortOn );
 				nthInput.AddInteger( Localization.CommandOrangeSelectEveryNthNth, 1, 1, 100000 );
-				nthInput.Get();
-				bool useAutoSort = nthInput.GetToggle( Localization.CommandOrangeSelectEveryNthAutoSort );
+				nthInput.뵊();
+				bool useAutoSort = nthInput.뵊( Localization.CommandOrangeSelectEveryNthAutoSort );
 				int nth = nthInput.GetInteger( Localization.CommandOrangeSelectEveryNthNth ) + 1;
 
 				Polyline polyline = null;

@@ -9,6 +9,7 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using AlnoNor.Common;
+using 뵊;
 using Polyline = Rhino.Geometry.Polyline;
 
 namespace AlnoNor.Commands.BelvoRix {
@@ -232,7 +233,7 @@ namespace AlnoNor.Commands.BelvoRix {
 			Localization.CommandOrangeObjectInfo;
 
 		protected override Result RunCommand(RhinoDoc doc, RunMode mode) {
-			StatisticsUtility.sendUsage( UserInput.Ids.ShowObjectInfoOnScreen );
+			뵡.뵊( 볺.ShowObjectInfoOnScreen );
 
 			this._reporter.Enabled = !this._reporter.Enabled;
 
@@ -244,26 +245,26 @@ namespace AlnoNor.Commands.BelvoRix {
 
 			RhinoApp.WriteLine( Localization.CommandOrangeObjectInfoTurningOn );
 
-			OptionGetter getOption = new OptionGetter( doc, Localization.CommandOrangeObjectInfoOptions, this, true, true );
+			봎 getOption = new 봎( doc, Localization.CommandOrangeObjectInfoOptions, this, true, true );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoFontSize, 20, 1, 1000 );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoNumberOfObjects, 1, 1, 50 );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoInfoTextColor, 1, 1, 4 );
-			getOption.AddToggle( Localization.CommandOptionObjectInfoShowObjectLayer, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.AddToggle( Localization.CommandOptionObjectInfoShowMaterial, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.AddToggle( Localization.CommandOptionObjectInfoShowObjectType, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.AddToggle( Localization.CommandOptionObjectInfoShowName, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.AddToggle( Localization.CommandOptionObjectInfoShowUserData, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.뵊( Localization.CommandOptionObjectInfoShowObjectLayer, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.뵊( Localization.CommandOptionObjectInfoShowMaterial, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.뵊( Localization.CommandOptionObjectInfoShowObjectType, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.뵊( Localization.CommandOptionObjectInfoShowName, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.뵊( Localization.CommandOptionObjectInfoShowUserData, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
 
-			getOption.Get();
+			getOption.뵊();
 
 			this._reporter.FontSize = getOption.GetInteger( Localization.CommandOptionObjectInfoFontSize );
 			this._numberOfObjectsToShowInfoFor = getOption.GetInteger( Localization.CommandOptionObjectInfoNumberOfObjects );
 			int infoTextColor = getOption.GetInteger( Localization.CommandOptionObjectInfoInfoTextColor );
-			this._showObjectType = getOption.GetToggle( Localization.CommandOptionObjectInfoShowObjectType );
-			this._showLayer = getOption.GetToggle( Localization.CommandOptionObjectInfoShowObjectLayer );
-			this._showMaterial = getOption.GetToggle( Localization.CommandOptionObjectInfoShowMaterial );
-			this._showName = getOption.GetToggle( Localization.CommandOptionObjectInfoShowName );
-			this._showUserData = getOption.GetToggle( Localization.CommandOptionObjectInfoShowUserData );
+			this._showObjectType = getOption.뵊( Localization.CommandOptionObjectInfoShowObjectType );
+			this._showLayer = getOption.뵊( Localization.CommandOptionObjectInfoShowObjectLayer );
+			this._showMaterial = getOption.뵊( Localization.CommandOptionObjectInfoShowMaterial );
+			this._showName = getOption.뵊( Localization.CommandOptionObjectInfoShowName );
+			this._showUserData = getOption.뵊( Localization.CommandOptionObjectInfoShowUserData );
 
 			switch( infoTextColor ) {
 				case 1:

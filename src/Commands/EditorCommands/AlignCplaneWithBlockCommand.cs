@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Editing;
 using AlnoNor.Common;
 
 namespace AlnoNor.Commands.EditorCommands {
@@ -22,14 +21,15 @@ namespace AlnoNor.Commands.EditorCommands {
 			Localization.CommandAlignCplaneWithBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			Etc bew = EditUtility.GetEditClass();
-			if( bew is Edit ) {
-				StatisticsUtility.sendUsage( UserInput.Ids.AlignCPlaneWithBlock );
-				bool alignCplane = UserSettings.GetSetting( SettingsBool.AlignCPlane );
-				UserSettings.SetSetting( SettingsBool.AlignCPlane, !alignCplane, true );
+			뵊.뵝 bew = 뵊.볶.뵊();
+			if( bew is 봕.ai ) {
+				뵊.뵡.뵊( 뵊.볺.AlignCPlaneWithBlock );
+				bool alignCplane = 뵊.봉.뵊( 뵊.봁.봿 );
+				뵊.봉.뵊( 뵊.봁.봿, !alignCplane, true );
+				뵊.봚.뵊().봪();
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( EditUtility.ErrorNotInEdit() );
+			RhinoApp.WriteLine( 뵊.볱.볩() );
 			return Result.Nothing;
 		}
 

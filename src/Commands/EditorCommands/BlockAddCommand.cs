@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Editing;
 using AlnoNor.Common;
 
 namespace AlnoNor.Commands.EditorCommands {
@@ -22,13 +21,13 @@ namespace AlnoNor.Commands.EditorCommands {
 			Localization.CommandAddBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			Etc bew = EditUtility.GetEditClass();
+			뵊.뵝 bew = 뵊.볶.뵊();
 			if( bew != null ) {
-				StatisticsUtility.sendUsage( UserInput.Ids.AddBlock );
-				bew.AddBlockAction.AfterActionMenuClicked();
+				뵊.뵡.뵊( 뵊.볺.AddBlock );
+				bew.봪().봕();
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( EditUtility.ErrorNotInEdit() );
+			RhinoApp.WriteLine( 뵊.볱.볩() );
 			return Result.Nothing;
 		}
 

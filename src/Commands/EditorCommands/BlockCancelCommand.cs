@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Editing;
 using AlnoNor.Common;
 
 namespace AlnoNor.Commands.EditorCommands {
@@ -21,15 +20,15 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandCancelBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			Etc bew = EditUtility.GetEditClass();
+			뵊.뵝 bew = 뵊.볶.뵊();
 			if( bew != null ) {
-				StatisticsUtility.sendUsage( UserInput.Ids.CloseBlock );
-				if( bew.CancelAction() ) {
+				뵊.뵡.뵊( 뵊.볺.CloseBlock );
+				if( bew.봏() ) {
 					return Result.Success;
 				}
 				return Result.Failure;
 			}
-			RhinoApp.WriteLine( EditUtility.ErrorNotInEdit() );
+			RhinoApp.WriteLine( 뵊.볱.볩() );
 			return Result.Nothing;
 		}
 

@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using Edit = AlnoNor.Editing.Edit;
 using AlnoNor.Common;
 
 namespace AlnoNor.Commands.EditorCommands {
@@ -21,14 +20,14 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandChangeOriginBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			Edit bew = EditUtility.GetEditClass() as Edit;
+			봕.ai bew = 뵊.볶.뵊() as 봕.ai;
 			if( bew != null ) {
-				StatisticsUtility.sendUsage( UserInput.Ids.ChangeBlockOrigin );
-				bew.MoveOriginPointAction.DoClicked();
+				뵊.뵡.뵊( 뵊.볺.ChangeBlockOrigin );
+				bew.볪().봕();
 				RhinoApp.WriteLine(Localization.CommandChangeOriginBlockOri);
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( EditUtility.ErrorNotInEdit() );
+			RhinoApp.WriteLine( 뵊.볱.볩() );
 			return Result.Nothing;
 		}
 

@@ -22,9 +22,11 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandBlockDisableMenuButtonsName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			bool disable = !UserSettings.GetSetting( SettingsBool.HideMenus );
-			UserSettings.SetSetting( SettingsBool.HideMenus, disable, true );
-			StatisticsUtility.sendUsage( UserInput.Ids.HideToobarButtons );
+			bool disable = 뵊.봉.뵊( 뵊.봁.뵊 ) || 뵊.봉.뵊( 뵊.봁.봚 );
+			뵊.봉.뵊( 뵊.봁.뵊, !disable, false );
+			뵊.봉.뵊( 뵊.봁.봚, !disable, true );
+			뵊.뵡.뵊( 뵊.볺.HideToobarButtons );
+			뵊.봚.뵊().봕().봗().뵆();
 
 			doc.Views.Redraw();
 

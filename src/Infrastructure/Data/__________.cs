@@ -17,7 +17,7 @@ namespace 뵊 {
     public void 뵊(RhinoDoc doc)
     {
       if(봉.뵊(봁.봿)) {
-        foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.Standard)) {
+        foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
           Plane plane = rhinoView.ActiveViewport.ConstructionPlane();
           if(rhinoView.ActiveViewport.IsPlanView) {
             Vector3d zAxis = plane.ZAxis;
@@ -35,7 +35,7 @@ namespace 뵊 {
 
     public void 봕(RhinoDoc doc)
     {
-      foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.Standard)) {
+      foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
         if(this.savedPlanes.TryGetValue(rhinoView.ActiveViewportID, out Plane plane)) {
           rhinoView.ActiveViewport.SetConstructionPlane(plane);
         };

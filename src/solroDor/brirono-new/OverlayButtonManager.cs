@@ -4,72 +4,74 @@ using System.Drawing;
 using AlnoNor.Commands.EditorCommands;
 using Rhino.Display;
 using Rhino.UI;
+using Properties = AlnoNor.Properties;
+using Resources = AlnoNor.Resources;
 
-namespace AlnoNor
+namespace 뵊
 {
-    class OverlayButtonManager
+    class 봪
     {
         public delegate void PanelCloser(out bool closed);
 
-        public OverlayMenuButton GetMenuButton()
+        public ArrowWidget 뵊()
         {
             return _menuButton;
         }
-        public OverlayToolButton GetHintsButton()
+        public 봅 봕()
         {
             return _hintsButton;
         }
-        public OverlayToolButton GetSaveButton()
+        public 봅 봚()
         {
             return _saveButton;
         }
-        public OverlayToolButton GetCancelButton()
-        {
-            return _cancelButton;
-        }
-        public OverlayToolButton GetAddButton()
-        {
-            return _addButton;
-        }
-        public OverlayToolButton GetRemoveButton()
-        {
-            return _removeButton;
-        }
-        public OverlayToolButton GetRenameButton()
-        {
-            return _renameButton;
-        }
-        public OverlayToolButton GetSettingsButton()
-        {
-            return _settingsButton;
-        }
-        public OverlayToolButton GetCPlaneButton()
-        {
-            return _cPlaneButton;
-        }
-        public OverlayToolButton GetOriginButton()
-        {
-            return _originButton;
-        }
-        public OverlayToolButton GetResetButton()
-        {
-            return _resetButton;
-        }
-        public OverlayToolButton GetLockHideOutsideButton()
+        public 봅 뵆()
         {
             return _lockHideOutsideButton;
         }
-        public OverlayToolButton GetConvertButton()
+        public 봅 cz()
         {
-            return _convertButton;
+            return _originButton;
         }
-        public OverlayToolButton GetResizeButton()
+        public 봅 뵈()
+        {
+            return _resetButton;
+        }
+        public 봅 볽()
+        {
+            return _removeButton;
+        }
+        public 봅 본()
+        {
+            return _renameButton;
+        }
+        public 봅 봴()
+        {
+            return _cancelButton;
+        }
+        public 봅 볺()
+        {
+            return _addButton;
+        }
+        public 봅 뵔()
+        {
+            return _cPlaneButton;
+        }
+        public 봅 뵜()
         {
             return _resizeButton;
         }
-        public OverlayToolButton GetOptionalButton()
+        public 봅 뵣()
         {
-            return _optionalButton;
+            return _settingsButton;
+        }
+        public 봅 볨()
+        {
+            return _saveHintButton;
+        }
+        public 봅 볪()
+        {
+            return _noticeButton;
         }
         public Action<RhinoView> GetOnResizeClicked()
         {
@@ -91,86 +93,84 @@ namespace AlnoNor
         {
             return _onOptionalClicked;
         }
-        public void SetOnOptionalClicked(Action onOptionalClicked)
+        public void 뵊(Action onOptionalClicked)
         {
             _onOptionalClicked = onOptionalClicked;
         }
 
-        public IEnumerable<OverlayButton> GetButtons()
+        public IEnumerable<본> 봽()
         {
-            yield return GetHintsButton();
-            yield return GetSaveButton();
-            yield return GetOriginButton();
-            yield return GetCPlaneButton();
-            yield return GetRenameButton();
-            yield return GetSettingsButton();
-            yield return GetCancelButton();
-            yield return GetAddButton();
-            yield return GetRemoveButton();
-            yield return GetResetButton();
-            yield return GetMenuButton();
-            yield return GetLockHideOutsideButton();
-            yield return GetResizeButton();
-            yield return GetConvertButton();
-            yield return GetOptionalButton();
+            yield return 봕();
+            yield return 봚();
+            yield return cz();
+            yield return 뵔();
+            yield return 본();
+            yield return 뵣();
+            yield return 봴();
+            yield return 볺();
+            yield return 볽();
+            yield return 뵈();
+            yield return 뵊();
+            yield return 뵆();
+            yield return 뵜();
+            yield return 볨();
+            yield return 볪();
         }
 
-        public OverlayButtonDrawer GetOverlayButtonDrawer()
+        public 뵈 봗()
         {
             return _drawer;
         }
 
         private static readonly float ButtonWidth = 11f;
 
-        private readonly OverlayMenuButton _menuButton;
-        private readonly OverlayToolButton _hintsButton;
-        private readonly OverlayToolButton _saveButton;
-        private readonly OverlayToolButton _cancelButton;
-        private readonly OverlayToolButton _addButton;
-        private readonly OverlayToolButton _removeButton;
-        private readonly OverlayToolButton _renameButton;
-        private readonly OverlayToolButton _settingsButton;
-        private readonly OverlayToolButton _cPlaneButton;
-        private readonly OverlayToolButton _originButton;
-        private readonly OverlayToolButton _resetButton;
-        private readonly OverlayToolButton _lockHideOutsideButton;
-        private readonly OverlayToolButton _convertButton;
-        private readonly OverlayToolButton _resizeButton;
-        private readonly OverlayToolButton _optionalButton;
+        private readonly ArrowWidget _menuButton;
+        private readonly 봅 _hintsButton;
+        private readonly 봅 _saveButton;
+        private readonly 봅 _cancelButton;
+        private readonly 봅 _addButton;
+        private readonly 봅 _removeButton;
+        private readonly 봅 _renameButton;
+        private readonly 봅 _settingsButton;
+        private readonly 봅 _cPlaneButton;
+        private readonly 봅 _originButton;
+        private readonly 봅 _resetButton;
+        private readonly 봅 _lockHideOutsideButton;
+        private readonly 봅 _saveHintButton;
+        private readonly 봅 _resizeButton;
+        private readonly 봅 _noticeButton;
         private Action<RhinoView> _onResizeClicked;
         private PanelCloser _panelCloser;
         private Action _onOptionalClicked;
-        private readonly OverlayButtonDrawer _drawer;
-        private readonly InstanceEditDC _dc;
-        private OverlayButton _pressedButton;
+        private readonly 뵈 _drawer;
+        private readonly 봚 _dc;
+        private 본 _pressedButton;
         
-        public OverlayButtonManager(InstanceEditDC dc)
+        public 봪(봚 dc)
         {
-            _menuButton = new OverlayMenuButton(20f, 1.5f);
-            _hintsButton = new OverlayToolButton(InstanceEditorButton.Hints, ButtonWidth * 0.9f, 1, true, -2f, true);
-            _saveButton = new OverlayToolButton(InstanceEditorButton.Save, ButtonWidth, 2, false, 0f, false);
-            _cancelButton = new OverlayToolButton(InstanceEditorButton.Cancel, ButtonWidth, 3, false, 0f, false);
-            _addButton = new OverlayToolButton(InstanceEditorButton.Add, ButtonWidth, 4, false, 0f, false);
-            _removeButton = new OverlayToolButton(InstanceEditorButton.Remove, ButtonWidth, 5, false, 0f, false);
-            _renameButton = new OverlayToolButton(InstanceEditorButton.Rename, ButtonWidth, 6, false, 0f, false);
-            _settingsButton = new OverlayToolButton(InstanceEditorButton.Settings, ButtonWidth, 7, false, 0f, false);
-            _cPlaneButton = new OverlayToolButton(InstanceEditorButton.CPlane, ButtonWidth, 8, false, 0f, false);
-            _originButton = new OverlayToolButton(InstanceEditorButton.Origin, ButtonWidth, 9, false, 0f, false);
-            var resetButton = new OverlayToolButton(InstanceEditorButton.Reset, ButtonWidth, 10, false, 0f, false);
-            resetButton.SetSpecialButtonVisibility(SpecialButton.Optional);
-            _resetButton = resetButton;
-            var lockHideOutsideButton = new OverlayToolButton(InstanceEditorButton.LockHideOutside, ButtonWidth, 11, false, 0f, false);
-            lockHideOutsideButton.SetSpecialButtonVisibility(SpecialButton.Optional);
-            _lockHideOutsideButton = lockHideOutsideButton;
-            var convertButton = new OverlayToolButton(InstanceEditorButton.Convert, ButtonWidth, 12, false, 0f, false);
-            convertButton.SetSpecialButtonVisibility(SpecialButton.Optional);
-            _convertButton = convertButton;
-            _resizeButton = new OverlayToolButton(InstanceEditorButton.Resize, ButtonWidth, 13, false, 0f, false);
-            var optionalButton = new OverlayToolButton(InstanceEditorButton.Optional, ButtonWidth, -1, true, 0f, false);
-            optionalButton.Enable(false);
-            _optionalButton = optionalButton;
+            _menuButton = new ArrowWidget(20f, 1.5f);
+            _hintsButton = new 봅(global::뵊.볺.Hints, ButtonWidth * 0.9f, 1, true, -2f, true);
+            _saveButton = new 봅(global::뵊.볺.Save, ButtonWidth, 2, false, 0f, false);
+            _cancelButton = new 봅(global::뵊.볺.Cancel, ButtonWidth, 3, false, 0f, false);
+            _addButton = new 봅(global::뵊.볺.Add, ButtonWidth, 4, false, 0f, false);
+            _removeButton = new 봅(global::뵊.볺.Remove, ButtonWidth, 5, false, 0f, false);
+            _renameButton = new 봅(global::뵊.볺.Rename, ButtonWidth, 6, false, 0f, false);
+            var settingsButton = new 봅(global::뵊.볺.Settings, ButtonWidth, 7, false, 0f, false);
+            settingsButton.SetPlacement(global::뵊.봴.뵆);
+            _settingsButton = settingsButton;
+            _cPlaneButton = new 봅(global::뵊.볺.CPlane, ButtonWidth, 8, false, 0f, false);
+            _originButton = new 봅(global::뵊.볺.Origin, ButtonWidth, 9, false, 0f, false);
+            _resetButton = new 봅(global::뵊.볺.Reset, ButtonWidth, 10, false, 0f, false);
+            _lockHideOutsideButton = new 봅(global::뵊.볺.LockHideOutside, ButtonWidth, 11, false, 0f, false);
+            _saveHintButton = new 봅(global::뵊.볺.Hints, ButtonWidth, 12, false, 0f, false);
+            var resizeButton = new 봅(global::뵊.볺.Resize, ButtonWidth, 13, false, 0f, false);
+            resizeButton.SetPlacement(global::뵊.봴.뵆);
+            _resizeButton = resizeButton;
+            var noticeButton = new 봅(global::뵊.볺.Notice, ButtonWidth, -1, true, 0f, false);
+            noticeButton.SetShown(false);
+            _noticeButton = noticeButton;
             _dc = dc;
-            _drawer = new OverlayButtonDrawer(this);
+            _drawer = new 뵈(this);
         }
 
         /// <summary>
@@ -178,8 +178,8 @@ namespace AlnoNor
         /// </summary>
         public void Reset()
         {
-            GetOverlayButtonDrawer().HideTextBoxes();
-            GetOverlayButtonDrawer().SetVisible(false);
+            봗().뵆();
+            봗().SetExpanded(false);
             GetPanelCloser()?.Invoke(out bool _);
         }
 
@@ -196,7 +196,7 @@ namespace AlnoNor
                 if (closed)
                     return true;
             }
-            foreach (var button in GetButtons())
+            foreach (var button in 봽())
             {
                 if (button.IsHit(location))
                 {
@@ -234,63 +234,63 @@ namespace AlnoNor
 
         private void ReleaseAll()
         {
-            foreach (var button in GetButtons())
+            foreach (var button in 봽())
                 button.SetPressed(false);
         }
 
         /**
          * Decides what to do when a button is pressed.
          */
-        private void ButtonClick(InstanceEditorButton id, RhinoView view)
+        private void ButtonClick(볺 id, RhinoView view)
         {
-            InstanceEditCommandHistory.AddButtonClickToStack(id);
-            GetOverlayButtonDrawer().HideTextBoxes();
+            뵡.뵊(id);
+            봗().뵆();
             switch (id)
             {
-                case InstanceEditorButton.Cancel:
+                case global::뵊.볺.Cancel:
                     _dc.RunCommand(view.Document, BlockCancelCommand.Instance);
                     break;
-                case InstanceEditorButton.Add:
+                case global::뵊.볺.Add:
                     _dc.RunCommand(view.Document, BlockAddCommand.Instance);
                     break;
-                case InstanceEditorButton.Save:
+                case global::뵊.볺.Save:
                     _dc.RunCommand(view.Document, BlockSaveCommand.Instance);
                     break;
-                case InstanceEditorButton.Remove:
+                case global::뵊.볺.Remove:
                     _dc.RunCommand(view.Document, BlockRemoveCommand.Instance);
                     break;
-                case InstanceEditorButton.Rename:
+                case global::뵊.볺.Rename:
                     _dc.RunCommand(view.Document, BlockChangeNameCommand.Instance);
                     break;
-                case InstanceEditorButton.Hints:
+                case global::뵊.볺.Hints:
                     ShowHints();
                     break;
-                case InstanceEditorButton.LockHideOutside:
+                case global::뵊.볺.LockHideOutside:
                     _dc.RunCommand(view.Document, BlockLockHideOutsideCommand.Instance);
                     break;
-                case InstanceEditorButton.Reset:
+                case global::뵊.볺.Reset:
                     _dc.RunCommand(view.Document, BlockUniqueCommand.Instance);
                     break;
-                case InstanceEditorButton.CPlane:
+                case global::뵊.볺.CPlane:
                     _dc.RunCommand(view.Document, AlignCPlaneWithBlockCommand.Instance);
                     break;
-                case InstanceEditorButton.Origin:
+                case global::뵊.볺.Origin:
                     _dc.RunCommand(view.Document, BlockChangeOriginCommand.Instance);
                     break;
-                case InstanceEditorButton.Resize:
+                case global::뵊.볺.Resize:
                     GetOnResizeClicked()?.Invoke(view);
                     break;
-                case InstanceEditorButton.Settings:
+                case global::뵊.볺.Settings:
                     _dc.RunCommand(view.Document, BriroNoSettingsCommand.Instance);
                     break;
-                case InstanceEditorButton.Optional:
+                case global::뵊.볺.볽:
                     GetOnOptionalClicked()?.Invoke();
                     break;
-                case InstanceEditorButton.Convert:
-                    InstanceEditorOverlayManager.ConvertableInstanceAddition();
+                case global::뵊.볺.Notice:
+                    global::뵊.봗.Show();
                     break;
             }
-            _dc.Redraw();
+            _dc.뵈();
         }
 
         /**

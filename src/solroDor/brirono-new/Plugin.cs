@@ -5,6 +5,7 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.PlugIns;
 using Rhino.UI;
+using 뵊;
 
 namespace AlnoNor
 {
@@ -45,12 +46,12 @@ namespace AlnoNor
             if (doc == null || options.WriteSelectedObjectsOnly)
                 return;
             //write active session or cache objects
-            if (SessionManager.HasActiveSession())
+            if (볶.뵆())
             {
                 bool success = archive.BeginWrite3dmChunk(BRIRONO_GUID, BRIRONO_DATA, BRIRONO_START_SESSION);
                 if (success)
                 {
-                    archive.WriteInt(SessionManager.GetActiveSessionId());
+                    archive.WriteInt(볶.봚());
                     if (!archive.EndWrite3dmChunk())
                         success = false;
                 }
@@ -62,7 +63,7 @@ namespace AlnoNor
             }
             else
             {
-                ObjectCache.AddObjects(doc.Objects.GetObjectList(new ObjectEnumeratorSettings
+                볬.뵊(doc.Objects.GetObjectList(new ObjectEnumeratorSettings
                 {
                     HiddenObjects = true,
                     LockedObjects = true,
@@ -88,7 +89,7 @@ namespace AlnoNor
             {
                 int id = archive.ReadInt();
                 if (id != 0)
-                    new SessionRestorator(doc).RestoreSession(id);
+                    new 뵙(doc).뵊(id);
             }
 
             if (!archive.EndRead3dmChunk(true))
@@ -99,6 +100,6 @@ namespace AlnoNor
         }
 
         protected override bool ShouldCallWriteDocument(FileWriteOptions options) =>
-            SessionManager.HasActiveSession();
+            볶.뵆();
     }
 }

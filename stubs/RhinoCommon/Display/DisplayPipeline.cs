@@ -97,6 +97,20 @@ namespace Rhino.Display
         public void Draw3dText(string text, Color color, Plane textPlane, double height, string fontface) =>
             Record($"Draw3dText {Quote(text)} at {Text(textPlane.Origin)} {Text(color)} {Text(height)} {fontface}");
 
+        public void DrawPoint(Point3d point, Color color) => Record($"DrawPoint {Text(point)} {Text(color)}");
+
+        public void DrawCurve(Curve curve, Color color) =>
+            Record($"DrawCurve {curve} {Text(curve.PointAtStart)} - {Text(curve.PointAtEnd)} {Text(color)}");
+
+        public void DrawBrepWires(Brep brep, Color color)
+        {
+            var box = brep.GetBoundingBox(true);
+            Record($"DrawBrepWires {brep} box {Text(box.Min)} - {Text(box.Max)} {Text(color)}");
+        }
+
+        public void DrawMeshWires(Mesh mesh, Color color) =>
+            Record($"DrawMeshWires mesh of {mesh.Vertices.Count} vertices, {mesh.Faces.Count} faces {Text(color)}");
+
         public void DrawMeshShaded(Mesh mesh, DisplayMaterial material) =>
             Record($"DrawMeshShaded mesh of {mesh.Vertices.Count} vertices, {mesh.Faces.Count} faces {Text(material.Diffuse)} transparency {Text(material.Transparency)}");
 

@@ -187,6 +187,14 @@ namespace Rhino.Geometry
         public override string ToString() => "Polyline curve (" + pts.Count + " points" + (IsClosed ? ", closed)" : ")");
     }
 
+    /// <summary>Joined curve segments, evaluated as the polyline through their points.</summary>
+    public class PolyCurve : Curve
+    {
+        readonly List<Point3d> pts = new List<Point3d>();
+        internal override List<Point3d> P => pts;
+        internal override Curve Make(List<Point3d> points) { var c = new PolyCurve(); c.pts.AddRange(points); return c; }
+    }
+
     /// <summary>A NURBS curve keeping its control points, weights and degree; evaluated as its control polygon.</summary>
     public class NurbsCurve : Curve
     {

@@ -24,7 +24,7 @@ namespace Rhino.Geometry
         public bool IsValid => Num.Ok(X) && Num.Ok(Y) && Num.Ok(Z);
         public void Transform(XForm xform) => this = xform.Apply(this);
         public double DistanceToSquared(Point3d other) => (this - other).SquareLength;
-        internal double DistanceTo(Point3d other) => (this - other).Length;
+        public double DistanceTo(Point3d other) => (this - other).Length;
         public static Point3d operator +(Point3d p, Vector3d v) => new Point3d(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);

@@ -209,6 +209,7 @@ namespace Rhino.Runtime
                 }
                 string name = tokens.First.Value;
                 tokens.RemoveFirst();
+                if (IsEsc(name)) RhinoApp.RaiseEscapeKeyPressed();
                 if (IsEnter(name) || IsEsc(name)) continue;
                 if (!Interactive) RhinoApp.WriteLine("Command: " + name);
                 var command = FindCommand(name);

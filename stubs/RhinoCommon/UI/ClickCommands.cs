@@ -13,6 +13,9 @@ namespace Rhino.Runtime.HostCommands
     {
         protected abstract bool Raise(Display.RhinoView view, System.Drawing.Point point, MouseButton button, bool shift, bool ctrl);
 
+        /// <summary>A click is no command to the plug-in: Rhino calls mouse callbacks while no command runs (Command.InCommand() is false).</summary>
+        internal override Result Run(RhinoDoc doc) => RunCommand(doc, RunMode.Interactive);
+
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             if (!ReadPoint(out var point)) return Result.Cancel;

@@ -65,9 +65,13 @@ namespace Rhino.UI
             return down.Cancel || up.Cancel;
         }
 
-        /// <summary>A double click in the view: OnMouseDoubleClick on every enabled callback. Returns whether one set Cancel.</summary>
+        /// <summary>
+        /// A double click in the view: its first click (as RaiseClick), then OnMouseDoubleClick on every enabled callback.
+        /// Returns whether the double click's handler set Cancel.
+        /// </summary>
         internal static bool RaiseDoubleClick(RhinoView view, System.Drawing.Point point, MouseButton button, bool shift, bool ctrl)
         {
+            RaiseClick(view, point, button, shift, ctrl);
             var e = new MouseCallbackEventArgs(view, point, button, shift, ctrl);
             foreach (var c in EnabledCallbacks) c.OnMouseDoubleClick(e);
             return e.Cancel;

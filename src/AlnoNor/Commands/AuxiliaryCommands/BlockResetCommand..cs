@@ -6,6 +6,7 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
+using 뵊;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -31,18 +32,18 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            UsageTracker.Track(TrackedCommand.BlockReset);
-            var go = new ToggleOptionGetter(doc, Briritix_Util.BlockPositionPrompt(), this, true, true);
+            뵡.뵊(볺.BlockReset);
+            var go = new 봎(doc, Briritix_Util.BlockPositionPrompt(), this, true, true);
             string optSameroT = Briritix_Util.SameRotation();
             string optBothPosition = Briritix_Util.BothPosition();
-            go.AddToggle(optSameroT, false, Briritix_Util.SameRotationOff(), Briritix_Util.SameRotationOn());
-            go.AddToggle(optBothPosition, false, Briritix_Util.BothPositionOff(), Briritix_Util.BothPositionOn());
+            go.뵊(optSameroT, false, Briritix_Util.SameRotationOff(), Briritix_Util.SameRotationOn());
+            go.뵊(optBothPosition, false, Briritix_Util.BothPositionOff(), Briritix_Util.BothPositionOn());
 
-            if (go.GetOptions() == GetResult.Cancel)
+            if (go.뵊() == GetResult.Cancel)
                 return Result.Cancel;
 
-            bool sameroT = go.GetToggle(optSameroT);
-            bool bothPosition = go.GetToggle(optBothPosition);
+            bool sameroT = go.뵊(optSameroT);
+            bool bothPosition = go.뵊(optBothPosition);
             go.Dispose();
 
             List<Guid> guids = new List<Guid>();

@@ -4,7 +4,7 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using System;
 using System.Collections.Generic;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -36,7 +36,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            LicenseManager.TRACK((ushort)155);
+            뵡.뵊((볺)155);
 
             _selectedBlockIndices.Clear();
 

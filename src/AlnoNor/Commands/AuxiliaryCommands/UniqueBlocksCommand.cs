@@ -4,7 +4,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -30,7 +30,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            LicenseManager.TRACK((ushort)156);
+            뵡.뵊((볺)156);
 
             var blocks = new Dictionary<Guid, List<InstanceObject>>();
             foreach (var rhinoObject in doc.Objects)

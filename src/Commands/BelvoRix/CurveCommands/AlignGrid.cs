@@ -1,4 +1,4 @@
-using AlnoNor.Core;
+using 뵊;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -31,24 +31,24 @@ namespace AlnoNor.Commands.BelvoRix
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            CommandTracker.Start(CommandCode.AlignGrid);
+            뵡.뵊(볺.AlignGrid);
 
-            CommandOptions con = new CommandOptions(
+            봎 con = new 봎(
                 doc, 
                 "align_grid", 
                 this,
                 true,
                 true
                 );
-            con.AddToggle("mode.world", true, "from world origin", "pick plane");
-            con.AddToggle("mode.align", true, "align block", "align objects");
-            con.AddNumber("distance", 1, 0.0001, 100000);
+            con.뵊("Plane", true, "CPlane", "WorldXY");
+            con.뵊("Objects", true, "MeshesOnly", "MeshesAndBlocks");
+            con.AddDouble("distance", 1, 0.0001, 100000);
 
-            con.Show();
+            con.뵊();
 
-            var worldMode = con.GetToggle("mode.world");
-            var alignMode = con.GetToggle("mode.align");
-            _interval = con.GetNumber("distance");
+            var worldMode = con.뵊("Plane");
+            var alignMode = con.뵊("Objects");
+            _interval = con.GetDouble("distance");
 
             if (worldMode)
             {
@@ -135,10 +135,8 @@ namespace AlnoNor.Commands.BelvoRix
                             }
                         }
 
-                        var name = idef.Name;
-                        doc.InstanceDefinitions.Delete(idef);
-                        newBlockIdex = doc.InstanceDefinitions.Add(name, string.Empty,
-                            Point3d.Origin, objs1, attr1);
+                        doc.InstanceDefinitions.ModifyGeometry(idef.Index, objs1, attr1);
+                        newBlockIdex = idef.Index;
                         Dic.Add(InsRefGeo.ParentIdefId, newBlockIdex);
                     }
                     else

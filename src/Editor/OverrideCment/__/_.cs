@@ -6,18 +6,18 @@ using Rhino.DocObjects.Tables;
 
 namespace 뵊
 {
-    internal class ObjectModeController
+    internal class 뵎
     {
         private readonly 뵝 palette;
         private ObjectTable Objects => palette.봁().Objects;
 
-        public ObjectModeController(뵝 okok)
+        public 뵎(뵝 okok)
         {
             palette = okok;
         }
 
         #region Delete
-        public void Delete(IEnumerable<RhinoObject> 객체리스트)
+        public void 뵊(IEnumerable<RhinoObject> 객체리스트)
         {
             foreach (var item in 객체리스트)
             {
@@ -29,7 +29,7 @@ namespace 뵊
                 objRef.Dispose();
             }
         }
-        public void Delete(IEnumerable<Guid> 객체리스트)
+        public void 뵊(IEnumerable<Guid> 객체리스트)
         {
             foreach (var item in 객체리스트)
             {
@@ -38,13 +38,13 @@ namespace 뵊
                 objRef.Dispose();
             }
         }
-        public void Delete(Guid 객체)
+        public void 뵊(Guid 객체)
         {
             var objRef = new ObjRef(객체);
             Objects.Delete(objRef, true, true);
             objRef.Dispose();
         }
-        public void Delete(RhinoObject 객체)
+        public void 뵊(RhinoObject 객체)
         {
             if (객체 == null)
                 return;
@@ -55,7 +55,7 @@ namespace 뵊
         #endregion
 
         #region Show/Hide/Lock
-        public 뵑 GetState(RhinoObject 객체)
+        public 뵑 봕(RhinoObject 객체)
         {
             if (객체.IsLocked)
                 return 뵑.뵊;
@@ -64,26 +64,26 @@ namespace 뵊
             else
                 return 뵑.봕;
         }
-        public void ApplyState(뵑 모드, RhinoObject 객체)
+        public void 뵊(뵑 모드, RhinoObject 객체)
         {
             if (모드 == 뵑.뵊)
-                Lock(객체);
+                볽(객체);
             else if (모드 == 뵑.봚)
-                Hide(객체);
+                봚(객체);
             else if (모드 == 뵑.봕)
-                Show(객체);
+                뵈(객체);
         }
-        public void ApplyState(뵑 모드, Guid 객체)
+        public void 뵊(뵑 모드, Guid 객체)
         {
             if (모드 == 뵑.뵊)
-                Lock(객체);
+                뵆(객체);
             else if (모드 == 뵑.봚)
-                Hide(객체);
+                봕(객체);
             else if (모드 == 뵑.봕)
-                Show(객체);
+                봚(객체);
         }
 
-        public void Hide(RhinoObject 객체)
+        public void 봚(RhinoObject 객체)
         {
             if (객체.IsHidden)
                 return;
@@ -96,7 +96,7 @@ namespace 뵊
             Objects.Hide(objRef, true);
             objRef.Dispose();
         }
-        public void Hide(IEnumerable<Guid> 객체리스트)
+        public void 봕(IEnumerable<Guid> 객체리스트)
         {
             foreach (var item in 객체리스트)
             {
@@ -106,7 +106,7 @@ namespace 뵊
                 objRef.Dispose();
             }
         }
-        public void Hide(Guid 객체)
+        public void 봕(Guid 객체)
         {
             var objRef = new ObjRef(객체);
             Objects.Unlock(objRef, true);
@@ -114,12 +114,12 @@ namespace 뵊
             objRef.Dispose();
         }
 
-        public bool TryFind(Guid GUID, out RhinoObject 객체)
+        public bool 뵊(Guid GUID, out RhinoObject 객체)
         {
             객체 = Objects.FindId(GUID);
             return 객체 != null;
         }
-        public bool TryFind(IEnumerable<Guid> GUIDs, out RhinoObject[] 객체리스트)
+        public bool 뵊(IEnumerable<Guid> GUIDs, out RhinoObject[] 객체리스트)
         {
             객체리스트 = GUIDs
                 .Select(item => Find(item))
@@ -127,7 +127,7 @@ namespace 뵊
                 .ToArray();
             return 객체리스트.Length != 0;
         }
-        public void Unhide(RhinoObject 객체)
+        public void 뵆(RhinoObject 객체)
         {
             if (객체.IsNormal)
                 return;
@@ -137,7 +137,7 @@ namespace 뵊
                 Objects.Show(objRef, true);
             objRef.Dispose();
         }
-        public void Unlock(RhinoObject 객체)
+        public void 봪(RhinoObject 객체)
         {
             if (객체.IsNormal)
                 return;
@@ -147,7 +147,7 @@ namespace 뵊
                 Objects.Unlock(objRef, true);
             objRef.Dispose();
         }
-        public void Show(RhinoObject 객체)
+        public void 뵈(RhinoObject 객체)
         {
             if (객체.IsNormal)
                 return;
@@ -160,7 +160,7 @@ namespace 뵊
             Objects.Show(objRef, true);
             objRef.Dispose();
         }
-        public void Show(Guid 객체)
+        public void 봚(Guid 객체)
         {
             var objRef = new ObjRef(객체);
             Objects.Unlock(objRef, true);
@@ -168,7 +168,7 @@ namespace 뵊
             objRef.Dispose();
         }
 
-        public void Lock(RhinoObject 객체)
+        public void 볽(RhinoObject 객체)
         {
             if (객체.IsLocked)
                 return;
@@ -182,14 +182,14 @@ namespace 뵊
 
             objRef.Dispose();
         }
-        public void Lock(Guid 객체)
+        public void 뵆(Guid 객체)
         {
             var objRef = new ObjRef(객체);
             Objects.Show(objRef, true);
             Objects.Lock(objRef, true);
             objRef.Dispose();
         }
-        public void Lock(IEnumerable<Guid> 객체리스트)
+        public void 봚(IEnumerable<Guid> 객체리스트)
         {
             foreach (var item in 객체리스트)
             {

@@ -10,11 +10,11 @@ using Rhino.UI;
 
 namespace 뵊
 {
-    internal static class ObjectDataExtensions
+    internal static class 볬
     {
         #region 객체관련
         /// <summary>깊이를 조정합니다. 음수인 경우 데이터를 삭제합니다.</summary>
-        public static void SetDepth(this RhinoObject 객체, int 깊이)
+        public static void 뵊(this RhinoObject 객체, int 깊이)
         {
             if (객체 is null || !객체.TryGetUserData(out var data))
                 return;
@@ -32,7 +32,7 @@ namespace 뵊
         }
 
         /// <summary>모든 데이터가 제거됩니다.</summary>
-        public static void ClearEditData(this RhinoObject 객체)
+        public static void 뵊(this RhinoObject 객체)
         {
             if (객체 is null || !객체.TryGetUserData(out var data))
                 return;
@@ -41,7 +41,7 @@ namespace 뵊
         }
 
         /// <summary>모든 데이터가 제거됩니다.</summary>
-        public static void ClearEditData(IEnumerable<RhinoObject> 객체들)
+        public static void 뵊(IEnumerable<RhinoObject> 객체들)
         {
             foreach (var 객체 in 객체들)
             {
@@ -53,7 +53,7 @@ namespace 뵊
         }
 
         /// <summary>해당 범위가 객체의 데이터와 일치하는지 확인합니다.</summary>
-        public static bool HasEditFlag(this RhinoObject 객체, 볳 확인할_범위)
+        public static bool 뵊(this RhinoObject 객체, 볳 확인할_범위)
         {
             if (객체 is null || 확인할_범위 == 볳.뵊)
                 return false;
@@ -69,15 +69,15 @@ namespace 뵊
 
             return false;
         }
-        public static bool TryGetEditRecord(this RhinoObject 객체, out EditRecord data)
+        public static bool 뵊(this RhinoObject 객체, out 볲 data)
         {
             if (!객체.TryGetUserData(out var info))
             {
-                data = default(EditRecord);
+                data = default(볲);
                 return false;
             }
             data = info.ToEditRecord();
-            return data.IsValid();
+            return data.봚();
         }
 
         public static void RemoveEditData(this ObjectAttributes 애트리뷰트)
@@ -91,17 +91,17 @@ namespace 뵊
         #endregion
     }
 
-    internal class ObjectEventWatcher
+    internal class 볤
     {
-        private static ObjectEventWatcher _i;
-        public static ObjectEventWatcher Instance() => _i ??= new ObjectEventWatcher();
+        private static 볤 _i;
+        public static 볤 뵊() => _i ??= new 볤();
         private bool used;
         private bool ignorecount;
 
-        private ObjectEventWatcher() { }
+        private 볤() { }
 
         public bool IsEnabled() => used;
-        public void SetEnabled(bool value)
+        public void 뵊(bool value)
         {
             if (value)
             {
@@ -137,6 +137,7 @@ namespace 뵊
                 return;
 
             if (pallette.볨() != 봒.봚)
+                Rhino.RhinoApp.Idle -= OnIdleWarnMode;
                 Rhino.RhinoApp.Idle += OnIdleWarnMode;
 
             if (args.EventType == LightTableEventType.Added)
@@ -149,6 +150,7 @@ namespace 뵊
                 var zz = pallette.뵊().뵊(ob, 볳.뵆);
                 if (zz.HasFlag(볳.봪))
                 {
+                    Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                     Rhino.RhinoApp.Idle += OnIdleWarnProtected;
                 }
                 else if (zz != 볳.뵊)
@@ -167,6 +169,7 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.NewRhinoObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
+                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
             else if (zz != 볳.뵊)
@@ -196,6 +199,7 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
+                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
             else if (zz != 볳.뵊)
@@ -213,6 +217,7 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
+                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
         }
@@ -229,14 +234,14 @@ namespace 뵊
         {
             if (!ignorecount && 볶.뵆())
             {
-                if (args.NewAttributes.Mode != ObjectMode.Hidden && ObjectDataExtensions.HasEditFlag(args.RhinoObject, 볳.뵈))
+                if (args.NewAttributes.Mode != ObjectMode.Hidden && 볬.뵊(args.RhinoObject, 볳.뵈))
                 {
                     args.RhinoObject.CommitChanges();
                     args.Document.Objects.Hide(new ObjRef(args.RhinoObject), true);
                     return;
                 }
 
-                if (args.NewAttributes.Mode != ObjectMode.Locked && ObjectDataExtensions.HasEditFlag(args.RhinoObject, 볳.볽))
+                if (args.NewAttributes.Mode != ObjectMode.Locked && 볬.뵊(args.RhinoObject, 볳.볽))
                 {
                     args.RhinoObject.CommitChanges();
                     args.Document.Objects.Lock(new ObjRef(args.RhinoObject), true);
@@ -252,15 +257,15 @@ namespace 뵊
         #endregion
 
         #region Recount Helper
-        public class IgnoreScope : IDisposable
+        public class ag : IDisposable
         {
-            public IgnoreScope()
+            public ag()
             {
-                ObjectEventWatcher.Instance().ignorecount = true;
+                볤.뵊().ignorecount = true;
             }
             public void Dispose()
             {
-                ObjectEventWatcher.Instance().ignorecount = false;
+                볤.뵊().ignorecount = false;
             }
         }
         #endregion

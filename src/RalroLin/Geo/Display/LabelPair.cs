@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 
-namespace AlnoNor
+namespace 뵊
 {
-    internal readonly struct LabelPair : 뵔
+    internal readonly struct 봦 : 뵔
     {
         private readonly 봅 right;
 
@@ -17,7 +17,7 @@ namespace AlnoNor
 
         public float 봚() => Math.Max(right.뵆(), left.뵆());
 
-        public LabelPair(봅 right, 봅 left)
+        public 봦(봅 right, 봅 left)
         {
             this.right = right;
             this.left = left;

@@ -4,9 +4,9 @@ using Rhino.Geometry;
 using System;
 using System.Drawing;
 
-namespace AlnoNor
+namespace 뵊
 {
-    internal class InstanceNameTag
+    internal class 볪
     {
         private static readonly string fontFace = a.bl.봴();
         #region Field
@@ -27,7 +27,7 @@ namespace AlnoNor
 
         private static string GetFontFace() => fontFace;
 
-        public InstanceNameTag(InstanceObject instanceObject)
+        public 볪(InstanceObject instanceObject)
         {
             name = instanceObject.InstanceDefinition.Name;
             int index = instanceObject.InstanceDefinition.Index;
@@ -38,7 +38,7 @@ namespace AlnoNor
             height = 2f + sizeF.Height;
         }
 
-        public void Draw(DrawEventArgs drawEventArgs)
+        public void 뵊(DrawEventArgs drawEventArgs)
         {
             Point2d point2d = drawEventArgs.Viewport.WorldToClient(location);
             drawEventArgs.Display.DrawRoundedRectangle(new PointF((float)point2d.X, (float)point2d.Y), width * drawEventArgs.Display.DpiScale, height * drawEventArgs.Display.DpiScale, 3f * drawEventArgs.Display.DpiScale, Color.Black, 0f, backgroundColor);

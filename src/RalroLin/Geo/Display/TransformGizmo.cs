@@ -3,9 +3,9 @@ using Rhino.Geometry;
 using System;
 using System.Drawing;
 
-namespace AlnoNor
+namespace 뵊
 {
-    internal class TransformGizmo : IDisposable
+    internal class 뵜 : IDisposable
     {
         private Line xAxisLine;
 
@@ -29,7 +29,7 @@ namespace AlnoNor
 
         private readonly DisplayMaterial inactiveMaterial = new DisplayMaterial(Color.Gray, 0.5);
 
-        public TransformGizmo(Transform transform, bool inactive = false)
+        public 뵜(Transform transform, bool inactive = false)
         {
             this.inactive = inactive;
             plane = Plane.WorldXY;
@@ -103,7 +103,7 @@ namespace AlnoNor
             return Math.Round(value, 2).ToString();
         }
 
-        public void Draw(DrawEventArgs e)
+        public void 뵊(DrawEventArgs e)
         {
             double size = 40f * e.Display.DpiScale;
             if (e.Display.Viewport.GetWorldToScreenScale(plane.Origin, out double pixelsPerUnit))

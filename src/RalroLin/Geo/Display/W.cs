@@ -5,9 +5,9 @@ using System;
 using System.Drawing;
 using System.Linq;
 
-namespace AlnoNor
+namespace 뵊
 {
-    internal class BoundingBoxDisplay
+    internal class 뵣
     {
         private Line[] boxLines;
 
@@ -25,9 +25,9 @@ namespace AlnoNor
 
         private bool hidden = false;
         #endregion
-        public BoundingBoxDisplay(뵝 tagging) => owner = tagging;
+        public 뵣(뵝 tagging) => owner = tagging;
 
-        public PointF GetLabelAnchor(RhinoViewport viewport)
+        public PointF 뵊(RhinoViewport viewport)
         {
             if (selectedCorners == null)
             {
@@ -65,7 +65,7 @@ namespace AlnoNor
             bounds = box;
         }
 
-        public void SetTransformedBox(BoundingBox box, BoundingBox selectedBox, Transform transform)
+        public void 뵊(BoundingBox box, BoundingBox selectedBox, Transform transform)
         {
             SetSelectedCorners(selectedBox);
             box.Transform(Transform.Scale(box.Center, 1.1));
@@ -96,7 +96,7 @@ namespace AlnoNor
         /// <summary>
         /// Select된 Brep들의 GeometryBoundingBox.
         /// </summary>
-        public void SetSelection(RhinoObject[] selectedBreps)
+        public void 뵊(RhinoObject[] selectedBreps)
         {
             if (selectedBreps.Length == 0)
             {
@@ -114,7 +114,7 @@ namespace AlnoNor
             SetHidden(봉.뵊(봁.봣));
         }
 
-        public void SetInstanceBoxes(BoundingBox[] instanceBoxes)
+        public void 뵊(BoundingBox[] instanceBoxes)
         {
             var list = new System.Collections.Generic.List<Line>();
             var array = instanceBoxes;
@@ -127,7 +127,7 @@ namespace AlnoNor
             SetHidden(봉.뵊(봁.봣));
         }
 
-        public void SetSelectionInPlane(RhinoViewport activeViewport, RhinoObject[] selectedBreps)
+        public void 뵊(RhinoViewport activeViewport, RhinoObject[] selectedBreps)
         {
             Plane constructionPlane = activeViewport.ConstructionPlane();
             if (selectedBreps.Length != 0 && IsRotatedPlane(constructionPlane))

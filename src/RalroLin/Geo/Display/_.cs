@@ -1,10 +1,11 @@
 using Rhino.Display;
 using Rhino.Geometry;
 using System.Drawing;
+using 뵊;
 
 namespace AlnoNor
 {
-    internal class GuideImageOverlay
+    internal class ResizePanel
     {
         private DisplayBitmap bitmapImage;
 
@@ -22,7 +23,7 @@ namespace AlnoNor
             bitmap.Dispose();
         }
 
-        public void Show(RhinoView rhinoView)
+        public void Open(RhinoView rhinoView)
         {
             if (bitmapImage == null)
             {
@@ -30,7 +31,7 @@ namespace AlnoNor
             }
         }
 
-        public void Hide(out bool state)
+        public void TryClose(out bool state)
         {
             state = bitmapImage != null;
             if (state)
@@ -48,7 +49,7 @@ namespace AlnoNor
             }
         }
 
-        public void Release()
+        public void Close()
         {
             bitmapImage?.Dispose();
         }

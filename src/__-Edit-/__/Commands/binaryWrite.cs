@@ -5,9 +5,9 @@ using System.Text;
 
 namespace AlnoNor
 {
-    internal static class BinaryWrite
+    internal static class 뵕
     {
-        public static byte[] ToByteArray(KeyValuePair<ushort, int>[] vs)
+        public static byte[] 뵊(KeyValuePair<ushort, int>[] vs)
         {
             var counter = BriroNoPlugIn.Instance;
 
@@ -36,7 +36,7 @@ namespace AlnoNor
             return byteArrays.ToArray();
         }
 
-        public static byte[] ToByteArrayWithHead(byte[] byteArrayA)
+        public static byte[] 뵊(byte[] byteArrayA)
         {
 
             var byteArrayAddto = new byte[byteArrayA.Length + 20];
@@ -68,10 +68,10 @@ namespace AlnoNor
         }
     }
 
-    internal static class Constants
+    internal static class 뵖
     {
-        public static string Key => key;
-        public static Int32 Tail => tail;
+        public static string 뵊() => key;
+        public static Int32 봕() => tail;
 
         private static readonly string key = MD5.GetResult();
         private static readonly Int32 tail = 8999;

@@ -59,6 +59,7 @@ namespace AlnoNor.Commands.EditorCommands
             }
 
             뵊.뵡.뵊(뵊.볺.블록편집설정);
+            뵊.봚.뵊().봕().봗().뵆();
             doc.Views.Redraw();
             return Result.Success;
         }

@@ -4,7 +4,7 @@ using Rhino.Commands;
 
 namespace 뵊
 {
-    internal class StartEditorCommand : Command
+    public class StartEditorCommand : Command
     {
         public override Guid Id => new Guid(a.bl.봴봫());
 

@@ -5,34 +5,37 @@ using Rhino.Commands;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.UI;
+using AlnoNor;
+using Properties = AlnoNor.Properties;
+using Resources = AlnoNor.Resources;
 
-namespace AlnoNor
+namespace 뵊
 {
-    class InstanceEditDC : DisplayConduit
+    class 봚 : DisplayConduit
     {
-        private static InstanceEditDC _instance;
-        private InstanceEditManager _manager;
-        private readonly OverlayButtonManager _overlay;
+        private static 봚 _instance;
+        private 뵝 _manager;
+        private readonly 봪 _overlay;
         private bool _displaySelectedBlockInstanceOnly = false;
         private static bool _pauseConduit;
         private ResizePanel _resizePanel = new ResizePanel();
-        public static InstanceEditDC Instance()
+        public static 봚 뵊()
         {
             if (_instance == null)
-                _instance = new InstanceEditDC();
+                _instance = new 봚();
             return _instance;
         }
 
-        private InstanceEditDC()
+        private 봚()
         {
-            var overlay = new OverlayButtonManager(this);
+            var overlay = new 봪(this);
             overlay.SetOnResizeClicked(GetResizePanel().Open);
             overlay.SetPanelCloser(GetResizePanel().TryClose);
             _overlay = overlay;
         }
 
         //adding public accessors for better code safety
-        public OverlayButtonManager GetOverlay() => _overlay;
+        public 봪 봕() => _overlay;
         public ResizePanel GetResizePanel() => _resizePanel;
         public void SetResizePanel(ResizePanel resizePanel) => _resizePanel = resizePanel;
 
@@ -42,7 +45,7 @@ namespace AlnoNor
         /**
          * Requests an update of the active manager on the next idle event.
          */
-        public void RequestUpdate()
+        public void 봪()
         {
             if (_manager == null || _pauseConduit)
                 return;
@@ -53,13 +56,14 @@ namespace AlnoNor
         private void OnIdle(object sender, EventArgs e)
         {
             RhinoApp.Idle -= OnIdle;
-            _manager?.Update();
-            Redraw();
+            _manager?.볽().Refresh();
+            봕().봗().뵆();
+            뵈();
         }
 
-        public void Redraw()
+        public void 뵈()
         {
-            _manager?.GetSession().GetDocument().Views.Redraw();
+            _manager?.봁().Views.Redraw();
         }
 
         /**
@@ -74,10 +78,10 @@ namespace AlnoNor
                 RhinoApp.WriteLine(Properties.Resources.ERROR_CommandRunning);
                 return false;
             }
-            var session = _manager.GetSession();
-            if (doc.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber)
+            var session = _manager;
+            if (doc.RuntimeSerialNumber != session.봁().RuntimeSerialNumber)
             {
-                Dialogs.ShowMessage(Resources.Resources.OtherDocumentStart + session.GetName() + Resources.Resources.OtherDocumentEnd, Properties.Resources.Attention);
+                Dialogs.ShowMessage(Resources.Resources.OtherDocumentStart + session.볪() + Resources.Resources.OtherDocumentEnd, Properties.Resources.Attention);
                 RhinoApp.ExecuteCommand(doc, command.EnglishName);
                 return false;
             }
@@ -89,45 +93,46 @@ namespace AlnoNor
         {
             if (_manager == null || _pauseConduit || GetDisplaySelectedBlockInstanceOnly())
                 return false;
-            return GetOverlay().Click(point);
+            return 봕().Click(point);
         }
 
         public bool MouseUp(PointF point, RhinoView view)
         {
             if (_manager == null || _pauseConduit || GetDisplaySelectedBlockInstanceOnly())
                 return false;
-            bool clicked = GetOverlay().EndClick(point, view);
-            RequestUpdate();
+            bool clicked = 봕().EndClick(point, view);
+            봪();
             return clicked;
         }
 
-        public void SetSession(InstanceEditSession session)
+        public void 뵊(뵝 session)
         {
             if (session == null)
             {
                 _manager = null;
                 return;
             }
-            GetOverlay().Reset();
-            _manager = session.GetManager();
-            _manager.Start();
-            SetDisplaySelectedBlockInstanceOnly(SettingsManager.GetBool(SettingKey.CompactMode));
+            봕().Reset();
+            _manager = session;
+            _manager.볽().Reload();
+            _manager.볽().Refresh();
+            SetDisplaySelectedBlockInstanceOnly(봉.뵊(봁.볽));
             if (GetDisplaySelectedBlockInstanceOnly())
-                InstanceEditCommandHistory.AddButtonClickToStack(InstanceEditorButton.CompactMode);
+                뵡.뵊(볺.CompactMode);
         }
 
         protected override void CalculateBoundingBox(CalculateBoundingBoxEventArgs e)
         {
             if (DisplayConduitIsActive(e))
-                e.IncludeBoundingBox(_manager.GetObjectsBackupManager().GetBlockBoundingBox());
+                e.IncludeBoundingBox(_manager.볽().GetAnchor().GetBounds());
         }
 
         protected override void PostDrawObjects(DrawEventArgs e)
         {
             if (DisplayConduitIsActive(e))
             {
-                _manager.GetObjectsBackupManager().DrawUniqueObjects(e, GetDisplaySelectedBlockInstanceOnly());
-                _manager.DrawCenterPoint(e);   
+                _manager.볽().GetAnchor().Draw(e, !GetDisplaySelectedBlockInstanceOnly());
+                _manager.볽().Draw(e);   
             }
             
         }
@@ -145,13 +150,13 @@ namespace AlnoNor
             GetResizePanel().Draw(e.Display);
             
             if (!GetDisplaySelectedBlockInstanceOnly())
-                GetOverlay().GetOverlayButtonDrawer().DrawOverlay(_manager, e);
-            else if (_manager.GetObjectsBackupManager().IsInstanceDefinition())
+                봕().봗().Draw(_manager.볽(), e);
+            else if (_manager.볨() == 봒.봕)
             {
                 float width = 15f * e.Display.DpiScale;
                 
                 PointF center = new PointF(e.Display.Viewport.Bounds.Width - width * 0.7f, e.Display.Viewport.Bounds.Top + width * 0.7f);
-                var color = _manager.GetSession().GetMode() == InstanceEditMode.Edit ? System.Drawing.Color.FromArgb(50, 50, 180) : System.Drawing.Color.FromArgb(50, 100, 100);
+                var color = _manager.봗().뵊() == 봰.뵊 ? System.Drawing.Color.FromArgb(50, 50, 180) : System.Drawing.Color.FromArgb(50, 100, 100);
                 e.Display.DrawRoundedRectangle(center, width, width, width * 0.4f, System.Drawing.Color.White, 2 * e.Display.DpiScale, color);
             }
         }
@@ -159,7 +164,7 @@ namespace AlnoNor
         private bool DisplayConduitIsActive(DrawEventArgs e)
         {
             return e.RhinoDoc != null && e.Viewport != null && _manager != null && !_pauseConduit && 
-                   IsViewportActive(e.Viewport.ViewportType, _manager.GetSession().GetActiveSection());
+                   IsViewportActive(e.Viewport.ViewportType, _manager.볧());
         }
 
         /// Checks whether the viewport type matches the active space of the session
@@ -170,27 +175,27 @@ namespace AlnoNor
             return activeSpace == ActiveSpace.PageSpace && vp == ViewportType.PageViewMainViewport;
         }
 
-        public void Close()
+        public void 볽()
         {
-            _manager?.Dispose();
+            _manager?.볽().Dispose();
             GetResizePanel().Close();
         }
         
         /// <summary>
         /// Pauses the conduit's draw events while in use and requests an update when disposed.
         /// </summary>
-        public class SafeRename : IDisposable
+        public class b : IDisposable
         {
-            public SafeRename()
+            public b()
             {
-                InstanceEditDC._pauseConduit = true;
-                InstanceEditDC.Instance().Redraw();
+                봚._pauseConduit = true;
+                봚.뵊().뵈();
             }
 
             public void Dispose()
             {
-                InstanceEditDC._pauseConduit = false;
-                InstanceEditDC.Instance().RequestUpdate();
+                봚._pauseConduit = false;
+                봚.뵊().봪();
             }
         }
     }

@@ -5,6 +5,7 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.Display;
 using Rhino.UI;
+using 뵊;
 
 namespace AlnoNor
 {
@@ -25,7 +26,7 @@ namespace AlnoNor
         protected override void OnMouseDown(MouseCallbackEventArgs e)
         {
             _clickAccepted = true;
-            if (e.MouseButton == MouseButton.Left && SessionManager.HasActiveSession() && InstanceEditDC.Instance().MouseDown(e.ViewportPoint))
+            if (e.MouseButton == MouseButton.Left && 볶.뵆() && 봚.뵊().MouseDown(e.ViewportPoint))
             {
                 _clickAccepted = false;
                 e.Cancel = true;
@@ -34,8 +35,8 @@ namespace AlnoNor
 
         protected override void OnEndMouseUp(MouseCallbackEventArgs e)
         {
-            if (!SessionManager.HasActiveSession()) return;
-            InstanceEditDC.Instance().MouseUp(e.ViewportPoint, e.View);
+            if (!볶.뵆()) return;
+            봚.뵊().MouseUp(e.ViewportPoint, e.View);
         }
         
 
@@ -43,10 +44,10 @@ namespace AlnoNor
         {
             if (e.MouseButton == MouseButton.Left && !e.CtrlKeyDown && !e.ShiftKeyDown && _clickAccepted)
             {
-                var closeOnDoubleClick = SettingsManager.GetBool(SettingKey.DoubleClickCloses);
+                var closeOnDoubleClick = 봉.뵊(봁.본);
                 if (closeOnDoubleClick) 
-                    InstanceEditCommandHistory.AddButtonClickToStack(InstanceEditorButton.DoubleClickClose);
-                var selection = SessionManager.HasActiveSession() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings
+                    뵡.뵊(볺.DoubleClickClose);
+                var selection = 볶.뵆() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings
                 {
                     VisibleFilter = true,
                     NormalObjects = true,
@@ -62,14 +63,14 @@ namespace AlnoNor
                     }
                     e.Cancel = true;
 
-                    if (SessionManager.GetActiveSession().GetActiveSection() == ActiveSpace.ModelSpace)
+                    if (볶.뵊().볧() == ActiveSpace.ModelSpace)
                     {
                         if (e.View.ActiveViewport.ViewportType == ViewportType.PageViewMainViewport)
                         {
                             RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
                             Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
                         }
-                    } else if (SessionManager.GetActiveSession().GetActiveSection() == ActiveSpace.PageSpace)
+                    } else if (볶.뵊().볧() == ActiveSpace.PageSpace)
                     {
                         if (e.View.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport || e.View.ActiveViewport.ViewportType == ViewportType.DetailViewport)
                         {
@@ -78,12 +79,12 @@ namespace AlnoNor
                         }
                     } 
                     
-                    InstanceEditCommandHistory.AddButtonClickToStack(InstanceEditorButton.DoubleClickSave);
-                    e.Cancel = InstanceEditDC.Instance().RunCommand(e.View.Document, BlockSaveCommand.Instance);
+                    뵡.뵊(볺.DoubleClickSave);
+                    e.Cancel = 봚.뵊().RunCommand(e.View.Document, BlockSaveCommand.Instance);
                 }
                 else
                 {
-                    InstanceEdit.CloseInstanceEditor(e.View.Document, out var accepted);
+                    뵂.뵊(e.View.Document, out bool accepted);
                     e.Cancel = accepted;
                 }
             }

@@ -9,6 +9,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
+using 뵊;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -57,7 +58,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            UsageTracker.Track(TrackedCommand.BlockSelectedObjects);
+            뵡.뵊(볺.BlockSelectedObjects);
             var result = RhinoGet.GetMultipleObjects(CommandStatement.BlockSelectedObjectsPrompt(), true, GeometryFilter, out var objRefs);
             doc.Objects.UnselectAll();
             if (result == Result.Success && objRefs != null)

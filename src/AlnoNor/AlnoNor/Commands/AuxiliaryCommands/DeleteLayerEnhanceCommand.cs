@@ -6,6 +6,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI;
 using AlnoNor.Helpers;
+using 뵊;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -18,17 +19,17 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             int[] layerIndices;
-            var getOptions = new ToggleOptionGetter(doc, CommandStatement.LayerOptionsPrompt(), this, true, true);
+            var getOptions = new 봎(doc, CommandStatement.LayerOptionsPrompt(), this, true, true);
             string layerOption = CommandStatement.BlockOption();
             string normalOption = CommandStatement.NormalOption();
-            getOptions.AddToggle(layerOption, false, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
-            getOptions.AddToggle(normalOption, true, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
+            getOptions.뵊(layerOption, false, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
+            getOptions.뵊(normalOption, true, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
 
-            if (getOptions.GetOptions() == Rhino.Input.GetResult.Cancel)
+            if (getOptions.뵊() == Rhino.Input.GetResult.Cancel)
                 return Result.Cancel;
 
-            bool useBlock = getOptions.GetToggle(layerOption);
-            bool useNormal = getOptions.GetToggle(normalOption);
+            bool useBlock = getOptions.뵊(layerOption);
+            bool useNormal = getOptions.뵊(normalOption);
 
             if (!Dialogs.ShowSelectMultipleLayersDialog(null, Briritix_Util.SelectLayersTitle(), false, out layerIndices) || layerIndices.Length == 0)
                 return Result.Cancel;
@@ -42,7 +43,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     return Result.Cancel;
             }
 
-            UsageTracker.Track(TrackedCommand.DeleteLayerEnhance);
+            뵡.뵊(볺.DeleteLayerEnhance);
             int modifiedCount = 0;
             int deletedCount = 0;
             int deletedBlockCount = 0;

@@ -1,7 +1,7 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
@@ -28,6 +28,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             get => translations;
             set => translations = value;
         }
+        internal void 뵊(BlockRenameTemplateTranslation[] pairs) => translations = pairs;
 
         public override Guid Id => new Guid(PerformBatchRenameCommandGuid);
         public override string EnglishName => PerformBatchRenameCommandEnglishName;
@@ -38,7 +39,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                 RhinoApp.WriteLine(PerformBatchRenameCommandNoTranslations);
                 return Result.Nothing;
             }
-            LicenseManager.TRACK((ushort)158);
+            뵡.뵊((볺)158);
 
             var count = 0;
             foreach (var translation in translations)

@@ -2,7 +2,7 @@ using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
@@ -13,13 +13,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
         public override Guid Id => new Guid(RenameAllBlockCommandGuid);
 
-        UI.Forms.RenameBlockForm form;
+        BlockRenameForm form;
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             if (form == null || form.IsDisposed)
             {
-                LicenseManager.TRACK((ushort)157);
-                form = new UI.Forms.RenameBlockForm(doc);
+                뵡.뵊((볺)157);
+                form = new BlockRenameForm(doc);
                 form.Show();
             }
             else

@@ -1,4 +1,3 @@
-using AlnoNor.Services.Core;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -6,7 +5,7 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System;
 using System.Collections.Generic;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -37,18 +36,18 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            LicenseManager.TRACK((ushort)153);
+            뵡.뵊((볺)153);
 
-            var go = new CommandOptionGetter(doc, LayerToBlockCommandPrompt, this, true, true);
+            var go = new 봎(doc, LayerToBlockCommandPrompt, this, true, true);
             var suppressErrors = SuppressErrorsOptionName;
             var suppressWarnings = SuppressWarningsOptionName;
-            go.AddToggleOption(suppressErrors, false, SuppressErrorsCommandPrompt, suppressErrors);
-            go.AddToggleOption(suppressWarnings, false, SuppressWarningsCommandPrompt, suppressWarnings);
-            if (go.Get() == GetResult.Cancel)
+            go.뵊(suppressErrors, false, SuppressErrorsCommandPrompt, suppressErrors);
+            go.뵊(suppressWarnings, false, SuppressWarningsCommandPrompt, suppressWarnings);
+            if (go.뵊() == GetResult.Cancel)
                 return Result.Cancel;
 
-            var suppressed_errors = go.GetToggleValue(suppressErrors);
-            var suppressed_warnings = go.GetToggleValue(suppressWarnings);
+            var suppressed_errors = go.뵊(suppressErrors);
+            var suppressed_warnings = go.뵊(suppressWarnings);
 
             var selectedObjects = new List<Guid>();
 

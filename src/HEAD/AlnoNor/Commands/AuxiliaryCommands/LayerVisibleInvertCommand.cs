@@ -1,7 +1,7 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor.Services.Licensing;
+using 뵊;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -33,7 +33,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            LicenseManager.TRACK((ushort)154);
+            뵡.뵊((볺)154);
 
             doc.Views.RedrawEnabled = false;
             foreach (var layer in doc.Layers)

@@ -2,21 +2,21 @@ using Rhino.DocObjects;
 
 namespace 뵊
 {
-    internal class SeparateWindowSubCommand
+    internal class 볮
     {
         private readonly 봟 editor;
-        public SeparateWindowSubCommand(봟 e)
+        public 볮(봟 e)
         {
             editor = e;
         }
-        public void DetachObjects()
+        public void 뵊()
         {
             if (editor.뵀().뵊(editor.뵣().봚(), out RhinoObject[] array))
             {
                 봽.뵊(array, RemoveFromGroup);
             }
         }
-        public void RegroupObjects()
+        public void 봕()
         {
             RhinoObject[] array = editor.봕().뵣();
             if (array.Length < 2)

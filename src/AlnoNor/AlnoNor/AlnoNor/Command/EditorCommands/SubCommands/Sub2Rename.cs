@@ -4,14 +4,14 @@ using Rhino.UI;
 
 namespace 뵊
 {
-    internal class RenameSubCommand : 봧
+    internal class 봬 : 봧
     {
         private readonly 봟 editor;
         public override string 뵊()
         {
             return editor.뵣().봕();
         }
-        public RenameSubCommand(봟 e) : base(e)
+        public 봬(봟 e) : base(e)
         {
             editor = e;
         }

@@ -8,10 +8,10 @@ using Rhino.Input.Custom;
 
 namespace 뵊
 {
-    internal class RemoveObjectsSubCommand : 봐
+    internal class 뵅 : 봐
     {
         private readonly 봟 editor;
-        public RemoveObjectsSubCommand(봟 e) : base(e)
+        public 뵅(봟 e) : base(e)
         {
             editor = e;
         }
@@ -40,7 +40,7 @@ namespace 뵊
                 editor.봁().AddCustomUndoEvent(a.bl.뵔뵆() + ((뵝)editor).볪() + a.bl.뵆봆(), OnUndoRemove, undoItems.ToArray());
             }
         }
-        protected override GetObjectGeometryFilter GetGeometryFilter()
+        protected override GetObjectGeometryFilter 뵊()
         {
             return IsRemovable;
         }

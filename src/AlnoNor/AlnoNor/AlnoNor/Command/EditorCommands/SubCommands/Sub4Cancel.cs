@@ -5,18 +5,18 @@ using Rhino.Commands;
 
 namespace 뵊
 {
-    internal class EditorUndoWatcher
+    internal class 뵠
     {
         private readonly 봟 editor;
-        public EditorUndoWatcher(봟 e)
+        public 뵠(봟 e)
         {
             editor = e;
         }
-        public void Subscribe()
+        public void 뵊()
         {
             Command.UndoRedo += OnUndoRedo;
         }
-        public void Unsubscribe()
+        public void 봕()
         {
             Command.UndoRedo -= OnUndoRedo;
         }

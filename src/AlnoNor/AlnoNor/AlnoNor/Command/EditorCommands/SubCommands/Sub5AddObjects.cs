@@ -6,10 +6,10 @@ using Rhino.Input.Custom;
 
 namespace 뵊
 {
-    internal class AddObjectsSubCommand : 뵉
+    internal class 봯 : 뵉
     {
         private readonly 봟 editor;
-        public AddObjectsSubCommand(봟 e) : base(e)
+        public 봯(봟 e) : base(e)
         {
             editor = e;
         }

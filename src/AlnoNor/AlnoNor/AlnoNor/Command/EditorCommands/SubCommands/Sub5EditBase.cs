@@ -9,23 +9,23 @@ using Rhino.Input.Custom;
 
 namespace 뵊
 {
-    internal abstract class EditObjectsBase
+    internal abstract class 봂
     {
         private readonly 뵝 mj;
-        protected abstract void ApplyPicked(bool option, RhinoObject[] picked, out bool applied);
-        protected abstract HashSet<Rhino.DocObjects.RhinoObject> CollectObjects(out HashSet<Rhino.DocObjects.RhinoObject> others);
-        public EditObjectsBase(뵝 paramsEditor)
+        protected abstract void 뵊(bool option, RhinoObject[] picked, out bool applied);
+        protected abstract HashSet<Rhino.DocObjects.RhinoObject> 뵊(out HashSet<Rhino.DocObjects.RhinoObject> others);
+        public 봂(뵝 paramsEditor)
         {
             mj = paramsEditor;
         }
-        protected virtual GetObjectGeometryFilter GetGeometryFilter()
+        protected virtual GetObjectGeometryFilter 뵊()
         {
             return ContainsObject;
         }
-        public void Run()
+        public void 봕()
         {
             RhinoApp.WriteLine(볱.뵆());
-            HashSet<RhinoObject> candidates = CollectObjects(out HashSet<RhinoObject> others);
+            HashSet<RhinoObject> candidates = 뵊(out HashSet<RhinoObject> others);
             if (mj.봗().뵊() == 0)
             {
                 candidates.RemoveWhere((RhinoObject i) => i.IsHidden);
@@ -92,7 +92,7 @@ namespace 뵊
                 bool applied = false;
                 if (result == Result.Success)
                 {
-                    ApplyPicked(option, picked, out applied);
+                    뵊(option, picked, out applied);
                 }
                 if (mj.봗().뵊() == 0)
                 {
@@ -131,7 +131,7 @@ namespace 뵊
             getObject.SubObjectSelect = false;
             getObject.GroupSelect = true;
             getObject.ReferenceObjectSelect = false;
-            GetObjectGeometryFilter filter = GetGeometryFilter();
+            GetObjectGeometryFilter filter = 뵊();
             if (filter != null)
             {
                 getObject.SetCustomGeometryFilter(filter);

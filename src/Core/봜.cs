@@ -1,0 +1,47 @@
+// The preview conduit: temporary geometry a command shows while it asks for options (OptionGetter 봎, Scatter, CurveToColumns).
+namespace 뵊
+{
+    using System.Collections.Generic;
+    using Rhino.Display;
+    using Rhino.Geometry;
+    using Color = System.Drawing.Color;
+
+    /// <summary>Preview conduit: while enabled it draws the curves, breps (surfaces and extrusions as breps), meshes and points added to it.</summary>
+    internal class 봜 : DisplayConduit
+    {
+        static readonly Color color = Color.DodgerBlue;
+        readonly List<GeometryBase> items = new List<GeometryBase>();
+        BoundingBox box = BoundingBox.Empty;
+
+        /// <summary>Clears the preview.</summary>
+        public void 뵊()
+        {
+            items.Clear();
+            box = BoundingBox.Empty;
+        }
+
+        /// <summary>Adds geometry to the preview; false if it is not geometry the preview can draw.</summary>
+        public bool 뵊(GeometryBase geometry)
+        {
+            if (geometry is Surface surface) geometry = surface.ToBrep();
+            if (!(geometry is Curve || geometry is Brep || geometry is Mesh || geometry is Point) || !geometry.IsValid) return false;
+            items.Add(geometry);
+            box.Union(geometry.GetBoundingBox(false));
+            return true;
+        }
+
+        protected override void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) => e.IncludeBoundingBox(box);
+
+        protected override void PostDrawObjects(DrawEventArgs e)
+        {
+            foreach (var geometry in items)
+                switch (geometry)
+                {
+                    case Curve curve: e.Display.DrawCurve(curve, color); break;
+                    case Brep brep: e.Display.DrawBrepWires(brep, color); break;
+                    case Mesh mesh: e.Display.DrawMeshWires(mesh, color); break;
+                    case Point point: e.Display.DrawPoint(point.Location, color); break;
+                }
+        }
+    }
+}
