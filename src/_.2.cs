@@ -145,7 +145,7 @@ namespace 뵊
             if (!token.GetNewName(error, useLocalizedText, out string newName, out message))
                 return false;
 
-            if (names.Contains(newName))
+            if (newName != names[index] && names.Contains(newName))
             {
                 message = useLocalizedText ? Strings.볺뵙() + newName + Strings.볺봐() : Strings.볺봱() + newName + Strings.볺뵉();
                 return false;

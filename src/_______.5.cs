@@ -46,6 +46,7 @@ namespace 뵊
 			봰 previous = _mode;
 			_mode = this.NextMode();
 			this.SaveSettings();
+			global::뵊.봚.뵊().봕().봗().뵆();
 			_session.봎().뵊(true);
 			using (new 봺.ae(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), _session.봁()))
 			{

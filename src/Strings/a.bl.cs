@@ -24,8 +24,8 @@ namespace a
         public static string 봢() => "기준점 변경 여부 표시";
         public static string 볱() => "블록 고유화 여부 표시";
         public static string 봏() => "더블클릭 그룹 편집 끄기";
-        public static string 볹() => "예약된 옵션 A (효과 없음)";
-        public static string 봣() => "예약된 옵션 B (효과 없음)";
+        public static string 볹() => "컴팩트 모드 (편집 패널 대신 표시만)";
+        public static string 봣() => "더블클릭으로 편집기 닫기";
         public static string 봿() => "인스턴스에 블록 이름 표시";
         public static string 봍() => "바깥 객체 흐리게 표시";
         public static string 뵕() => "바깥 객체 숨기기";
@@ -47,8 +47,8 @@ namespace a
         public static string 봹() => "Show whether the base point was changed";
         public static string 봌() => "Show whether the block is made unique";
         public static string 봼() => "Disable double-click group editing";
-        public static string 봧() => "Reserved option A (no effect)";
-        public static string 봱() => "Reserved option B (no effect)";
+        public static string 봧() => "Compact mode (indicator instead of the edit panel)";
+        public static string 봱() => "Double-click closes the editor";
         public static string 뵉() => "Show block names on instances";
         public static string 뵙() => "Dim outside objects";
         public static string 봐() => "Hide outside objects";

@@ -56,7 +56,7 @@ namespace 뵊
         public static string 봅() => "Outside hidden";
         public static string 봮() => "Outside shown";
         public static string 봦() => "Same blocks only";
-        public static string 봇() => "Same blocks shown";
+        public static string 봇() => "Same blocks hidden";
         public static string 봓() => "Nested block edit";
         public static string 봀() => "Nested group edit";
         public static string 봊() => "The selected objects have no group in common.";

@@ -96,6 +96,8 @@ namespace 뵊
                     }
                 }
                 UserDefinedName(resultName);
+                global::뵊.봚.뵊().봕().봗().뵆();
+                mSelf.봁().Views.Redraw();
                 return !string.IsNullOrEmpty(resultName);
             }
             return false;
@@ -104,6 +106,7 @@ namespace 뵊
         private void UndoAction(object sender, CustomUndoEventArgs e)
         {
             UserDefinedName(e.Tag?.ToString());
+            global::뵊.봚.뵊().봕().봗().뵆();
             mSelf.봁().Views.Redraw();
             mSelf.봁().ClearRedoRecords();
         }

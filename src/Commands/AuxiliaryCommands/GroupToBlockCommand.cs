@@ -68,7 +68,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 for (int j = i + 1; j < infosCount; j++)
                 {
                     GroupInfo test = infos[j];
-                    hasOverlaps = hasOverlaps || reference.UnionIfOverlap(test);
+                    hasOverlaps = reference.UnionIfOverlap(test) || hasOverlaps;
                 }
             }
 

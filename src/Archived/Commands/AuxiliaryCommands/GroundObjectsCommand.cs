@@ -100,7 +100,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     var meshIntersections = Intersection.ProjectPointsToMeshes(meshes, ray, Vector3d.ZAxis, 0.001);
                     if (meshIntersections != null) intersectionPoints.AddRange(meshIntersections);
                     if (intersectionPoints.Count == 0) intersectionPoints.Add(origin);
-                    var translation = Transform.Translation(intersectionPoints.OrderBy(e => Math.Abs(e.Z)).Last() - origin);
+                    var translation = Transform.Translation(intersectionPoints.OrderBy(e => e.Z).Last() - origin);
                     foreach (var obj in allObjects)
                         doc.Objects.Transform(obj, translation, true);
                 }

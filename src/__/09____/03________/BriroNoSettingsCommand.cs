@@ -60,6 +60,7 @@ namespace AlnoNor.Commands.EditorCommands
 
             뵊.뵡.뵊(뵊.볺.블록편집설정);
             뵊.봚.뵊().봕().봗().뵆();
+            뵊.봚.뵊().봪(); // the session's box and labels read the settings again on the next idle
             doc.Views.Redraw();
             return Result.Success;
         }

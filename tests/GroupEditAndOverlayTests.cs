@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Rhino;
+using Rhino.Geometry;
+using Rhino.Runtime;
+using Xunit;
+using 뵊;
+
+namespace AlnoNor.Tests
+{
+    /// <summary>Sets preferences for a test and puts the old values back.</summary>
+    sealed class EditPrefs : IDisposable
+    {
+        readonly List<(봁, bool)> old = new List<(봁, bool)>();
+
+        public EditPrefs(params (봁 key, bool value)[] values)
+        {
+            foreach (var (key, value) in values) { old.Add((key, 봉.뵊(key))); 봉.뵊(key, value, true); }
+        }
+
+        /// <summary>The panel as it comes: Add label, no Remove/Rename labels, not compact, not pinned, box shown, double-click on.</summary>
+        public static EditPrefs Default() => new EditPrefs((봁.뵊, true), (봁.봚, false), (봁.볽, false), (봁.봁, false), (봁.봉, false),
+            (봁.봣, false), (봁.봏, false), (봁.봗, false), (봁.뵈, false), (봁.본, false), (봁.볪, false));
+
+        public void Dispose() { foreach (var (key, value) in old) 봉.뵊(key, value, true); }
+    }
+
+    public class GroupEditTests
+    {
+        internal static string[] Ids(RhinoDoc doc) => doc.Objects.Select(o => o.Id.ToString().Substring(0, 8)).ToArray();
+
+        /// <summary>The ids of a group's members (8 hex digits, sorted); null when there is no such group.</summary>
+        internal static string Members(RhinoDoc doc, string group)
+        {
+            var g = doc.Groups.FindName(group);
+            return g == null ? null : string.Join(" ", (doc.Groups.GroupMembers(g.Index) ?? new Rhino.DocObjects.RhinoObject[0])
+                .Select(o => o.Id.ToString().Substring(0, 8)).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void GroupEditDetachesTheMembersAndSavingRegroupsAddedButNotRemovedOnesUnderTheNewName()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 9,9,9");
+                var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
+                TestHost.Run($"SelID {a} {b} Enter Group SelNone GroupEdit {a} Enter");
+                Assert.True(볶.뵆());
+                Assert.Equal("", Members(doc, "Group01"));
+                TestHost.Run($"BlockAdd Mode=Move {c} Enter SelNone BlockRemove {b} Enter BlockChangeName Doors BlockSave");
+                Assert.False(볶.뵆());
+                Assert.Equal($"{a} {c}", Members(doc, "Doors"));
+                Assert.Null(Members(doc, "Group01"));
+                Assert.Equal(3, doc.Objects.Count());
+            }
+        }
+
+        [Fact]
+        public void RenamingToANameInUseIsRefusedAndTheGroupKeepsItsName()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 5,5,0 Point 7,7,7");
+                var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
+                TestHost.Run($"SelID {a} {b} Enter Group SelNone SelID {c} Enter Group SelNone GroupEdit {a} Enter");
+                Assert.Contains(볱.봌(), TestHost.Run("BlockChangeName Group02 BlockSave"));
+                Assert.Equal($"{a} {b}", Members(doc, "Group01"));
+                Assert.Equal(c, Members(doc, "Group02"));
+            }
+        }
+
+        [Fact]
+        public void AmbiguousGroupsAreCleanedUpAndStillAmbiguousOnesRefused()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 1,0,0 Point 2,0,0");
+                var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
+                // Group02 repeats Group01, Group03 has one member: both go.
+                TestHost.Run($"SelID {a} {b} Enter Group Group SelNone SelID {c} Enter Group SelNone");
+                Assert.Contains(볱.봕봸(), TestHost.Run($"GroupEdit {a} Enter"));
+                Assert.True(볶.뵆());
+                TestHost.Run("BlockCancel");
+                Assert.Equal(new[] { "Group01" }, doc.Groups.Select(g => g.Name));
+
+                // a and b are in Group01 and in Group04 (with c): no single group to edit.
+                TestHost.Run($"SelID {a} {b} {c} Enter Group SelNone SelID {a} {b} Enter");
+                Assert.Contains(볱.봸(), TestHost.Run("GroupEdit"));
+                Assert.False(볶.뵆());
+                Assert.Equal($"{a} {b} {c}", Members(doc, "Group04"));
+            }
+        }
+
+        [Fact]
+        public void GroupEditRefusesUngroupedObjectsAndAnEmptyPick()
+        {
+            var doc = TestHost.NewDoc();
+            TestHost.Run("Point 0,0,0 Point 1,0,0 SelNone");
+            Assert.Contains(볱.봊(), TestHost.Run($"GroupEdit {Ids(doc)[0]} Enter"));
+            Assert.Contains(볱.보(), TestHost.Run("GroupEdit Enter"));
+            Assert.False(볶.뵆());
+        }
+
+        static string Screen(RhinoDoc doc, double x, double y, double z)
+        {
+            var p = doc.Views.ActiveView.ActiveViewport.WorldToClient(new Point3d(x, y, z));
+            return string.Format(CultureInfo.InvariantCulture, "{0:0},{1:0}", p.X, p.Y);
+        }
+
+        [Fact]
+        public void DoubleClickOnAGroupedObjectStartsGroupEditAndOnAnEmptySpotSaves()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0");
+                var (a, b) = (Ids(doc)[0], Ids(doc)[1]);
+                TestHost.Run($"SelID {a} {b} Enter Group DoubleClick {Screen(doc, 5, 5, 0)}");
+                Assert.True(볶.뵆());
+                Assert.Equal("", Members(doc, "Group01"));
+                TestHost.Run("DoubleClick 1,1");
+                Assert.False(볶.뵆());
+                Assert.Equal($"{a} {b}", Members(doc, "Group01"));
+            }
+        }
+
+        [Fact]
+        public void DoubleClickGroupEditCanBeTurnedOffAndIgnoresModifiedClicksAndLoneMembers()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 7,7,0");
+                var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
+                var point = Screen(doc, 5, 5, 0);
+                Assert.Contains(볱.봜(), TestHost.Run($"DisableDoubleClickOpenGroup SelID {a} {b} Enter Group DoubleClick {point}"));
+                Assert.True(봉.뵊(봁.뵈));
+                Assert.False(볶.뵆());
+                Assert.Contains(볱.볷(), TestHost.Run($"DisableDoubleClickOpenGroup DoubleClick {point} Ctrl"));
+                Assert.False(봉.뵊(봁.뵈));
+                Assert.False(볶.뵆());
+                // A group of one: the object is taken out of it instead.
+                TestHost.Run($"SelNone SelID {c} Enter Group DoubleClick {Screen(doc, 7, 7, 0)}");
+                Assert.False(볶.뵆());
+                Assert.Equal("", Members(doc, "Group02"));
+                Assert.Equal($"{a} {b}", Members(doc, "Group01"));
+            }
+        }
+    }
+
+    public class EditOverlayTests
+    {
+        /// <summary>Where a panel label was drawn (client x,y of its centre, the centre of its button).</summary>
+        static string At(string redraw, string label)
+        {
+            var m = Regex.Match(redraw, $"Draw2dText \"{label}\" at ([-\\d.]+),([-\\d.]+)");
+            Assert.True(m.Success, label + " was not drawn");
+            return m.Groups[1].Value + "," + m.Groups[2].Value;
+        }
+
+        [Fact]
+        public void TheOverlayDrawsBoxGizmoAndPanelOnlyWhileABlockIsEdited()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Box 0,0,0 1,1,1");
+                TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} Enter 0,0,0 Marks SelNone");
+                TestHost.Run($"BriroNoBlock {GroupEditTests.Ids(doc)[0]}");
+                var open = TestHost.Run("Redraw");
+                Assert.Contains("DrawLine", open);
+                Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
+                At(open, "Marks");
+                At(open, 볱.봏());
+                TestHost.Run("BlockSave");
+                var closed = TestHost.Run("Redraw");
+                Assert.DoesNotContain("DrawLine", closed);
+                Assert.DoesNotContain("DrawArrow", closed);
+                Assert.DoesNotContain("Draw2dText", closed);
+            }
+        }
+
+        [Fact]
+        public void ClickingAPanelButtonRunsItsCommand()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 9,9,9");
+                var (a, b, c) = (GroupEditTests.Ids(doc)[0], GroupEditTests.Ids(doc)[1], GroupEditTests.Ids(doc)[2]);
+                TestHost.Run($"SelID {a} {b} Enter Group SelNone GroupEdit {a} Enter");
+                var add = At(TestHost.Run("Redraw"), 볱.봕봏());
+                Assert.DoesNotContain("canceled", TestHost.Run("Click 2,2"));
+                TestHost.Run($"Click {add} Mode=Move {c} Enter");
+                Assert.True(볶.뵆());
+                TestHost.Run($"Click {At(TestHost.Run("Redraw"), "Group01")}");
+                Assert.False(볶.뵆());
+                Assert.Equal($"{a} {b} {c}", GroupEditTests.Members(doc, "Group01"));
+            }
+        }
+
+        [Fact]
+        public void SettingsChecklistChangesThePanelAndTheBoxAndRefusesConflictingChoices()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
+                TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter");
+                Assert.DoesNotContain($"\"{볱.봪()}\"", TestHost.Run("Redraw"));
+                TestHost.Run("BriroNoSettings 3=true Enter");
+                Assert.True(봉.뵊(봁.봚));
+                At(TestHost.Run("Redraw"), 볱.봪());
+                TestHost.Run("BriroNoSettings 20=true Enter");
+                Assert.DoesNotContain("DrawLine", TestHost.Run("Redraw"));
+                // Pinned to both corners: refused, the checklist comes again.
+                var output = TestHost.Run("BriroNoSettings 13=true 14=true Enter 14=false Enter");
+                Assert.Contains(볱.봢(), output);
+                Assert.True(봉.뵊(봁.봁) && !봉.뵊(봁.봉));
+                Assert.True(double.Parse(At(TestHost.Run("Redraw"), "Group01").Split(',')[0], CultureInfo.InvariantCulture) < 100);
+                TestHost.Run("BlockCancel");
+            }
+        }
+
+        [Fact]
+        public void DisableMenuButtonsTogglesTheAddAndRemoveLabels()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
+                TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter BlockDisableMenuButtons");
+                Assert.DoesNotContain($"\"{볱.봕봏()}\"", TestHost.Run("Redraw"));
+                Assert.False(봉.뵊(봁.뵊) || 봉.뵊(봁.봚));
+                TestHost.Run("BlockDisableMenuButtons");
+                var redraw = TestHost.Run("Redraw");
+                At(redraw, 볱.봕봏());
+                At(redraw, 볱.봪());
+                TestHost.Run("BlockCancel");
+            }
+        }
+    }
+
+    public class EditSessionFileTests
+    {
+        [Fact]
+        public void AnOpenGroupEditSurvivesSaveAndOpen()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
+                var ids = GroupEditTests.Ids(doc);
+                string path = Path.Combine(TestHost.Folder, "open-session.3dm");
+                TestHost.Run($"GroupEdit {ids[0]} Enter Save \"{path}\" Open \"{path}\"");
+                Assert.NotSame(doc, RhinoDoc.ActiveDoc);
+                Assert.True(볶.뵆());
+                Assert.Same(RhinoDoc.ActiveDoc, 볶.뵊().봁());
+                Assert.Contains("Draw2dText", TestHost.Run("Redraw"));
+                TestHost.Run("BlockSave");
+                var group = RhinoDoc.ActiveDoc.Objects.First().GetGroupList().Single();
+                Assert.Equal(ids, RhinoDoc.ActiveDoc.Groups.GroupMembers(group).Select(o => o.Id.ToString().Substring(0, 8)));
+            }
+        }
+
+        [Fact]
+        public void StartEditorRestoresAnInterruptedSessionOrSaysWhyNot()
+        {
+            var doc = TestHost.NewDoc();
+            using (EditPrefs.Default())
+            {
+                TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
+                var ids = GroupEditTests.Ids(doc);
+                Assert.Contains(a.bl.볽봣(), TestHost.Run("BriroNoStartEditor"));
+                string path = Path.Combine(TestHost.Folder, "interrupted.3dm");
+                TestHost.Run($"GroupEdit {ids[0]} Enter Save \"{path}\"");
+                Assert.Contains(a.bl.봴봰(), TestHost.Run("BriroNoStartEditor"));
+                TestHost.Run("BlockCancel");
+
+                // The file read without the plug-in's data, as an import reads it (the stand-in has no Import command).
+                var copy = (RhinoDoc)typeof(Host).Assembly.GetType("Rhino.FileIO.DocumentFile").GetMethod("Read").Invoke(null, new object[] { path });
+                Host.RunCommand(Host.FindCommand("BriroNoStartEditor"), copy);
+                Assert.True(볶.뵆());
+                Assert.Same(copy, 볶.뵊().봁());
+                TestHost.Run("BlockSave");
+                var group = copy.Objects.First().GetGroupList().Single();
+                Assert.Equal(ids, copy.Groups.GroupMembers(group).Select(o => o.Id.ToString().Substring(0, 8)));
+            }
+        }
+    }
+
+    public class BlockChangeLayerTests
+    {
+        [Fact]
+        public void InstancesAndTheirNestedDefinitionMembersMoveToTheLayerSelectedInThePanel()
+        {
+            var doc = TestHost.NewDoc();
+            TestHost.Run("-Layer New=A New=B Enter Box 0,0,0 1,1,1 Point 3,0,0");
+            TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} {GroupEditTests.Ids(doc)[1]} Enter 0,0,0 Marks");
+            TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} Enter 5,0,0 Outer -Insert Marks 20,0,0 SelNone");
+            var outer = doc.Objects.First();
+            TestHost.Run($"-Layer Select=B Enter BlockChangeLayer {outer.Id.ToString().Substring(0, 8)} Enter");
+            int layerB = doc.Layers.FindName("B").Index;
+            Assert.Equal(layerB, outer.Attributes.LayerIndex);
+            Assert.Equal(0, doc.Objects.ElementAt(1).Attributes.LayerIndex);
+            foreach (var name in new[] { "Marks", "Outer" })
+                Assert.All(doc.InstanceDefinitions.Find(name).GetObjects(), o => Assert.Equal(layerB, o.Attributes.LayerIndex));
+            Assert.Equal(new BoundingBox(Point3d.Origin, new Point3d(1, 1, 1)), doc.InstanceDefinitions.Find("Marks").GetObjects()[0].Geometry.GetBoundingBox(true));
+            Assert.Equal(new BoundingBox(Point3d.Origin, new Point3d(3, 1, 1)), outer.Geometry.GetBoundingBox(true));
+        }
+
+        [Fact]
+        public void SeveralSelectedLayersAreRefused()
+        {
+            var doc = TestHost.NewDoc();
+            TestHost.Run("-Layer New=A New=B Select=A Select=B Enter Box 0,0,0 1,1,1");
+            TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} Enter 0,0,0 Marks SelNone");
+            var output = TestHost.Run($"BlockChangeLayer {GroupEditTests.Ids(doc)[0]} Enter");
+            Assert.Contains(볱.봕본(), output);
+            Assert.Equal(0, doc.Objects.First().Attributes.LayerIndex);
+            Assert.Equal(0, doc.InstanceDefinitions.Find("Marks").GetObjects()[0].Attributes.LayerIndex);
+        }
+    }
+}
