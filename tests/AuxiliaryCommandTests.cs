@@ -172,7 +172,8 @@ namespace AlnoNor.Tests
             var instance = Assert.Single(doc.Objects.OfType<InstanceObject>());
             Assert.Single(doc.Objects);
             Assert.Equal("0,0,0 to 5,5,5", Box(instance));
-            Assert.Equal("10,0,0", P(instance.InsertionPoint));
+            var origin = Point3d.Origin; origin.Transform(instance.InstanceXform);
+            Assert.Equal("10,0,0", P(origin));
             var yAxis = new Vector3d(0, 1, 0); yAxis.Transform(instance.InstanceXform);
             Assert.Equal(Vector3d.ZAxis, yAxis);
             Assert.Equal(new[] { "-10,0,-2 to -8,2,0", "-5,5,-5 to -5,5,-5" }, instance.InstanceDefinition.GetObjects().Select(Box));

@@ -18,6 +18,5 @@ namespace Rhino
         public void SetInteger(string key, int value) => Set(key, value);
         public void SetDouble(string key, double value) => Set(key, value);
         public void SetString(string key, string value) => Set(key, value);
-        public bool ContainsKey(string key) => values.ContainsKey(key);
     }
 }

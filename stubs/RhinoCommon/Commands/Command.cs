@@ -60,8 +60,6 @@ namespace Rhino.Commands
     {
         protected abstract bool SelFilter(RhinoObject rhObj);
 
-        protected virtual bool SelSubObjectFilter(RhinoObject rhObj, System.Collections.Generic.List<Rhino.Geometry.ComponentIndex> indicesToSelect) => false;
-
         internal override Result Run(RhinoDoc doc)
         {
             var result = base.Run(doc);

@@ -115,8 +115,6 @@ namespace Rhino.DocObjects
 
         public BoundingBox GetBoundingBox() => Geometry?.GetBoundingBox(true) ?? BoundingBox.Empty;
 
-        public string ShortDescription(bool plural) => GetType().Name.Replace("Object", plural ? " objects" : "");
-
         internal RhinoObject CloneWith(GeometryBase geometry, ObjectAttributes attrs)
         {
             var o = Create(geometry, attrs, Document);
@@ -130,7 +128,6 @@ namespace Rhino.DocObjects
         internal InstanceObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
         InstanceReferenceGeometry Reference => (InstanceReferenceGeometry)Geometry;
         public Transform InstanceXform => Reference.Xform;
-        public Point3d InsertionPoint { get { var p = Point3d.Origin; p.Transform(InstanceXform); return p; } }
         public InstanceDefinition InstanceDefinition =>
             (OwnerDefinition?.Document ?? Document)?.InstanceDefinitions.FindId(Reference.ParentIdefId);
 
@@ -237,7 +234,6 @@ namespace Rhino.DocObjects
             return true;
         }
         public bool DeleteUserString(string key) { bool had = userStrings[key] != null; userStrings.Remove(key); return had; }
-        public int UserStringCount => userStrings.Count;
 
         /// <summary>Lets the user data follow a transformation of the object.</summary>
         public bool Transform(Transform xform)
@@ -294,10 +290,6 @@ namespace Rhino.DocObjects
         public Curve Curve() => Geometry() as Curve;
         public Mesh Mesh() => Geometry() as Mesh;
         public Brep Brep() => Geometry() switch { Brep b => b, Extrusion e => e.ToBrep(), Surface s => s.ToBrep(), _ => null };
-        public Surface Surface() => Geometry() as Surface;
-        public Rhino.Geometry.Point Point() => Geometry() as Rhino.Geometry.Point;
-        public TextEntity TextEntity() => Geometry() as TextEntity;
-        public InstanceObject InstanceObject() => Object() as InstanceObject;
         public void Dispose() { }
     }
 

@@ -31,18 +31,15 @@ namespace Rhino.Input.Custom
         public int Index { get; }
         public string EnglishName { get; }
         public string LocalName => EnglishName;
-        public int CurrentListOptionIndex { get; internal set; } = -1;
         internal OptionToggle Toggle;
         internal OptionDouble Double;
         internal OptionInteger Integer;
-        internal string[] ListValues;
         internal string Value;
 
         internal string Describe() =>
             Toggle != null ? $"{EnglishName}={(Toggle.CurrentValue ? Toggle.OnValue : Toggle.OffValue)}"
             : Double != null ? $"{EnglishName}={Double.CurrentValue.ToString(CultureInfo.InvariantCulture)}"
             : Integer != null ? $"{EnglishName}={Integer.CurrentValue}"
-            : ListValues != null ? $"{EnglishName}={ListValues[Math.Max(0, CurrentListOptionIndex)]}"
             : Value != null ? $"{EnglishName}={Value}" : EnglishName;
     }
 
@@ -89,7 +86,6 @@ namespace Rhino.Input.Custom
         GetResult result = GetResult.NoResult;
 
         public void SetCommandPrompt(string prompt) { this.prompt = prompt ?? ""; }
-        public void SetCommandPromptDefault(string defaultValue) { }
         public void AcceptNothing(bool enable) { acceptNothing = enable; }
         protected bool acceptsNothing => acceptNothing;
         public void AcceptNumber(bool enable, bool acceptZero) { acceptNumber = enable; }
@@ -107,8 +103,6 @@ namespace Rhino.Input.Custom
 
         public int AddOption(string englishName) => AddOptionItem(englishName, null);
         public int AddOption(string englishName, string englishValue) => AddOptionItem(englishName, o => o.Value = englishValue);
-        public int AddOptionList(string englishOptionName, IEnumerable<string> listValues, int listCurrentIndex) =>
-            AddOptionItem(englishOptionName, o => { o.ListValues = listValues.ToArray(); o.CurrentListOptionIndex = listCurrentIndex; });
         public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { var t = toggleValue; return AddOptionItem(englishName, o => o.Toggle = t); }
         public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { var d = numberValue; return AddOptionItem(englishName, o => o.Double = d); }
         public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) => AddOptionDouble(englishName, ref numberValue);
@@ -178,7 +172,7 @@ namespace Rhino.Input.Custom
                 if (value == null) option.Toggle.CurrentValue = !option.Toggle.CurrentValue;
                 else if (!TryToggleValue(option.Toggle, value)) { RhinoApp.WriteLine($"Unknown value: {value}"); return TryAgain(option, out cancelled); }
             }
-            else if (option.Double != null || option.Integer != null || option.ListValues != null)
+            else if (option.Double != null || option.Integer != null)
             {
                 value ??= Host.Next($"{option.EnglishName} <{option.Describe().Substring(option.EnglishName.Length + 1)}>");
                 if (value == null) { cancelled = true; return true; }
@@ -204,13 +198,6 @@ namespace Rhino.Input.Custom
 
         static bool SetValue(CommandLineOption option, string value)
         {
-            if (option.ListValues != null)
-            {
-                int i = Array.FindIndex(option.ListValues, v => v.Equals(value, StringComparison.OrdinalIgnoreCase));
-                if (i < 0) return false;
-                option.CurrentListOptionIndex = i;
-                return true;
-            }
             if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d)) return false;
             if (option.Double != null)
             {
@@ -309,8 +296,6 @@ namespace Rhino.Input.Custom
         public bool GroupSelect { get; set; }
         public bool SubObjectSelect { get; set; } = true;
         public bool ReferenceObjectSelect { get; set; } = true;
-        public bool DeselectAllBeforePostSelect { get; set; } = true;
-        public bool OneByOnePostSelect { get; set; }
         public int ObjectCount => picked.Count;
 
         public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { preSelect = enable; }

@@ -72,8 +72,6 @@ namespace Rhino.DocObjects.Custom
 
         public bool Remove(UserData userdata) => items.Remove(userdata);
 
-        public void Purge() => items.Clear();
-
         public IEnumerator<UserData> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
