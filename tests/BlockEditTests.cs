@@ -261,6 +261,28 @@ namespace AlnoNor.Tests
         }
 
         [Fact]
+        public void ALinkedBlockIsEditedInASecondProgramAndRefreshedWhenItExits()
+        {
+            TestHost.NewDoc();
+            var path = Path.Combine(TestHost.Folder, "part.3dm");
+            Run($"Point 1,2,3 Save {path}");
+            File.WriteAllText(Path.Combine(TestHost.Folder, "first.txt"), $"-Insert File={path} 0,0,0\nSelAll BriroNoBlock\nEnter\nList\n");
+            var example = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "example.exe");
+            var start = new System.Diagnostics.ProcessStartInfo("mono", $"\"{example}\" first.txt")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = TestHost.Folder,
+            };
+            using var first = System.Diagnostics.Process.Start(start);
+            first.StandardInput.Write("Box 5,5,5 6,6,6\nSave Enter\n");
+            first.StandardInput.Close();
+            Assert.True(first.WaitForExit(60000));
+            var output = first.StandardOutput.ReadToEnd();
+            var list = output.Substring(output.LastIndexOf("Objects (1):"));
+            Assert.Contains("Block instance of \"part\" layer=Default colour=by-layer selected box=1,2,3 to 6,6,6", list);
+            Assert.Contains("Brep (6 faces, closed) layer=Default colour=by-layer box=5,5,5 to 6,6,6", list);
+        }
+
+        [Fact]
         public void SessionCommandsOutsideASessionOnlySayThatNothingIsEdited()
         {
             var doc = Marks(out _, out _, out _);

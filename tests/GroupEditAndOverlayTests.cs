@@ -284,9 +284,8 @@ namespace AlnoNor.Tests
                 Assert.Contains(a.bl.봴봰(), TestHost.Run("BriroNoStartEditor"));
                 TestHost.Run("BlockCancel");
 
-                // The file read without the plug-in's data, as an import reads it (the stand-in has no Import command).
-                var copy = (RhinoDoc)typeof(Host).Assembly.GetType("Rhino.FileIO.DocumentFile").GetMethod("Read").Invoke(null, new object[] { path });
-                Host.RunCommand(Host.FindCommand("BriroNoStartEditor"), copy);
+                var copy = TestHost.NewDoc();
+                TestHost.Run($"Import \"{path}\" BriroNoStartEditor");
                 Assert.True(볶.뵆());
                 Assert.Same(copy, 볶.뵊().봁());
                 TestHost.Run("BlockSave");

@@ -196,7 +196,69 @@ namespace Rhino.FileIO
             if (doc == null) return false;
             RhinoDoc.ActiveDoc.OnClose();
             RhinoDoc.ActiveDoc = doc;
-            var options = new FileReadOptions { OpenMode = true };
+            ReadPlugIns(doc, plugInData, new FileReadOptions { OpenMode = true });
+            doc.OnEndOpen(false);
+            return true;
+        }
+
+        /// <summary>
+        /// Imports the file as Rhino does: its layers (matched by full path), groups, block definitions (matched by name)
+        /// and objects (keeping their ids where the document has none such) are added to the document, then plug-ins read their data.
+        /// </summary>
+        public static bool Import(RhinoDoc doc, string path)
+        {
+            var source = Load(path, out var plugInData);
+            if (source == null) return false;
+            var layers = new Dictionary<int, int>();
+            foreach (var l in source.Layers)
+            {
+                int index = doc.Layers.FindByFullPath(l.FullPath, -1);
+                if (index < 0)
+                {
+                    var layer = l.Copy();
+                    int parent = source.Layers.FindId(l.ParentLayerId)?.Index ?? -1;
+                    layer.ParentLayerId = parent < 0 ? Guid.Empty : doc.Layers[layers[parent]].Id;
+                    index = doc.Layers.Add(layer);
+                }
+                layers[l.Index] = index;
+            }
+            var groups = source.Groups.ToDictionary(g => g.Index, g => doc.Groups.FindName(g.Name) == null ? doc.Groups.Add(g.Name) : doc.Groups.Add());
+            var definitions = new Dictionary<Guid, Guid>();
+            GeometryBase Geometry(GeometryBase g) =>
+                g is InstanceReferenceGeometry r && definitions.TryGetValue(r.ParentIdefId, out var id) ? new InstanceReferenceGeometry(id, r.Xform) : g;
+            ObjectAttributes Attributes(ObjectAttributes a)
+            {
+                var copy = a.Duplicate(shareUserData: true);
+                copy.LayerIndex = layers.TryGetValue(a.LayerIndex, out int layer) ? layer : doc.Layers.CurrentLayerIndex;
+                copy.RemoveFromAllGroups();
+                foreach (int g in a.GetGroupList() ?? new int[0]) copy.AddToGroup(groups[g]);
+                return copy;
+            }
+            foreach (var idef in source.InstanceDefinitions)
+            {
+                var existing = doc.InstanceDefinitions.Find(idef.Name);
+                if (existing == null)
+                {
+                    existing = doc.InstanceDefinitions[doc.InstanceDefinitions.Add(idef.Name, idef.Description, Point3d.Origin,
+                        idef.Members.Select(m => Geometry(m.Geometry)), idef.Members.Select(m => Attributes(m.Attributes)))];
+                    if (existing == null) continue;
+                    existing.UpdateType = idef.UpdateType;
+                    existing.SourceArchive = idef.SourceArchive;
+                }
+                definitions[idef.Id] = existing.Id;
+            }
+            foreach (var o in source.Objects.AllObjects())
+            {
+                var copy = RhinoObject.Create(Geometry(o.Geometry), Attributes(o.Attributes), doc);
+                copy.Id = o.Id;
+                doc.Objects.AddObject(copy);
+            }
+            ReadPlugIns(doc, plugInData, new FileReadOptions { ImportMode = true });
+            return true;
+        }
+
+        static void ReadPlugIns(RhinoDoc doc, List<(Guid Id, byte[] Bytes)> plugInData, FileReadOptions options)
+        {
             foreach (var (id, bytes) in plugInData)
             {
                 var plugIn = Host.PlugIns.FirstOrDefault(p => p.Id == id);
@@ -204,8 +266,20 @@ namespace Rhino.FileIO
                 try { plugIn.CallRead(doc, new BinaryArchiveReader(new MemoryStream(bytes)), options); }
                 catch (EndOfStreamException e) { RhinoApp.WriteLine($"Reading the data of {plugIn.Name} failed: {e.Message}"); }
             }
-            doc.OnEndOpen(false);
-            return true;
+        }
+
+        public static bool IsDocument(string path)
+        {
+            try
+            {
+                using var stream = File.OpenRead(path);
+                var archive = new BinaryArchiveReader(stream);
+                return archive.BeginRead3dmChunk(HeaderChunk, out _, out _) && archive.Reader.ReadString() == Magic;
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
+            {
+                return false;
+            }
         }
 
         static RhinoDoc Load(string path, out List<(Guid Id, byte[] Bytes)> plugInData)

@@ -31,23 +31,34 @@ namespace Rhino.Runtime.HostCommands
         }
     }
 
-    /// <summary>Open path: the active document closes and the file's document takes its place.</summary>
-    [CommandStyle(Style.NotUndoable)]
-    class OpenCommand : Command
+    /// <summary>Import path: the file's layers, groups, block definitions and objects are added to the active document.</summary>
+    class ImportCommand : Command
     {
-        public override string EnglishName => "Open";
-        public override Guid Id { get; } = new Guid("8bea8f8c-6993-4cc8-a714-b5e9064811c7");
+        public override string EnglishName => "Import";
+        public override Guid Id { get; } = new Guid("3f0c6a52-9d4e-4b8a-8f3e-6b1d2c7e5a90");
+
+        protected virtual bool Read(RhinoDoc doc, string path) => DocumentFile.Import(doc, path);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             var gs = new GetString();
-            gs.SetCommandPrompt("Name of the file to open");
+            gs.SetCommandPrompt($"Name of the file to {EnglishName.ToLowerInvariant()}");
             if (gs.Get() != GetResult.String) return gs.CommandResult();
-            if (!DocumentFile.Open(gs.StringResult())) return Result.Failure;
+            if (!Read(doc, gs.StringResult())) return Result.Failure;
             var opened = RhinoDoc.ActiveDoc;
-            RhinoApp.WriteLine($"Opened {opened.Path}: {opened.Objects.Count} objects, {opened.Layers.Count()} layers, " +
+            RhinoApp.WriteLine($"{EnglishName}ed {gs.StringResult()}: now {opened.Objects.Count} objects, {opened.Layers.Count()} layers, " +
                 $"{opened.Groups.Count()} groups, {opened.InstanceDefinitions.Count()} block definitions.");
             return Result.Success;
         }
+    }
+
+    /// <summary>Open path: the active document closes and the file's document takes its place.</summary>
+    [CommandStyle(Style.NotUndoable)]
+    class OpenCommand : ImportCommand
+    {
+        public override string EnglishName => "Open";
+        public override Guid Id { get; } = new Guid("8bea8f8c-6993-4cc8-a714-b5e9064811c7");
+
+        protected override bool Read(RhinoDoc doc, string path) => DocumentFile.Open(path);
     }
 }

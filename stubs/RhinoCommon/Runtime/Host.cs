@@ -232,6 +232,9 @@ namespace Rhino.Runtime
             return RhinoDoc.ActiveDoc = new RhinoDoc();
         }
 
+        /// <summary>True when the file is a document file of the stand-in (as Save writes it).</summary>
+        public static bool IsDocument(string path) => FileIO.DocumentFile.IsDocument(path);
+
         /// <summary>Drops the pending input (tokens typed ahead of the prompts).</summary>
         public static void ClearInput() { tokens.Clear(); }
 
