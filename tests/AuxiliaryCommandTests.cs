@@ -196,8 +196,10 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             Block("A", "Point 0,0,0");
-            var a = Added(Run("-Insert A 5,0,0 -Insert A 6,0,0 SelNone"));
-            var output = Run($"SelID {a[0]} {a[1]} Enter UniqueBlocks");
+            Block("B", "Point 1,1,1");
+            var a = Added(Run("-Insert A 5,0,0 -Insert A 6,0,0 -Insert B 7,0,0 SelNone"));
+            var output = Run($"SelID {a[0]} {a[1]} {a[2]} Enter UniqueBlocks");
+            Assert.Equal(3, doc.Objects.Count(o => o.IsSelected(false) > 0));
             Assert.Contains("2 instance(s) of 'A' now use the new definition 'A 01'.", output);
             Assert.Equal(new[] { "0,0,0 to 0,0,0" }, Instances(doc, "A").Select(Box));
             Assert.Equal(new[] { "5,0,0 to 5,0,0", "6,0,0 to 6,0,0" }, Instances(doc, "A 01").Select(Box).OrderBy(s => s));
@@ -260,6 +262,7 @@ namespace AlnoNor.Tests
                 var instances = doc.Objects.OfType<InstanceObject>().ToArray();
                 Assert.All(instances, i => Assert.Equal("LayerBlocks", doc.Layers[i.Attributes.LayerIndex].Name));
                 Assert.Equal(new[] { "0,0,0 to 2,2,2", "0,0,0 to 9,0,0" }, instances.Select(Box));
+                Assert.Equal(new[] { "-1,-1,0 to 1,1,2", "-4.5,0,0 to 4.5,0,0" }, doc.InstanceDefinitions.SelectMany(d => d.GetObjects()).Select(Box));
                 Assert.Equal(3, doc.Objects.Count(o => !(o is InstanceObject))); // the layers keep their (shown) objects
 
                 Run("-Layer Current=A Enter Point 1,1,9 -Layer Current=Default Enter LayerToBlock AllLayers=AllLayers AllObjects=AllObjects Enter");
@@ -303,7 +306,7 @@ namespace AlnoNor.Tests
         public void IsolateLayerAndUnIsolateLayerCommandsHideAndRestoreTheOtherLayers()
         {
             var doc = TestHost.NewDoc();
-            Run("-Layer New=A New=B New=C Current=A Select=B Enter IsolateLayer");
+            Run("IsolateLayer -Layer New=A New=B New=C Current=A Select=B Enter IsolateLayer");
             Assert.Equal(new[] { "Default off", "A", "B", "C off" }, Layers(doc));
             Run("UnIsolateLayer");
             Assert.Equal(new[] { "Default", "A", "B", "C" }, Layers(doc));

@@ -201,10 +201,12 @@ namespace AlnoNor.Tests
         }
 
         [Fact]
-        public void AUniqueSaveMakesANewDefinitionAndUndoingUniqueSavesIntoTheOriginal()
+        public void AUniqueSaveMakesANewDefinitionAndUndoingUniqueSavesIntoTheOriginal() => With(() =>
         {
             var doc = Marks(out _, out var home, out var moved);
-            Assert.Contains(볱.봕볹(), Run($"BriroNoBlock {moved} BlockUnique Line 31,1,0 35,5,0 BlockSave"));
+            var output = Run($"BriroNoBlock {moved} BlockUnique Redraw Line 31,1,0 35,5,0 BlockSave");
+            Assert.Contains(볱.봕볹(), output);
+            Assert.Contains(볱.봕봂(), output);
             var made = ((InstanceObject)Host.FindObject(doc, moved)).InstanceDefinition;
             Assert.NotEqual("Marks", made.Name);
             Assert.Equal(3, made.ObjectCount);
@@ -214,7 +216,7 @@ namespace AlnoNor.Tests
             Run($"BriroNoBlock {home} BlockUnique Undo Point 1,1,1 BlockSave");
             Assert.Equal(3, Members(doc, "Marks").Length);
             Assert.Equal(2, doc.InstanceDefinitions.Count());
-        }
+        }, (봁.봪, true));
 
         [Fact]
         public void ANestedInstanceCanBeEditedInsideTheSessionOfItsContainer()

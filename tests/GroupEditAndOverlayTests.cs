@@ -178,7 +178,7 @@ namespace AlnoNor.Tests
                 Assert.Contains("DrawLine", open);
                 Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
                 At(open, "Marks");
-                At(open, 볱.봏());
+                At(open, "Cancel");
                 TestHost.Run("BlockSave");
                 var closed = TestHost.Run("Redraw");
                 Assert.DoesNotContain("DrawLine", closed);

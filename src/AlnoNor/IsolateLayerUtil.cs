@@ -37,7 +37,7 @@ namespace Utils
 
         private static bool GetSelected(RhinoDoc doc, out List<int> selectedLayerIndexes)
         {
-            if (layerVisibility.Count == 0)
+            if (layerVisibility.Count == 0 && doc.Layers.GetSelected(out selectedLayerIndexes) && selectedLayerIndexes.Count > 0)
             {
                 foreach (var layer in doc.Layers)
                 {

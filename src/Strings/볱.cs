@@ -21,7 +21,7 @@ namespace 뵊
         public static string 봎() => "Grouped objects are taken out of their groups when they are added to the block.";
         public static string 볧() => "'Dim outside objects' and 'Hide outside objects' cannot be on at the same time.";
         public static string 봢() => "The panel cannot be pinned to the top-left and the top-right corner at the same time.";
-        public static string 봏() => "Edit";
+        public static string 봏() => "Cancel";
         public static string 볹() => "Cannot access the settings file: ";
         public static string 봍() => "Could not modify the block definition.";
         public static string 뵕() => "Could not create a block for the group ";

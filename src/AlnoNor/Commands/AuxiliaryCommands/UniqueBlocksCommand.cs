@@ -54,6 +54,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 return Result.Nothing;
             }
 
+            doc.Objects.UnselectAll();
             foreach (var list in blocks.Values)
             {
                 UniqueInstance(doc, list);
@@ -72,7 +73,6 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     RhinoApp.WriteLine(string.Format(UniqueBlocksNotLocal, list[0].Id));
                     return;
                 }
-                doc.Objects.UnselectAll();
                 doc.Views.RedrawEnabled = false;
 
                 var newName = doc.InstanceDefinitions.GetUnusedInstanceDefinitionName(instanceDefinition.Name);

@@ -137,7 +137,6 @@ namespace 뵊
                 return;
 
             if (pallette.볨() != 봒.봚)
-                Rhino.RhinoApp.Idle -= OnIdleWarnMode;
                 Rhino.RhinoApp.Idle += OnIdleWarnMode;
 
             if (args.EventType == LightTableEventType.Added)
@@ -150,7 +149,6 @@ namespace 뵊
                 var zz = pallette.뵊().뵊(ob, 볳.뵆);
                 if (zz.HasFlag(볳.봪))
                 {
-                    Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                     Rhino.RhinoApp.Idle += OnIdleWarnProtected;
                 }
                 else if (zz != 볳.뵊)
@@ -169,7 +167,6 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.NewRhinoObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
-                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
             else if (zz != 볳.뵊)
@@ -199,7 +196,6 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
-                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
             else if (zz != 볳.뵊)
@@ -217,7 +213,6 @@ namespace 뵊
             var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
             if (zz.HasFlag(볳.봪))
             {
-                Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
         }

@@ -25,6 +25,7 @@ namespace AlnoNor.Commands.EditorCommands
             {
                 뵊.뵡.뵊(뵊.볺.블록고유화);
                 editor.뵊(true);
+                뵊.봚.뵊().봪();
                 using (var group = new 뵊.봺.ae(a.bl.봴볲(), doc))
                 {
                     doc.AddCustomUndoEvent(a.bl.봴볲(), this.OnUndo, editor);

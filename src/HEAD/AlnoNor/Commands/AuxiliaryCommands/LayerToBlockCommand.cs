@@ -100,6 +100,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 {
                     geometries.Add(obj.Geometry);
                     attributes.Add(obj.Attributes);
+                    bb.Union(obj.Geometry.GetBoundingBox(true));
                 }
 
                 // skip empty layers
