@@ -1,2 +1,1 @@
-// The plug-in's id, by which Rhino (and its document files) know the plug-in.
 [assembly: System.Runtime.InteropServices.Guid("0B32DBA0-0CF6-4E59-9521-48BB10FA543A")]

@@ -1,4 +1,3 @@
-// The document statistics that the usage payload (뵕, binaryWrite.cs) carries.
 namespace AlnoNor
 {
     using System;
@@ -9,10 +8,6 @@ namespace AlnoNor
     using Rhino.DocObjects;
     using Rhino.Geometry;
 
-    /// <summary>
-    /// Statistics of the active document for the usage payload: block and layer counts and names, counts of the kinds of
-    /// curve objects (lines, circles and rectangles, arcs, polylines, other curves, polycurves); guid is the plug-in's id.
-    /// </summary>
     internal sealed class BriroNoPlugIn
     {
         public static BriroNoPlugIn Instance { get; } = new BriroNoPlugIn();
@@ -47,7 +42,6 @@ namespace AlnoNor
             return curve.TryGetPolyline(out _) ? Kind.Polyline : Kind.Curve;
         }
 
-        /// <summary>A closed polyline of four sides whose opposite sides and diagonals are equal.</summary>
         static bool IsRectangle(Curve curve)
         {
             if (!curve.TryGetPolyline(out var p) || p.Count != 5 || !p.IsClosed) return false;

@@ -1,4 +1,3 @@
-// The on-screen object info box of ShowObjectInfoOnScreen.
 namespace AlnoNor.Common
 {
     using System.Collections.Generic;
@@ -7,10 +6,8 @@ namespace AlnoNor.Common
     using Eto.Forms;
     using Rhino.UI;
 
-    /// <summary>A small borderless topmost Eto box that shows the info lines of the selected objects ("&lt;br&gt;" breaks a line).</summary>
     internal class Reporter
     {
-        const string TooManyObjects = "(more objects are selected than are listed)";
         Form form;
         Label label;
         bool enabled;
@@ -24,17 +21,16 @@ namespace AlnoNor.Common
         public int FontSize { get; set; } = 20;
         public System.Drawing.Color TextColorOfText { get; set; } = System.Drawing.Color.White;
 
-        /// <summary>Shows the lines in the box (opening it if it is closed).</summary>
         public void UpdateEtoInfo(IEnumerable<string> lines)
         {
             if (!enabled) return;
             var text = string.Join("\n", lines.Select(line => line.Replace("<br>", "\n")));
-            if (ShowTooManyObjectsMessage) text += "\n" + TooManyObjects;
+            if (ShowTooManyObjectsMessage) text += "\n" + Localization.CommandOrangeObjectInfoTooManyObjects;
             bool open = form != null;
             if (!open)
             {
                 label = new Label();
-                form = new Form { Title = "Object info", Content = label, Topmost = true, WindowStyle = WindowStyle.None, Resizable = false, ShowInTaskbar = false, Padding = new Padding(8), Location = RhinoEtoApp.MainWindow.Location + new Point(40, 80) };
+                form = new Form { Title = Localization.CommandOrangeObjectInfoTitle, Content = label, Topmost = true, WindowStyle = WindowStyle.None, Resizable = false, ShowInTaskbar = false, Padding = new Padding(8), Location = RhinoEtoApp.MainWindow.Location + new Point(40, 80) };
                 form.Closed += (sender, e) => form = null;
             }
             var c = TextColorOfText;
@@ -46,7 +42,6 @@ namespace AlnoNor.Common
             else form.Show();
         }
 
-        /// <summary>Closes the box.</summary>
         public void DisableEtoDialog()
         {
             ShowTooManyObjectsMessage = false;

@@ -1,12 +1,7 @@
-// The start hook of the BelvoRix 01-06 commands.
 namespace AlnoNor.Commands.BelvoRix
 {
     using 뵊;
 
-    /// <summary>
-    /// Start hook of the BelvoRix commands. No licence, trial or watermark state exists to check and none is granted,
-    /// so the hook records the command's use with the usage reporter (뵡), as the other commands do.
-    /// </summary>
     internal static class WatermarkManager
     {
         public static void CheckCommand(Commands id)

@@ -1,11 +1,8 @@
-// The usage ids that the usage reporter counts, which also name the overlay widgets.
 namespace 뵊
 {
-    /// <summary>Usage ids (sent by the usage reporter) that also name the overlay widgets.</summary>
     internal enum 볺 : ushort
     {
         볽 = 6,
-        // the overlay widgets (볽 is its expander arrow) and the overlay's mouse actions
         Hints = 1, Save = 2, Cancel = 3, Add = 4, Remove = 5, Rename = 7, Settings = 8, CPlane = 9, Origin = 10, Reset = 11,
         LockHideOutside = 12, Resize = 13, Notice = 14, CompactMode = 15, DoubleClickClose = 16, DoubleClickSave = 17,
         GroupEditStarted = 102, GroupEditClosed = 103, NestedGroupEditStarted = 105, GroupEditUndone = 106,

@@ -1,4 +1,3 @@
-// The preview conduit: temporary geometry a command shows while it asks for options (OptionGetter 봎, Scatter, CurveToColumns).
 namespace 뵊
 {
     using System.Collections.Generic;
@@ -6,21 +5,18 @@ namespace 뵊
     using Rhino.Geometry;
     using Color = System.Drawing.Color;
 
-    /// <summary>Preview conduit: while enabled it draws the curves, breps (surfaces and extrusions as breps), meshes and points added to it.</summary>
     internal class 봜 : DisplayConduit
     {
         static readonly Color color = Color.DodgerBlue;
         readonly List<GeometryBase> items = new List<GeometryBase>();
         BoundingBox box = BoundingBox.Empty;
 
-        /// <summary>Clears the preview.</summary>
         public void 뵊()
         {
             items.Clear();
             box = BoundingBox.Empty;
         }
 
-        /// <summary>Adds geometry to the preview; false if it is not geometry the preview can draw.</summary>
         public bool 뵊(GeometryBase geometry)
         {
             if (geometry is Surface surface) geometry = surface.ToBrep();

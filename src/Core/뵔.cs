@@ -1,6 +1,5 @@
 namespace 뵊
 {
-    /// <summary>An item of a column of the overlay panel (a label, or a pair of labels side by side): its order, size and offset.</summary>
     internal interface 뵔
     {
         int 뵊();

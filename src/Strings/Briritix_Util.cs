@@ -1,4 +1,3 @@
-// Briritix_Util: prompts, option names, toggle values and messages of the AlnoNor.Helpers-style auxiliary commands.
 namespace AlnoNor.Helpers
 {
     internal static class Briritix_Util

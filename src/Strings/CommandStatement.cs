@@ -1,4 +1,3 @@
-// CommandStatement: command ids, names, prompts, option names and messages of the AuxiliaryCommands that use AlnoNor.Helpers.
 namespace AlnoNor.Helpers
 {
     internal static class CommandStatement

@@ -1,4 +1,3 @@
-// String table of the BelvoRix 01-06 commands: LanguageManager.n(Commands key); the enum Commands also holds the BelvoRix_* command ids for WatermarkManager.CheckCommand.
 namespace AlnoNor.Commands.BelvoRix
 {
     internal enum Commands

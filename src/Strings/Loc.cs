@@ -1,4 +1,3 @@
-// Loc: strings of the edit-data records (user-data description, errors, EditRecord.ToString parts); global namespace so that namespace 뵊 and AlnoNor.Editor.EditInfo both see it.
 internal static class Loc
 {
     public const string 볽蜝 = "BriroNo edit data";

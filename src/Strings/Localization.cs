@@ -1,4 +1,3 @@
-// AlnoNor.Common.Localization: command names, option names, toggle values, prompts and messages of the EditorCommands and the SelectEveryNth / ShowObjectInfoOnScreen commands.
 namespace AlnoNor.Common
 {
     internal static class Localization
@@ -50,6 +49,8 @@ namespace AlnoNor.Common
         public static string CommandOrangeObjectInfoTurningOn => "Object info on screen is on.";
         public static string CommandOrangeObjectInfoOptions => "Object info options (TextColor: 1 white, 2 black, 3 gray, 4 red)";
         public static string CommandOrangeObjectInfoInfo => "Select objects to see their info on screen. Run ShowObjectInfo again to turn it off.";
+        public static string CommandOrangeObjectInfoTitle => "Object info";
+        public static string CommandOrangeObjectInfoTooManyObjects => "(more objects are selected than are listed)";
         public static string CommandOptionObjectInfoFontSize => "FontSize";
         public static string CommandOptionObjectInfoNumberOfObjects => "MaxObjects";
         public static string CommandOptionObjectInfoInfoTextColor => "TextColor";

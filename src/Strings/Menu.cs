@@ -1,4 +1,3 @@
-// Menu: command-line option names and prompts of the construction-plane picker in src/__-Edit-/__/Commands/RectCommand.cs (read through NewEnglish).
 namespace AlnoNor
 {
     internal static class Menu

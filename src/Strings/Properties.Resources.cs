@@ -1,4 +1,3 @@
-// AlnoNor.Properties.Resources: the string resources that the brirono-new plug-in layer (src/solroDor) reads.
 namespace AlnoNor.Properties
 {
     internal static class Resources

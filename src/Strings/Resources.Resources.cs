@@ -1,4 +1,3 @@
-// AlnoNor.Resources.Resources: the hint, link and message parts that src/solroDor reads as Resources.Resources.X (not the bitmap class 뵊.Resources).
 namespace AlnoNor.Resources
 {
     internal static class Resources

@@ -1,4 +1,3 @@
-// Statics: constants of the block-rename templates (token characters, error texts, formats) and the ids, names and texts of the commands that use "using static BrariTix.BridaRia.Statics".
 namespace BrariTix.BridaRia
 {
     internal static class Statics

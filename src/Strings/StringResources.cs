@@ -1,4 +1,3 @@
-// AlnoNor.Resources.StringResources: the messages and undo-name parts of the EditObjects layer (src/____).
 namespace AlnoNor.Resources
 {
     internal static class StringResources

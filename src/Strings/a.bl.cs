@@ -1,4 +1,3 @@
-// String table a.bl: getter a.bl.X() is entry idx(X) of the table (X = A[i], or A[i/128-1]+A[i%128] from i=128 on); listed in index order.
 namespace a
 {
     internal static class bl

@@ -1,4 +1,3 @@
-// Localized UI strings 볱.X() (English texts; the host UI is English). 볱.뵊() tells whether the UI is Korean, which selects the Korean member of the a.bl pairs.
 namespace 뵊
 {
     internal static class 볱
