@@ -104,7 +104,8 @@ namespace AlnoNor.Tests
             var doc = TestHost.NewDoc();
             TestHost.Run("Point 0,0,0 Point 1,0,0 SelNone");
             Assert.Contains(볱.봊(), TestHost.Run($"GroupEdit {Ids(doc)[0]} Enter"));
-            Assert.Contains(볱.보(), TestHost.Run("GroupEdit Enter"));
+            Assert.Contains(볱.봊(), TestHost.Run("GroupEdit"));
+            Assert.Contains(볱.보(), TestHost.Run("SelNone GroupEdit Enter"));
             Assert.False(볶.뵆());
         }
 

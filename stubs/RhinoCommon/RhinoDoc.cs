@@ -174,6 +174,7 @@ namespace Rhino
             from.RemoveAt(from.Count - 1);
             var reverse = new UndoRecord { Serial = record.Serial, Name = record.Name };
             Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty, record.Serial) { IsBeginUndo = !redo, IsBeginRedo = redo });
+            to.Add(reverse);
             recording = reverse;
             undoing = true;
             try
@@ -186,7 +187,6 @@ namespace Rhino
                 undoing = false;
                 recording = null;
             }
-            to.Add(reverse);
             Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty, record.Serial) { IsEndUndo = !redo, IsEndRedo = redo });
             return true;
         }

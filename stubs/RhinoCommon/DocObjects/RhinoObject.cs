@@ -19,6 +19,7 @@ namespace Rhino.DocObjects
         static uint nextSerial = 1;
         ObjectAttributes attributes;
         internal ObjectAttributes committed;
+        internal GeometryBase geometry;
 
         internal RhinoObject(GeometryBase geometry, ObjectAttributes attributes)
         {
@@ -49,7 +50,12 @@ namespace Rhino.DocObjects
 
         public uint RuntimeSerialNumber { get; private set; }
         public RhinoDoc Document { get; internal set; }
-        public GeometryBase Geometry { get; internal set; }
+        /// <summary>A copy for a document object or block member, as Rhino hands out: changes reach the document through Replace or ModifyGeometry.</summary>
+        public GeometryBase Geometry
+        {
+            get => IsInstanceDefinitionGeometry || Document?.Objects.FindId(Id) == this ? geometry?.Duplicate() : geometry;
+            internal set => geometry = value;
+        }
         public ObjectType ObjectType => Geometry?.ObjectType ?? ObjectType.None;
         public ObjectAttributes Attributes
         {
@@ -149,7 +155,7 @@ namespace Rhino.DocObjects
     public class BrepObject : RhinoObject
     {
         internal BrepObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Brep BrepGeometry => (Brep)Geometry;
+        public Brep BrepGeometry => (Brep)geometry;
     }
 
     public class ExtrusionObject : RhinoObject
@@ -167,7 +173,7 @@ namespace Rhino.DocObjects
     public class MeshObject : RhinoObject
     {
         internal MeshObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Mesh MeshGeometry => (Mesh)Geometry;
+        public Mesh MeshGeometry => (Mesh)geometry;
     }
 
     public class CurveObject : RhinoObject

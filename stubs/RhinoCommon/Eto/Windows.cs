@@ -104,7 +104,7 @@ namespace Eto.Forms
                 {
                     Host.Pump();
                     if (!open) break;
-                    string token = Host.Next(prompt);
+                    string token = Host.Next(prompt, false);
                     if (!open)
                     {
                         if (token != null) Host.PushBack(token);
@@ -276,7 +276,7 @@ namespace Eto.Forms
         {
             while (true)
             {
-                string token = Host.Next($"{(string.IsNullOrEmpty(Title) ? "Select folder" : Title)} (folder path)");
+                string token = Host.Next($"{(string.IsNullOrEmpty(Title) ? "Select folder" : Title)} (folder path)", false);
                 if (token == null) return DialogResult.Cancel;
                 if (Host.IsEnter(token))
                 {

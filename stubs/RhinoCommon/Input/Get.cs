@@ -83,7 +83,7 @@ namespace Rhino.Input.Custom
         CommandLineOption chosen;
         bool acceptNothing, acceptNumber;
         double number = double.NaN;
-        GetResult result = GetResult.NoResult;
+        private protected GetResult result = GetResult.NoResult;
 
         public void SetCommandPrompt(string prompt) { this.prompt = prompt ?? ""; }
         public void AcceptNothing(bool enable) { acceptNothing = enable; }
@@ -320,7 +320,7 @@ namespace Rhino.Input.Custom
                 if (pre.Count > 0 && pre.Count >= minimumNumber && (maximumNumber <= 0 || pre.Count <= maximumNumber))
                 {
                     picked.AddRange(pre.Select(o => new ObjRef(o)));
-                    return GetResult.Object;
+                    return result = GetResult.Object;
                 }
             }
             while (true)

@@ -150,7 +150,10 @@ namespace Rhino.Runtime
         /// Takes the answer to a prompt: the next token, echoed after the prompt. Null when the input has run out
         /// or the answer is Esc: both end the prompt as Esc would, and raise RhinoApp.EscapeKeyPressed.
         /// </summary>
-        public static string Next(string prompt)
+        public static string Next(string prompt) => Next(prompt, true);
+
+        /// <summary>As Next; a dialog's prompt passes escapeKey false: Esc there only closes the dialog.</summary>
+        internal static string Next(string prompt, bool escapeKey)
         {
             shown = false;
             string token = Peek(prompt ?? "");
@@ -158,7 +161,7 @@ namespace Rhino.Runtime
             if (!shown) RhinoApp.WriteLine($"{prompt}: {token ?? "Esc"}");
             if (token == null || IsEsc(token))
             {
-                RhinoApp.RaiseEscapeKeyPressed();
+                if (escapeKey) RhinoApp.RaiseEscapeKeyPressed();
                 return null;
             }
             return token;

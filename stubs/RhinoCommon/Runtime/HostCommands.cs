@@ -137,8 +137,8 @@ namespace Rhino.Runtime.HostCommands
                 {
                     case "Current": doc.Layers.SetCurrentLayerIndex(index, true); break;
                     case "Select": if (!doc.Layers.SelectedInPanel.Contains(index)) doc.Layers.SelectedInPanel.Add(index); break;
-                    case "Off": doc.Layers[index].IsVisible = false; break;
-                    case "On": doc.Layers[index].IsVisible = true; break;
+                    case "Off": doc.Layers.FindIndex(index).IsVisible = false; break;
+                    case "On": doc.Layers.FindIndex(index).IsVisible = true; break;
                 }
             }
         }

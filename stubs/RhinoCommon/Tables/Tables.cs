@@ -35,11 +35,12 @@ namespace Rhino.DocObjects.Tables
         internal readonly List<int> SelectedInPanel = new List<int>();
 
         public int Count => layers.Count;
-        public Layer this[int index] => index >= 0 && index < layers.Count ? layers[index] : null;
+        /// <summary>A copy of the layer, as Rhino hands out: its changes reach the document through Modify.</summary>
+        public Layer this[int index] => index >= 0 && index < layers.Count ? layers[index].Copy() : null;
         public int CurrentLayerIndex => current;
         public Layer CurrentLayer => layers[current];
 
-        public Layer FindIndex(int index) { var l = this[index]; return l == null || l.IsDeleted ? null : l; }
+        public Layer FindIndex(int index) => index >= 0 && index < layers.Count && !layers[index].IsDeleted ? layers[index] : null;
         public Layer FindId(Guid id) => layers.FirstOrDefault(l => l.Id == id && !l.IsDeleted);
         public Layer FindName(string name) => layers.FirstOrDefault(l => !l.IsDeleted && string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase));
         public int FindByFullPath(string layerPath, int notFoundReturnValue) =>
@@ -314,7 +315,7 @@ namespace Rhino.DocObjects.Tables
         {
             var old = idef.Members;
             idef.Members = members;
-            doc.RecordUndo("block", () => SetMembers(idef, old));
+            doc.RecordUndo("block", () => { old.ForEach(m => m.SetCommitted(m.committed)); SetMembers(idef, old); });
             return true;
         }
 

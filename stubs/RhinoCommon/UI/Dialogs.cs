@@ -43,7 +43,7 @@ namespace Rhino.UI
         {
             while (true)
             {
-                string token = Host.Next($"Answer ({string.Join("/", names)})");
+                string token = Host.Next($"Answer ({string.Join("/", names)})", false);
                 if (token == null) return escIndex;
                 if (Host.IsEnter(token)) return enterIndex;
                 var matches = Enumerable.Range(0, names.Length).Where(i => names[i].Equals(token, StringComparison.OrdinalIgnoreCase)).ToList();
@@ -58,7 +58,7 @@ namespace Rhino.UI
         {
             RhinoApp.WriteLine($"{title}: {message}");
             RhinoApp.WriteLine($"  Text: '{defaultText}'");
-            string token = Host.Next("New text (Enter keeps it)");
+            string token = Host.Next("New text (Enter keeps it)", false);
             text = token == null ? null : Host.IsEnter(token) ? defaultText : token;
             return token != null;
         }
@@ -77,7 +77,7 @@ namespace Rhino.UI
             for (int i = 0; i < texts.Count; i++) RhinoApp.WriteLine(Line(i));
             while (true)
             {
-                string token = Host.Next("Item=true|false (Enter when done)");
+                string token = Host.Next("Item=true|false (Enter when done)", false);
                 if (token == null) return null;
                 if (Host.IsEnter(token)) return states;
                 string name = Host.SplitOption(token, out string value);
@@ -117,7 +117,7 @@ namespace Rhino.UI
             PrintLayers(doc, new[] { layerIndex });
             while (true)
             {
-                string token = Host.Next("Layer (name or full path)");
+                string token = Host.Next("Layer (name or full path)", false);
                 if (token == null) return false;
                 if (Host.IsEnter(token))
                 {
@@ -141,7 +141,7 @@ namespace Rhino.UI
             PrintLayers(doc, chosen);
             while (true)
             {
-                string token = Host.Next($"Layers (names or full paths, Enter when done; {chosen.Count} chosen)");
+                string token = Host.Next($"Layers (names or full paths, Enter when done; {chosen.Count} chosen)", false);
                 if (token == null) { layerIndices = new int[0]; return false; }
                 if (Host.IsEnter(token))
                 {
