@@ -1,28 +1,15 @@
-using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Xunit;
+using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
 {
     /// <summary>The auxiliary block and layer commands, typed as a user would.</summary>
     public class AuxiliaryCommandTests
     {
-        static string Run(string script) => TestHost.Run(script);
-
-        /// <summary>The 8-digit ids of the objects and instances the host commands reported as added.</summary>
-        static string[] Added(string output) =>
-            Regex.Matches(output, @"[Aa]dded (?:instance )?([0-9a-f]{8})").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-
-        static string P(Point3d p) => FormattableString.Invariant($"{Math.Round(p.X, 6)},{Math.Round(p.Y, 6)},{Math.Round(p.Z, 6)}");
-
-        static string Box(RhinoObject o) { var b = o.Geometry.GetBoundingBox(true); return P(b.Min) + " to " + P(b.Max); }
-
-        static RhinoObject Obj(RhinoDoc doc, string id) => doc.Objects.First(o => o.Id.ToString().StartsWith(id));
-
         static InstanceObject[] Instances(RhinoDoc doc, string definition) =>
             doc.Objects.OfType<InstanceObject>().Where(i => i.InstanceDefinition.Name == definition).ToArray();
 
@@ -66,7 +53,7 @@ namespace AlnoNor.Tests
             {
                 Run("SelAll BlockReset UniformScale=Keep Rotation=Keep Enter");
                 Assert.Equal(new[] { "0,0,0 to 2,2,2", "10,0,0 to 14,4,4", "20,0,0 to 22,2,2" }, Instances(doc, "B").Select(Box).OrderBy(s => s));
-                var output = Run($"SelNone SelID {plain.Id.ToString().Substring(0, 8)} Enter BlockReset UniformScale=Reset Enter");
+                var output = Run($"SelNone SelID {Id(plain)} Enter BlockReset UniformScale=Reset Enter");
                 Assert.Contains("No selected block instance is scaled or sheared.", output);
                 Assert.Equal(3, Instances(doc, "B").Length);
             }
@@ -78,12 +65,12 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             Block("A", "Box 0,0,0 2,2,2", "Point 5,5,5");
-            var inner = Instances(doc, "A")[0].Id.ToString().Substring(0, 8);
+            var inner = Id(Instances(doc, "A")[0]);
             var line = Added(Run("Line 0,0,0 9,0,0"))[0];
             Run($"Block {inner} {line} Enter 0,0,0 C SelNone");
             Block("Single", "Point 50,0,0");
             var c = Added(Run("-Insert C 10,0,0"))[0];
-            var single = Instances(doc, "Single")[0].Id.ToString().Substring(0, 8);
+            var single = Id(Instances(doc, "Single")[0]);
 
             Assert.Contains("2 group(s) created.", Run($"BlockToGroup {c} {single} Enter"));
             Assert.Single(doc.Objects.OfType<InstanceObject>());
@@ -146,7 +133,7 @@ namespace AlnoNor.Tests
             Run("-Layer New=A Current=A Enter");
             var ids = Added(Run("Box 1,1,1 2,2,2 Line 3,0,0 5,0,0"));
             Block("P", "Point 9,9,9");
-            var p = Instances(doc, "P")[0].Id.ToString().Substring(0, 8);
+            var p = Id(Instances(doc, "P")[0]);
 
             var output = Run($"BlockSelectedObjects {ids[0]} {ids[1]} {p} Enter");
             Assert.Contains("2 block instance(s) created.", output);
@@ -199,7 +186,7 @@ namespace AlnoNor.Tests
             Block("B", "Point 1,1,1");
             var a = Added(Run("-Insert A 5,0,0 -Insert A 6,0,0 -Insert B 7,0,0 SelNone"));
             var output = Run($"SelID {a[0]} {a[1]} {a[2]} Enter UniqueBlocks");
-            Assert.Equal(3, doc.Objects.Count(o => o.IsSelected(false) > 0));
+            Assert.Equal(3, Selected(doc).Length);
             Assert.Contains("2 instance(s) of 'A' now use the new definition 'A 01'.", output);
             Assert.Equal(new[] { "0,0,0 to 0,0,0" }, Instances(doc, "A").Select(Box));
             Assert.Equal(new[] { "5,0,0 to 5,0,0", "6,0,0 to 6,0,0" }, Instances(doc, "A 01").Select(Box).OrderBy(s => s));
@@ -243,7 +230,7 @@ namespace AlnoNor.Tests
             Assert.Contains("The name '1' already exists.", output);
             Assert.DoesNotContain("renamed", output);
 
-            var selected = string.Join(" ", new[] { "5_5", "1_2" }.Select(n => Instances(doc, n)[0].Id.ToString().Substring(0, 8)));
+            var selected = string.Join(" ", new[] { "5_5", "1_2" }.Select(n => Id(Instances(doc, n)[0])));
             output = Run($"SelID {selected} Enter RenameAllBlocks 3=true 4=true Find=<0>_<0> Replace=<2>_<1> Apply Esc");
             Assert.Contains("1 block definition(s) renamed.", output);
             Assert.Equal(new[] { "Door1", "Win1", "5_5", "2_1", "3_4" }, Definitions(doc));
@@ -308,8 +295,10 @@ namespace AlnoNor.Tests
             var doc = TestHost.NewDoc();
             Run("IsolateLayer -Layer New=A New=B New=C Current=A Select=B Enter IsolateLayer");
             Assert.Equal(new[] { "Default off", "A", "B", "C off" }, Layers(doc));
-            Run("UnIsolateLayer");
+            Run("-Layer Current=B Enter UnIsolateLayer");
             Assert.Equal(new[] { "Default", "A", "B", "C" }, Layers(doc));
+            Assert.Equal("A", doc.Layers.CurrentLayer.Name);
+            Assert.Contains("no isolated layer state to restore", Run("UnIsolateLayer"));
         }
 
         [Fact]

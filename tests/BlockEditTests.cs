@@ -8,33 +8,26 @@ using Rhino.Geometry;
 using Rhino.Runtime;
 using Xunit;
 using 뵊;
+using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
 {
     /// <summary>The in-place block edit session (BriroNoBlock) and the commands that work in it.</summary>
     public class BlockEditTests
     {
-        static readonly Regex AddedId = new Regex(@"dded (?:instance )?([0-9a-f]{8})");
-
-        static string[] Ids(string output) => AddedId.Matches(output).Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-
-        static string Run(string script) => TestHost.Run(script);
-
         static bool Open => 볶.뵆();
 
         /// <summary>A new document: a point at 50,50,0 and block "Marks" (a box 0..10 and a line 0..5, base at the origin) placed at the origin (home) and at 30,0,0 (moved).</summary>
         static RhinoDoc Marks(out string point, out string home, out string moved)
         {
             var doc = TestHost.NewDoc();
-            var ids = Ids(Run("Box 0,0,0 10,10,3 Line 0,0,0 5,5,0 Point 50,50,0"));
+            var ids = Added(Run("Box 0,0,0 10,10,3 Line 0,0,0 5,5,0 Point 50,50,0"));
             point = ids[2];
-            var instances = Ids(Run($"Block {ids[0]} {ids[1]} Enter 0,0,0 Marks -Insert Marks 30,0,0"));
+            var instances = Added(Run($"Block {ids[0]} {ids[1]} Enter 0,0,0 Marks -Insert Marks 30,0,0"));
             home = instances[0];
             moved = instances[1];
             return doc;
         }
-
-        static string Box(RhinoObject o) => o.Geometry.GetBoundingBox(true).ToString();
 
         static string[] Members(RhinoDoc doc, string name) => doc.InstanceDefinitions.Find(name).GetObjects().Select(Box).ToArray();
 
@@ -49,8 +42,6 @@ namespace AlnoNor.Tests
 
         /// <summary>Every object of the document, hidden ones too.</summary>
         static RhinoObject[] All(RhinoDoc doc) => doc.Objects.GetObjectList(new ObjectEnumeratorSettings { HiddenObjects = true }).ToArray();
-
-        static string Id(RhinoObject o) => o.Id.ToString().Substring(0, 8);
 
         /// <summary>Sets the preferences, runs the body, closes any session and puts the preferences back.</summary>
         static void With(Action body, params (봁 key, bool value)[] prefs)
@@ -138,7 +129,7 @@ namespace AlnoNor.Tests
         public void AddingMovesOrCopiesOutsideObjectsIntoTheBlock() => With(() =>
         {
             var doc = Marks(out var point, out _, out var moved);
-            var other = Ids(Run("Point 60,0,0"))[0];
+            var other = Added(Run("Point 60,0,0"))[0];
             Run($"BriroNoBlock {moved} BlockAdd Mode=Move {point} Enter BlockAdd Mode=Copy {other} Enter");
             Assert.Equal("hidden", State(doc, point));
             Assert.Equal("locked", State(doc, other));
@@ -178,7 +169,7 @@ namespace AlnoNor.Tests
         public void ChangingTheNameRenamesTheDefinitionOnSaveAndRefusesATakenName()
         {
             var doc = Marks(out _, out _, out var moved);
-            Run($"Block {Ids(Run("Point 70,0,0"))[0]} Enter 0,0,0 Other");
+            Run($"Block {Added(Run("Point 70,0,0"))[0]} Enter 0,0,0 Other");
             var output = Run($"BriroNoBlock {moved} BlockChangeName Other BlockChangeName Renamed");
             Assert.Contains(볱.봹(), output);
             Assert.NotNull(doc.InstanceDefinitions.Find("Marks"));
@@ -222,7 +213,7 @@ namespace AlnoNor.Tests
         public void ANestedInstanceCanBeEditedInsideTheSessionOfItsContainer()
         {
             var doc = Marks(out var point, out _, out var moved);
-            var outer = Ids(Run($"Block {moved} {point} Enter 0,0,0 Outer"))[0];
+            var outer = Added(Run($"Block {moved} {point} Enter 0,0,0 Outer"))[0];
             Run($"BriroNoBlock {outer}");
             Run($"BriroNoBlock {Id(Free(doc).OfType<InstanceObject>().Single())}");
             Assert.Contains("\"Nested block edit", Run("Redraw"));
@@ -254,7 +245,7 @@ namespace AlnoNor.Tests
             var path = Path.Combine(TestHost.Folder, "linked.3dm");
             Run($"Point 1,2,3 Save {path}");
             var doc = TestHost.NewDoc();
-            var id = Ids(Run($"-Insert File={path} 0,0,0"))[0];
+            var id = Added(Run($"-Insert File={path} 0,0,0"))[0];
             File.Delete(path);
             var output = Run($"BriroNoBlock {id}");
             Assert.Contains(볱.뵁(), output);
@@ -269,12 +260,7 @@ namespace AlnoNor.Tests
             var path = Path.Combine(TestHost.Folder, "part.3dm");
             Run($"Point 1,2,3 Save {path}");
             File.WriteAllText(Path.Combine(TestHost.Folder, "first.txt"), $"-Insert File={path} 0,0,0\nSelAll BriroNoBlock\nEnter\nList\n");
-            var example = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "example.exe");
-            var start = new System.Diagnostics.ProcessStartInfo("mono", $"\"{example}\" first.txt")
-            {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = TestHost.Folder,
-            };
-            using var first = System.Diagnostics.Process.Start(start);
+            using var first = TestHost.Example("first.txt");
             first.StandardInput.Write("Box 5,5,5 6,6,6\nSave Enter\n");
             first.StandardInput.Close();
             Assert.True(first.WaitForExit(60000));
@@ -355,7 +341,7 @@ namespace AlnoNor.Tests
         public void FocusHidesTheUnselectedObjectsAndRunningItAgainRestoresThem()
         {
             var doc = TestHost.NewDoc();
-            var p = Ids(Run("Point 1,1,1 Point 2,2,2 Point 3,3,3"));
+            var p = Added(Run("Point 1,1,1 Point 2,2,2 Point 3,3,3"));
             Run($"Hide {p[2]} Enter SelID {p[1]} Enter BlockFocus");
             Assert.Equal(new[] { "hidden", "normal", "hidden" }, p.Select(id => State(doc, id)));
             Run("SelNone BlockFocus");

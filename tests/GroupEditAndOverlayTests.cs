@@ -31,14 +31,14 @@ namespace AlnoNor.Tests
 
     public class GroupEditTests
     {
-        internal static string[] Ids(RhinoDoc doc) => doc.Objects.Select(o => o.Id.ToString().Substring(0, 8)).ToArray();
+        internal static string[] Ids(RhinoDoc doc) => doc.Objects.Select(TestHost.Id).ToArray();
 
         /// <summary>The ids of a group's members (8 hex digits, sorted); null when there is no such group.</summary>
         internal static string Members(RhinoDoc doc, string group)
         {
             var g = doc.Groups.FindName(group);
             return g == null ? null : string.Join(" ", (doc.Groups.GroupMembers(g.Index) ?? new Rhino.DocObjects.RhinoObject[0])
-                .Select(o => o.Id.ToString().Substring(0, 8)).OrderBy(s => s));
+                .Select(TestHost.Id).OrderBy(s => s));
         }
 
         [Fact]
@@ -266,7 +266,7 @@ namespace AlnoNor.Tests
                 Assert.Contains("Draw2dText", TestHost.Run("Redraw"));
                 TestHost.Run("BlockSave");
                 var group = RhinoDoc.ActiveDoc.Objects.First().GetGroupList().Single();
-                Assert.Equal(ids, RhinoDoc.ActiveDoc.Groups.GroupMembers(group).Select(o => o.Id.ToString().Substring(0, 8)));
+                Assert.Equal(ids, RhinoDoc.ActiveDoc.Groups.GroupMembers(group).Select(TestHost.Id));
             }
         }
 
@@ -290,7 +290,7 @@ namespace AlnoNor.Tests
                 Assert.Same(copy, 볶.뵊().봁());
                 TestHost.Run("BlockSave");
                 var group = copy.Objects.First().GetGroupList().Single();
-                Assert.Equal(ids, copy.Groups.GroupMembers(group).Select(o => o.Id.ToString().Substring(0, 8)));
+                Assert.Equal(ids, copy.Groups.GroupMembers(group).Select(TestHost.Id));
             }
         }
     }
@@ -305,7 +305,7 @@ namespace AlnoNor.Tests
             TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} {GroupEditTests.Ids(doc)[1]} Enter 0,0,0 Marks");
             TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} Enter 5,0,0 Outer -Insert Marks 20,0,0 SelNone");
             var outer = doc.Objects.First();
-            TestHost.Run($"-Layer Select=B Enter BlockChangeLayer {outer.Id.ToString().Substring(0, 8)} Enter");
+            TestHost.Run($"-Layer Select=B Enter BlockChangeLayer {TestHost.Id(outer)} Enter");
             int layerB = doc.Layers.FindName("B").Index;
             Assert.Equal(layerB, outer.Attributes.LayerIndex);
             Assert.Equal(0, doc.Objects.ElementAt(1).Attributes.LayerIndex);

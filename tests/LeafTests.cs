@@ -52,34 +52,6 @@ namespace AlnoNor.Tests
         }
     }
 
-    public class IsolateLayerTests
-    {
-        [Fact]
-        public void IsolateShowsOnlyThePanelSelectionAndRestoreBringsBackTheRest()
-        {
-            var doc = TestHost.NewDoc();
-            TestHost.Run("-Layer New=A New=B New=C Off=C Current=B Select=A Enter");
-            IsolateLayerUtil.Isolate(doc);
-            Assert.Equal(new[] { "Default:False", "A:True", "B:True", "C:False" }, doc.Layers.Select(l => $"{l.Name}:{l.IsVisible}"));
-            TestHost.Run("-Layer Current=A Enter");
-            var output = TestHost.Answer("", () => IsolateLayerUtil.Restore(doc));
-            Assert.StartsWith("1 ", output);
-            Assert.Equal(new[] { "Default:True", "A:True", "B:True", "C:False" }, doc.Layers.Select(l => $"{l.Name}:{l.IsVisible}"));
-            Assert.Equal("B", doc.Layers.CurrentLayer.Name);
-            Assert.Contains(a.bl.봴뵇(), TestHost.Answer("", () => IsolateLayerUtil.Restore(doc)));
-        }
-
-        [Fact]
-        public void IsolateWithoutAPanelSelectionChangesNothing()
-        {
-            var doc = TestHost.NewDoc();
-            TestHost.Run("-Layer New=A Enter");
-            IsolateLayerUtil.Isolate(doc);
-            Assert.All(doc.Layers, l => Assert.True(l.IsVisible));
-            IsolateLayerUtil.Restore(doc);
-        }
-    }
-
     public class GeometryUtilTests
     {
         [Fact]

@@ -3,28 +3,19 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.RegularExpressions;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using Rhino.Runtime;
 using Xunit;
 using 뵊;
+using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
 {
     /// <summary>The BelvoRix tool commands, typed as a user would, and the usage reporter.</summary>
     public class ToolCommandTests
     {
-        static string Run(string script) => TestHost.Run(script);
-
-        static string[] Added(string output) =>
-            Regex.Matches(output, @"[Aa]dded (?:instance )?([0-9a-f]{8})").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-
         static string Add(string command) => Added(Run(command)).Single();
-
-        static string Id(RhinoObject o) => o.Id.ToString().Substring(0, 8);
 
         /// <summary>Runs the script; returns the ids of the objects it added.</summary>
         static string[] RunNew(RhinoDoc doc, string script)
@@ -32,27 +23,6 @@ namespace AlnoNor.Tests
             var before = new HashSet<Guid>(doc.Objects.Select(o => o.Id));
             Run(script);
             return doc.Objects.Where(o => !before.Contains(o.Id)).Select(Id).ToArray();
-        }
-
-        static RhinoObject Obj(RhinoDoc doc, string id) => doc.Objects.First(o => o.Id.ToString().StartsWith(id));
-
-        static string P(Point3d p) => FormattableString.Invariant($"{Math.Round(p.X, 6)},{Math.Round(p.Y, 6)},{Math.Round(p.Z, 6)}");
-
-        static string Box(RhinoObject o) { var b = o.Geometry.GetBoundingBox(true); return P(b.Min) + " to " + P(b.Max); }
-
-        static string[] Selected(RhinoDoc doc) => doc.Objects.Where(o => o.IsSelected(false) > 0).Select(Id).ToArray();
-
-        /// <summary>Keeps the options a command stores (its persistent settings) and puts them back.</summary>
-        sealed class KeptSettings : IDisposable
-        {
-            readonly Dictionary<string, object> values, old;
-            public KeptSettings(string command)
-            {
-                var settings = Host.FindCommand(command).Settings;
-                values = (Dictionary<string, object>)typeof(PersistentSettings).GetField("values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(settings);
-                old = new Dictionary<string, object>(values);
-            }
-            public void Dispose() { values.Clear(); foreach (var kv in old) values[kv.Key] = kv.Value; }
         }
 
         [Fact]
@@ -113,25 +83,19 @@ namespace AlnoNor.Tests
         public void RandomSelectKeepsTheFractionOfTheSelectionSelected()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("RandomSelect"))
-            {
-                Run("Point 0,0,0 Point 1,0,0 Point 2,0,0 Point 3,0,0 SelAll RandomSelect Fraction=0.25 Enter");
-                Assert.Single(Selected(doc));
-            }
+            Run("Point 0,0,0 Point 1,0,0 Point 2,0,0 Point 3,0,0 SelAll RandomSelect Fraction=0.25 Enter");
+            Assert.Single(Selected(doc));
         }
 
         [Fact]
         public void RandomSelectDropsTheRestAboveHalfKeepsAllWhenTheShareRoundsToNoneAndNeedsASelection()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("RandomSelect"))
-            {
-                Run("Point 0,0,0 Point 1,0,0 Point 2,0,0 Point 3,0,0 SelAll RandomSelect Fraction=0.75 Enter");
-                Assert.Equal(3, Selected(doc).Length);
-                Run("SelAll RandomSelect Fraction=0.2 Enter");
-                Assert.Equal(4, Selected(doc).Length);
-                Assert.Contains("No objects are selected", Run("SelNone RandomSelect Enter"));
-            }
+            Run("Point 0,0,0 Point 1,0,0 Point 2,0,0 Point 3,0,0 SelAll RandomSelect Fraction=0.75 Enter");
+            Assert.Equal(3, Selected(doc).Length);
+            Run("SelAll RandomSelect Fraction=0.2 Enter");
+            Assert.Equal(4, Selected(doc).Length);
+            Assert.Contains("No objects are selected", Run("SelNone RandomSelect Enter"));
         }
 
         [Fact]
@@ -164,17 +128,14 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             var folder = Directory.CreateDirectory(Path.Combine(TestHost.Folder, "views")).FullName;
-            using (new KeptSettings("ExportNamedViews"))
-            {
-                Run("Box 0,0,0 1,1,1 -NamedView Save V1 Enter SetActiveViewport Top -NamedView Save V2 Enter SetActiveViewport Front");
-                var direction = doc.Views.ActiveView.ActiveViewport.CameraDirection;
-                var output = Run($"ExportNamedViews Folder=Browse {folder} Scale=0.5 Enter");
-                Assert.Contains("Image size: 400 x 300 pixels", output);
-                foreach (var name in new[] { "V1", "V2" })
-                    using (var image = Image.FromFile(Path.Combine(folder, "ExportNamedViews", name + ".jpg")))
-                        Assert.Equal(new Size(400, 300), image.Size);
-                Assert.Equal(direction, doc.Views.ActiveView.ActiveViewport.CameraDirection);
-            }
+            Run("Box 0,0,0 1,1,1 -NamedView Save V1 Enter SetActiveViewport Top -NamedView Save V2 Enter SetActiveViewport Front");
+            var direction = doc.Views.ActiveView.ActiveViewport.CameraDirection;
+            var output = Run($"ExportNamedViews Folder=Browse {folder} Overwrite=Yes Scale=0.5 Enter");
+            Assert.Contains("Image size: 400 x 300 pixels", output);
+            foreach (var name in new[] { "V1", "V2" })
+                using (var image = Image.FromFile(Path.Combine(folder, "ExportNamedViews", name + ".jpg")))
+                    Assert.Equal(new Size(400, 300), image.Size);
+            Assert.Equal(direction, doc.Views.ActiveView.ActiveViewport.CameraDirection);
         }
 
         [Fact]
@@ -182,41 +143,28 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             var folder = Directory.CreateDirectory(Path.Combine(TestHost.Folder, "stamped")).FullName;
-            using (new KeptSettings("ExportNamedViews"))
-            {
-                Assert.Contains("There are no named views in this document.", Run("ExportNamedViews"));
-                Run($"-NamedView Save Plan Enter ExportNamedViews Folder=Browse {folder} Overwrite=No Scale=0.2 Enter");
-                var file = Assert.Single(Directory.GetFiles(Path.Combine(folder, "ExportNamedViews")));
-                Assert.Matches(@"Plan_\d{8}_\d{6}\.jpg$", file);
-            }
+            Assert.Contains("There are no named views in this document.", Run("ExportNamedViews"));
+            Run($"-NamedView Save Plan Enter ExportNamedViews Folder=Browse {folder} Overwrite=No Scale=0.2 Enter");
+            var file = Assert.Single(Directory.GetFiles(Path.Combine(folder, "ExportNamedViews")));
+            Assert.Matches(@"Plan_\d{8}_\d{6}\.jpg$", file);
         }
 
         [Fact]
         public void ExportPerLayerWritesAFilePerPanelSelectedLayerWithItsObjectsOnly()
         {
             var doc = TestHost.NewDoc();
-            var desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-            var folder = Path.Combine(desktop, "ExportPerLayer");
-            var made = new[] { folder, desktop }.Where(d => !Directory.Exists(d)).ToArray();
+            var folder = Path.Combine(TestHost.Folder, "Desktop", "ExportPerLayer");
             string[] files = { Path.Combine(folder, "Walls.3dm"), Path.Combine(folder, "P_C.3dm"), Path.Combine(folder, "Empty.3dm") };
-            try
-            {
-                Run("-Layer New=Walls New=P New=P::C New=Empty New=Other Current=Walls Enter Box 0,0,0 1,1,1 Point 5,5,5");
-                Run("-Layer Current=P::C Enter Line 0,0,0 1,1,1 -Layer Current=Other Enter Point 9,9,9");
-                var output = Run("-Layer Select=Walls Select=P::C Select=Empty Enter ExportPerLayer");
-                Assert.Contains("Layer Walls exported to " + files[0], output);
-                Assert.Equal(new[] { true, true, false }, files.Select(File.Exists));
-                Assert.Empty(Selected(doc));
-                Run($"Open \"{files[0]}\"");
-                Assert.Equal(new[] { "Walls", "Walls" }, RhinoDoc.ActiveDoc.Objects.Select(o => RhinoDoc.ActiveDoc.Layers[o.Attributes.LayerIndex].Name));
-                TestHost.NewDoc();
-                Assert.Contains("Select the layers to export in the Layers panel first.", Run("ExportPerLayer"));
-            }
-            finally
-            {
-                foreach (var file in files) File.Delete(file);
-                foreach (var d in made.Where(d => Directory.Exists(d) && !Directory.EnumerateFileSystemEntries(d).Any())) Directory.Delete(d);
-            }
+            Run("-Layer New=Walls New=P New=P::C New=Empty New=Other Current=Walls Enter Box 0,0,0 1,1,1 Point 5,5,5");
+            Run("-Layer Current=P::C Enter Line 0,0,0 1,1,1 -Layer Current=Other Enter Point 9,9,9");
+            var output = Run("-Layer Select=Walls Select=P::C Select=Empty Enter ExportPerLayer");
+            Assert.Contains("Layer Walls exported to " + files[0], output);
+            Assert.Equal(new[] { true, true, false }, files.Select(File.Exists));
+            Assert.Empty(Selected(doc));
+            Run($"Open \"{files[0]}\"");
+            Assert.Equal(new[] { "Walls", "Walls" }, RhinoDoc.ActiveDoc.Objects.Select(o => RhinoDoc.ActiveDoc.Layers[o.Attributes.LayerIndex].Name));
+            TestHost.NewDoc();
+            Assert.Contains("Select the layers to export in the Layers panel first.", Run("ExportPerLayer"));
         }
 
         [Fact]
@@ -286,14 +234,11 @@ namespace AlnoNor.Tests
         public void ExtendBothSideLengthensCurvesAtBothEndsAndDoesNothingForLengthZero()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("ExtendBothSide"))
-            {
-                string line = Add("Line 0,0,0 10,0,0");
-                Run($"SelNone ExtendBothSide Length=2 Enter {line} Enter");
-                Assert.Equal("-2,0,0 to 12,0,0", Box(Obj(doc, line)));
-                Assert.DoesNotContain("Select curves", Run($"SelNone ExtendBothSide Length=0 Enter {line} Enter"));
-                Assert.Equal("-2,0,0 to 12,0,0", Box(Obj(doc, line)));
-            }
+            string line = Add("Line 0,0,0 10,0,0");
+            Run($"SelNone ExtendBothSide Length=2 Enter {line} Enter");
+            Assert.Equal("-2,0,0 to 12,0,0", Box(Obj(doc, line)));
+            Assert.DoesNotContain("Select curves", Run($"SelNone ExtendBothSide Length=0 Enter {line} Enter"));
+            Assert.Equal("-2,0,0 to 12,0,0", Box(Obj(doc, line)));
         }
 
         [Fact]
@@ -301,7 +246,7 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             string curve = Add("Polyline 0,0,0 10,0,0 10,10,3 0,10,0 Enter");
-            var output = Run($"SelNone IsPlanar Enter {curve} 0,0,1 1,0,1 0,1,1");
+            var output = Run($"SelNone IsPlanar Tolerance=0 Enter {curve} 0,0,1 1,0,1 0,1,1");
             Assert.Contains("The curve is planar: False", output);
             Assert.Equal("0,0,1 to 10,10,1", Box(Obj(doc, curve)));
         }
@@ -310,68 +255,53 @@ namespace AlnoNor.Tests
         public void IsPlanarOnlyReportsACurveThatIsPlanarWithinTheTolerance()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("IsPlanar"))
-            {
-                string curve = Add("Polyline 0,0,0 10,0,0 10,10,3 0,10,0 Enter");
-                var output = Run($"SelNone IsPlanar Tolerance=5 Enter {curve}");
-                Assert.Contains("The curve is planar: True", output);
-                Assert.DoesNotContain("Plane origin", output);
-                Assert.Equal("0,0,0 to 10,10,3", Box(Obj(doc, curve)));
-            }
+            string curve = Add("Polyline 0,0,0 10,0,0 10,10,3 0,10,0 Enter");
+            var output = Run($"SelNone IsPlanar Tolerance=5 Enter {curve}");
+            Assert.Contains("The curve is planar: True", output);
+            Assert.DoesNotContain("Plane origin", output);
+            Assert.Equal("0,0,0 to 10,10,3", Box(Obj(doc, curve)));
         }
 
         [Fact]
         public void AlignGridSnapsMeshVerticesToTheGrid()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("AlignGrid"))
-            {
-                string mesh = Add("MeshBox 0.2,0.3,0 2.6,2.4,1.7");
-                Run($"SelNone AlignGrid Enter {mesh} Enter");
-                Assert.Equal("0,0,0 to 3,2,2", Box(Obj(doc, mesh)));
-            }
+            string mesh = Add("MeshBox 0.2,0.3,0 2.6,2.4,1.7");
+            Run($"SelNone AlignGrid distance=1 Enter {mesh} Enter");
+            Assert.Equal("0,0,0 to 3,2,2", Box(Obj(doc, mesh)));
         }
 
         [Fact]
         public void AlignGridSnapsMeshBlocksOntoTheGridAndLeavesOtherBlocksAndObjects()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("AlignGrid"))
-            {
-                string mesh = Add("MeshBox 0.2,0.3,0 1.2,1.3,1"), box = Add("Box 0,0,0 1,1,1"), point = Add("Point 0.4,0.4,0.4");
-                Run($"Block {mesh} Enter 0,0,0 M Block {box} Enter 0,0,0 N SelNone");
-                string m = Add("-Insert M 5.4,5.3,0"), n = Add("-Insert N 7.4,5.3,0");
-                var moved = RunNew(doc, $"SelNone AlignGrid distance=0.5 Enter {m} {n} {point} Enter").Single();
-                Assert.DoesNotContain(doc.Objects, o => o.Id.ToString().StartsWith(m));
-                Assert.Equal("5.5,6,0 to 6.5,7,1", Box(Obj(doc, moved)));
-                Assert.Equal("7.4,5.3,0 to 8.4,6.3,1", Box(Obj(doc, n)));
-                Assert.Equal("0.4,0.4,0.4 to 0.4,0.4,0.4", Box(Obj(doc, point)));
-            }
+            string mesh = Add("MeshBox 0.2,0.3,0 1.2,1.3,1"), box = Add("Box 0,0,0 1,1,1"), point = Add("Point 0.4,0.4,0.4");
+            Run($"Block {mesh} Enter 0,0,0 M Block {box} Enter 0,0,0 N SelNone");
+            string m = Add("-Insert M 5.4,5.3,0"), n = Add("-Insert N 7.4,5.3,0");
+            var moved = RunNew(doc, $"SelNone AlignGrid distance=0.5 Enter {m} {n} {point} Enter").Single();
+            Assert.DoesNotContain(doc.Objects, o => o.Id.ToString().StartsWith(m));
+            Assert.Equal("5.5,6,0 to 6.5,7,1", Box(Obj(doc, moved)));
+            Assert.Equal("7.4,5.3,0 to 8.4,6.3,1", Box(Obj(doc, n)));
+            Assert.Equal("0.4,0.4,0.4 to 0.4,0.4,0.4", Box(Obj(doc, point)));
         }
 
         [Fact]
         public void CurveToColumnsSweepsASquareAlongEachCurveIntoAClosedBrep()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("CurveToColumns"))
-            {
-                string a = Add("Line 0,0,0 0,0,10"), b = Add("Line 5,0,0 5,0,20");
-                var columns = RunNew(doc, $"SelNone CurveToColumns {a} {b} Enter Enter Enter");
-                Assert.Equal(new[] { "-0.5,-0.5,0 to 0.5,0.5,10", "4.5,-0.5,0 to 5.5,0.5,20" }, columns.Select(id => Box(Obj(doc, id))));
-                Assert.All(columns, id => Assert.True(((Brep)Obj(doc, id).Geometry).IsSolid));
-            }
+            string a = Add("Line 0,0,0 0,0,10"), b = Add("Line 5,0,0 5,0,20");
+            var columns = RunNew(doc, $"SelNone CurveToColumns {a} {b} Enter Thickness=CPlaneY Enter ColumnHeight=1 ColumnThickness=1 Enter");
+            Assert.Equal(new[] { "-0.5,-0.5,0 to 0.5,0.5,10", "4.5,-0.5,0 to 5.5,0.5,20" }, columns.Select(id => Box(Obj(doc, id))));
+            Assert.All(columns, id => Assert.True(((Brep)Obj(doc, id).Geometry).IsSolid));
         }
 
         [Fact]
         public void CurveToColumnsTurnsTheThicknessAlongAPickedLineAndRefusesClosedCurves()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("CurveToColumns"))
-            {
-                string line = Add("Line 0,0,0 0,0,10"), closed = Add("Polyline 0,0,0 1,0,0 1,1,0 0,0,0 Enter");
-                var column = RunNew(doc, $"SelNone CurveToColumns {closed} {line} Enter Thickness=Pick Enter 0,0,0 1,0,0 ColumnHeight=2 ColumnThickness=0.5 Enter").Single();
-                Assert.Equal("-0.25,-1,0 to 0.25,1,10", Box(Obj(doc, column)));
-            }
+            string line = Add("Line 0,0,0 0,0,10"), closed = Add("Polyline 0,0,0 1,0,0 1,1,0 0,0,0 Enter");
+            var column = RunNew(doc, $"SelNone CurveToColumns {closed} {line} Enter Thickness=Pick Enter 0,0,0 1,0,0 ColumnHeight=2 ColumnThickness=0.5 Enter").Single();
+            Assert.Equal("-0.25,-1,0 to 0.25,1,10", Box(Obj(doc, column)));
         }
 
         [Fact]
@@ -400,8 +330,7 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             var ids = new[] { 0, 3, 1, 4, 2, 5 }.Select(x => Add($"Point {x},0,0")).ToArray();
-            using (new KeptSettings("SelectEveryNth"))
-                Run($"SelNone SelectEveryNth {string.Join(" ", ids)} Enter Skip=1 Enter");
+            Run($"SelNone SelectEveryNth {string.Join(" ", ids)} Enter AutoSort=On Skip=1 Enter");
             Assert.Equal(new[] { ids[0], ids[3], ids[4] }.OrderBy(s => s), Selected(doc).OrderBy(s => s));
         }
 
@@ -410,8 +339,7 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             var ids = new[] { 0, 3, 1, 4, 2, 5 }.Select(x => Add($"Point {x},0,0")).ToArray();
-            using (new KeptSettings("SelectEveryNth"))
-                Run($"SelNone SelectEveryNth {string.Join(" ", ids)} Enter AutoSort=Off Skip=2 Enter 5,0,0 0,0,0 Enter");
+            Run($"SelNone SelectEveryNth {string.Join(" ", ids)} Enter AutoSort=Off Skip=2 Enter 5,0,0 0,0,0 Enter");
             Assert.Equal(new[] { ids[4], ids[5] }.OrderBy(s => s), Selected(doc).OrderBy(s => s));
         }
 
@@ -420,20 +348,17 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             string line = Add("Line 0,0,0 3,4,0");
-            using (new KeptSettings("ShowObjectInfo"))
+            try
             {
-                try
-                {
-                    Assert.Contains("Object info on screen is on.", Run("ShowObjectInfo Enter"));
-                    var output = Run($"SelID {line} Enter Enter");
-                    Assert.Contains("Form 'Object info':", output);
-                    Assert.Contains("Layer: Default", output);
-                    Assert.Matches(@"Line.*\b5\b", output);
-                    Assert.Contains("Form 'Object info' closed.", Run("SelNone"));
-                }
-                finally { Assert.Contains("Object info on screen is off.", Run("ShowObjectInfo")); }
-                Assert.DoesNotContain("Object info", Run($"SelID {line} Enter"));
+                Assert.Contains("Object info on screen is on.", Run("ShowObjectInfo Enter"));
+                var output = Run($"SelID {line} Enter Enter");
+                Assert.Contains("Form 'Object info':", output);
+                Assert.Contains("Layer: Default", output);
+                Assert.Matches(@"Line.*\b5\b", output);
+                Assert.Contains("Form 'Object info' closed.", Run("SelNone"));
             }
+            finally { Assert.Contains("Object info on screen is off.", Run("ShowObjectInfo")); }
+            Assert.DoesNotContain("Object info", Run($"SelID {line} Enter"));
         }
 
         [Fact]
@@ -441,37 +366,31 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             string a = Add("Point 1,2,3"), b = Add("Point 4,5,6"), c = Add("Point 7,8,9");
-            using (new KeptSettings("ShowObjectInfo"))
+            try
             {
-                try
-                {
-                    Run("ShowObjectInfo MaxObjects=2 Enter");
-                    var output = Run($"SelID {a} {b} {c} Enter Enter");
-                    Assert.Contains("X: 1, Y: 2, Z: 3", output);
-                    Assert.Contains("X: 4, Y: 5, Z: 6", output);
-                    Assert.DoesNotContain("X: 7", output);
-                    Assert.Contains("(more objects are selected than are listed)", output);
-                }
-                finally { Run("ShowObjectInfo"); }
+                Run("ShowObjectInfo MaxObjects=2 Enter");
+                var output = Run($"SelID {a} {b} {c} Enter Enter");
+                Assert.Contains("X: 1, Y: 2, Z: 3", output);
+                Assert.Contains("X: 4, Y: 5, Z: 6", output);
+                Assert.DoesNotContain("X: 7", output);
+                Assert.Contains("(more objects are selected than are listed)", output);
             }
+            finally { Run("ShowObjectInfo"); }
         }
 
         [Fact]
         public void ScatterPlacesTheCountOfCopiesOnTheTargetMesh()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("Scatter"))
+            string box = Add("Box 0,0,0 1,1,1"), target = Add("MeshBox 10,0,0 20,10,0.5");
+            var copies = RunNew(doc, $"SelNone Scatter {box} {target} Count=3 Rotate=No Enter");
+            Assert.Equal(3, copies.Length);
+            foreach (var b in copies.Select(id => Obj(doc, id).Geometry.GetBoundingBox(true)))
             {
-                string box = Add("Box 0,0,0 1,1,1"), target = Add("MeshBox 10,0,0 20,10,0.5");
-                var copies = RunNew(doc, $"SelNone Scatter {box} {target} Count=3 Rotate=No Enter");
-                Assert.Equal(3, copies.Length);
-                foreach (var b in copies.Select(id => Obj(doc, id).Geometry.GetBoundingBox(true)))
-                {
-                    Assert.Equal("1,1,1", P(new Point3d(b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z)));
-                    double x = (b.Min.X + b.Max.X) / 2, y = (b.Min.Y + b.Max.Y) / 2;
-                    const double e = 1e-6;
-                    Assert.True(x > 10 - e && x < 20 + e && y > -e && y < 10 + e && b.Min.Z > -e && b.Min.Z < 0.5 + e, $"a copy is off the target: {x},{y},{b.Min.Z}");
-                }
+                Assert.Equal("1,1,1", P(new Point3d(b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z)));
+                double x = (b.Min.X + b.Max.X) / 2, y = (b.Min.Y + b.Max.Y) / 2;
+                const double e = 1e-6;
+                Assert.True(x > 10 - e && x < 20 + e && y > -e && y < 10 + e && b.Min.Z > -e && b.Min.Z < 0.5 + e, $"a copy is off the target: {x},{y},{b.Min.Z}");
             }
         }
 
@@ -479,29 +398,37 @@ namespace AlnoNor.Tests
         public void ScatterGroupsTheCopiesOfAGroupPerCopyAndRefusesAnOpenCurveTarget()
         {
             var doc = TestHost.NewDoc();
-            using (new KeptSettings("Scatter"))
-            {
-                string a = Add("Point 100,0,0"), b = Add("Point 101,0,0"), target = Add("MeshBox 10,0,0 20,10,0.5"), open = Add("Line 0,0,0 1,0,0");
-                Run($"SelID {a} {b} Enter Group SelNone");
-                var copies = RunNew(doc, $"Scatter {a} {target} Count=2 Enter");
-                Assert.Equal(4, copies.Length);
-                var groups = copies.Select(id => Obj(doc, id).GetGroupList().Single()).ToArray();
-                Assert.Equal(2, groups.Distinct().Count());
-                Assert.Equal(groups[0], groups[1]);
-                Assert.Contains("Could not make a mesh from the curve.", Run($"SelNone Scatter {a} {open} Enter"));
-            }
+            string a = Add("Point 100,0,0"), b = Add("Point 101,0,0"), target = Add("MeshBox 10,0,0 20,10,0.5"), open = Add("Line 0,0,0 1,0,0");
+            Run($"SelID {a} {b} Enter Group SelNone");
+            var copies = RunNew(doc, $"Scatter {a} {target} Count=2 Enter");
+            Assert.Equal(4, copies.Length);
+            var groups = copies.Select(id => Obj(doc, id).GetGroupList().Single()).ToArray();
+            Assert.Equal(2, groups.Distinct().Count());
+            Assert.Equal(groups[0], groups[1]);
+            Assert.Contains("Could not make a mesh from the curve.", Run($"SelNone Scatter {a} {open} Enter"));
         }
 
         [Fact]
         public void CommandsRecordUsageAndTheServersAnswerAnnouncesTheUpdateAndPostsTheNotice()
         {
             TestHost.NewDoc();
-            var counts = (System.Collections.Concurrent.ConcurrentDictionary<ushort, int>)typeof(볺).Assembly.GetType("뵊.뵡")
-                .GetField("usageCounts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            counts.TryGetValue(212, out int before);
-            Run("ProjectMesh Esc");
-            Assert.Equal(before + 1, counts[212]);
             var until = DateTime.Now.AddSeconds(20);
+            // The server prints each report; a second program's first command is reported at once (the reporter sends at most every half minute).
+            var console = Console.Out;
+            var server = new StringWriter();
+            Console.SetOut(server);
+            try
+            {
+                using var program = TestHost.Example();
+                program.StandardInput.WriteLine("ProjectMesh Esc");
+                program.StandardInput.Flush();
+                while (!server.ToString().Contains("usage 212=1 ") && DateTime.Now < until) System.Threading.Thread.Sleep(100);
+                program.StandardInput.Close();
+                program.WaitForExit();
+            }
+            finally { Console.SetOut(console); }
+            Assert.Contains("usage 212=1 ", server.ToString());
+            Run("ProjectMesh Esc");
             while (!ProductInfo.UpdateAvailable && DateTime.Now < until) System.Threading.Thread.Sleep(100);
             Assert.True(ProductInfo.UpdateAvailable, "no answer from the usage server");
             Assert.Equal(TestHost.LatestVersion, ProductInfo.LatestVersion);
