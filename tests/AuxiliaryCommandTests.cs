@@ -95,6 +95,8 @@ namespace AlnoNor.Tests
                 Assert.All(doc.InstanceDefinitions.Find("Blk").GetObjects(), m => Assert.Equal("B", doc.Layers[m.Attributes.LayerIndex].Name));
                 Assert.Single(Instances(doc, "Blk"));
                 Assert.Single(doc.Objects);
+                Run("Undo");
+                Assert.All(doc.InstanceDefinitions.Find("Blk").GetObjects(), m => Assert.Equal("A", doc.Layers[m.Attributes.LayerIndex].Name));
             }
             finally { Run("DeleteLayerEnhance BlockMembers=Move Objects=Delete Esc"); }
         }

@@ -120,6 +120,7 @@ namespace AlnoNor.Tests
             Assert.True(Open);
             Run("Undo");
             Assert.False(Open);
+            Assert.Contains("Nothing to redo.", Run("Redo"));
             Assert.Equal(2, Members(doc, "Marks").Length);
             Assert.Equal(3, All(doc).Length);
             Assert.Equal("normal", State(doc, point));

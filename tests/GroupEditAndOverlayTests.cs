@@ -180,6 +180,8 @@ namespace AlnoNor.Tests
                 Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
                 At(open, "Marks");
                 At(open, "Cancel");
+                TestHost.Run($"Click {At(open, 볱.볭())} Esc");
+                Assert.True(볶.뵆());
                 TestHost.Run("BlockSave");
                 var closed = TestHost.Run("Redraw");
                 Assert.DoesNotContain("DrawLine", closed);

@@ -50,6 +50,8 @@ namespace AlnoNor.Tests
             var doc = TestHost.NewDoc();
             Run("-Layer New=A New=B New=C Select=A Select=C Enter RandomLayerColor");
             Assert.Equal(new[] { true, false, true }, doc.Layers.Skip(1).Select(l => l.Color.ToArgb() != Color.Black.ToArgb()));
+            Run("Undo");
+            Assert.All(doc.Layers, l => Assert.Equal(Color.Black.ToArgb(), l.Color.ToArgb()));
         }
 
         [Fact]
@@ -269,6 +271,8 @@ namespace AlnoNor.Tests
             string mesh = Add("MeshBox 0.2,0.3,0 2.6,2.4,1.7");
             Run($"SelNone AlignGrid distance=1 Enter {mesh} Enter");
             Assert.Equal("0,0,0 to 3,2,2", Box(Obj(doc, mesh)));
+            Run("Undo");
+            Assert.Equal("0.2,0.3,0 to 2.6,2.4,1.7", Box(Obj(doc, mesh)));
         }
 
         [Fact]
@@ -308,10 +312,11 @@ namespace AlnoNor.Tests
         public void SelContainSelectsObjectsInsideTheSelectedClosedCurvesAndSolids()
         {
             var doc = TestHost.NewDoc();
-            string curve = Add("Polyline 0,0,0 10,0,0 10,10,0 0,10,0 0,0,0 Enter"), above = Add("Point 5,5,3"), outside = Add("Point 15,5,0");
+            string curve = Add("Polyline 0,0,0 10,0,0 10,10,3 0,10,0 0,0,0 Enter"), above = Add("Point 5,5,3"), outside = Add("Point 15,5,0");
             string inner = Add("Box 1,1,0 2,2,1"), solid = Add("Box 20,0,0 30,10,10"), inSolid = Add("Point 25,5,5"), outSolid = Add("Point 35,5,5");
             Assert.Contains("3 objects added to selection.", Run($"SelNone SelID {curve} {solid} Enter SelContain"));
             Assert.Equal(new[] { above, inner, inSolid }, Selected(doc));
+            Assert.Equal("0,0,0 to 10,10,3", Box(Obj(doc, curve)));
         }
 
         [Fact]
@@ -385,6 +390,7 @@ namespace AlnoNor.Tests
             string box = Add("Box 0,0,0 1,1,1"), target = Add("MeshBox 10,0,0 20,10,0.5");
             var copies = RunNew(doc, $"SelNone Scatter {box} {target} Count=3 Rotate=No Enter");
             Assert.Equal(3, copies.Length);
+            Assert.Equal(6, ((Mesh)Obj(doc, target).Geometry).Faces.Count);
             foreach (var b in copies.Select(id => Obj(doc, id).Geometry.GetBoundingBox(true)))
             {
                 Assert.Equal("1,1,1", P(new Point3d(b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z)));
