@@ -22,11 +22,8 @@ namespace Rhino
         public static event EventHandler Idle;
 
         public static void Write(string message) => output.Write(message);
-        public static void WriteLine() => output.WriteLine();
         public static void WriteLine(string message) => output.WriteLine(message);
         public static void WriteLine(string format, object arg0) => output.WriteLine(string.Format(format, arg0));
-        public static void WriteLine(string format, object arg0, object arg1) => output.WriteLine(string.Format(format, arg0, arg1));
-        public static void WriteLine(string format, object arg0, object arg1, object arg2) => output.WriteLine(string.Format(format, arg0, arg1, arg2));
 
         /// <summary>Runs a command by its English name (a leading '_' or '-' is ignored).</summary>
         public static bool ExecuteCommand(RhinoDoc document, string commandName)
@@ -38,13 +35,6 @@ namespace Rhino
                 return false;
             }
             return Host.RunCommand(command, document ?? RhinoDoc.ActiveDoc) == Commands.Result.Success;
-        }
-
-        /// <summary>Runs a script: commands and the answers to their prompts.</summary>
-        public static bool RunScript(string script, bool echo)
-        {
-            Host.RunScript(script);
-            return true;
         }
 
         internal static void RaiseEscapeKeyPressed() => EscapeKeyPressed?.Invoke(null, EventArgs.Empty);

@@ -63,25 +63,21 @@ namespace Rhino
         public static event EventHandler<RhinoModifyObjectAttributesEventArgs> ModifyObjectAttributes;
         public static event EventHandler<LightTableEventArgs> LightTableEvent;
         public static event EventHandler<DocumentEventArgs> CloseDocument;
-        public static event EventHandler<DocumentOpenEventArgs> EndOpenDocument;
 
         internal void OnSelect(RhinoObject[] objects, bool select)
         {
             if (objects.Length == 0) return;
-            (select ? SelectObjects : DeselectObjects)?.Invoke(this, new RhinoObjectSelectionEventArgs(this, objects, select));
+            (select ? SelectObjects : DeselectObjects)?.Invoke(this, new RhinoObjectSelectionEventArgs(this, objects));
         }
-        internal void OnDeselectAll(int count) => DeselectAllObjects?.Invoke(this, new RhinoDeselectAllObjectsEventArgs(this, count));
+        internal void OnDeselectAll() => DeselectAllObjects?.Invoke(this, new RhinoDeselectAllObjectsEventArgs());
         internal void OnAdd(RhinoObject o) => AddRhinoObject?.Invoke(this, new RhinoObjectEventArgs(o));
         internal void OnDelete(RhinoObject o) => DeleteRhinoObject?.Invoke(this, new RhinoObjectEventArgs(o));
         internal void OnUndelete(RhinoObject o) => UndeleteRhinoObject?.Invoke(this, new RhinoObjectEventArgs(o));
-        internal void OnReplace(RhinoObject oldObject, RhinoObject newObject) =>
-            ReplaceRhinoObject?.Invoke(this, new RhinoReplaceObjectEventArgs(this, oldObject, newObject));
-        internal void OnModifyAttributes(RhinoObject o, ObjectAttributes oldAttributes, ObjectAttributes newAttributes) =>
-            ModifyObjectAttributes?.Invoke(this, new RhinoModifyObjectAttributesEventArgs(this, o, oldAttributes, newAttributes));
-        internal void OnLight(LightObject light, LightTableEventType type) =>
-            LightTableEvent?.Invoke(this, new LightTableEventArgs(this, light, type));
+        internal void OnReplace(RhinoObject newObject) =>
+            ReplaceRhinoObject?.Invoke(this, new RhinoReplaceObjectEventArgs(this, newObject));
+        internal void OnModifyAttributes(RhinoObject o, ObjectAttributes newAttributes) =>
+            ModifyObjectAttributes?.Invoke(this, new RhinoModifyObjectAttributesEventArgs(this, o, newAttributes));
         internal void OnClose() => CloseDocument?.Invoke(this, new DocumentEventArgs(this));
-        internal void OnEndOpen(bool merge) => EndOpenDocument?.Invoke(this, new DocumentOpenEventArgs(this, merge));
         #endregion
 
         #region undo
@@ -111,7 +107,7 @@ namespace Rhino
         {
             if (recording != null || undoing) return 0;
             recording = new UndoRecord { Serial = nextUndoSerial++, Name = description };
-            Command.RaiseUndoRedo(new UndoRedoEventArgs(commandId, recording.Serial) { IsBeginRecording = true });
+            Command.RaiseUndoRedo(new UndoRedoEventArgs(commandId) { IsBeginRecording = true });
             return recording.Serial;
         }
 
@@ -125,16 +121,14 @@ namespace Rhino
                 undoStack.Add(record);
                 redoStack.Clear();
             }
-            Command.RaiseUndoRedo(new UndoRedoEventArgs(Command.Current?.Id ?? Guid.Empty, record.Serial) { IsEndRecording = true });
+            Command.RaiseUndoRedo(new UndoRedoEventArgs(Command.Current?.Id ?? Guid.Empty));
             return true;
         }
 
         public bool AddCustomUndoEvent(string description, EventHandler<CustomUndoEventArgs> handler, object tag)
         {
             if (recording == null || handler == null) return false;
-            var commandId = Command.Current?.Id ?? Guid.Empty;
-            bool byRedo = undoing;
-            recording.Actions.Add((description, () => handler(this, new CustomUndoEventArgs(this, description, tag, commandId, byRedo))));
+            recording.Actions.Add((description, () => handler(this, new CustomUndoEventArgs(this, tag))));
             return true;
         }
 
@@ -142,12 +136,6 @@ namespace Rhino
         internal void RecordUndo(string what, Action undo)
         {
             recording?.Actions.Add((what, undo));
-        }
-
-        public void ClearUndoRecords(bool purgeDeletedObjects)
-        {
-            undoStack.Clear();
-            redoStack.Clear();
         }
 
         /// <summary>Drops the undo records with this serial number and later ones.</summary>
@@ -173,7 +161,7 @@ namespace Rhino
             var record = from[from.Count - 1];
             from.RemoveAt(from.Count - 1);
             var reverse = new UndoRecord { Serial = record.Serial, Name = record.Name };
-            Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty, record.Serial) { IsBeginUndo = !redo, IsBeginRedo = redo });
+            Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty));
             to.Add(reverse);
             recording = reverse;
             undoing = true;
@@ -187,7 +175,7 @@ namespace Rhino
                 undoing = false;
                 recording = null;
             }
-            Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty, record.Serial) { IsEndUndo = !redo, IsEndRedo = redo });
+            Command.RaiseUndoRedo(new UndoRedoEventArgs(Guid.Empty));
             return true;
         }
         #endregion
@@ -203,12 +191,5 @@ namespace Rhino
         internal DocumentEventArgs(RhinoDoc doc) { Document = doc; }
         public RhinoDoc Document { get; }
         public uint DocumentSerialNumber => Document.RuntimeSerialNumber;
-    }
-
-    public class DocumentOpenEventArgs : DocumentEventArgs
-    {
-        internal DocumentOpenEventArgs(RhinoDoc doc, bool merge) : base(doc) { Merge = merge; }
-        public bool Merge { get; }
-        public string FileName => Document.Path;
     }
 }

@@ -26,7 +26,6 @@ namespace Rhino.Commands
         PersistentSettings settings;
 
         public abstract string EnglishName { get; }
-        public virtual string LocalName => EnglishName;
         public abstract Guid Id { get; }
         public PlugIn PlugIn { get; internal set; }
 
@@ -74,26 +73,15 @@ namespace Rhino.Commands
 
     public class CustomUndoEventArgs : EventArgs
     {
-        internal CustomUndoEventArgs(RhinoDoc doc, string description, object tag, Guid commandId, bool createdByRedo)
-        { Document = doc; ActionDescription = description; Tag = tag; CommandId = commandId; CreatedByRedo = createdByRedo; }
+        internal CustomUndoEventArgs(RhinoDoc doc, object tag) { Document = doc; Tag = tag; }
         public RhinoDoc Document { get; }
-        public string ActionDescription { get; }
         public object Tag { get; }
-        public Guid CommandId { get; }
-        public bool CreatedByRedo { get; }
     }
 
     public class UndoRedoEventArgs : EventArgs
     {
-        internal UndoRedoEventArgs(Guid commandId, uint serial) { CommandId = commandId; UndoSerialNumber = serial; }
+        internal UndoRedoEventArgs(Guid commandId) { CommandId = commandId; }
         public Guid CommandId { get; }
-        public uint UndoSerialNumber { get; }
         public bool IsBeginRecording { get; internal set; }
-        public bool IsEndRecording { get; internal set; }
-        public bool IsBeginUndo { get; internal set; }
-        public bool IsEndUndo { get; internal set; }
-        public bool IsBeginRedo { get; internal set; }
-        public bool IsEndRedo { get; internal set; }
-        public bool IsPurgeRecord => false;
     }
 }

@@ -12,19 +12,12 @@ namespace Rhino.Display
     /// </summary>
     public class DisplayConduit
     {
-        static readonly List<DisplayConduit> enabled = new List<DisplayConduit>();
-
         protected DisplayConduit() { }
 
         public bool Enabled
         {
-            get => enabled.Contains(this);
-            set
-            {
-                if (value == Enabled) return;
-                if (value) enabled.Add(this);
-                else enabled.Remove(this);
-            }
+            get => EnabledList<DisplayConduit>.Items.Contains(this);
+            set => EnabledList<DisplayConduit>.Set(this, value);
         }
 
         protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
@@ -42,7 +35,7 @@ namespace Rhino.Display
         internal static DisplayPipeline DrawAll(RhinoViewport viewport)
         {
             var pipeline = new DisplayPipeline(viewport);
-            var conduits = enabled.ToList();
+            var conduits = EnabledList<DisplayConduit>.Items.ToList();
             var bounds = new CalculateBoundingBoxEventArgs(pipeline);
             var draw = new DrawEventArgs(pipeline);
             foreach (string phase in phases)
@@ -68,6 +61,19 @@ namespace Rhino.Display
         }
     }
 
+    /// <summary>The enabled instances of a class (display conduits, mouse callbacks), in the order they were enabled.</summary>
+    internal static class EnabledList<T>
+    {
+        internal static readonly List<T> Items = new List<T>();
+
+        internal static void Set(T item, bool enable)
+        {
+            if (enable == Items.Contains(item)) return;
+            if (enable) Items.Add(item);
+            else Items.Remove(item);
+        }
+    }
+
     public class DrawEventArgs : EventArgs
     {
         /// <summary>Arguments with a fresh recording pipeline for the viewport (used for a GetPoint's dynamic drawing).</summary>
@@ -82,18 +88,11 @@ namespace Rhino.Display
 
     public class CalculateBoundingBoxEventArgs : DrawEventArgs
     {
-        BoundingBox box = BoundingBox.Empty;
-
         internal CalculateBoundingBoxEventArgs(DisplayPipeline pipeline) : base(pipeline) { }
-
-        /// <summary>The union of the boxes the conduits included.</summary>
-        internal BoundingBox BoundingBox => box;
 
         public void IncludeBoundingBox(BoundingBox box)
         {
             if (!box.IsValid) return;
-            if (this.box.IsValid) this.box.Union(box);
-            else this.box = box;
             Display.Record($"IncludeBoundingBox {DisplayPipeline.Text(box.Min)} - {DisplayPipeline.Text(box.Max)}");
         }
     }

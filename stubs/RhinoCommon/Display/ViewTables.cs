@@ -64,9 +64,6 @@ namespace Rhino.DocObjects.Tables
         /// <summary>Redraws the active view (when redraw is enabled): the enabled conduits draw into it.</summary>
         public void Redraw() => ActiveView.Redraw();
 
-        /// <summary>What the conduits drew at the active view's last redraw, one line per draw call.</summary>
-        internal IReadOnlyList<string> LastRedraw => ActiveView.LastRedraw;
-
         /// <summary>The view whose viewport has this name (case ignored).</summary>
         internal RhinoView Find(string viewportName) =>
             views.FirstOrDefault(v => string.Equals(v.MainViewport.Name, viewportName, StringComparison.OrdinalIgnoreCase));

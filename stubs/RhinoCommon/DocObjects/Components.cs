@@ -78,8 +78,6 @@ namespace Rhino.DocObjects
 
         public RhinoObject[] GetObjects() => Members.ToArray();
 
-        public RhinoObject Object(int index) => index >= 0 && index < Members.Count ? Members[index] : null;
-
         /// <summary>Instances of this definition: 0 in the model, 1 in the model and in other definitions, 2 only in other definitions.</summary>
         public InstanceObject[] GetReferences(int whereToLook)
         {
@@ -92,10 +90,6 @@ namespace Rhino.DocObjects
                     result.AddRange(idef.Members.Where(Refers).Cast<InstanceObject>());
             return result.ToArray();
         }
-
-        /// <summary>The other definitions that hold an instance of this one.</summary>
-        public InstanceDefinition[] GetContainers() =>
-            Document.InstanceDefinitions.Where(d => d != this && d.Members.Any(m => m is InstanceObject io && ((Rhino.Geometry.InstanceReferenceGeometry)io.Geometry).ParentIdefId == Id)).ToArray();
 
         public override string ToString() => Name;
     }

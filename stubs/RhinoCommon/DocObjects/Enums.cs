@@ -53,7 +53,6 @@ namespace Rhino.DocObjects
     {
         public Font(string familyName) { FaceName = familyName ?? "Arial"; }
         public string FaceName { get; }
-        public string FamilyName => FaceName;
         public override string ToString() => FaceName;
     }
 
@@ -61,14 +60,12 @@ namespace Rhino.DocObjects
     public class Material
     {
         public string Name { get; set; } = "";
-        public System.Drawing.Color DiffuseColor { get; set; } = System.Drawing.Color.White;
     }
 
     /// <summary>An annotation style: only the text height is kept.</summary>
     public class DimensionStyle
     {
         public Guid Id { get; internal set; } = Guid.NewGuid();
-        public string Name { get; set; } = "Default";
         public double TextHeight { get; set; } = 1.0;
     }
 }

@@ -62,14 +62,12 @@ namespace Rhino.DocObjects
             get => attributes;
             set => attributes = value ?? new ObjectAttributes();
         }
-        public string Name => attributes.Name;
         public bool IsDeleted { get; internal set; }
         public bool IsInstanceDefinitionGeometry { get; internal set; }
         internal InstanceDefinition OwnerDefinition;
         public bool IsHidden => committed.Mode == ObjectMode.Hidden;
         public bool IsLocked => committed.Mode == ObjectMode.Locked;
         public bool IsNormal => committed.Mode == ObjectMode.Normal;
-        public bool IsReference => false;
         public bool IsSelectable => !IsDeleted && IsNormal && Document != null && !IsInstanceDefinitionGeometry && Document.Layers.IsVisibleAndEditable(committed.LayerIndex);
         internal bool selected;
         internal readonly HashSet<int> selectedParts = new HashSet<int>();
@@ -161,13 +159,11 @@ namespace Rhino.DocObjects
     public class ExtrusionObject : RhinoObject
     {
         internal ExtrusionObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Extrusion ExtrusionGeometry => (Extrusion)Geometry;
     }
 
     public class SurfaceObject : RhinoObject
     {
         internal SurfaceObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Surface SurfaceGeometry => (Surface)Geometry;
     }
 
     public class MeshObject : RhinoObject
@@ -179,25 +175,16 @@ namespace Rhino.DocObjects
     public class CurveObject : RhinoObject
     {
         internal CurveObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Curve CurveGeometry => (Curve)Geometry;
     }
 
     public class PointObject : RhinoObject
     {
         internal PointObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public Rhino.Geometry.Point PointGeometry => (Rhino.Geometry.Point)Geometry;
     }
 
     public class TextObject : RhinoObject
     {
         internal TextObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        public TextEntity TextGeometry => (TextEntity)Geometry;
-    }
-
-    /// <summary>A layout's detail view: the stand-in has no layouts, so none is ever made.</summary>
-    public class DetailViewObject : RhinoObject
-    {
-        internal DetailViewObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
     }
 
     /// <summary>A light of the document's light table.</summary>
@@ -217,7 +204,6 @@ namespace Rhino.DocObjects
         public string Name { get; set; } = "";
         public int LayerIndex { get; set; }
         public ObjectMode Mode { get; set; }
-        public bool Visible { get => Mode != ObjectMode.Hidden; set => Mode = value ? ObjectMode.Normal : ObjectMode.Hidden; }
         public ActiveSpace Space { get; set; } = ActiveSpace.ModelSpace;
         public ObjectColorSource ColorSource { get; set; }
         public Color ObjectColor { get; set; } = Color.Black;
@@ -340,35 +326,27 @@ namespace Rhino.DocObjects
 
     public class RhinoObjectSelectionEventArgs : EventArgs
     {
-        internal RhinoObjectSelectionEventArgs(RhinoDoc doc, RhinoObject[] objects, bool selected) { Document = doc; RhinoObjects = objects; Selected = selected; }
+        internal RhinoObjectSelectionEventArgs(RhinoDoc doc, RhinoObject[] objects) { Document = doc; RhinoObjects = objects; }
         public RhinoDoc Document { get; }
         public RhinoObject[] RhinoObjects { get; }
-        public bool Selected { get; }
     }
 
-    public class RhinoDeselectAllObjectsEventArgs : EventArgs
-    {
-        internal RhinoDeselectAllObjectsEventArgs(RhinoDoc doc, int count) { Document = doc; ObjectCount = count; }
-        public RhinoDoc Document { get; }
-        public int ObjectCount { get; }
-    }
+    public class RhinoDeselectAllObjectsEventArgs : EventArgs { }
 
     public class RhinoReplaceObjectEventArgs : EventArgs
     {
-        internal RhinoReplaceObjectEventArgs(RhinoDoc doc, RhinoObject oldObject, RhinoObject newObject) { Document = doc; OldRhinoObject = oldObject; NewRhinoObject = newObject; }
+        internal RhinoReplaceObjectEventArgs(RhinoDoc doc, RhinoObject newObject) { Document = doc; NewRhinoObject = newObject; }
         public RhinoDoc Document { get; }
         public Guid ObjectId => NewRhinoObject.Id;
-        public RhinoObject OldRhinoObject { get; }
         public RhinoObject NewRhinoObject { get; }
     }
 
     public class RhinoModifyObjectAttributesEventArgs : EventArgs
     {
-        internal RhinoModifyObjectAttributesEventArgs(RhinoDoc doc, RhinoObject o, ObjectAttributes oldA, ObjectAttributes newA)
-        { Document = doc; RhinoObject = o; OldAttributes = oldA; NewAttributes = newA; }
+        internal RhinoModifyObjectAttributesEventArgs(RhinoDoc doc, RhinoObject o, ObjectAttributes newA)
+        { Document = doc; RhinoObject = o; NewAttributes = newA; }
         public RhinoDoc Document { get; }
         public RhinoObject RhinoObject { get; }
-        public ObjectAttributes OldAttributes { get; }
         public ObjectAttributes NewAttributes { get; }
     }
     #endregion

@@ -15,7 +15,6 @@ namespace Eto.Forms
 
     public class MouseEventArgs : EventArgs
     {
-        internal MouseEventArgs(PointF location) { Location = location; }
         public PointF Location { get; }
     }
 
@@ -68,20 +67,12 @@ namespace Eto.Forms
         public override string Text
         {
             get => text;
-            set
-            {
-                value ??= "";
-                if (value == text) return;
-                text = value;
-                TextChanged?.Invoke(this, EventArgs.Empty);
-            }
+            set => text = value ?? "";
         }
 
         public bool ReadOnly { get; set; }
         public bool ShowBorder { get; set; } = true;
         public string PlaceholderText { get; set; }
-
-        public event EventHandler<EventArgs> TextChanged;
 
         internal override bool IsInput => !ReadOnly;
         internal override string InputName => PlaceholderText;
@@ -188,14 +179,10 @@ namespace Eto.Forms
             set
             {
                 var keys = new HashSet<string>(value ?? Enumerable.Empty<string>());
-                if (keys.SetEquals(selected)) return;
                 selected.Clear();
                 selected.UnionWith(keys);
-                SelectedKeysChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public event EventHandler<EventArgs> SelectedKeysChanged;
 
         internal override bool IsInput => true;
 
@@ -238,10 +225,8 @@ namespace Eto.Forms
 
     public class StackLayoutItem
     {
-        public StackLayoutItem() { }
-        public StackLayoutItem(Control control, bool expand = false) { Control = control; Expand = expand; }
+        public StackLayoutItem(Control control, bool expand = false) { Control = control; }
         public Control Control { get; set; }
-        public bool Expand { get; set; }
         public HorizontalAlignment? HorizontalAlignment { get; set; }
         public static implicit operator StackLayoutItem(Control control) => new StackLayoutItem(control);
     }
@@ -260,10 +245,8 @@ namespace Eto.Forms
 
     public class TableCell
     {
-        public TableCell() { }
-        public TableCell(Control control, bool scaleWidth = false) { Control = control; ScaleWidth = scaleWidth; }
+        public TableCell(Control control, bool scaleWidth = false) { Control = control; }
         public Control Control { get; set; }
-        public bool ScaleWidth { get; set; }
         public static implicit operator TableCell(Control control) => new TableCell(control);
     }
 

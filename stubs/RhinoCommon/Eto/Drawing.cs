@@ -33,21 +33,13 @@ namespace Eto.Drawing
     {
         public Padding(int all) : this(all, all, all, all) { }
         public Padding(int horizontal, int vertical) : this(horizontal, vertical, horizontal, vertical) { }
-        public Padding(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-        public int Left { get; set; }
-        public int Top { get; set; }
-        public int Right { get; set; }
-        public int Bottom { get; set; }
+        public Padding(int left, int top, int right, int bottom) { }
     }
 
-    /// <summary>A colour with red, green, blue and alpha components from 0 to 1.</summary>
+    /// <summary>A colour made of red, green, blue and alpha components from 0 to 1 (the stand-in shows no colour, so keeps none).</summary>
     public struct Color
     {
-        public Color(float red, float green, float blue, float alpha = 1f) { R = red; G = green; B = blue; A = alpha; }
-        public float R { get; set; }
-        public float G { get; set; }
-        public float B { get; set; }
-        public float A { get; set; }
+        public Color(float red, float green, float blue, float alpha = 1f) { }
     }
 
     [Flags]
@@ -55,10 +47,7 @@ namespace Eto.Drawing
 
     public class Font : IDisposable
     {
-        public Font(string family, float size, FontStyle style = FontStyle.None) { FamilyName = family; Size = size; FontStyle = style; }
-        public string FamilyName { get; }
-        public float Size { get; }
-        public FontStyle FontStyle { get; }
+        public Font(string family, float size, FontStyle style = FontStyle.None) { }
         public void Dispose() { }
     }
 }

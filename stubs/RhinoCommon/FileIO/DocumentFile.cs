@@ -197,7 +197,6 @@ namespace Rhino.FileIO
             RhinoDoc.ActiveDoc.OnClose();
             RhinoDoc.ActiveDoc = doc;
             ReadPlugIns(doc, plugInData, new FileReadOptions { OpenMode = true });
-            doc.OnEndOpen(false);
             return true;
         }
 
@@ -253,7 +252,7 @@ namespace Rhino.FileIO
                 copy.Id = o.Id;
                 doc.Objects.AddObject(copy);
             }
-            ReadPlugIns(doc, plugInData, new FileReadOptions { ImportMode = true });
+            ReadPlugIns(doc, plugInData, new FileReadOptions());
             return true;
         }
 

@@ -17,6 +17,5 @@ namespace Rhino.FileIO
     public class FileReadOptions
     {
         public bool OpenMode { get; set; }
-        public bool ImportMode { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the host's API (RhinoCommon): Brep as a faceted solid or surface (planar polygonal faces), with its face, surface and loop lists.
+// Stand-in for the host's API (RhinoCommon): Brep as a faceted solid or surface (planar polygonal faces), with its surface and loop lists.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +18,6 @@ namespace Rhino.Geometry
         internal Brep(IEnumerable<IEnumerable<Point3d>> faces) { foreach (var f in faces) AddFace(f); }
         internal void AddFace(IEnumerable<Point3d> polygon) { var p = Kernel.Open(polygon); if (p.Count >= 3) Polys.Add(p.ToArray()); }
 
-        public BrepFaceList Faces => new BrepFaceList(this);
         public BrepSurfaceList Surfaces => new BrepSurfaceList(this);
         public BrepLoopList Loops => new BrepLoopList(this);
 
@@ -47,8 +46,6 @@ namespace Rhino.Geometry
                 foreach (var t in Kernel.Triangulate(f))
                     yield return (f[t[0]], f[t[1]], f[t[2]]);
         }
-
-        internal double Area() => Polys.Sum(f => Kernel.PolygonArea(f));
 
         /// <summary>Faces as welded vertex indices, with the welded vertices.</summary>
         internal List<int[]> Topology(out List<Point3d> vertices)
@@ -219,15 +216,6 @@ namespace Rhino.Geometry
         public override string ToString() => "Brep (" + Polys.Count + (Polys.Count == 1 ? " face, " : " faces, ") + (IsSolid ? "closed)" : "open)");
     }
 
-    /// <summary>A face of a Brep.</summary>
-    public class BrepFace
-    {
-        readonly Brep brep;
-        internal BrepFace(Brep brep, int index) { this.brep = brep; FaceIndex = index; }
-        public int FaceIndex { get; }
-        public BrepLoop OuterLoop => new BrepLoop(brep, FaceIndex);
-    }
-
     /// <summary>The boundary loop of a Brep face.</summary>
     public class BrepLoop
     {
@@ -245,14 +233,6 @@ namespace Rhino.Geometry
 
 namespace Rhino.Geometry.Collections
 {
-    public class BrepFaceList
-    {
-        readonly Brep brep;
-        internal BrepFaceList(Brep brep) { this.brep = brep; }
-        public int Count => brep.Polys.Count;
-        public BrepFace this[int index] => index >= 0 && index < Count ? new BrepFace(brep, index) : throw new IndexOutOfRangeException();
-    }
-
     public class BrepSurfaceList
     {
         readonly Brep brep;

@@ -83,23 +83,16 @@ namespace Rhino.Geometry.Intersect
 
 namespace Rhino.Geometry
 {
-    /// <summary>Area and area centroid.</summary>
+    /// <summary>Area.</summary>
     public class AreaMassProperties
     {
-        AreaMassProperties(double area, Point3d centroid) { Area = area; Centroid = centroid; }
+        AreaMassProperties(double area) { Area = area; }
         public double Area { get; }
-        public Point3d Centroid { get; }
 
         static AreaMassProperties Of(IEnumerable<(Point3d, Point3d, Point3d)> tris)
         {
-            double area = 0, x = 0, y = 0, z = 0;
-            foreach (var (a, b, c) in tris)
-            {
-                double w = Vector3d.CrossProduct(b - a, c - a).Length / 2;
-                area += w;
-                x += w * (a.X + b.X + c.X) / 3; y += w * (a.Y + b.Y + c.Y) / 3; z += w * (a.Z + b.Z + c.Z) / 3;
-            }
-            return area > 0 ? new AreaMassProperties(area, new Point3d(x / area, y / area, z / area)) : null;
+            double area = tris.Sum(t => Vector3d.CrossProduct(t.Item2 - t.Item1, t.Item3 - t.Item1).Length / 2);
+            return area > 0 ? new AreaMassProperties(area) : null;
         }
 
         /// <summary>The area enclosed by a closed planar curve; null for an open or non-planar curve.</summary>

@@ -47,8 +47,6 @@ namespace Rhino.Geometry
 
         internal override IEnumerable<Point3d> BoxPoints() => V;
 
-        internal Point3d[] Corners(MeshFace f) => f.IsTriangle ? new[] { V[f.A], V[f.B], V[f.C] } : new[] { V[f.A], V[f.B], V[f.C], V[f.D] };
-
         internal IEnumerable<(Point3d, Point3d, Point3d)> Triangles()
         {
             foreach (var f in F.Where(FaceOk))
@@ -152,8 +150,6 @@ namespace Rhino.Geometry
             if (vertexNormals) for (int i = 0; i < N.Count; i++) N[i] = -N[i];
         }
 
-        internal double Area() => Triangles().Sum(t => Vector3d.CrossProduct(t.Item2 - t.Item1, t.Item3 - t.Item1).Length / 2);
-
         /// <summary>Triangulates a closed polygon (ear clipping in its plane); faces follow the polygon's orientation.</summary>
         public static Mesh CreateFromClosedPolyline(Polyline polyline)
         {
@@ -232,7 +228,6 @@ namespace Rhino.Geometry.Collections
         public int Count => mesh.V.Count;
         public Point3f this[int index] { get { var p = mesh.V[index]; return new Point3f((float)p.X, (float)p.Y, (float)p.Z); } }
         public int Add(Point3d vertex) { mesh.V.Add(vertex); return mesh.V.Count - 1; }
-        public int Add(double x, double y, double z) => Add(new Point3d(x, y, z));
         public bool SetVertex(int index, Point3d vertex)
         {
             if (index < 0 || index >= mesh.V.Count) return false;
@@ -248,7 +243,6 @@ namespace Rhino.Geometry.Collections
         internal MeshFaceList(Mesh mesh) { this.mesh = mesh; }
         public int Count => mesh.F.Count;
         public MeshFace this[int index] => mesh.F[index];
-        public int AddFace(int vertex1, int vertex2, int vertex3) { mesh.F.Add(new MeshFace(vertex1, vertex2, vertex3)); return mesh.F.Count - 1; }
         public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4) { mesh.F.Add(new MeshFace(vertex1, vertex2, vertex3, vertex4)); return mesh.F.Count - 1; }
 
         /// <summary>Splits each quad along its shorter diagonal.</summary>

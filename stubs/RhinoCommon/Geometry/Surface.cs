@@ -73,14 +73,6 @@ namespace Rhino.Geometry
 
         internal Extrusion(IEnumerable<Point3d> profile, Line path, bool capped) { Profile = profile.ToList(); Path = path; Capped = capped; }
 
-        /// <summary>Extrudes a planar curve by height along its plane's normal; a closed profile with cap gets both ends capped.</summary>
-        public static Extrusion Create(Curve planarCurve, double height, bool cap)
-        {
-            if (planarCurve == null || height == 0 || !planarCurve.IsPlanar(1e-6 * (1 + planarCurve.GetBoundingBox(true).Diagonal.Length))) return null;
-            if (Plane.FitPlaneToPoints(planarCurve.P, out Plane plane) == PlaneFitResult.Failure) return null;
-            return new Extrusion(planarCurve.P, new Line(plane.Origin, plane.Origin + plane.ZAxis * height), cap);
-        }
-
         public override ObjectType ObjectType => ObjectType.Extrusion;
         bool ProfileClosed => Profile.Count >= 4 && Kernel.Same(Profile[0], Profile[Profile.Count - 1]);
         Vector3d Offset => Path.To - Path.From;

@@ -30,17 +30,14 @@ namespace Rhino.Input.Custom
         internal CommandLineOption(int index, string name) { Index = index; EnglishName = name; }
         public int Index { get; }
         public string EnglishName { get; }
-        public string LocalName => EnglishName;
         internal OptionToggle Toggle;
         internal OptionDouble Double;
         internal OptionInteger Integer;
-        internal string Value;
 
         internal string Describe() =>
             Toggle != null ? $"{EnglishName}={(Toggle.CurrentValue ? Toggle.OnValue : Toggle.OffValue)}"
             : Double != null ? $"{EnglishName}={Double.CurrentValue.ToString(CultureInfo.InvariantCulture)}"
-            : Integer != null ? $"{EnglishName}={Integer.CurrentValue}"
-            : Value != null ? $"{EnglishName}={Value}" : EnglishName;
+            : Integer != null ? $"{EnglishName}={Integer.CurrentValue}" : EnglishName;
     }
 
     public class OptionToggle : IDisposable
@@ -66,7 +63,6 @@ namespace Rhino.Input.Custom
 
     public class OptionInteger : IDisposable
     {
-        public OptionInteger(int initialValue) : this(initialValue, int.MinValue, int.MaxValue) { }
         public OptionInteger(int initialValue, int lowerLimit, int upperLimit) { CurrentValue = initialValue; Lower = lowerLimit; Upper = upperLimit; }
         public int CurrentValue { get; set; }
         internal int Lower { get; }
@@ -81,14 +77,12 @@ namespace Rhino.Input.Custom
         static readonly Regex optionName = new Regex("^[A-Za-z][A-Za-z0-9_]*$");
         string prompt = "";
         CommandLineOption chosen;
-        bool acceptNothing, acceptNumber;
-        double number = double.NaN;
+        bool acceptNothing;
         private protected GetResult result = GetResult.NoResult;
 
         public void SetCommandPrompt(string prompt) { this.prompt = prompt ?? ""; }
         public void AcceptNothing(bool enable) { acceptNothing = enable; }
         protected bool acceptsNothing => acceptNothing;
-        public void AcceptNumber(bool enable, bool acceptZero) { acceptNumber = enable; }
         public void ClearCommandOptions() => options.Clear();
 
         /// <summary>Adds an option; as in Rhino, a name must be letters, digits and '_' (else it is not added and 0 is returned).</summary>
@@ -102,17 +96,11 @@ namespace Rhino.Input.Custom
         }
 
         public int AddOption(string englishName) => AddOptionItem(englishName, null);
-        public int AddOption(string englishName, string englishValue) => AddOptionItem(englishName, o => o.Value = englishValue);
         public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { var t = toggleValue; return AddOptionItem(englishName, o => o.Toggle = t); }
         public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { var d = numberValue; return AddOptionItem(englishName, o => o.Double = d); }
-        public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) => AddOptionDouble(englishName, ref numberValue);
         public int AddOptionInteger(string englishName, ref OptionInteger intValue) { var i = intValue; return AddOptionItem(englishName, o => o.Integer = i); }
-        public int AddOptionInteger(string englishName, ref OptionInteger intValue, string prompt) => AddOptionInteger(englishName, ref intValue);
 
         public CommandLineOption Option() => chosen;
-        public int OptionIndex() => chosen?.Index ?? -1;
-        public double Number() => number;
-        public GetResult Result() => result;
         public Rhino.Commands.Result CommandResult() => result switch
         {
             GetResult.Cancel => Rhino.Commands.Result.Cancel,
@@ -130,7 +118,7 @@ namespace Rhino.Input.Custom
         }
 
         /// <summary>
-        /// Reads one answer. Options, Enter, Esc and numbers are handled here; any other token goes to
+        /// Reads one answer. Options, Enter and Esc are handled here; any other token goes to
         /// interpret, which returns the result it stands for, or null when the token does not answer the prompt.
         /// </summary>
         protected GetResult Ask(Func<string, GetResult?> interpret, string promptExtra = null)
@@ -150,11 +138,6 @@ namespace Rhino.Input.Custom
                 if (TryOption(token, out bool cancelled)) return result = cancelled ? GetResult.Cancel : GetResult.Option;
                 var answer = interpret(token);
                 if (answer.HasValue) return result = answer.Value;
-                if (acceptNumber && double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out double n))
-                {
-                    number = n;
-                    return result = GetResult.Number;
-                }
                 RhinoApp.WriteLine($"Unknown input: {token}");
             }
         }
@@ -236,42 +219,30 @@ namespace Rhino.Input.Custom
         public string StringResult() => text;
     }
 
-    public class GetNumber : GetBaseClass
-    {
-        public GetNumber() { AcceptNumber(true, true); }
-        public GetResult Get() => Ask(_ => null);
-    }
-
     public class GetPointMouseEventArgs : EventArgs
     {
         internal GetPointMouseEventArgs(RhinoViewport viewport, Point3d point) { Viewport = viewport; Point = point; }
         public RhinoViewport Viewport { get; }
         public Point3d Point { get; }
-        public System.Drawing.Point WindowPoint { get { var p = Viewport.WorldToClient(Point); return new System.Drawing.Point((int)Math.Round(p.X), (int)Math.Round(p.Y)); } }
-        public bool ShiftKeyDown => false;
-        public bool ControlKeyDown => false;
     }
 
     public class GetPointDrawEventArgs : DrawEventArgs
     {
-        internal GetPointDrawEventArgs(RhinoViewport viewport, Point3d point) : base(viewport) { CurrentPoint = point; }
-        public Point3d CurrentPoint { get; }
+        internal GetPointDrawEventArgs(RhinoViewport viewport) : base(viewport) { }
     }
 
     /// <summary>Takes a point typed as x,y,z. Before the pick, the mouse is moved there: MouseMove and DynamicDraw are raised.</summary>
     public class GetPoint : GetBaseClass
     {
         Point3d point = Point3d.Unset;
-        Point3d basePoint = Point3d.Unset;
         Plane? constraint;
 
         public event EventHandler<GetPointMouseEventArgs> MouseMove;
         public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
 
-        public void SetBasePoint(Point3d basePoint, bool showDistanceInStatusBar) { this.basePoint = basePoint; }
+        public void SetBasePoint(Point3d basePoint, bool showDistanceInStatusBar) { }
         public bool Constrain(Plane plane, bool allowElevator) { constraint = plane; return plane.IsValid; }
         public Point3d Point() => point;
-        public Point3d BasePoint => basePoint;
 
         public GetResult Get() => Ask(token =>
         {
@@ -279,7 +250,7 @@ namespace Rhino.Input.Custom
             if (constraint.HasValue) p = constraint.Value.ClosestPoint(p);
             var viewport = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport;
             MouseMove?.Invoke(this, new GetPointMouseEventArgs(viewport, p));
-            DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(viewport, p));
+            DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(viewport));
             point = p;
             return GetResult.Point;
         });
@@ -299,7 +270,6 @@ namespace Rhino.Input.Custom
         public int ObjectCount => picked.Count;
 
         public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { preSelect = enable; }
-        public void DisablePreSelect() { preSelect = false; }
         public void SetCustomGeometryFilter(GetObjectGeometryFilter filter) { customFilter = filter; }
         public ObjRef Object(int index) => index >= 0 && index < picked.Count ? picked[index] : null;
         public ObjRef[] Objects() => picked.ToArray();

@@ -13,14 +13,10 @@ namespace Rhino.PlugIns
     {
         public string Name => GetType().Assembly.GetName().Name;
         public Guid Id => Guid.TryParse(GetType().Assembly.GetCustomAttribute<System.Runtime.InteropServices.GuidAttribute>()?.Value, out var g) ? g : GetType().GUID;
-        public string Version => GetType().Assembly.GetName().Version.ToString();
-        public string Assembly => GetType().Assembly.Location;
-        public PersistentSettings Settings { get; } = new PersistentSettings();
 
         public virtual PlugInLoadTime LoadTime => PlugInLoadTime.WhenNeeded;
 
         protected virtual LoadReturnCode OnLoad(ref string errorMessage) => LoadReturnCode.Success;
-        protected virtual void OnShutdown() { }
         protected virtual bool ShouldCallWriteDocument(FileWriteOptions options) => false;
         protected virtual void WriteDocument(RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options) { }
         protected virtual void ReadDocument(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options) { }

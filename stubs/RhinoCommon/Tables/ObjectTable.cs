@@ -28,7 +28,6 @@ namespace Rhino.DocObjects.Tables
                 nextId = n + 1;
         }
 
-        public RhinoDoc Document => doc;
         public int Count => active.Count;
 
         internal IEnumerable<RhinoObject> AllObjects() => active;
@@ -93,14 +92,7 @@ namespace Rhino.DocObjects.Tables
         }
 
         public Guid AddPoint(Point3d point) => Add(new Point(point));
-        public Guid AddPoint(Point3d point, ObjectAttributes attributes) => Add(new Point(point), attributes);
-        public Guid AddLine(Point3d from, Point3d to) => Add(new LineCurve(from, to));
-        public Guid AddCurve(Curve curve) => Add(curve);
-        public Guid AddCurve(Curve curve, ObjectAttributes attributes) => Add(curve, attributes);
         public Guid AddBrep(Brep brep) => Add(brep);
-        public Guid AddBrep(Brep brep, ObjectAttributes attributes) => Add(brep, attributes);
-        public Guid AddMesh(Mesh mesh) => Add(mesh);
-        public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) => Add(mesh, attributes);
 
         public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform) =>
             AddInstanceObject(instanceDefinitionIndex, instanceXform, null);
@@ -157,7 +149,7 @@ namespace Rhino.DocObjects.Tables
             old.IsDeleted = true;
             old.selected = false;
             doc.RecordUndo("replace", () => ReplaceBack(replacement, old));
-            doc.OnReplace(old, replacement);
+            doc.OnReplace(replacement);
             return true;
         }
 
@@ -169,18 +161,14 @@ namespace Rhino.DocObjects.Tables
             previous.IsDeleted = false;
             current.IsDeleted = true;
             doc.RecordUndo("replace", () => ReplaceBack(previous, current));
-            doc.OnReplace(current, previous);
+            doc.OnReplace(previous);
         }
 
         bool Replace(Guid id, GeometryBase geometry) => geometry != null && ReplaceObject(FindId(id), geometry.Duplicate(), null);
 
         public bool Replace(Guid objectId, Curve curve) => Replace(objectId, (GeometryBase)curve);
         public bool Replace(Guid objectId, Mesh mesh) => Replace(objectId, (GeometryBase)mesh);
-        public bool Replace(Guid objectId, Brep brep) => Replace(objectId, (GeometryBase)brep);
-        public bool Replace(Guid objectId, Point3d point) => Replace(objectId, new Point(point));
         public bool Replace(ObjRef objref, Curve curve) => objref != null && Replace(objref.ObjectId, (GeometryBase)curve);
-        public bool Replace(ObjRef objref, Mesh mesh) => objref != null && Replace(objref.ObjectId, (GeometryBase)mesh);
-        public bool Replace(ObjRef objref, Brep brep) => objref != null && Replace(objref.ObjectId, (GeometryBase)brep);
 
         /// <summary>Makes the instance refer to another definition, keeping its transform.</summary>
         public bool ReplaceInstanceObject(Guid objectId, int instanceDefinitionIndex)
@@ -202,7 +190,7 @@ namespace Rhino.DocObjects.Tables
             o.SetCommitted(attributes);
             if (attributes.Mode != ObjectMode.Normal) o.selected = false;
             doc.RecordUndo("attributes", () => ApplyAttributes(o, old));
-            doc.OnModifyAttributes(o, old, attributes);
+            doc.OnModifyAttributes(o, attributes);
             return true;
         }
 
@@ -220,7 +208,6 @@ namespace Rhino.DocObjects.Tables
         }
 
         public bool Hide(ObjRef objref, bool ignoreLayerMode) => Hide(Resolve(objref), ignoreLayerMode);
-        public bool Hide(Guid objectId, bool ignoreLayerMode) => Hide(FindId(objectId), ignoreLayerMode);
         public bool Hide(RhinoObject obj, bool ignoreLayerMode) => SetMode(obj, ObjectMode.Hidden, o => !o.IsHidden);
         public bool Show(ObjRef objref, bool ignoreLayerMode) => Show(Resolve(objref), ignoreLayerMode);
         public bool Show(Guid objectId, bool ignoreLayerMode) => Show(FindId(objectId), ignoreLayerMode);
@@ -229,7 +216,6 @@ namespace Rhino.DocObjects.Tables
         public bool Lock(Guid objectId, bool ignoreLayerMode) => Lock(FindId(objectId), ignoreLayerMode);
         public bool Lock(RhinoObject obj, bool ignoreLayerMode) => SetMode(obj, ObjectMode.Locked, o => o.IsNormal);
         public bool Unlock(ObjRef objref, bool ignoreLayerMode) => Unlock(Resolve(objref), ignoreLayerMode);
-        public bool Unlock(Guid objectId, bool ignoreLayerMode) => Unlock(FindId(objectId), ignoreLayerMode);
         public bool Unlock(RhinoObject obj, bool ignoreLayerMode) => SetMode(obj, ObjectMode.Normal, o => o.IsLocked);
         #endregion
 
@@ -257,7 +243,6 @@ namespace Rhino.DocObjects.Tables
         public bool Delete(RhinoObject obj, bool quiet) => Delete(obj, quiet, false);
         public bool Delete(ObjRef objref, bool quiet) => Delete(Resolve(objref), quiet, false);
         public bool Delete(ObjRef objref, bool quiet, bool ignoreModes) => Delete(Resolve(objref), quiet, ignoreModes);
-        public bool Delete(Guid objectId, bool quiet) => Delete(FindId(objectId), quiet, false);
         public int Delete(IEnumerable<Guid> objectIds, bool quiet) => objectIds.ToList().Count(id => Delete(FindId(id), quiet, false));
 
         public bool Undelete(uint runtimeSerialNumber)
@@ -300,9 +285,7 @@ namespace Rhino.DocObjects.Tables
             return count;
         }
 
-        public bool Select(Guid objectId) => Select(objectId, true);
         public bool Select(Guid objectId, bool select) => SetSelected(FindId(objectId), select);
-        public bool Select(ObjRef objref) => Select(objref, true);
         public bool Select(ObjRef objref, bool select) => Select(objref, select, true);
 
         /// <summary>Selects the object, or the block part that the reference names.</summary>
@@ -331,7 +314,7 @@ namespace Rhino.DocObjects.Tables
         {
             var selected = active.Where(o => o.selected || o.selectedParts.Count > 0).ToList();
             foreach (var o in selected) { o.selected = false; o.selectedParts.Clear(); }
-            if (selected.Count > 0) doc.OnDeselectAll(selected.Count);
+            if (selected.Count > 0) doc.OnDeselectAll();
             return selected.Count;
         }
         #endregion

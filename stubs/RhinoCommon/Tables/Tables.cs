@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using Rhino.Geometry;
 
@@ -61,8 +60,6 @@ namespace Rhino.DocObjects.Tables
             doc.RecordUndo("layer", () => { added.IsDeleted = true; });
             return added.Index;
         }
-
-        public int Add(string layerName, Color layerColor) => Add(new Layer { Name = layerName, Color = layerColor });
 
         public bool Modify(Layer newSettings, int layerIndex, bool quiet)
         {
@@ -237,7 +234,6 @@ namespace Rhino.DocObjects.Tables
 
         public InstanceDefinition Find(string instanceDefinitionName) =>
             items.FirstOrDefault(d => !d.IsDeleted && string.Equals(d.Name, instanceDefinitionName, StringComparison.OrdinalIgnoreCase));
-        public InstanceDefinition Find(string instanceDefinitionName, bool ignoreDeletedInstanceDefinitions) => Find(instanceDefinitionName);
         public InstanceDefinition FindId(Guid id) => items.FirstOrDefault(d => d.Id == id && !d.IsDeleted);
 
         public InstanceDefinition[] GetList(bool ignoreDeleted) => items.Where(d => !ignoreDeleted || !d.IsDeleted).ToArray();
@@ -284,9 +280,6 @@ namespace Rhino.DocObjects.Tables
         public int Add(string name, string description, Point3d basePoint, GeometryBase geometry, ObjectAttributes attributes) =>
             Add(name, description, basePoint, new[] { geometry }, new[] { attributes });
 
-        public int Add(string name, string description, Point3d basePoint, IEnumerable<GeometryBase> geometry) =>
-            Add(name, description, basePoint, geometry, null);
-
         /// <summary>Adds a definition from geometry placed relative to the base point; -1 when the name is taken or nothing is given.</summary>
         public int Add(string name, string description, Point3d basePoint, IEnumerable<GeometryBase> geometry, IEnumerable<ObjectAttributes> attributes)
         {
@@ -307,9 +300,6 @@ namespace Rhino.DocObjects.Tables
             var members = MakeMembers(idef, Point3d.Origin, newGeometry, newAttributes);
             return SetMembers(idef, members);
         }
-
-        public bool ModifyGeometry(int idefIndex, GeometryBase newGeometry, ObjectAttributes newAttributes) =>
-            ModifyGeometry(idefIndex, new[] { newGeometry }, new[] { newAttributes });
 
         bool SetMembers(InstanceDefinition idef, List<RhinoObject> members)
         {
@@ -385,8 +375,6 @@ namespace Rhino.DocObjects.Tables
 
     public class LightTableEventArgs : EventArgs
     {
-        internal LightTableEventArgs(RhinoDoc doc, LightObject light, LightTableEventType type) { Document = doc; NewState = light; EventType = type; }
-        public RhinoDoc Document { get; }
         public LightTableEventType EventType { get; }
         public LightObject NewState { get; }
     }

@@ -24,29 +24,21 @@ namespace Rhino.UI
 
     public abstract class MouseCallback
     {
-        static readonly List<MouseCallback> enabled = new List<MouseCallback>();
-
         /// <summary>An enabled callback gets the mouse events of every view.</summary>
         public bool Enabled
         {
-            get => enabled.Contains(this);
-            set
-            {
-                if (value == Enabled) return;
-                if (value) enabled.Add(this);
-                else enabled.Remove(this);
-            }
+            get => EnabledList<MouseCallback>.Items.Contains(this);
+            set => EnabledList<MouseCallback>.Set(this, value);
         }
 
         protected virtual void OnMouseDown(MouseCallbackEventArgs e) { }
         protected virtual void OnEndMouseDown(MouseCallbackEventArgs e) { }
         protected virtual void OnMouseUp(MouseCallbackEventArgs e) { }
         protected virtual void OnEndMouseUp(MouseCallbackEventArgs e) { }
-        protected virtual void OnMouseMove(MouseCallbackEventArgs e) { }
         protected virtual void OnMouseDoubleClick(MouseCallbackEventArgs e) { }
 
         /// <summary>The callbacks enabled now (a callback may enable or disable others while it runs).</summary>
-        internal static IReadOnlyList<MouseCallback> EnabledCallbacks => enabled.ToList();
+        internal static IReadOnlyList<MouseCallback> EnabledCallbacks => EnabledList<MouseCallback>.Items.ToList();
 
         /// <summary>
         /// A click in the view: OnMouseDown then OnEndMouseDown, OnMouseUp then OnEndMouseUp, each on every enabled callback.

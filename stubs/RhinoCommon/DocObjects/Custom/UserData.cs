@@ -21,7 +21,6 @@ namespace Rhino.DocObjects.Custom
         public virtual string Description => GetType().Name;
         public virtual bool ShouldWrite => false;
         public Transform Transform { get; protected set; } = Rhino.Geometry.Transform.Identity;
-        public bool IsDisposed { get; private set; }
 
         /// <summary>The id in the ClassId attribute (else the type's Guid): how a file finds the class again.</summary>
         public Guid ClassId => GetType().GetCustomAttribute<ClassIdAttribute>()?.Id ?? GetType().GUID;
@@ -48,15 +47,13 @@ namespace Rhino.DocObjects.Custom
             AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
                 .FirstOrDefault(t => typeof(UserData).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttribute<ClassIdAttribute>()?.Id == classId);
 
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 
     public class UserDataList : IEnumerable<UserData>
     {
         readonly List<UserData> items = new List<UserData>();
         internal UserDataList(object owner) { }
-
-        public int Count => items.Count;
 
         /// <summary>Attaches the data; a second one of the same class replaces nothing and is refused.</summary>
         public bool Add(UserData userdata)
