@@ -252,7 +252,7 @@ namespace Rhino.FileIO
                 copy.Id = o.Id;
                 doc.Objects.AddObject(copy);
             }
-            ReadPlugIns(doc, plugInData, new FileReadOptions());
+            ReadPlugIns(doc, plugInData, new FileReadOptions { ImportMode = true });
             return true;
         }
 

@@ -17,5 +17,6 @@ namespace Rhino.FileIO
     public class FileReadOptions
     {
         public bool OpenMode { get; set; }
+        public bool ImportMode { get; set; }
     }
 }
