@@ -24,7 +24,7 @@ namespace Rhino
         static RhinoDoc()
         {
             Rhino.Geometry.InstanceReferenceGeometry.DefinitionGeometry = id =>
-                ActiveDoc.InstanceDefinitions.FindId(id)?.Members.Select(m => m.Geometry) ?? Enumerable.Empty<Rhino.Geometry.GeometryBase>();
+                ActiveDoc.InstanceDefinitions.FindId(id)?.Members.Select(m => m.geometry) ?? Enumerable.Empty<Rhino.Geometry.GeometryBase>();
         }
 
         public RhinoDoc()
@@ -151,11 +151,11 @@ namespace Rhino
         internal string LastRedoName => redoStack.Count > 0 ? redoStack[redoStack.Count - 1].Name : null;
 
         /// <summary>Undoes the last record: its changes are reversed, newest first, and recorded for redo.</summary>
-        internal bool Undo() => Replay(undoStack, redoStack, redo: false);
+        internal bool Undo() => Replay(undoStack, redoStack);
 
-        internal bool Redo() => Replay(redoStack, undoStack, redo: true);
+        internal bool Redo() => Replay(redoStack, undoStack);
 
-        bool Replay(List<UndoRecord> from, List<UndoRecord> to, bool redo)
+        bool Replay(List<UndoRecord> from, List<UndoRecord> to)
         {
             if (from.Count == 0 || recording != null) return false;
             var record = from[from.Count - 1];

@@ -56,7 +56,7 @@ namespace Rhino.DocObjects
             get => IsInstanceDefinitionGeometry || Document?.Objects.FindId(Id) == this ? geometry?.Duplicate() : geometry;
             internal set => geometry = value;
         }
-        public ObjectType ObjectType => Geometry?.ObjectType ?? ObjectType.None;
+        public ObjectType ObjectType => geometry?.ObjectType ?? ObjectType.None;
         public ObjectAttributes Attributes
         {
             get => attributes;
@@ -107,7 +107,7 @@ namespace Rhino.DocObjects
             attributes = value.Duplicate(shareUserData: true);
         }
 
-        public GeometryBase DuplicateGeometry() => Geometry?.Duplicate();
+        public GeometryBase DuplicateGeometry() => geometry?.Duplicate();
 
         public int[] GetGroupList() => committed.GetGroupList();
 
@@ -117,7 +117,7 @@ namespace Rhino.DocObjects
         /// <summary>The stand-in has no material table: every object shows the default material.</summary>
         public Material GetMaterial(bool frontMaterial) => new Material();
 
-        public BoundingBox GetBoundingBox() => Geometry?.GetBoundingBox(true) ?? BoundingBox.Empty;
+        public BoundingBox GetBoundingBox() => geometry?.GetBoundingBox(true) ?? BoundingBox.Empty;
 
         internal RhinoObject CloneWith(GeometryBase geometry, ObjectAttributes attrs)
         {
@@ -130,7 +130,7 @@ namespace Rhino.DocObjects
     public class InstanceObject : RhinoObject
     {
         internal InstanceObject(GeometryBase g, ObjectAttributes a) : base(g, a) { }
-        InstanceReferenceGeometry Reference => (InstanceReferenceGeometry)Geometry;
+        InstanceReferenceGeometry Reference => (InstanceReferenceGeometry)geometry;
         public Transform InstanceXform => Reference.Xform;
         public InstanceDefinition InstanceDefinition =>
             (OwnerDefinition?.Document ?? Document)?.InstanceDefinitions.FindId(Reference.ParentIdefId);
@@ -141,7 +141,7 @@ namespace Rhino.DocObjects
             if (idef == null) return Array.Empty<RhinoObject>();
             return idef.GetObjects().Select(member =>
             {
-                var g = member.Geometry.Duplicate();
+                var g = member.geometry.Duplicate();
                 g.Transform(InstanceXform);
                 var o = Create(g, member.Attributes.Duplicate(), Document);
                 o.Id = member.Id;

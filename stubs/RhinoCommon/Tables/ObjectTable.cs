@@ -110,7 +110,7 @@ namespace Rhino.DocObjects.Tables
             if (source == null) return Guid.Empty;
             var attributes = source.Attributes.Duplicate();
             if (source.IsInstanceDefinitionGeometry) attributes.Mode = ObjectMode.Normal;
-            return AddObject(RhinoObject.Create(source.Geometry.Duplicate(), attributes, doc));
+            return AddObject(RhinoObject.Create(source.geometry.Duplicate(), attributes, doc));
         }
         #endregion
 
@@ -123,7 +123,7 @@ namespace Rhino.DocObjects.Tables
         public Guid Transform(RhinoObject source, Transform xform, bool deleteOriginal)
         {
             if (source == null || !xform.IsValid) return Guid.Empty;
-            var geometry = source.Geometry.Duplicate();
+            var geometry = source.geometry.Duplicate();
             if (!geometry.Transform(xform)) return Guid.Empty;
             if (deleteOriginal && !source.IsInstanceDefinitionGeometry && FindId(source.Id) == source)
             {
