@@ -107,7 +107,9 @@ namespace AlnoNor.Commands.BelvoRix
                 con2.AddDouble("ColumnThickness", columnThickness,
                     0.0, double.NaN);
                 con2.Changed += getOptions;
-                if (con2.뵊() == GetResult.Cancel) return Result.Cancel;
+                var con2Result = con2.뵊();
+                con2.Dispose();
+                if (con2Result == GetResult.Cancel) return Result.Cancel;
 
                 List<Brep> solids = GetSolids();
                 foreach (var t in solids)

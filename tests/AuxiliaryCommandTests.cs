@@ -253,6 +253,8 @@ namespace AlnoNor.Tests
                 Assert.Equal(new[] { "0,0,0 to 2,2,2", "0,0,0 to 9,0,0" }, instances.Select(Box));
                 Assert.Equal(new[] { "-1,-1,0 to 1,1,2", "-4.5,0,0 to 4.5,0,0" }, doc.InstanceDefinitions.SelectMany(d => d.GetObjects()).Select(Box));
                 Assert.Equal(3, doc.Objects.Count(o => !(o is InstanceObject))); // the layers keep their (shown) objects
+                Run("LayerToBlock AllLayers=VisibleOnly AllObjects=VisibleOnly Enter");
+                Assert.Equal(new[] { "0,0,0 to 2,2,2", "0,0,0 to 9,0,0" }, doc.Objects.OfType<InstanceObject>().Select(Box));
 
                 Run("-Layer Current=A Enter Point 1,1,9 -Layer Current=Default Enter LayerToBlock AllLayers=AllLayers AllObjects=AllObjects Enter");
                 Assert.Equal(new[] { "Layer_A", "Layer_B", "Layer_C" }, Definitions(doc));

@@ -24,11 +24,13 @@ namespace 뵊 {
       go.ReferenceObjectSelect = false;
       go.EnablePreSelect(true, true);
       if(go.Get() != GetResult.Object) {
+        go.Dispose();
         RhinoApp.WriteLine(Localization.LocalizeString(a.bl.볽봼(), 25));
         return Result.Failure;
       }
 
       var objRef = go.Object(0);
+      go.Dispose();
       if(objRef == null) {
         RhinoApp.WriteLine(Localization.LocalizeString(a.bl.볽봧(), 24));
         return Result.Failure;

@@ -30,7 +30,7 @@ namespace AlnoNor.Common
         public static string CommandOrangeObjectInfoObjectTypeObjectTypePolylineText => "Polyline, {0} segments, length: {1}\n";
         public static string CommandOrangeObjectInfoObjectTypeCurveText => "Curve, length: {0}\n";
         public static string CommandOrangeObjectInfoObjectTypeSolidText => "Solid ";
-        public static string CommandOrangeObjectInfoObjectTypeSolidOpen => "Capped ";
+        public static string CommandOrangeObjectInfoObjectTypeSolidOpen => "Open ";
         public static string CommandOrangeObjectInfoObjectTypeSolidExtrusion => "Extrusion, length: {0}\n";
         public static string CommandOrangeObjectInfoMeshObjectInfo => "Mesh: {0} faces, {1} vertices\n";
         public static string CommandOrangeObjectInfoObjectTypePointText => "Point\n";

@@ -42,14 +42,14 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
                 foreach (var objRef in objects)
                 {
-                    this.ChangeLayer(objRef.Object(), layerIndex);
+                    this.ChangeLayer(doc, objRef.Object(), layerIndex);
                 }
             }
 
             return r;
         }
 
-        private void ChangeLayer(RhinoObject rhinoObject, int layerIndex)
+        private void ChangeLayer(RhinoDoc doc, RhinoObject rhinoObject, int layerIndex)
         {
             if (rhinoObject is InstanceObject instance)
             {
@@ -62,7 +62,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
                 foreach (var obj in subObjects)
                 {
-                    this.ChangeLayer(obj, layerIndex);
+                    this.ChangeLayer(doc, obj, layerIndex);
 
                     obj.Geometry.Transform(xform);
                 }
@@ -71,7 +71,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
                 instance.CommitChanges();
 
-                rhinoObject.Document.InstanceDefinitions.ModifyGeometry(
+                doc.InstanceDefinitions.ModifyGeometry(
                     instance.InstanceDefinition.Index,
                     subObjects.Select(o => o.Geometry),
                     subObjects.Select(o => o.Attributes));

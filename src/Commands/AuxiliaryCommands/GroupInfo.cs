@@ -118,6 +118,8 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     return;
                 }
             }
+            foreach (var memberId in memberIds)
+                doc.Objects.Transform(memberId, Transform.PlaneToPlane(Plane.WorldXY, plane), true);
             RhinoApp.WriteLine(볱.뵕() + name);
         }
     }

@@ -165,24 +165,26 @@ namespace AlnoNor.Commands.BelvoRix
             for (var i = 0; i < doc.NamedViews.Count; i++)
             {
                 if (_abortFlag)
-                    return;
+                    break;
 
                 var namedView = doc.NamedViews[i].Viewport;
                 doc.NamedViews.Restore(i, doc.Views.ActiveView.ActiveViewport);
                 var image = viewCapture.CaptureToBitmap(doc.Views.ActiveView);
+                var fileName = string.Join("_", doc.NamedViews[i].Name.Split(Path.GetInvalidFileNameChars()));
 
                 if (exportEach)
                 {
-                    var filePath = Path.Combine(parentPath, doc.NamedViews[i].Name + LanguageManager.n(Commands.kө霉殿伹));
+                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.n(Commands.kө霉殿伹));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
                     RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾废伹) + filePath);
                 }
                 else
                 {
-                    var filePath = Path.Combine(parentPath, doc.NamedViews[i].Name + LanguageManager.n(Commands.kө妱霈永伹) + now + LanguageManager.n(Commands.kө霉殿伹));
+                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.n(Commands.kө妱霈永伹) + now + LanguageManager.n(Commands.kө霉殿伹));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
                     RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾废伹) + filePath);
                 }
+                image.Dispose();
 
                 doc.Views.Redraw();
                 System.Threading.Thread.Sleep(500);
@@ -192,7 +194,8 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Views.ActiveView.ActiveViewport.PushViewProjection();
             doc.Views.Redraw();
 
-            System.Diagnostics.Process.Start(parentPath);
+            if (!_abortFlag)
+                System.Diagnostics.Process.Start(parentPath);
         }
     }
 }

@@ -282,7 +282,7 @@ namespace AlnoNor.Commands.BelvoRix
                     if (ExistsIn(loadedItems, file))
                         continue;
 
-                    var hit4Loader = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader1Ext));
+                    var hit4Loader = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader1Ext)) || System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader4Ext));
 
                     var endWith = LanguageManager.n(Commands.kө霉伹);
                     if (hit4Loader)

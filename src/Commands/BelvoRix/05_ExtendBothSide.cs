@@ -23,6 +23,7 @@ namespace AlnoNor.Commands.BelvoRix
             go.뵊();
 
             var extLength = go.GetDouble(LanguageManager.n(Commands.kө永殿永伹));
+            go.Dispose();
 
             ObjRef[] manyCrvRefs;
 

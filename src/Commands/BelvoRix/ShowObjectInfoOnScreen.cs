@@ -128,7 +128,7 @@ namespace AlnoNor.Commands.BelvoRix {
 							output += Localization.CommandOrangeObjectInfoObjectTypeSolidText;
 						}
 
-						if( extr.CapCount == 2 ) {
+						if( extr.CapCount != 2 ) {
 							output += Localization.CommandOrangeObjectInfoObjectTypeSolidOpen;
 						}
 

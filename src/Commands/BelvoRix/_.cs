@@ -172,6 +172,7 @@ namespace AlnoNor.Commands.BelvoRix
             optRot.Dispose();
             keepZOpt.Dispose();
             optSeed.Dispose();
+            go.Dispose();
             preview.뵊();
             preview.Enabled = false;
             return Result.Success;

@@ -40,7 +40,10 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             go.뵊(optBothPosition, false, Briritix_Util.BothPositionOff(), Briritix_Util.BothPositionOn());
 
             if (go.뵊() == GetResult.Cancel)
+            {
+                go.Dispose();
                 return Result.Cancel;
+            }
 
             bool sameroT = go.뵊(optSameroT);
             bool bothPosition = go.뵊(optBothPosition);

@@ -48,7 +48,7 @@ namespace AlnoNor.Helpers
             Plane3Point getPointWithGhost = new Plane3Point();
             if (getPointWithGhost.Get() == Rhino.Input.GetResult.Point)
             {
-                Plane plane = getPointWithGhost.m_plane;
+                Plane plane = getPointWithGhost.m_plane.IsValid ? getPointWithGhost.m_plane : Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane();
                 plane.Origin = getPointWithGhost.Point();
                 return plane;
             }

@@ -49,6 +49,7 @@ namespace AlnoNor.Commands.BelvoRix
             var worldMode = con.뵊("Plane");
             var alignMode = con.뵊("Objects");
             _interval = con.GetDouble("distance");
+            con.Dispose();
 
             if (worldMode)
             {

@@ -129,7 +129,7 @@ namespace AlnoNor
                     #region 指定点
                     case GetResult.Point:
                         {
-                            Input = getCPlane.CurrentPlane;
+                            Input = getCPlane.CurrentPlane.IsValid ? getCPlane.CurrentPlane : RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane();
                             Input.Origin = getCPlane.Point();
                             break;
                         }

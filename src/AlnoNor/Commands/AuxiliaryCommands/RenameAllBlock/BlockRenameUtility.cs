@@ -50,7 +50,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             {
                 foreach (var targetToken in targetTokens)
                 {
-                    if (targetToken.Index >= sourceTokens.Count)
+                    if (targetToken.Type == BlockRenameTemplateItemType.Index && targetToken.Index >= sourceTokens.Count(t => t.Type != BlockRenameTemplateItemType.Static))
                     {
                         error = displayError ? $"Target Token <{targetToken.Index}> Index Referenece error!" : $"<{targetToken.Index}> is out of range!";
                         return false;

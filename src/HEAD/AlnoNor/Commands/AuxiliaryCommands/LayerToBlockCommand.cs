@@ -120,6 +120,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 }
                 else
                 {
+                    geometries.ForEach(g => g.Transform(Transform.Translation(Point3d.Origin - origin)));
                     doc.InstanceDefinitions.ModifyGeometry(idef.Index, geometries, attributes);
                     idefIndex = idef.Index;
                 }
