@@ -165,9 +165,9 @@ namespace 뵊
 
             foreach (var instanceDefinitionGeometry in doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(1))
             {
-                var innerInstanceDefinition = instanceDefinitionGeometry.InstanceDefinition;
+                var innerInstanceDefinition = doc.InstanceDefinitions.FirstOrDefault(d => d.GetObjects().Any(o => o.Id == instanceDefinitionGeometry.Id));
 
-                if (innerInstanceDefinition.GetObjects().All(rhinoObject => rhinoObject is InstanceObject lInsObj && lInsObj.InstanceDefinition.Index == instanceDefinitionIndex))
+                if (innerInstanceDefinition != null && innerInstanceDefinition.GetObjects().All(rhinoObject => rhinoObject is InstanceObject lInsObj && lInsObj.InstanceDefinition.Index == instanceDefinitionIndex))
                 {
                     HardDeleteOriginalSelectObject(doc, newObjectHandler, innerInstanceDefinition.Index, innerInstanceDefinition.Name);
                 }

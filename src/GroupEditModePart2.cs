@@ -84,6 +84,7 @@ namespace 뵊
                     getObject.GetMultiple(1, -1);
                     if (getObject.CommandResult() != Rhino.Commands.Result.Success || getObject.ObjectCount < 1)
                     {
+                        getObject.Dispose();
                         Rhino.RhinoApp.WriteLine(볱.보());
                         return -1;
                     }

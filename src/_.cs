@@ -51,7 +51,7 @@ namespace 뵊
             if (HostUtils.RunningOnOSX)
                 os += a.bl.뵆볬();
             os += RuntimeInformation.FrameworkDescription;
-            var timestamp = System.DateTime.SpecifyKind(System.DateTime.Now, DateTimeKind.Utc).ToBinary();
+            var timestamp = System.DateTime.SpecifyKind(System.DateTime.UtcNow, DateTimeKind.Utc).ToBinary();
             var zone = System.TimeZoneInfo.Local;
             var timezone = string.Format(a.bl.뵆볳(), zone.BaseUtcOffset.TotalHours, zone.Id);
             return new UsageInfo(machineId, userName, version, os, timestamp, timezone);
@@ -157,6 +157,7 @@ namespace 뵊
 
             string output = p.StandardOutput.ReadToEnd().Trim();
             p.WaitForExit();
+            p.Dispose();
             return string.IsNullOrEmpty(output) ? string.Empty : output;
         }
 

@@ -164,6 +164,11 @@ namespace AlnoNor.Tests
             Assert.Equal("gone", State(doc, home));
             Assert.Equal("gone", State(doc, moved));
             Assert.Equal(new[] { "50,50,0 to 50,50,0", "30,0,0 to 40,10,3", "30,0,0 to 35,5,0" }, All(doc).Select(Box));
+
+            doc = Marks(out _, out home, out moved);
+            Run($"Block {moved} Enter 0,0,0 Outer SelNone BriroNoBlock {home}"); // Outer holds only an instance of Marks
+            Run("BlockRemove " + string.Join(" ", Free(doc).Select(Id)) + " Enter BlockSave");
+            Assert.Empty(doc.InstanceDefinitions);
         }
 
         [Fact]
@@ -225,6 +230,18 @@ namespace AlnoNor.Tests
             Assert.Contains("-30,0,0 to -29,1,0", Members(doc, "Marks"));
             Assert.Equal(new[] { "Marks", "Outer" }, doc.Objects.OfType<InstanceObject>().Select(o => o.InstanceDefinition.Name).OrderBy(n => n));
         }
+
+        [Fact]
+        public void BlockNamesOnNestedInstancesGoWhenTheSessionReloadsWithTheSettingOff() => With(() =>
+        {
+            var doc = Marks(out var point, out _, out var moved);
+            var outer = Added(Run($"Block {moved} {point} Enter 0,0,0 Outer"))[0];
+            Run($"BriroNoBlock {outer}");
+            Assert.Matches("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
+            봉.뵊(봁.볺, false, true);
+            Run($"BriroNoBlock {Id(Free(doc).OfType<InstanceObject>().Single())} BlockCancel");
+            Assert.DoesNotMatch("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
+        }, (봁.볺, true));
 
         [Fact]
         public void AnInstanceThatIsAlreadyEditedOrCannotBeInvertedIsRefused()

@@ -180,6 +180,7 @@ namespace AlnoNor.Tests
                 Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
                 At(open, "Marks");
                 At(open, "Cancel");
+                Assert.Matches("Draw2dText \"Cancel\" at \\S+ White \\d+ Segoe UI Symbol", open); // a regular label in the regular font
                 TestHost.Run($"Click {At(open, 볱.볭())} Esc");
                 Assert.True(볶.뵆());
                 TestHost.Run("BlockSave");

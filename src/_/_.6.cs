@@ -96,7 +96,7 @@ namespace 뵊 {
          else {
             base.Draw(pipeline, scale);
          }
-         pipeline.Draw2dText(text, textColor, new Rhino.Geometry.Point2d(this.GetCenter().X, this.GetCenter().Y + this.textOffset), true, (int)size, GetBoldFontName());
+         pipeline.Draw2dText(text, textColor, new Rhino.Geometry.Point2d(this.GetCenter().X, this.GetCenter().Y + this.textOffset), true, (int)size, fontName);
 
       }
 

@@ -26,6 +26,7 @@ namespace 뵊 {
 
       public override void Reload() {
          showPreviews = 봉.뵊(봁.볺);
+         previews = null;
 
          if (showPreviews) {
             this.BuildPreviews(context.봕().뵣());

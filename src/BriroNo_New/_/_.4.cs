@@ -34,6 +34,10 @@ internal class 뵟
             {
                 _innerBounds = list.ToArray();
             }
+            else
+            {
+                _innerBounds = Array.Empty<BoundingBox>();
+            }
         }
     }
 

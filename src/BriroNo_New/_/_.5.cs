@@ -192,7 +192,7 @@ internal class 볷
 
                 // Transform any instance of BlockDefinition
                 var instanceIndex = def.Index;
-                var instances = ((뵝)_runner).봁().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings);
+                var instances = ((뵝)_runner).봁().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings).ToList();
                 foreach (InstanceObject instance in instances)
                 {
                     if (instance.InstanceDefinition.Index == instanceIndex)

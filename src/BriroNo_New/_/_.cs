@@ -82,11 +82,13 @@ internal class 뵚
         var p = Process.Start(psi);
         if (p == null || p.HasExited)
         {
+            p?.Dispose();
             reason = 볱.봑();
             return false;
         }
         reason = a.bl.뵊();
         ProcessWaitDialog.ShowWhileRunning(p);
+        p.Dispose();
 
         return true;
     }

@@ -22,6 +22,7 @@ namespace 뵊
             if (깊이 < 0)
             {
                 UserDataAccess.RemoveUserData(객체.Attributes, data);
+                return;
             }
 
             var data2 = data.ToEditRecord();
@@ -232,14 +233,14 @@ namespace 뵊
                 if (args.NewAttributes.Mode != ObjectMode.Hidden && 볬.뵊(args.RhinoObject, 볳.뵈))
                 {
                     args.RhinoObject.CommitChanges();
-                    args.Document.Objects.Hide(new ObjRef(args.RhinoObject), true);
+                    args.Document.Objects.Hide(args.RhinoObject, true);
                     return;
                 }
 
                 if (args.NewAttributes.Mode != ObjectMode.Locked && 볬.뵊(args.RhinoObject, 볳.볽))
                 {
                     args.RhinoObject.CommitChanges();
-                    args.Document.Objects.Lock(new ObjRef(args.RhinoObject), true);
+                    args.Document.Objects.Lock(args.RhinoObject, true);
                     return;
                 }
             }

@@ -114,6 +114,7 @@ namespace 뵊
             Mesh mesh = planeMesh.DuplicateMesh();
             mesh.Transform(Transform.Scale(xAxisLine.From, size * 0.4));
             e.Display.DrawMeshShaded(mesh, inactive ? inactiveMaterial : activeMaterial);
+            mesh.Dispose();
             if (xAxisLine.IsValid && cameraDirection.IsParallelTo(xAxisLine.Direction, 0.001) == 0)
             {
                 Line arrow = new Line(xAxisLine.From, xAxisLine.Direction * size + xAxisLine.From);

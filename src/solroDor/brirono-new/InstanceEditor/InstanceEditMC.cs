@@ -69,6 +69,7 @@ namespace AlnoNor
                         {
                             RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
                             Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                            return;
                         }
                     } else if (볶.뵊().볧() == ActiveSpace.PageSpace)
                     {
@@ -76,6 +77,7 @@ namespace AlnoNor
                         {
                             RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
                             Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                            return;
                         }
                     } 
                     
