@@ -121,6 +121,11 @@ namespace AlnoNor.Commands.BelvoRix
 
             if (!UpdatePreview(doc ,rotate,keepZ, count, boundingBox,geoms, surface, mesh, seed, ref transforms))
             {
+                optCount.Dispose();
+                optRot.Dispose();
+                keepZOpt.Dispose();
+                optSeed.Dispose();
+                go.Dispose();
                 preview.뵊();
                 preview.Enabled = false;
                 return Result.Failure;
@@ -157,6 +162,11 @@ namespace AlnoNor.Commands.BelvoRix
                         break;
 
                     default:
+                        optCount.Dispose();
+                        optRot.Dispose();
+                        keepZOpt.Dispose();
+                        optSeed.Dispose();
+                        go.Dispose();
                         preview.뵊();
                         preview.Enabled = false;
                         return Result.Cancel;
