@@ -1,5 +1,5 @@
 #pragma warning disable RECS0017
-using 뵊;
+using AlnoNor;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -23,8 +23,8 @@ namespace AlnoNor.Commands.BelvoRix
 
         public CurveToColumns()
         {
-            // Rhino only creates one instance of each command class defined in a
-            // plug-in, so it is safe to store a refence in a static property.
+            // Rhino only creates one instance of each command class defined in AlnoNor
+            // plug-in, so it is safe to store AlnoNor refence in AlnoNor static property.
             Instance = this;
         }
 
@@ -39,7 +39,7 @@ namespace AlnoNor.Commands.BelvoRix
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.CurveToColumns);
+            UsageReporter.Record(UsageId.CurveToColumns);
             Result result = RhinoGet.GetMultipleObjects("Select curves", false, new GetObjectGeometryFilter(curveFilter), out ObjRef[] selected);
             if (result == Result.Success)
             {
@@ -144,14 +144,14 @@ namespace AlnoNor.Commands.BelvoRix
             return solids;
         }
 
-        void getOptions(RhinoDoc doc, 봎 con, 봜 conclass)
+        void getOptions(RhinoDoc doc, 봎 con, PreviewConduit conclass)
         {
             columnHeight = con.GetDouble("ColumnHeight");
             columnThickness = con.GetDouble("ColumnThickness");
             var solids = GetSolids();
             foreach (Brep solid in solids)
             {
-                conclass.뵊(solid);
+                conclass.Add(solid);
             }
         }
 

@@ -6,28 +6,28 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace 뵊
+namespace AlnoNor
 {
-    static class 봤
+    static class BriroNoSave
     {
         /// <summary>
-        ///     It purges the objects that belong to the source block and registers the other
-        ///     edited objects
+        ///     It purges the objectModeController that belong to the source block and registers the other
+        ///     edited objectModeController
         /// </summary>
-        /// <param name="frmBriroNo">The form that is calling this function.</param>
+        /// <param name="session">The form that is calling this function.</param>
         /// <returns>
         ///     A list of RhinoObjects
         /// </returns>
-        public static RhinoObject[] 뵊(
-            global::봕.ai frmBriroNo)
+        public static RhinoObject[] CollectEditedObjects(
+            Editing.BlockEditSession session)
         {
             List<RhinoObject> objectList = new List<RhinoObject>();
 
-            foreach (RhinoObject rhinoObject in frmBriroNo.봕().뵣())
+            foreach (RhinoObject rhinoObject in session.GetStateTracker().EditableObjects())
             {
-                if (frmBriroNo.뵣().뵊(rhinoObject))
+                if (session.GetEditedBlock().IsEditedDefinitionInstance(rhinoObject))
                 {
-                    frmBriroNo.뵀().뵊(rhinoObject);
+                    session.GetObjectModeController().Delete(rhinoObject);
                 }
                 else
                 {
@@ -39,24 +39,24 @@ namespace 뵊
         }
 
         /// <summary>
-        ///     When no objects are left, it records the references of the edited block. It warns
-        ///     when grouped objects keep the block from being renamed
+        ///     When no objectModeController are left, it records the references of the edited block. It warns
+        ///     when grouped objectModeController keep the block from being renamed
         /// </summary>
-        /// <param name="frmBriroNo">The form that is calling the function.</param>
-        /// <param name="selectOldObjects">
-        ///     The list of objects that are currently in the instance
+        /// <param name="session">The form that is calling the function.</param>
+        /// <param name="editedObjects">
+        ///     The list of objectModeController that are currently in the instance
         ///     definition.
         /// </param>
-        public static void 뵊(
-            global::봕.ai frmBriroNo,
-            RhinoObject[] selectOldObjects)
+        public static void CheckEditedObjects(
+            Editing.BlockEditSession session,
+            RhinoObject[] editedObjects)
         {
-            if (frmBriroNo.봚().봚())
+            if (session.GetNameHandler().HasUserDefinedName())
             {
-                // There are some blocks are grouped, need filter research
-                var objectList = selectOldObjects.Where(e =>
-                e.Attributes.GroupCount > 0);
-                if (objectList.Any())
+                // There are some blocks are grouped, need stateTracker research
+                var groupedObjects = editedObjects.Where(obj =>
+                obj.Attributes.GroupCount > 0);
+                if (groupedObjects.Any())
                 {
                     Rhino.UI.Dialogs.ShowMessage("Error => Object is grouped, cancel rename block.", "BriroNo");
                 }
@@ -64,24 +64,24 @@ namespace 뵊
         }
 
         /// <summary>
-        ///     It takes the edited objects from the brirono form, and adds them to the block
+        ///     It takes the edited objectModeController from the brirono form, and adds them to the block
         ///     instance definition
         /// </summary>
-        /// <param name="frmBriroNo">The form that is calling the function.</param>
-        /// <param name="selectOldObjects">
-        ///     The objects to put into the instance definition.
+        /// <param name="session">The form that is calling the function.</param>
+        /// <param name="editedObjects">
+        ///     The objectModeController to put into the instance definition.
         /// </param>
-        public static void 뵊(
-            global::봕.ai frmBriroNo,
-            IEnumerable<RhinoObject> selectOldObjects)
+        public static void SaveToDefinition(
+            Editing.BlockEditSession session,
+            IEnumerable<RhinoObject> editedObjects)
         {
-            List<GeometryBase> selectOldObjectsNew = new List<GeometryBase>();
+            List<GeometryBase> geometries = new List<GeometryBase>();
             List<ObjectAttributes> attributesList = new List<ObjectAttributes>();
 
-            foreach (RhinoObject rh in selectOldObjects)
+            foreach (RhinoObject obj in editedObjects)
             {
-                var xform = frmBriroNo.뵣().봕();
-                var geometry = rh.DuplicateGeometry();
+                var xform = session.GetEditedBlock().GetInverseTransform();
+                var geometry = obj.DuplicateGeometry();
 
                 {
                     switch (geometry)
@@ -90,7 +90,7 @@ namespace 뵊
                             h.Transform(xform);
                             break;
                         case TextEntity t:
-                            var ds = ((뵝)frmBriroNo).봁().DimStyles.Find(t.DimensionStyleId, true);
+                            var ds = ((EditSession)session).GetDocument().DimStyles.Find(t.DimensionStyleId, true);
                             if (ds != null)
                             {
                                 t.Transform(xform, ds);
@@ -101,7 +101,7 @@ namespace 뵊
                             }
                             break;
                         default:
-                            if (frmBriroNo.뵣().뵈())
+                            if (session.GetEditedBlock().IsMirrored())
                             {
                                 MakeDeformable(ref geometry);
                             }
@@ -110,66 +110,66 @@ namespace 뵊
                     }
                 }
 
-                selectOldObjectsNew.Add(geometry);
+                geometries.Add(geometry);
 
-                var attributes = rh.Attributes.Duplicate();
+                var attributes = obj.Attributes.Duplicate();
                 attributes.Transform(xform);
 
                 attributesList.Add(attributes);
             }
 
-            int instanceDefinitionIndex = frmBriroNo.뵣().뵆();
-            Guid _readOnlyInstanceId = frmBriroNo.뵣().봚();
-            if (frmBriroNo.봁())
+            int instanceDefinitionIndex = session.GetEditedBlock().GetDefinitionIndex();
+            Guid instanceId = session.GetEditedBlock().GetInstanceId();
+            if (session.CreatesNewDefinition())
             {
-                if (selectOldObjectsNew.Any())
+                if (geometries.Any())
                 {
-                    String blockName = ((뵝)frmBriroNo).봁().InstanceDefinitions.GetUnusedInstanceDefinitionName(frmBriroNo.뵣().본()); // get new unique name even it's a copy
-                    instanceDefinitionIndex = ((뵝)frmBriroNo).봁().InstanceDefinitions.Add
+                    String blockName = ((EditSession)session).GetDocument().InstanceDefinitions.GetUnusedInstanceDefinitionName(session.GetEditedBlock().GetDefinitionName()); // get new unique name even it's AlnoNor copy
+                    instanceDefinitionIndex = ((EditSession)session).GetDocument().InstanceDefinitions.Add
                     (blockName,
                                         string.Empty,
                                         Point3d.Origin,
-                                        selectOldObjectsNew,
+                                        geometries,
                                         attributesList);
-                    frmBriroNo.뵣().봕(instanceDefinitionIndex);
-                    if (!((뵝)frmBriroNo).봁().Objects.ReplaceInstanceObject(frmBriroNo.뵣().봚(), instanceDefinitionIndex))
+                    session.GetEditedBlock().UpdateDefinitionIndex(instanceDefinitionIndex);
+                    if (!((EditSession)session).GetDocument().Objects.ReplaceInstanceObject(session.GetEditedBlock().GetInstanceId(), instanceDefinitionIndex))
                     {
-                        Rhino.RhinoApp.WriteLine("{0}", _readOnlyInstanceId);
+                        Rhino.RhinoApp.WriteLine("{0}", instanceId);
                         return;
                     }
                 }
             }
-            else if (selectOldObjectsNew.Any())
+            else if (geometries.Any())
             {
-                bool replaced = ((뵝)frmBriroNo).봁().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, selectOldObjectsNew, attributesList);
+                bool replaced = ((EditSession)session).GetDocument().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, geometries, attributesList);
                 if (!replaced)
                 {
-                    RhinoApp.WriteLine("{0}", _readOnlyInstanceId);
+                    RhinoApp.WriteLine("{0}", instanceId);
                     return;
                 }
             }
             else
             {
-                HardDeleteOriginalSelectObject(((뵝)frmBriroNo).봁(), frmBriroNo.뵀(), instanceDefinitionIndex, frmBriroNo.뵣().본());
+                PurgeDefinition(((EditSession)session).GetDocument(), session.GetObjectModeController(), instanceDefinitionIndex, session.GetEditedBlock().GetDefinitionName());
             }
         }
 
-        private static void HardDeleteOriginalSelectObject(
+        private static void PurgeDefinition(
         RhinoDoc doc, 
-        뵎 newObjectHandler, 
+        ObjectModeController objectModeController, 
         int instanceDefinitionIndex, 
         string instanceDefinitionName)
         {
-            var git = doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(0);
-            newObjectHandler.뵊(git);
+            var references = doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(0);
+            objectModeController.Delete(references);
 
             foreach (var instanceDefinitionGeometry in doc.InstanceDefinitions[instanceDefinitionIndex].GetReferences(1))
             {
                 var innerInstanceDefinition = doc.InstanceDefinitions.FirstOrDefault(d => d.GetObjects().Any(o => o.Id == instanceDefinitionGeometry.Id));
 
-                if (innerInstanceDefinition != null && innerInstanceDefinition.GetObjects().All(rhinoObject => rhinoObject is InstanceObject lInsObj && lInsObj.InstanceDefinition.Index == instanceDefinitionIndex))
+                if (innerInstanceDefinition != null && innerInstanceDefinition.GetObjects().All(rhinoObject => rhinoObject is InstanceObject instance && instance.InstanceDefinition.Index == instanceDefinitionIndex))
                 {
-                    HardDeleteOriginalSelectObject(doc, newObjectHandler, innerInstanceDefinition.Index, innerInstanceDefinition.Name);
+                    PurgeDefinition(doc, objectModeController, innerInstanceDefinition.Index, innerInstanceDefinition.Name);
                 }
             }
 

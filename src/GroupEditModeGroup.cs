@@ -1,132 +1,132 @@
 using System;
 using System.Collections.Generic;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봟 : 뵝
+    internal class GroupEditSession : EditSession
     {
-        private readonly 봸 group;
-        private readonly 봧 target;
-        private readonly 봂 objectsTable;
-        private readonly 봐 history;
-        private readonly 볽 tools;
-        private readonly 뵉 filter;
-        private readonly 볮 changes;
-        private readonly 뵠 preview;
-        private readonly 봹 editState;
+        private readonly EditedGroup group;
+        private readonly NameHandler nameHandler;
+        private readonly AddObjectsStepBase addObjectsStep;
+        private readonly RemoveObjectsStepBase removeObjectsStep;
+        private readonly EditMode editMode;
+        private readonly EditStateTracker stateTracker;
+        private readonly GroupMembershipStep groupMembership;
+        private readonly RegroupUndoWatcher undoWatcher;
+        private readonly ObjectOperations objectOperations;
         private readonly uint undoSerialNumber;
 
         #region properties
 
-        public new 봸 뵣()
+        public new EditedGroup GetEditedGroup()
         {
             return this.group;
         }
 
-        public override 봧 봚()
+        public override NameHandler GetNameHandler()
         {
-            return this.target;
+            return this.nameHandler;
         }
 
-        public override 봂 봪()
+        public override AddObjectsStepBase GetAddObjectsStep()
         {
-            return this.objectsTable;
+            return this.addObjectsStep;
         }
 
-        public override 봐 뵈()
+        public override RemoveObjectsStepBase GetRemoveObjectsStep()
         {
-            return this.history;
+            return this.removeObjectsStep;
         }
 
-        public override 볽 볽()
+        public override EditMode GetEditMode()
         {
-            return this.tools;
+            return this.editMode;
         }
 
-        protected override IEnumerable<Guid> 뵆()
+        protected override IEnumerable<Guid> GetEditedObjectIds()
         {
-            return this.뵣().봚();
+            return this.GetEditedGroup().GetObjectIds();
         }
 
-        public override 뵉 봕()
+        public override EditStateTracker GetStateTracker()
         {
-            return this.filter;
+            return this.stateTracker;
         }
 
-        public new 볮 볨()
+        public new GroupMembershipStep GetGroupMembership()
         {
-            return this.changes;
+            return this.groupMembership;
         }
 
-        public new 뵠 볪()
+        public new RegroupUndoWatcher GetUndoWatcher()
         {
-            return this.preview;
+            return this.undoWatcher;
         }
 
-        public override 봹 뵊()
+        public override ObjectOperations GetObjectOperations()
         {
-            return this.editState;
+            return this.objectOperations;
         }
 
         #endregion properties
 
-        public 봟(Rhino.RhinoDoc doc, int groupIndex, Rhino.DocObjects.RhinoObject[] objects, Rhino.DocObjects.ActiveSpace space)
-            : base(봒.봚, doc, space)
+        public GroupEditSession(Rhino.RhinoDoc doc, int groupIndex, Rhino.DocObjects.RhinoObject[] objects, Rhino.DocObjects.ActiveSpace space)
+            : base(EditKind.Group, doc, space)
         {
-            this.group = new 봸(doc, groupIndex, objects);
-            this.editState = new 볩(this);
-            this.target = new 봬(this);
-            this.tools = new 봾(this);
-            this.objectsTable = new 봵(this);
-            this.history = new 뵅(this);
-            this.changes = new 볮(this);
-            this.preview = new 뵠(this);
+            this.group = new EditedGroup(doc, groupIndex, objects);
+            this.objectOperations = new GroupObjectOperations(this);
+            this.nameHandler = new GroupNameHandler(this);
+            this.editMode = new GroupEditMode(this);
+            this.addObjectsStep = new GroupAddObjectsStep(this);
+            this.removeObjectsStep = new GroupRemoveObjectsStep(this);
+            this.groupMembership = new GroupMembershipStep(this);
+            this.undoWatcher = new RegroupUndoWatcher(this);
             this.undoSerialNumber = doc.NextUndoRecordSerialNumber;
-            this.filter = new 봯(this);
-            봺.봕(this.undoSerialNumber);
+            this.stateTracker = new GroupStateTracker(this);
+            UndoRecords.InheritRecord(this.undoSerialNumber);
         }
 
-        protected override void 볺()
+        protected override void OnReopen()
         {
-            this.볪().뵊();
-            this.봎().뵊(false);
+            this.GetUndoWatcher().Subscribe();
+            this.GetOutsideObjectsDisplay().ApplyOutsideMode(false);
         }
 
-        protected override void 봴()
+        protected override void OnEnter()
         {
-            this.볨().뵊();
-            this.볪().뵊();
-            this.봎().뵊(false);
-            뵡.뵊(global::뵊.볺.GroupEditStarted);
-            if (this.봽())
-                뵡.뵊(global::뵊.볺.NestedGroupEditStarted);
+            this.GetGroupMembership().DetachObjects();
+            this.GetUndoWatcher().Subscribe();
+            this.GetOutsideObjectsDisplay().ApplyOutsideMode(false);
+            UsageReporter.Record(UsageId.GroupEditStarted);
+            if (this.IsNestedInSameKind())
+                UsageReporter.Record(UsageId.NestedGroupEditStarted);
         }
 
-        protected override void 뵔()
+        protected override void OnSave()
         {
-            if (this.봁().NextUndoRecordSerialNumber == this.undoSerialNumber + 1)
-                봺.뵊(this.봁());
+            if (this.GetDocument().NextUndoRecordSerialNumber == this.undoSerialNumber + 1)
+                UndoRecords.ClearRecords(this.GetDocument());
 
-            if (this.봚().봚())
+            if (this.GetNameHandler().HasUserDefinedName())
             {
-                using (new 봺.ad(a.bl.뵔봕() + base.볪(), this.봁()))
-                    this.봚().봪();
+                using (new UndoRecords.SharedRecord(Strings.GroupSaveUndoPrefix() + base.GetDisplayName(), this.GetDocument()))
+                    this.GetNameHandler().ApplyPendingName();
             }
 
-            this.볨().봕();
+            this.GetGroupMembership().RegroupObjects();
         }
 
-        protected override void 뵜()
+        protected override void OnCancel()
         {
-            this.뵔();
+            this.OnSave();
         }
 
-        protected override void 본()
+        protected override void OnExit()
         {
-            this.볪().봕();
-            this.봕().뵜();
-            this.봎().뵊();
-            this.봁().Objects.UnselectAll();
+            this.GetUndoWatcher().Unsubscribe();
+            this.GetStateTracker().RemoveAllEntries();
+            this.GetOutsideObjectsDisplay().RestoreOutsideObjects();
+            this.GetDocument().Objects.UnselectAll();
         }
     }
 }

@@ -1,130 +1,130 @@
 using System;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal abstract class 뵝
+    internal abstract class EditSession
     {
-        private readonly ushort id = 봭.뵊();
-        private readonly 봒 kind;
+        private readonly ushort id = EditDataConverter.NewHashNumber();
+        private readonly EditKind kind;
         private readonly Rhino.RhinoDoc doc;
-        private int index = -1;
-        private 뵝 previous;
-        private readonly 뵁 state;
-        private readonly 봱 display;
-        private readonly 뵎 objects;
+        private int depth = -1;
+        private EditSession previous;
+        private readonly InstanceModeSwitch instanceModeSwitch;
+        private readonly OutsideObjectsDisplay display;
+        private readonly ObjectModeController objectModeController;
         private readonly Rhino.DocObjects.ActiveSpace space;
-        private readonly 뵒 watcher;
-        private readonly 봼 restorer;
+        private readonly DocumentCloseWatcher watcher;
+        private readonly SelectionFocus selectionFocus;
 
         #region properties
         
-        public abstract 봹 뵊();
+        public abstract ObjectOperations GetObjectOperations();
 
-        public abstract 뵉 봕();
+        public abstract EditStateTracker GetStateTracker();
 
-        public abstract 봧 봚();
+        public abstract NameHandler GetNameHandler();
 
-        protected abstract System.Collections.Generic.IEnumerable<Guid> 뵆();
+        protected abstract System.Collections.Generic.IEnumerable<Guid> GetEditedObjectIds();
 
-        public abstract 봂 봪();
+        public abstract AddObjectsStepBase GetAddObjectsStep();
 
-        public abstract 봐 뵈();
+        public abstract RemoveObjectsStepBase GetRemoveObjectsStep();
 
-        public abstract 볽 볽();
+        public abstract EditMode GetEditMode();
         
-        public ushort 뵣()
+        public ushort GetSessionId()
         {
             return this.id;
         }
 
-        public 봒 볨()
+        public EditKind GetKind()
         {
             return this.kind;
         }
 
-        public string 볪()
+        public string GetDisplayName()
         {
-            if (this.볨() != 봒.봕)
-                return a.bl.뵆봤() + this.봚().뵊() + a.bl.뵆봆();
+            if (this.GetKind() != EditKind.Block)
+                return Strings.GroupSessionNamePrefix() + this.GetNameHandler().CurrentName() + Strings.ClosingParenthesis();
             else
-                return a.bl.뵆볿() + this.봚().뵊() + a.bl.뵆봆();
+                return Strings.BlockSessionNamePrefix() + this.GetNameHandler().CurrentName() + Strings.ClosingParenthesis();
         }
 
-        public Rhino.RhinoDoc 봁()
+        public Rhino.RhinoDoc GetDocument()
         {
             return this.doc;
         }
 
-        public int 봉()
+        public int GetDepth()
         {
-            return this.index;
+            return this.depth;
         }
 
-        private void SetIndex(int value)
+        private void SetDepth(int value)
         {
-            this.index = value;
+            this.depth = value;
         }
 
-        public 뵝 볦()
+        public EditSession GetPrevious()
         {
             return this.previous;
         }
 
-        private void SetPrevious(뵝 value)
+        private void SetPrevious(EditSession value)
         {
             this.previous = value;
         }
 
-        public bool 봽()
+        public bool IsNestedInSameKind()
         {
-            return this.볦() != null && this.볦().볨() == this.볨();
+            return this.GetPrevious() != null && this.GetPrevious().GetKind() == this.GetKind();
         }
 
-        public 뵁 봗()
+        public InstanceModeSwitch GetInstanceModeSwitch()
         {
-            return this.state;
+            return this.instanceModeSwitch;
         }
 
-        public 봱 봎()
+        public OutsideObjectsDisplay GetOutsideObjectsDisplay()
         {
             return this.display;
         }
 
-        public 뵎 뵀()
+        public ObjectModeController GetObjectModeController()
         {
-            return this.objects;
+            return this.objectModeController;
         }
 
-        public Rhino.DocObjects.ActiveSpace 볧()
+        public Rhino.DocObjects.ActiveSpace GetSpace()
         {
             return this.space;
         }
 
-        public 봼 봢()
+        public SelectionFocus GetSelectionFocus()
         {
-            return this.restorer;
+            return this.selectionFocus;
         }
 
         #endregion properties
 
-        public 뵝(봒 kind, Rhino.RhinoDoc doc, Rhino.DocObjects.ActiveSpace space)
+        public EditSession(EditKind kind, Rhino.RhinoDoc doc, Rhino.DocObjects.ActiveSpace space)
         {
             this.kind = kind;
             this.space = space;
             this.doc = doc;
 
-            this.objects = new 뵎(this);
-            this.state = new 뵁(this);
-            this.display = new 봱(this);
-            this.restorer = new 봼(this);
-            this.watcher = new 뵒(this);
+            this.objectModeController = new ObjectModeController(this);
+            this.instanceModeSwitch = new InstanceModeSwitch(this);
+            this.display = new OutsideObjectsDisplay(this);
+            this.selectionFocus = new SelectionFocus(this);
+            this.watcher = new DocumentCloseWatcher(this);
         }
 
         #region methods
         #region Methods
-        public bool 볱()
+        public bool SaveAndExit()
         {
-            using (new 볤.ag())
+            using (new ObjectEventWatcher.IgnoreScope())
             {
                 var result = true;
 
@@ -132,14 +132,14 @@ namespace 뵊
 
                 try
                 {
-                    this.봢().봕();
-                    this.뵔();
+                    this.GetSelectionFocus().EndFocus();
+                    this.OnSave();
 
-                    뵡.뵊(global::뵊.볺.GroupEditClosed);
+                    UsageReporter.Record(UsageId.GroupEditClosed);
                 }
                 catch (Exception e)
                 {
-                    Rhino.RhinoApp.WriteLine(a.bl.뵆뵗() + this.볪() + a.bl.뵆봜() + e.Message);
+                    Rhino.RhinoApp.WriteLine(Strings.CouldNotSavePrefix() + this.GetDisplayName() + Strings.ErrorDetailSeparator() + e.Message);
                     result = false;
                 }
                 finally
@@ -151,9 +151,9 @@ namespace 뵊
             }
         }
 
-        public bool 봏()
+        public bool CancelAndExit()
         {
-            using (new 볤.ag())
+            using (new ObjectEventWatcher.IgnoreScope())
             {
                 var result = true;
 
@@ -161,14 +161,14 @@ namespace 뵊
 
                 try
                 {
-                    this.봢().봕();
-                    this.뵜();
+                    this.GetSelectionFocus().EndFocus();
+                    this.OnCancel();
 
-                    뵡.뵊(global::뵊.볺.GroupEditUndone);
+                    UsageReporter.Record(UsageId.GroupEditUndone);
                 }
                 catch (Exception e)
                 {
-                    Rhino.RhinoApp.WriteLine(a.bl.뵆뵛() + this.볪() + a.bl.뵆봜() + e.Message);
+                    Rhino.RhinoApp.WriteLine(Strings.CouldNotCancelPrefix() + this.GetDisplayName() + Strings.ErrorDetailSeparator() + e.Message);
                     result = false;
                 }
                 finally
@@ -180,73 +180,73 @@ namespace 뵊
             }
         }
 
-        public bool 볹()
+        public bool Reopen()
         {
-            using (new 볤.ag())
+            using (new ObjectEventWatcher.IgnoreScope())
             {
                 var result = true;
 
                 try
                 {
-                    뵝 groupEdit;
-                    this.SetIndex(볶.뵊(this, out groupEdit));
-                    this.SetPrevious(groupEdit);
+                    EditSession previousSession;
+                    this.SetDepth(StateStack.Push(this, out previousSession));
+                    this.SetPrevious(previousSession);
 
-                    this.봁().Objects.UnselectAll();
+                    this.GetDocument().Objects.UnselectAll();
 
-                    this.봕().뵊(this.봉(), this.뵆(), true);
+                    this.GetStateTracker().Initialize(this.GetDepth(), this.GetEditedObjectIds(), true);
 
-                    this.볺();
+                    this.OnReopen();
 
-                    봌.뵊();
-                    this.watcher.뵊();
+                    EscapeKeyHandler.Start();
+                    this.watcher.Subscribe();
 
-                    뵡.뵊(global::뵊.볺.GroupEditReopened);
+                    UsageReporter.Record(UsageId.GroupEditReopened);
                 }
                 catch (Exception e)
                 {
-                    Rhino.RhinoApp.WriteLine(a.bl.뵆봻() + this.볪() + a.bl.뵆봜() + e.Message);
+                    Rhino.RhinoApp.WriteLine(Strings.CouldNotStartEditingPrefix() + this.GetDisplayName() + Strings.ErrorDetailSeparator() + e.Message);
                     result = false;
 
-                    if (!볶.뵊(this))
-                        Rhino.RhinoApp.WriteLine(a.bl.뵆봑() + this.볪() + a.bl.뵆봥());
+                    if (!StateStack.Pop(this))
+                        Rhino.RhinoApp.WriteLine(Strings.CouldNotRemovePrefix() + this.GetDisplayName() + Strings.FromEditStackSuffix());
                 }
 
                 return result;
             }
         }
 
-        public bool 봣()
+        public bool Enter()
         {
-            using (new 볤.ag())
+            using (new ObjectEventWatcher.IgnoreScope())
             {
                 var result = true;
 
                 try
                 {
-                    using (new 봺.ae(a.bl.뵆봛() + this.볪() + a.bl.뵆봆(), this.봁()))
-                        this.봁().AddCustomUndoEvent(a.bl.뵆봛() + this.볪() + a.bl.뵆봆(), this.OnEnterUndone, this);
+                    using (new UndoRecords.Record(Strings.EditUndoPrefix() + this.GetDisplayName() + Strings.ClosingParenthesis(), this.GetDocument()))
+                        this.GetDocument().AddCustomUndoEvent(Strings.EditUndoPrefix() + this.GetDisplayName() + Strings.ClosingParenthesis(), this.OnEnterUndone, this);
 
-                    뵝 groupEdit;
-                    this.SetIndex(볶.뵊(this, out groupEdit));
-                    this.SetPrevious(groupEdit);
+                    EditSession previousSession;
+                    this.SetDepth(StateStack.Push(this, out previousSession));
+                    this.SetPrevious(previousSession);
 
-                    봺.뵊(this.봁(), true);
-                    this.봁().Objects.UnselectAll();
+                    UndoRecords.EndPendingRecord(this.GetDocument(), true);
+                    this.GetDocument().Objects.UnselectAll();
 
-                    this.봕().뵊(this.봉(), this.뵆(), false);
+                    this.GetStateTracker().Initialize(this.GetDepth(), this.GetEditedObjectIds(), false);
 
-                    this.봴();
-                    global::뵊.봚.뵊().뵊(this);
+                    this.OnEnter();
+                    InstanceEditDC.Instance().SetSession(this);
 
-                    this.봁().Views.Redraw();
+                    this.GetDocument().Views.Redraw();
 
-                    봌.뵊();
-                    this.watcher.뵊();
+                    EscapeKeyHandler.Start();
+                    this.watcher.Subscribe();
                 }
                 catch (Exception e)
                 {
-                    Rhino.RhinoApp.WriteLine(a.bl.뵆봻() + this.볪() + a.bl.뵆봜() + e.Message);
+                    Rhino.RhinoApp.WriteLine(Strings.CouldNotStartEditingPrefix() + this.GetDisplayName() + Strings.ErrorDetailSeparator() + e.Message);
                     result = false;
                 }
 
@@ -256,50 +256,50 @@ namespace 뵊
 
         private void OnEnterUndone(object sender, Rhino.Commands.CustomUndoEventArgs args)
         {
-            var state = args.Tag as 뵝;
+            var session = args.Tag as EditSession;
 
-            if (state != null && 볶.뵊() == state)
+            if (session != null && StateStack.Current() == session)
             {
-                this.봏();
+                this.CancelAndExit();
                 args.Document.ClearRedoRecords();
             }
         }
 
         private void BeginExit()
         {
-            this.watcher.봕();
+            this.watcher.Unsubscribe();
         }
 
         private void FinishExit()
         {
             try
             {
-                this.본();
+                this.OnExit();
             }
             catch (Exception e)
             {
-                Rhino.RhinoApp.WriteLine(a.bl.뵆뵢() + this.볪() + a.bl.뵆봜() + e.Message);
+                Rhino.RhinoApp.WriteLine(Strings.ErrorWhileClosingPrefix() + this.GetDisplayName() + Strings.ErrorDetailSeparator() + e.Message);
             }
             finally
             {
-                if (!볶.뵊(this))
-                    Rhino.RhinoApp.WriteLine(a.bl.뵆봑() + this.볪() + a.bl.뵆봥());
+                if (!StateStack.Pop(this))
+                    Rhino.RhinoApp.WriteLine(Strings.CouldNotRemovePrefix() + this.GetDisplayName() + Strings.FromEditStackSuffix());
 
-                global::뵊.봚.뵊().뵊(this.볦());
-                봺.뵊(this.봁(), false);
-                this.봁().Views.Redraw();
+                InstanceEditDC.Instance().SetSession(this.GetPrevious());
+                UndoRecords.EndPendingRecord(this.GetDocument(), false);
+                this.GetDocument().Views.Redraw();
             }
         }
 
-        protected abstract void 본();
+        protected abstract void OnExit();
 
-        protected abstract void 봴();
+        protected abstract void OnEnter();
 
-        protected abstract void 볺();
+        protected abstract void OnReopen();
 
-        protected abstract void 뵔();
+        protected abstract void OnSave();
 
-        protected abstract void 뵜();
+        protected abstract void OnCancel();
 
         #endregion Methods
         #endregion

@@ -6,17 +6,17 @@ using Rhino.Runtime;
 using System;
 using System.Linq;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal static class 뵂
+    internal static class GroupEditUtility
     {
-        public static void 뵊(Rhino.RhinoDoc doc, out bool started)
+        public static void StartFromDoubleClick(Rhino.RhinoDoc doc, out bool started)
         {
             started = false;
 
-            if (봉.뵊(봁.뵈))
+            if (봉.뵊(Preference.DisableDoubleClickGroupEdit))
             {
-                뵡.뵊(볺.GroupEditBlocked);
+                UsageReporter.Record(UsageId.GroupEditBlocked);
                 return;
             }
 
@@ -26,21 +26,21 @@ namespace 뵊
             }
 
             RhinoObject[] objects;
-            if (뵊(doc, out objects))
+            if (TryGetGroupedSelection(doc, out objects))
             {
                 started = true;
                 EventHandler onIdle = null;
                 onIdle = (sender, args) =>
                 {
                     Rhino.RhinoApp.Idle -= onIdle;
-                    AlnoNor.Commands.EditorCommands.GroupEditCommand.StartGroupEdit(doc, objects);
+                    Commands.EditorCommands.GroupEditCommand.StartGroupEdit(doc, objects);
                 };
                 Rhino.RhinoApp.Idle += onIdle;
                 return;
             }
         }
 
-        public static bool 뵊(Rhino.RhinoDoc doc, out RhinoObject[] selected)
+        public static bool TryGetGroupedSelection(Rhino.RhinoDoc doc, out RhinoObject[] selected)
         {
             var result = false;
             selected = doc.Objects.GetSelectedObjects(true, false).ToArray();
@@ -59,7 +59,7 @@ namespace 뵊
                 obj.Attributes.RemoveFromAllGroups();
                 obj.CommitChanges();
 
-                Rhino.UI.Dialogs.ShowMessage(볱.봗(), 볱.봕봐());
+                Rhino.UI.Dialogs.ShowMessage(Messages.OnlyGroupMemberUngrouped(), Messages.DialogTitleNotice());
 
                 return false;
             }
@@ -67,25 +67,25 @@ namespace 뵊
                 return result;
         }
 
-        public static int 뵊(Rhino.RhinoDoc doc, RhinoObject[] objects, bool allowNormalize)
+        public static int FindCommonGroupIndex(Rhino.RhinoDoc doc, RhinoObject[] objects, bool allowNormalize)
         {
             if (objects == null)
             {
                 RhinoObject[] selectedObjects;
-                if (뵂.뵊(doc, out selectedObjects))
+                if (GroupEditUtility.TryGetGroupedSelection(doc, out selectedObjects))
                     objects = selectedObjects;
                 else
                 {
                     var getObject = new Rhino.Input.Custom.GetObject();
                     getObject.GroupSelect = true;
-                    getObject.SetCommandPrompt(볱.봕봣());
+                    getObject.SetCommandPrompt(Messages.SelectGroupedObjectsPrompt());
                     getObject.AcceptNothing(true);
                     getObject.GeometryFilter = Rhino.DocObjects.ObjectType.AnyObject;
                     getObject.GetMultiple(1, -1);
                     if (getObject.CommandResult() != Rhino.Commands.Result.Success || getObject.ObjectCount < 1)
                     {
                         getObject.Dispose();
-                        Rhino.RhinoApp.WriteLine(볱.보());
+                        Rhino.RhinoApp.WriteLine(Messages.NothingSelected());
                         return -1;
                     }
 
@@ -96,7 +96,7 @@ namespace 뵊
 
             if (objects.Length == 0)
             {
-                Rhino.RhinoApp.WriteLine(볱.보());
+                Rhino.RhinoApp.WriteLine(Messages.NothingSelected());
                 return -1;
             }
 
@@ -104,13 +104,13 @@ namespace 뵊
             var count = 0;
             foreach (var rhinoObject in objects)
             {
-                int[] array = rhinoObject.GetGroupList();
-                if (array != null)
+                int[] groupIndices = rhinoObject.GetGroupList();
+                if (groupIndices != null)
                 {
                     if (count++ == 0)
-                        candidateSet.UnionWith(array);
+                        candidateSet.UnionWith(groupIndices);
                     else
-                        candidateSet.IntersectWith(array);
+                        candidateSet.IntersectWith(groupIndices);
                 }
             }
 
@@ -118,7 +118,7 @@ namespace 뵊
 
             if (candidateSet.Count == 0)
             {
-                Rhino.RhinoApp.WriteLine(볱.봊());
+                Rhino.RhinoApp.WriteLine(Messages.NoCommonGroup());
                 return -1;
             }
 
@@ -126,21 +126,21 @@ namespace 뵊
             {
                 if (allowNormalize)
                 {
-                    뵊(doc);
-                    return 뵂.뵊(doc, objects, false);
+                    CleanUpGroups(doc);
+                    return GroupEditUtility.FindCommonGroupIndex(doc, objects, false);
                 }
 
-                Rhino.UI.Dialogs.ShowMessage(볱.봸(), 볱.봏());
+                Rhino.UI.Dialogs.ShowMessage(Messages.MultipleGroupsSelected(), Messages.CancelLabel());
                 return -1;
             }
             return candidateSet.First();
         }
 
-        public static void 뵊(Rhino.RhinoDoc doc)
+        public static void CleanUpGroups(Rhino.RhinoDoc doc)
         {
-            Rhino.RhinoApp.WriteLine(볱.봕봸());
+            Rhino.RhinoApp.WriteLine(Messages.CleaningUpGroups());
             var groups = doc.Groups;
-            var set = new System.Collections.Generic.HashSet<int>();
+            var memberHashes = new System.Collections.Generic.HashSet<int>();
             foreach (var index in groups.Select(g => g.Index).ToArray())
             {
                 var members = groups.GroupMembers(index);
@@ -149,26 +149,26 @@ namespace 뵊
                     groups.Delete(index);
                     continue;
                 }
-                var hashCode = GetBlockHashCode(members.Select(o => o.Id));
-                if (set.Contains(hashCode))
+                var hashCode = GetIdsHashCode(members.Select(o => o.Id));
+                if (memberHashes.Contains(hashCode))
                 {
                     groups.Delete(index);
                 }
                 else
                 {
-                    set.Add(hashCode);
+                    memberHashes.Add(hashCode);
                 }
             }
         }
 
-        private static int GetBlockHashCode(System.Collections.Generic.IEnumerable<Guid> ids)
+        private static int GetIdsHashCode(System.Collections.Generic.IEnumerable<Guid> ids)
         {
-            var num = 0;
+            var hash = 0;
             foreach (var guid in ids)
             {
-                num += guid.GetHashCode();
+                hash += guid.GetHashCode();
             }
-            return num;
+            return hash;
         }
     }
 }

@@ -7,19 +7,18 @@ using System.Linq;
 using Rhino.UI;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    using Strings = a.bl;
-    using LanguageHelper = 볱;
+    using LanguageHelper = Messages;
     using RenamePair = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplateTranslation;
     using RenameToken = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplate;
-    using TokenError = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.InstanceName;
+    using MatchedName = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.InstanceName;
     using PerformBlockRenameCommand = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.PerformBlockRenameCommand;
 
     internal class BlockRenameForm : Form
     {
         private readonly RhinoDoc doc;
-        private readonly bool useLocalizedText = LanguageHelper.뵊();
+        private readonly bool useLocalizedText = LanguageHelper.IsKorean();
         private TextBox arrowTextBox, oldNamesTextBox, newNamesTextBox;
         private CheckBox selectedOnlyCheckBox, tokenModeCheckBox;
         private TextBox findTextBox, replaceTextBox;
@@ -53,7 +52,7 @@ namespace 뵊
 
                 if (Rhino.Commands.Command.InCommand())
                 {
-                    MessageBox.Show(useLocalizedText ? Strings.볺뵡() : Strings.볺뵖());
+                    MessageBox.Show(useLocalizedText ? Strings.CommandRunningMessageKorean() : Strings.CommandRunningMessage());
                     return;
                 }
                 PerformBlockRenameCommand.Instance.뵊(pairs);
@@ -61,7 +60,7 @@ namespace 뵊
             }
             catch (Exception ex)
             {
-                MessageBox.Show(string.Format(Strings.볺볻(), NewLine, ex, NewLine));
+                MessageBox.Show(string.Format(Strings.RenameErrorFormat(), NewLine, ex, NewLine));
             }
         }
 
@@ -74,7 +73,7 @@ namespace 뵊
             }
             catch (Exception ex)
             {
-                MessageBox.Show(string.Format(Strings.볺볻(), NewLine, ex, NewLine));
+                MessageBox.Show(string.Format(Strings.RenameErrorFormat(), NewLine, ex, NewLine));
             }
         }
 
@@ -97,8 +96,8 @@ namespace 뵊
             string[] newNames = oldNames.ToArray();
             if (oldNames.Length == 0)
             {
-                if (selectedOnly) MessageBox.Show(useLocalizedText ? Strings.볺봒() : Strings.볺뵞());
-                else MessageBox.Show(useLocalizedText ? Strings.볺뵑() : Strings.볺봫());
+                if (selectedOnly) MessageBox.Show(useLocalizedText ? Strings.NoBlocksSelectedKorean() : Strings.NoBlocksSelected());
+                else MessageBox.Show(useLocalizedText ? Strings.NoBlockDefinitionsKorean() : Strings.NoBlockDefinitions());
                 return;
             }
             for (int i = 0; i < newNames.Length; i++)
@@ -107,7 +106,7 @@ namespace 뵊
                 if (tokenMode)
                 {
                     if (this.TryApplyToken(token, newNames, i, out message)) continue;
-                    MessageBox.Show(useLocalizedText ? Strings.볺볶() + newNames[i] + Strings.뵆봆() + Environment.NewLine + message : Strings.볺봰() + newNames[i] + Strings.뵆봆() + Environment.NewLine + message);
+                    MessageBox.Show(useLocalizedText ? Strings.CannotRenamePrefixKorean() + newNames[i] + Strings.ClosingParenthesis() + Environment.NewLine + message : Strings.CannotRenamePrefix() + newNames[i] + Strings.ClosingParenthesis() + Environment.NewLine + message);
                     return;
                 }
                 string replaced = newNames[i].Replace(find, replace);
@@ -121,33 +120,33 @@ namespace 뵊
             pairs = changed.ToArray();
             if (pairs.Length == 0)
             {
-                if (selectedOnly) oldNamesTextBox.Text = useLocalizedText ? string.Format(Strings.볺뵂(), NewLine, oldNames.Length) : string.Format(Strings.볺뵝(), NewLine, oldNames.Length);
-                else oldNamesTextBox.Text = useLocalizedText ? string.Format(Strings.볺뵠(), NewLine, oldNames.Length) : string.Format(Strings.볺봸(), NewLine, oldNames.Length);
-                newNamesTextBox.Text = Strings.뵊();
-                arrowTextBox.Text = Strings.뵊();
+                if (selectedOnly) oldNamesTextBox.Text = useLocalizedText ? string.Format(Strings.NoNameChangesSelectedFormatKorean(), NewLine, oldNames.Length) : string.Format(Strings.NoNameChangesSelectedFormat(), NewLine, oldNames.Length);
+                else oldNamesTextBox.Text = useLocalizedText ? string.Format(Strings.NoNameChangesAllFormatKorean(), NewLine, oldNames.Length) : string.Format(Strings.NoNameChangesAllFormat(), NewLine, oldNames.Length);
+                newNamesTextBox.Text = Strings.Empty();
+                arrowTextBox.Text = Strings.Empty();
                 return;
             }
             List<string> oldLines = changed.Select(pair => pair.OldName).ToList();
-            if (selectedOnly) oldLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봂(), oldNames.Length, NewLine) : string.Format(Strings.볺볮(), oldNames.Length, NewLine));
-            else oldLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봌(), oldNames.Length, NewLine) : string.Format(Strings.볺봹(), oldNames.Length, NewLine));
+            if (selectedOnly) oldLines.Insert(0, useLocalizedText ? string.Format(Strings.SelectedBlocksHeaderFormatKorean(), oldNames.Length, NewLine) : string.Format(Strings.SelectedBlocksHeaderFormat(), oldNames.Length, NewLine));
+            else oldLines.Insert(0, useLocalizedText ? string.Format(Strings.AllBlocksHeaderFormatKorean(), oldNames.Length, NewLine) : string.Format(Strings.AllBlocksHeaderFormat(), oldNames.Length, NewLine));
             oldNamesTextBox.Text = string.Join(NewLine, oldLines);
             List<string> newLines = changed.Select(pair => pair.NewName).ToList();
-            newLines.Insert(0, useLocalizedText ? string.Format(Strings.볺봧(), changed.Count, NewLine) : string.Format(Strings.볺봼(), changed.Count, NewLine));
+            newLines.Insert(0, useLocalizedText ? string.Format(Strings.NamesToChangeHeaderFormatKorean(), changed.Count, NewLine) : string.Format(Strings.NamesToChangeHeaderFormat(), changed.Count, NewLine));
             newNamesTextBox.Text = string.Join(NewLine, newLines);
-            arrowTextBox.Text = NewLine + NewLine + string.Join(NewLine, changed.Select(pair => Strings.뵔뵜()));
+            arrowTextBox.Text = NewLine + NewLine + string.Join(NewLine, changed.Select(pair => Strings.RenameArrow()));
         }
 
         private bool TryApplyToken(RenameToken token, string[] names, int index, out string message)
         {
-            if (!token.Match(names[index], useLocalizedText, out message, out TokenError error))
+            if (!token.Match(names[index], useLocalizedText, out message, out MatchedName matchedName))
                 return true;
 
-            if (!token.GetNewName(error, useLocalizedText, out string newName, out message))
+            if (!token.GetNewName(matchedName, useLocalizedText, out string newName, out message))
                 return false;
 
             if (newName != names[index] && names.Contains(newName))
             {
-                message = useLocalizedText ? Strings.볺뵙() + newName + Strings.볺봐() : Strings.볺봱() + newName + Strings.볺뵉();
+                message = useLocalizedText ? Strings.NameExistsPrefixKorean() + newName + Strings.NameExistsSuffixKorean() : Strings.NameExistsPrefix() + newName + Strings.NameExistsSuffix();
                 return false;
             }
             names[index] = newName;
@@ -173,7 +172,7 @@ namespace 뵊
         {
             if (string.IsNullOrWhiteSpace(findTextBox.Text))
             {
-                MessageBox.Show(useLocalizedText ? Strings.볺뵁() : Strings.볺뵒());
+                MessageBox.Show(useLocalizedText ? Strings.EnterFindTextKorean() : Strings.EnterFindText());
                 return false;
             }
             return true;
@@ -214,75 +213,75 @@ namespace 뵊
             Eto.Drawing.Color boxBackground = new Eto.Drawing.Color(30f / 255, 30f / 255, 30f / 255, 1);
             BackgroundColor = formBackground;
 
-            string localFontName = Strings.볺봺();
-            string defaultFontName = Strings.볺뵎();
+            string localFontName = Strings.RenameFormKoreanFontName();
+            string defaultFontName = Strings.RenameFormFontName();
             Eto.Drawing.Font normalFont = useLocalizedText ? new Eto.Drawing.Font(localFontName, 10f) : new Eto.Drawing.Font(defaultFontName, 10f);
             Eto.Drawing.Font boldFont = useLocalizedText ? new Eto.Drawing.Font(localFontName, 12f, Eto.Drawing.FontStyle.Bold) : new Eto.Drawing.Font(defaultFontName, 12f, Eto.Drawing.FontStyle.Bold);
             Eto.Drawing.Font smallFont = useLocalizedText ? new Eto.Drawing.Font(localFontName, 8f) : new Eto.Drawing.Font(defaultFontName, 8f);
 
             Label titleLabel = new Label
             {
-                Text = useLocalizedText ? Strings.볺볳() : Strings.볺볬(),
+                Text = useLocalizedText ? Strings.RenameFormTitleKorean() : Strings.RenameFormTitle(),
                 Font = boldFont,
                 BackgroundColor = formBackground,
                 TextColor = brightText
             };
             string tokenHelpText = useLocalizedText ? 
-Strings.볺뵗() + NewLine +
-Strings.볺봜() + NewLine +
-Strings.볺뵛() + NewLine +
-Strings.볺봻() + NewLine +
-Strings.볺봑() + NewLine +
-Strings.볺봥() + NewLine + NewLine +
-Strings.볺봛() + NewLine +
-Strings.볺뵢() + NewLine +
-Strings.볺봡() + NewLine + NewLine +
-Strings.볺볫() + NewLine +
-Strings.볺봄() + NewLine +
-Strings.볺봙() + NewLine +
-Strings.볺봖() + NewLine +
-Strings.볺봶() + NewLine +
-Strings.볺볾() + NewLine +
-Strings.볺뵐() + NewLine + NewLine +
-Strings.볺볥()
+Strings.TokenHelpIntroKorean() + NewLine +
+Strings.TokenHelpLiteralTextKorean() + NewLine +
+Strings.TokenHelpCaptureKorean() + NewLine +
+Strings.TokenHelpReplacePlaceholdersKorean() + NewLine +
+Strings.TokenHelpReplacePlaceholdersEndKorean() + NewLine +
+Strings.TokenHelpUnmatchedNamesKorean() + NewLine + NewLine +
+Strings.TokenHelpExampleFindKorean() + NewLine +
+Strings.TokenHelpExampleReplaceKorean() + NewLine +
+Strings.TokenHelpExampleResultKorean() + NewLine + NewLine +
+Strings.TokenHelpTokensHeaderKorean() + NewLine +
+Strings.TokenHelpAnyCharactersKorean() + NewLine +
+Strings.TokenHelpDigitsKorean() + NewLine +
+Strings.TokenHelpWhiteSpaceKorean() + NewLine +
+Strings.TokenHelpSymbolsKorean() + NewLine +
+Strings.TokenHelpLettersKorean() + NewLine +
+Strings.TokenHelpCombineKorean() + NewLine + NewLine +
+Strings.TokenHelpPreviewFirstKorean()
  :
-Strings.볺볤() + NewLine + 
-Strings.볺볲() + NewLine +
-Strings.볺봭() + NewLine + 
-Strings.볺볰() + NewLine +
-Strings.볺뵍() + NewLine + NewLine +
-Strings.볺뵏() + NewLine +
-Strings.볺복() + NewLine +
-Strings.볺봠() + NewLine + NewLine +
-Strings.볺볭() + NewLine +
-Strings.볺뵚() + NewLine +
-Strings.볺뵌() + NewLine +
-Strings.볺볷() + NewLine +
-Strings.볺뵟() + NewLine +
-Strings.볺봤() + NewLine +
-Strings.볺봆() + NewLine + NewLine +
-Strings.볺볿()
+Strings.TokenHelpIntro() + NewLine + 
+Strings.TokenHelpLiteralText() + NewLine +
+Strings.TokenHelpCapture() + NewLine + 
+Strings.TokenHelpReplacePlaceholders() + NewLine +
+Strings.TokenHelpUnmatchedNames() + NewLine + NewLine +
+Strings.TokenHelpExampleFind() + NewLine +
+Strings.TokenHelpExampleReplace() + NewLine +
+Strings.TokenHelpExampleResult() + NewLine + NewLine +
+Strings.TokenHelpTokensHeader() + NewLine +
+Strings.TokenHelpAnyCharacters() + NewLine +
+Strings.TokenHelpDigits() + NewLine +
+Strings.TokenHelpWhiteSpace() + NewLine +
+Strings.TokenHelpSymbols() + NewLine +
+Strings.TokenHelpLetters() + NewLine +
+Strings.TokenHelpCombine() + NewLine + NewLine +
+Strings.TokenHelpPreviewFirst()
 ;
             string replaceHelpText = useLocalizedText ?
-Strings.볺봦() + NewLine +
-Strings.볺봇() + NewLine +
-Strings.볺뵇() + NewLine +
-Strings.볺봈() + NewLine + NewLine +
-Strings.볺봳() + NewLine +
-Strings.볺봞() + NewLine +
-Strings.볺봓() + NewLine +
-Strings.볺봀() + NewLine +
-Strings.볺봊()
+Strings.ReplaceHelpIntroKorean() + NewLine +
+Strings.ReplaceHelpIntroEndKorean() + NewLine +
+Strings.ReplaceHelpCaseSensitiveKorean() + NewLine +
+Strings.ReplaceHelpSelectedOnlyKorean() + NewLine + NewLine +
+Strings.ReplaceHelpStepTypeTextKorean() + NewLine +
+Strings.ReplaceHelpStepPreviewKorean() + NewLine +
+Strings.ReplaceHelpStepApplyKorean() + NewLine +
+Strings.ReplaceHelpTokenModeHintKorean() + NewLine +
+Strings.ReplaceHelpWindowStaysOpenKorean()
  :
-Strings.볺볼() + NewLine +
-Strings.볺봃() + NewLine +
-Strings.볺봩() + NewLine +
-Strings.볺볯() + NewLine + NewLine +
-Strings.볺봷() + NewLine +
-Strings.볺봾() + NewLine +
-Strings.볺뵃() + NewLine +
-Strings.볺봅() + NewLine +
-Strings.볺봮()
+Strings.ReplaceHelpIntro() + NewLine +
+Strings.ReplaceHelpIntroEnd() + NewLine +
+Strings.ReplaceHelpCaseSensitive() + NewLine +
+Strings.ReplaceHelpSelectedOnly() + NewLine + NewLine +
+Strings.ReplaceHelpStepTypeText() + NewLine +
+Strings.ReplaceHelpStepPreview() + NewLine +
+Strings.ReplaceHelpStepApply() + NewLine +
+Strings.ReplaceHelpTokenModeHint() + NewLine +
+Strings.ReplaceHelpWindowStaysOpen()
 ;
             Label helpLabel = new Label
             {
@@ -292,7 +291,7 @@ Strings.볺봮()
                 Wrap = WrapMode.None
             };
 
-            oldNamesTextBox = new TextBox { ReadOnly = true, Font = normalFont, Text = useLocalizedText ? Strings.볺봔() : Strings.볺뵄(), BackgroundColor = boxBackground, TextColor = brightText, ShowBorder = false };
+            oldNamesTextBox = new TextBox { ReadOnly = true, Font = normalFont, Text = useLocalizedText ? Strings.PreviewHintKorean() : Strings.PreviewHint(), BackgroundColor = boxBackground, TextColor = brightText, ShowBorder = false };
             newNamesTextBox = new TextBox { ReadOnly = true, Font = normalFont, BackgroundColor = boxBackground, TextColor = brightText, ShowBorder = false };
             arrowTextBox = new TextBox { ReadOnly = true, Font = normalFont, BackgroundColor = boxBackground, TextColor = brightText, ShowBorder = false, Width = 30 };
 
@@ -324,17 +323,17 @@ Strings.볺봮()
                 },
                 Spacing = 10
             };
-            tokenModeCheckBox = new CheckBox { Checked = false, Text = useLocalizedText ? Strings.볺봟() : Strings.볺보(), Font = boldFont, TextColor = lightText };
+            tokenModeCheckBox = new CheckBox { Checked = false, Text = useLocalizedText ? Strings.TokenModeCheckBoxTextKorean() : Strings.TokenModeCheckBoxText(), Font = boldFont, TextColor = lightText };
             tokenModeCheckBox.CheckedChanged += (sender, args) =>
             {
                 bool tokenMode = tokenModeCheckBox.Checked ?? false;
                 helpLabel.Text = tokenMode ? tokenHelpText : replaceHelpText;
                 if (tokenMode && Height < 600) Height = 600;
             };
-            selectedOnlyCheckBox = new CheckBox { Font = boldFont, TextColor = lightText, Text = useLocalizedText ? Strings.볺뵓() : Strings.볺봋() };
+            selectedOnlyCheckBox = new CheckBox { Font = boldFont, TextColor = lightText, Text = useLocalizedText ? Strings.SelectedOnlyCheckBoxTextKorean() : Strings.SelectedOnlyCheckBoxText() };
 
-            findTextBox = new TextBox { PlaceholderText = useLocalizedText ? Strings.볺볩() : Strings.볺봵(), Font = normalFont, TextColor = brightText, BackgroundColor = boxBackground };
-            replaceTextBox = new TextBox { PlaceholderText = useLocalizedText ? Strings.볺뵋() : Strings.볺봝(), Font = normalFont, TextColor = brightText, BackgroundColor = boxBackground };
+            findTextBox = new TextBox { PlaceholderText = useLocalizedText ? Strings.FindPlaceholderKorean() : Strings.FindPlaceholder(), Font = normalFont, TextColor = brightText, BackgroundColor = boxBackground };
+            replaceTextBox = new TextBox { PlaceholderText = useLocalizedText ? Strings.ReplacePlaceholderKorean() : Strings.ReplacePlaceholder(), Font = normalFont, TextColor = brightText, BackgroundColor = boxBackground };
 
             StackLayout optionsLayout = new StackLayout
             {
@@ -351,9 +350,9 @@ Strings.볺봮()
                 Spacing = 50
             };
 
-            Button previewButton = new Button { Text = useLocalizedText ? Strings.볺봯() : Strings.볺봬(), Size = new Eto.Drawing.Size(100, 40), Font = boldFont, TextColor = lightText, BackgroundColor = boxBackground };
+            Button previewButton = new Button { Text = useLocalizedText ? Strings.PreviewButtonTextKorean() : Strings.PreviewButtonText(), Size = new Eto.Drawing.Size(100, 40), Font = boldFont, TextColor = lightText, BackgroundColor = boxBackground };
             previewButton.Click += this.OnPreviewClick;
-            Button applyButton = new Button { Text = useLocalizedText ? Strings.볽봾() : Strings.볺뵅(), Size = new Eto.Drawing.Size(100, 40), Font = boldFont, TextColor = lightText, BackgroundColor = boxBackground };
+            Button applyButton = new Button { Text = useLocalizedText ? Strings.ApplyButtonTextKorean() : Strings.ApplyButtonText(), Size = new Eto.Drawing.Size(100, 40), Font = boldFont, TextColor = lightText, BackgroundColor = boxBackground };
             applyButton.Click += this.OnApplyClick;
             var buttonLayout = new TableLayout
             {

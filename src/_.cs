@@ -9,7 +9,7 @@ using Rhino;
 using Rhino.Runtime;
 using Rhino.UI;
 
-namespace 뵊
+namespace AlnoNor
 {
     internal readonly struct UsageInfo
     {
@@ -26,9 +26,9 @@ namespace 뵊
         public string GetPlatform() { return platform; }
         public long GetTimestamp() { return timestamp; }
         public string GetTimeZone() { return timeZone; }
-        public string GetReserved1() { return a.bl.뵆뵁(); }
-        public string GetReserved2() { return a.bl.뵆뵁(); }
-        public string GetReserved3() { return a.bl.뵆뵁(); }
+        public string GetReserved1() { return Strings.UsageInfoEmpty(); }
+        public string GetReserved2() { return Strings.UsageInfoEmpty(); }
+        public string GetReserved3() { return Strings.UsageInfoEmpty(); }
         public short GetLanguageId() { return (short)Localization.CurrentLanguageId; }
 
         private UsageInfo(string machineId, string userName, string version, string os, long timestamp, string timezone)
@@ -42,25 +42,25 @@ namespace 뵊
         }
         public static UsageInfo Create()
         {
-            string version = string.Format(a.bl.뵆봺(), System.Environment.OSVersion.Version.Major, RhinoApp.Version.Major, RhinoApp.Version.Minor, ProductInfo.GetCurrentVersion());
+            string version = string.Format(Strings.UsageVersionFormat(), System.Environment.OSVersion.Version.Major, RhinoApp.Version.Major, RhinoApp.Version.Minor, ProductInfo.GetCurrentVersion());
             string userName = System.Environment.UserName;
             string machineId = ProductInfo.GetMachineId();
-            string os = a.bl.뵊();
+            string os = Strings.Empty();
             if (HostUtils.RunningOnWindows)
-                os += a.bl.뵆뵎();
+                os += Strings.WindowsPlatformTag();
             if (HostUtils.RunningOnOSX)
-                os += a.bl.뵆볬();
+                os += Strings.MacPlatformTag();
             os += RuntimeInformation.FrameworkDescription;
             var timestamp = System.DateTime.SpecifyKind(System.DateTime.UtcNow, DateTimeKind.Utc).ToBinary();
             var zone = System.TimeZoneInfo.Local;
-            var timezone = string.Format(a.bl.뵆볳(), zone.BaseUtcOffset.TotalHours, zone.Id);
+            var timezone = string.Format(Strings.TimeZoneFormat(), zone.BaseUtcOffset.TotalHours, zone.Id);
             return new UsageInfo(machineId, userName, version, os, timestamp, timezone);
         }
     }
     internal static class ProductInfo
     {
-        private static readonly string currentVersion = a.bl.뵆볷().Replace(a.bl.볭(), a.bl.뵆뵁());
-        public static string ProductCode = a.bl.뵆뵟();
+        private static readonly string currentVersion = Strings.PluginVersion().Replace(Strings.Space(), Strings.UsageInfoEmpty());
+        public static string ProductCode = Strings.ProductCode();
         public static Guid SessionId = System.Guid.NewGuid();
         public static string LatestVersion;
         public static bool UpdateAvailable = false;
@@ -73,11 +73,11 @@ namespace 뵊
         public static bool IsTrial => false;
         public static int TrialDaysLeft => 0;
 
-        public static bool IsValidVersion(string majorVer)
+        public static bool IsValidVersion(string version)
         {
-            if (string.IsNullOrEmpty(majorVer) || majorVer.Length != 15 || !majorVer.Contains('.'))
+            if (string.IsNullOrEmpty(version) || version.Length != 15 || !version.Contains('.'))
                 return false;
-            return majorVer.Split('.').Length == 4;
+            return version.Split('.').Length == 4;
         }
 
         public static string GetMachineId()
@@ -87,35 +87,35 @@ namespace 뵊
 
         private static string GetWindowsMachineId()
         {
-            using (var key = Registry.LocalMachine.OpenSubKey(a.bl.뵆볤()))
+            using (var key = Registry.LocalMachine.OpenSubKey(Strings.CryptographyRegistryKey()))
                 if (key != null)
-                    return key.GetValue(a.bl.뵆볲()).ToString();
-            var ver1 = ReadRegistryValue(a.bl.뵆볤(), a.bl.뵆볲());
-            if (!string.IsNullOrEmpty(ver1))
-                return ver1;
-            var ver2 = ReadRegistryValue(a.bl.뵆봭(), a.bl.뵆볰());
-            var ver3 = GetHardwareSerial();
+                    return key.GetValue(Strings.MachineGuidValueName()).ToString();
+            var machineGuid = ReadRegistryValue(Strings.CryptographyRegistryKey(), Strings.MachineGuidValueName());
+            if (!string.IsNullOrEmpty(machineGuid))
+                return machineGuid;
+            var productId = ReadRegistryValue(Strings.WindowsCurrentVersionRegistryKey(), Strings.ProductIdValueName());
+            var boardSerial = GetHardwareSerial();
             var sb = new StringBuilder();
-            if (!string.IsNullOrEmpty(ver1))
-                sb.Append(ver1);
-            if (!string.IsNullOrEmpty(ver2))
-                sb.Append(ver2);
-            if (!string.IsNullOrEmpty(ver3))
-                sb.Append(ver3);
+            if (!string.IsNullOrEmpty(machineGuid))
+                sb.Append(machineGuid);
+            if (!string.IsNullOrEmpty(productId))
+                sb.Append(productId);
+            if (!string.IsNullOrEmpty(boardSerial))
+                sb.Append(boardSerial);
             return HashToGuid(sb.ToString());
         }
         private static string GetHardwareSerial()
         {
             var result = string.Empty;
-            using (var disk = new System.Management.ManagementClass(a.bl.뵆뵍()))
+            using (var baseBoard = new System.Management.ManagementClass(Strings.BaseBoardWmiClass()))
             {
-                using (var instances = disk.GetInstances())
+                using (var instances = baseBoard.GetInstances())
                 {
                     foreach (System.Management.ManagementObject instance in instances)
                     {
                         foreach (var prop in instance.Properties)
                         {
-                            if (prop.Name == a.bl.뵆뵏())
+                            if (prop.Name == Strings.SerialNumberPropertyName())
                             {
                                 result = prop.Value.ToString();
                                 return result;
@@ -139,33 +139,33 @@ namespace 뵊
 
         private static string GetMacMachineId()
         {
-            return HashToGuid(RunShell(a.bl.뵆복()) + RunShell(a.bl.뵆봠()));
+            return HashToGuid(RunShell(Strings.MacPlatformUuidCommand()) + RunShell(Strings.MacSerialNumberCommand()));
         }
         private static string RunShell(string command)
         {
-            var p = new System.Diagnostics.Process();
-            p.StartInfo = new System.Diagnostics.ProcessStartInfo()
+            var process = new System.Diagnostics.Process();
+            process.StartInfo = new System.Diagnostics.ProcessStartInfo()
             {
-                FileName = a.bl.뵆볭(),
-                Arguments = a.bl.뵆뵚() + command + a.bl.뵆뵌(),
+                FileName = Strings.BashPath(),
+                Arguments = Strings.BashCommandPrefix() + command + Strings.Quote(),
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
                 CreateNoWindow = true,
                 StandardOutputEncoding = Encoding.UTF8
             };
-            p.Start();
+            process.Start();
 
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            p.Dispose();
+            string output = process.StandardOutput.ReadToEnd().Trim();
+            process.WaitForExit();
+            process.Dispose();
             return string.IsNullOrEmpty(output) ? string.Empty : output;
         }
 
-        public static string HashToGuid(string ver)
+        public static string HashToGuid(string text)
         {
             using (MD5 md5 = MD5.Create())
             {
-                var guid = new System.Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(ver)));
+                var guid = new System.Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(text)));
                 return guid.ToString();
             }
         }

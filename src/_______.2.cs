@@ -4,82 +4,82 @@ using System.Linq;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.UI;
-using BlockRestorer = 뵊.뵙;
-namespace 뵊
+using BlockRestorer = AlnoNor.SessionRestorer;
+namespace AlnoNor
 {
-	internal class 뵙
+	internal class SessionRestorer
 	{
 		private readonly RhinoDoc _doc;
 
-		public 뵙(RhinoDoc currentDocument)
+		public SessionRestorer(RhinoDoc currentDocument)
 		{
 			_doc = currentDocument;
 		}
 
-		public void 뵊(int expectedCount)
+		public void Restore(int expectedCount)
 		{
 			BlockRestorer.BlockData[] array;
 			if ((array = this.CollectBlocks()) == null || array.Length == 0)
 			{
-				this.Report(a.bl.볽봣());
+				this.Report(Strings.NoInterruptedSessionFound());
 				return;
 			}
 			if (expectedCount > 0 && expectedCount != array.Length)
 			{
-				this.Report(a.bl.볽봿());
+				this.Report(Strings.StoredSessionCountMismatch());
 			}
-			봺.뵊(_doc, true);
-			if (볶.뵆())
+			UndoRecords.EndPendingRecord(_doc, true);
+			if (StateStack.HasAny())
 			{
-				this.Report(a.bl.볽봍());
-				볶.볺();
+				this.Report(Strings.ClosingSessionsBeforeRestore());
+				StateStack.Reset();
 			}
 			for (int i = 0; i < array.Length; i = checked(i + 1))
 			{
 				BlockRestorer.BlockData blockData = array[i];
-				뵝 session;
-				if (blockData.Kind() == 봒.봕)
+				EditSession session;
+				if (blockData.Kind() == EditKind.Block)
 				{
-					BlockRestorer.MarkedObject[] originals = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(볳.본)).ToArray<BlockRestorer.MarkedObject>();
+					BlockRestorer.MarkedObject[] originals = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(EditFlags.EditedInstance)).ToArray<BlockRestorer.MarkedObject>();
 					if (originals.Length > 1)
 					{
-						this.Report(a.bl.볽뵕());
+						this.Report(Strings.RestoreFailedSeveralOriginalInstances());
 						return;
 					}
 					if (originals.Length == 0)
 					{
-						this.Report(a.bl.볽뵖());
+						this.Report(Strings.RestoreFailedOriginalInstanceMissing());
 						return;
 					}
 					InstanceObject originalInstance = originals[0].Target() as InstanceObject;
 					if (originalInstance.Attributes.Space != blockData.Space())
 					{
-						this.Report(a.bl.볽뵡());
+						this.Report(Strings.RestoreFailedOriginalInstanceInOtherSpace());
 						return;
 					}
-					session = new global::봕.ai(_doc, originalInstance);
+					session = new Editing.BlockEditSession(_doc, originalInstance);
 				}
 				else
 				{
-					BlockRestorer.MarkedObject[] members = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(볳.봁)).ToArray<BlockRestorer.MarkedObject>();
+					BlockRestorer.MarkedObject[] members = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(EditFlags.GroupMember)).ToArray<BlockRestorer.MarkedObject>();
 					if (members.Length == 0)
 					{
-						this.Report(a.bl.볽볻());
+						this.Report(Strings.RestoreFailedGroupHasNoMembers());
 						return;
 					}
 					int index = _doc.Groups.Add();
-					session = new 봟(_doc, index, members.Select((BlockRestorer.MarkedObject m) => m.Target()).ToArray<RhinoObject>(), blockData.Space());
+					session = new GroupEditSession(_doc, index, members.Select((BlockRestorer.MarkedObject m) => m.Target()).ToArray<RhinoObject>(), blockData.Space());
 				}
-				if (!session.볹())
+				if (!session.Reopen())
 				{
-					this.Report(a.bl.볽뵞());
+					this.Report(Strings.RestoreFailed());
 					return;
 				}
 			}
-			if (볶.뵆())
+			if (StateStack.HasAny())
 			{
-				봚.뵊().뵊(볶.뵊());
-				봚.뵊().봪();
+				InstanceEditDC.Instance().SetSession(StateStack.Current());
+				InstanceEditDC.Instance().RequestUpdate();
 				_doc.Views.Redraw();
 			}
 		}
@@ -87,7 +87,7 @@ namespace 뵊
 		private void Report(string message)
 		{
 			RhinoApp.WriteLine(message);
-			Dialogs.ShowMessage(message, a.bl.볽봒());
+			Dialogs.ShowMessage(message, Strings.RestoreMessageTitle());
 		}
 
 		private BlockRestorer.BlockData[] CollectBlocks()
@@ -103,21 +103,21 @@ namespace 뵊
 				ReferenceObjects = true
 			}))
 			{
-				볲 b;
-				if (볬.뵊(rhinoObject, out b) && b.뵊() == ((ModelComponent)rhinoObject).Id)
+				EditRecord record;
+				if (ObjectDataExtensions.TryGetEditRecord(rhinoObject, out record) && record.GetObjectId() == ((ModelComponent)rhinoObject).Id)
 				{
-					for (int j = 0; j < b.봕().Length; j = checked(j + 1))
+					for (int j = 0; j < record.GetEntries().Length; j = checked(j + 1))
 					{
-						볰 entry = b.봕()[j];
-						if (entry.봚() != 0)
+						EditEntry entry = record.GetEntries()[j];
+						if (entry.GetKind() != 0)
 						{
 							BlockRestorer.BlockData blockData;
 							if (!dictionary.TryGetValue(j, out blockData))
 							{
-								blockData = new BlockRestorer.BlockData(j, entry.봚(), rhinoObject.Attributes.Space);
+								blockData = new BlockRestorer.BlockData(j, entry.GetKind(), rhinoObject.Attributes.Space);
 								dictionary.Add(j, blockData);
 							}
-							blockData.Members().Add(new BlockRestorer.MarkedObject(entry.뵊(), rhinoObject));
+							blockData.Members().Add(new BlockRestorer.MarkedObject(entry.GetMask(), rhinoObject));
 						}
 					}
 				}
@@ -132,7 +132,7 @@ namespace 뵊
 				BlockRestorer.BlockData block;
 				if (!dictionary.TryGetValue(i, out block))
 				{
-					RhinoApp.WriteLine(a.bl.볽봫());
+					RhinoApp.WriteLine(Strings.StoredEditLevelsInconsistent());
 					return null;
 				}
 				array[i] = block;
@@ -142,8 +142,8 @@ namespace 뵊
 
 		private readonly struct MarkedObject
 		{
-			private readonly 볳 _state;
-			public 볳 State()
+			private readonly EditFlags _state;
+			public EditFlags State()
 			{
 				return _state;
 			}
@@ -154,7 +154,7 @@ namespace 뵊
 				return _target;
 			}
 
-			public MarkedObject(볳 state, RhinoObject target)
+			public MarkedObject(EditFlags state, RhinoObject target)
 			{
 				_state = state;
 				_target = target;
@@ -178,7 +178,7 @@ namespace 뵊
 				return _members;
 			}
 
-			public 봒 Kind()
+			public EditKind Kind()
 			{
 				return _kind;
 			}
@@ -190,10 +190,10 @@ namespace 뵊
 
 			private readonly int _index;
 			private readonly List<BlockRestorer.MarkedObject> _members = new List<BlockRestorer.MarkedObject>();
-			private readonly 봒 _kind;
+			private readonly EditKind _kind;
 			private readonly ActiveSpace _space;
 
-			public BlockData(int index, 봒 kind, ActiveSpace space)
+			public BlockData(int index, EditKind kind, ActiveSpace space)
 			{
 				_index = index;
 				_kind = kind;

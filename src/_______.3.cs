@@ -6,48 +6,48 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
-namespace 뵊
+namespace AlnoNor
 {
-	internal abstract class 봐
+	internal abstract class RemoveObjectsStepBase
 	{
-		private readonly 뵝 _session;
+		private readonly EditSession _session;
 
-		public 봐(뵝 session)
+		public RemoveObjectsStepBase(EditSession session)
 		{
 			_session = session;
 		}
 
-		protected abstract void 뵊(RhinoObject[] inspectedObjects);
+		protected abstract void ProcessObjects(RhinoObject[] inspectedObjects);
 
-		protected virtual GetObjectGeometryFilter 뵊()
+		protected virtual GetObjectGeometryFilter GetGeometryFilter()
 		{
-			return new GetObjectGeometryFilter(this.IsNotTrackedInstance);
+			return new GetObjectGeometryFilter(this.IsNotOutsideObject);
 		}
 
-		public void 봕()
+		public void Run()
 		{
-			RhinoApp.WriteLine(볱.뵔());
+			RhinoApp.WriteLine(Messages.RemoveObjectsCaption());
 			RhinoObject[] objects;
 			if (this.SelectObjects(out objects) == Result.Success)
 			{
-				this.뵊(objects);
+				this.ProcessObjects(objects);
 			}
 		}
 
-		private bool IsNotTrackedInstance(RhinoObject obj, GeometryBase geom, ComponentIndex compIndex)
+		private bool IsNotOutsideObject(RhinoObject obj, GeometryBase geom, ComponentIndex compIndex)
 		{
-			return !_session.봕().볺().ContainsKey(obj.Id);
+			return !_session.GetStateTracker().OutsideObjects().ContainsKey(obj.Id);
 		}
 
 		private Result SelectObjects(out RhinoObject[] objects)
 		{
-			string prompt = 볱.봕뵞();
+			string prompt = Messages.SelectObjectsToRemovePrompt();
 			GetObject getObject = new GetObject();
 			getObject.SetCommandPrompt(prompt);
 			getObject.SubObjectSelect = false;
 			getObject.GroupSelect = true;
 			getObject.ReferenceObjectSelect = false;
-			GetObjectGeometryFilter filter = this.뵊();
+			GetObjectGeometryFilter filter = this.GetGeometryFilter();
 			if (filter != null)
 			{
 				getObject.SetCustomGeometryFilter(filter);

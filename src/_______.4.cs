@@ -1,33 +1,33 @@
 using System;
 using Rhino;
-namespace 뵊
+namespace AlnoNor
 {
-	internal class 뵒
+	internal class DocumentCloseWatcher
 	{
-		private readonly 뵝 _session;
+		private readonly EditSession _session;
 
-		public 뵒(뵝 session)
+		public DocumentCloseWatcher(EditSession session)
 		{
 			_session = session;
 		}
 
-		public void 뵊()
+		public void Subscribe()
 		{
 			RhinoDoc.CloseDocument -= new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
 			RhinoDoc.CloseDocument += new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
 		}
 
-		private void OnCloseDocument(object document, DocumentEventArgs e)
+		private void OnCloseDocument(object sender, DocumentEventArgs e)
 		{
-			if (_session.봁().RuntimeSerialNumber == e.DocumentSerialNumber && 볶.뵆())
+			if (_session.GetDocument().RuntimeSerialNumber == e.DocumentSerialNumber && StateStack.HasAny())
 			{
-				뵝 block = 볶.뵊();
-				RhinoApp.WriteLine(a.bl.볽뵑() + block.볪() + a.bl.볽봰());
-				block.봏();
+				EditSession session = StateStack.Current();
+				RhinoApp.WriteLine(Strings.DocumentClosedWhileEditingPrefix() + session.GetDisplayName() + Strings.EditCancelledSuffix());
+				session.CancelAndExit();
 			}
 		}
 
-		public void 봕()
+		public void Unsubscribe()
 		{
 			RhinoDoc.CloseDocument -= new EventHandler<DocumentEventArgs>(this.OnCloseDocument);
 		}

@@ -1,28 +1,28 @@
 using System;
 using Rhino;
 using Rhino.Commands;
-namespace 뵊
+namespace AlnoNor
 {
-	internal class 뵁
+	internal class InstanceModeSwitch
 	{
-		public 봰 뵊()
+		public OutsideMode CurrentMode()
 		{
 			return _mode;
 		}
 
-		private readonly 봒 _kind;
-		private readonly 뵝 _session;
-		private 봰 _mode;
-		private 봰 _previousMode = 봰.뵆;
+		private readonly EditKind _kind;
+		private readonly EditSession _session;
+		private OutsideMode _mode;
+		private OutsideMode _previousMode = OutsideMode.SameBlocksOnly;
 
-		public 뵁(뵝 session)
+		public InstanceModeSwitch(EditSession session)
 		{
 			_session = session;
-			_kind = session.볨();
-			if (봉.뵊(봁.뵣))
+			_kind = session.GetKind();
+			if (봉.뵊(Preference.OutsideModeUnlocked))
 			{
 				bool fullMode;
-				if (this.CanUseFullMode() && 봉.뵊(봁.볨))
+				if (this.CanUseFullMode() && 봉.뵊(Preference.OutsideModeShown))
 				{
 					fullMode = true;
 				}
@@ -30,117 +30,117 @@ namespace 뵊
 				{
 					fullMode = false;
 				}
-				_mode = (fullMode ? 봰.봚 : 봰.봕);
+				_mode = (fullMode ? OutsideMode.Shown : OutsideMode.Hidden);
 				return;
 			}
-			_mode = 봰.뵊;
+			_mode = OutsideMode.Locked;
 		}
 
 		private bool CanUseFullMode()
 		{
-			return _kind == 봒.봕 && 봉.뵊(봁.봎);
+			return _kind == EditKind.Block && 봉.뵊(Preference.AllowFullDisplayMode);
 		}
 
-		public void 봚()
+		public void CycleMode()
 		{
-			봰 previous = _mode;
+			OutsideMode previous = _mode;
 			_mode = this.NextMode();
 			this.SaveSettings();
-			global::뵊.봚.뵊().봕().봗().뵆();
-			_session.봎().뵊(true);
-			using (new 봺.ae(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), _session.봁()))
+			InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+			_session.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
+			using (new UndoRecords.Record(Strings.ChangeDisplayModeUndoPrefix() + _session.GetDisplayName() + Strings.ClosingParenthesis(), _session.GetDocument()))
 			{
-				_session.봁().AddCustomUndoEvent(a.bl.볽볶() + _session.볪() + a.bl.뵆봆(), new EventHandler<CustomUndoEventArgs>(this.OnUndo), previous);
+				_session.GetDocument().AddCustomUndoEvent(Strings.ChangeDisplayModeUndoPrefix() + _session.GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnUndo), previous);
 			}
 		}
 
 		private void OnUndo(object sender, CustomUndoEventArgs e)
 		{
 			object tag = e.Tag;
-			if (tag is 봰)
+			if (tag is OutsideMode)
 			{
-				_mode = (봰)tag;
+				_mode = (OutsideMode)tag;
 				this.SaveSettings();
-				_session.봎().뵊(true);
-				global::뵊.봚.뵊().봕().봗().뵆();
-				_session.봁().ClearRedoRecords();
+				_session.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
+				InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+				_session.GetDocument().ClearRedoRecords();
 			}
 		}
 
-		public 봰 NextMode()
+		public OutsideMode NextMode()
 		{
 			switch (_mode)
 			{
-			case 봰.뵊:
-				return 봰.봕;
-			case 봰.봕:
+			case OutsideMode.Locked:
+				return OutsideMode.Hidden;
+			case OutsideMode.Hidden:
 				if (!this.CanUseFullMode())
 				{
-					return 봰.뵊;
+					return OutsideMode.Locked;
 				}
-				return 봰.봚;
-			case 봰.봚:
-				return 봰.뵊;
-			case 봰.뵆:
-			case 봰.봪:
+				return OutsideMode.Shown;
+			case OutsideMode.Shown:
+				return OutsideMode.Locked;
+			case OutsideMode.SameBlocksOnly:
+			case OutsideMode.SameBlocksHidden:
 				return _previousMode;
 			default:
-				return 봰.뵊;
+				return OutsideMode.Locked;
 			}
 		}
 
 		private void SaveSettings()
 		{
-			봉.뵊(봁.뵣, (_mode != 봰.뵊) ? true : false, true);
-			봉.뵊(봁.볨, (_mode == 봰.봚) ? true : false, true);
+			봉.뵊(Preference.OutsideModeUnlocked, (_mode != OutsideMode.Locked) ? true : false, true);
+			봉.뵊(Preference.OutsideModeShown, (_mode == OutsideMode.Shown) ? true : false, true);
 		}
 
-		public bool 뵈()
+		public bool ToggleOtherInstances()
 		{
-			global::봕.ai instanceBlock = _session as global::봕.ai;
-			if (instanceBlock == null)
+			Editing.BlockEditSession blockSession = _session as Editing.BlockEditSession;
+			if (blockSession == null)
 			{
 				return false;
 			}
-			if (_session.봁().InstanceDefinitions[instanceBlock.뵣().뵆()].GetReferences(0).Length < 2)
+			if (_session.GetDocument().InstanceDefinitions[blockSession.GetEditedBlock().GetDefinitionIndex()].GetReferences(0).Length < 2)
 			{
 				return false;
 			}
 			switch (_mode)
 			{
-			case 봰.뵆:
-				_mode = 봰.봪;
+			case OutsideMode.SameBlocksOnly:
+				_mode = OutsideMode.SameBlocksHidden;
 				break;
-			case 봰.봪:
-				_mode = 봰.뵆;
+			case OutsideMode.SameBlocksHidden:
+				_mode = OutsideMode.SameBlocksOnly;
 				break;
-			case 봰.뵊:
-			case 봰.봚:
+			case OutsideMode.Locked:
+			case OutsideMode.Shown:
 				_previousMode = _mode;
-				_mode = 봰.봪;
+				_mode = OutsideMode.SameBlocksHidden;
 				break;
-			case 봰.봕:
+			case OutsideMode.Hidden:
 				_previousMode = _mode;
-				_mode = 봰.뵆;
+				_mode = OutsideMode.SameBlocksOnly;
 				break;
 			default:
 				return false;
 			}
-			global::뵊.봚.뵊().봕().봗().뵆();
-			_session.봎().뵊(true);
+			InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+			_session.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
 			return true;
 		}
 
 		public bool SetFullMode()
 		{
-			if (_kind != 봒.봕)
+			if (_kind != EditKind.Block)
 			{
 				return false;
 			}
-			_mode = 봰.봚;
+			_mode = OutsideMode.Shown;
 			this.SaveSettings();
-			global::뵊.봚.뵊().봕().봗().뵆();
-			_session.봎().뵊(true);
+			InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+			_session.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
 			return true;
 		}
 	}

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Rhino;
 using Rhino.DocObjects;
-namespace 뵊
+namespace AlnoNor
 {
-	internal class 뵉
+	internal class EditStateTracker
 	{
-		public HashSet<Guid> 뵊()
+		public HashSet<Guid> MarkedIds()
 		{
 			return _markedIds;
 		}
@@ -17,27 +17,27 @@ namespace 뵊
 			return _taggedIds;
 		}
 
-		public HashSet<Guid> 봚()
+		public HashSet<Guid> EditableIds()
 		{
 			return _editableIds;
 		}
 
-		public HashSet<Guid> 뵆()
+		public HashSet<Guid> HiddenIds()
 		{
 			return _hiddenIds;
 		}
 
-		public HashSet<Guid> 봪()
+		public HashSet<Guid> LockedIds()
 		{
 			return _lockedIds;
 		}
 
-		public HashSet<Guid> 뵈()
+		public HashSet<Guid> PinnedIds()
 		{
 			return _pinnedIds;
 		}
 
-		public HashSet<Guid> 볽()
+		public HashSet<Guid> OriginalIds()
 		{
 			return _originalIds;
 		}
@@ -47,16 +47,16 @@ namespace 뵊
 			return _groupIds;
 		}
 
-		public HashSet<Guid> NestedIds()
+		public HashSet<Guid> TemporaryIds()
 		{
-			return _nestedIds;
+			return _temporaryIds;
 		}
 
-		public Dictionary<Guid, 뵑> 볺()
+		public Dictionary<Guid, ObjectVisibility> OutsideObjects()
 		{
-			return _instanceActions;
+			return _outsideObjects;
 		}
-		private readonly 뵝 _session;
+		private readonly EditSession _session;
 		private readonly HashSet<Guid> _markedIds = new HashSet<Guid>();
 		private readonly HashSet<Guid> _taggedIds = new HashSet<Guid>();
 		private readonly HashSet<Guid> _editableIds = new HashSet<Guid>();
@@ -65,285 +65,285 @@ namespace 뵊
 		private readonly HashSet<Guid> _pinnedIds = new HashSet<Guid>();
 		private readonly HashSet<Guid> _originalIds = new HashSet<Guid>();
 		private readonly HashSet<Guid> _groupIds = new HashSet<Guid>();
-		private readonly HashSet<Guid> _nestedIds = new HashSet<Guid>();
-		private readonly Dictionary<Guid, 뵑> _instanceActions = new Dictionary<Guid, 뵑>();
+		private readonly HashSet<Guid> _temporaryIds = new HashSet<Guid>();
+		private readonly Dictionary<Guid, ObjectVisibility> _outsideObjects = new Dictionary<Guid, ObjectVisibility>();
 
-		public 뵉(뵝 session)
+		public EditStateTracker(EditSession session)
 		{
 			_session = session;
 		}
 
-		public void 뵊(int instanceIndex, IEnumerable<Guid> blockObjectIds, bool restoring = false)
+		public void Initialize(int depth, IEnumerable<Guid> sourceIds, bool restoring = false)
 		{
 			foreach (RhinoObject rhinoObject in SpaceObjects())
 			{
-				봫 check;
-				볳 state;
-				볲 data;
-				if (blockObjectIds.Contains(rhinoObject.Id))
+				EditRecordStatus check;
+				EditFlags state;
+				EditRecord data;
+				if (sourceIds.Contains(rhinoObject.Id))
 				{
-					볳 newState = (볳)((_session.볨() == 봒.봕) ? 64 : 16384);
-					this.봕(rhinoObject, newState, false, !restoring);
+					EditFlags newState = (EditFlags)((_session.GetKind() == EditKind.Block) ? 64 : 16384);
+					this.AddState(rhinoObject, newState, false, !restoring);
 				}
 				else
 				{
-					check = _session.뵊().뵊(rhinoObject, out state, out data);
+					check = _session.GetObjectOperations().Classify(rhinoObject, out state, out data);
 					switch (check)
 					{
-					case 봫.뵆:
-						_session.뵊().봕(rhinoObject);
-						this.RegisterInstance(rhinoObject);
+					case EditRecordStatus.OtherObject:
+						_session.GetObjectOperations().RemoveEntries(rhinoObject);
+						this.RegisterOutsideObject(rhinoObject);
 						break;
-					case 봫.뵈:
+					case EditRecordStatus.OtherSession:
 						if (!restoring)
 						{
-							_session.뵊().봕(rhinoObject);
-							this.RegisterInstance(rhinoObject);
+							_session.GetObjectOperations().RemoveEntries(rhinoObject);
+							this.RegisterOutsideObject(rhinoObject);
 							continue;
 						}
 						break;
-					case 봫.봚:
-						RhinoApp.WriteLine(string.Format(a.bl.볽볱(), _session.볪(), instanceIndex, rhinoObject.Id));
-						this.RegisterInstance(rhinoObject);
+					case EditRecordStatus.Invalid:
+						RhinoApp.WriteLine(string.Format(Strings.OtherLevelEditDataFormat(), _session.GetDisplayName(), depth, rhinoObject.Id));
+						this.RegisterOutsideObject(rhinoObject);
 						continue;
-					case 봫.뵊:
-						this.RegisterInstance(rhinoObject);
+					case EditRecordStatus.NoRecord:
+						this.RegisterOutsideObject(rhinoObject);
 						continue;
-					case 봫.봪:
-						this.RegisterInstance(rhinoObject);
-						if (!data.뵆().HasFlag(볳.봴))
+					case EditRecordStatus.NoEntryAtDepth:
+						this.RegisterOutsideObject(rhinoObject);
+						if (!data.GetLastMask().HasFlag(EditFlags.Temporary))
 						{
 							continue;
 						}
-						this.봕(rhinoObject, 볳.뵈, !restoring, !restoring);
+						this.AddState(rhinoObject, EditFlags.Hidden, !restoring, !restoring);
 						continue;
-					case 봫.볽:
+					case EditRecordStatus.Valid:
 						break;
 					default:
-						RhinoApp.WriteLine(string.Format(a.bl.볽봏(), new object[] { _session.볪(), AlnoNor.CustomAttributeHelper.GetCustomAttributeText<봫>(check), instanceIndex, rhinoObject.Id }));
+						RhinoApp.WriteLine(string.Format(Strings.UnexpectedObjectStateFormat(), new object[] { _session.GetDisplayName(), CustomAttributeHelper.GetCustomAttributeText(check), depth, rhinoObject.Id }));
 						continue;
 					}
 					if (state == 0)
 					{
-						if (data.봕().Length <= _session.봉() + 1)
+						if (data.GetEntries().Length <= _session.GetDepth() + 1)
 						{
-							RhinoApp.WriteLine(string.Format(a.bl.볽볹(), new object[] { _session.볪(), state, instanceIndex, rhinoObject.Id }));
+							RhinoApp.WriteLine(string.Format(Strings.MissingEditStateFormat(), new object[] { _session.GetDisplayName(), state, depth, rhinoObject.Id }));
 						}
 					}
 					else
 					{
-						this.봕(rhinoObject, state, false, false);
+						this.AddState(rhinoObject, state, false, false);
 					}
 				}
 			}
 		}
 
-		public void 뵊(RhinoObject obj, 볳 removedState, bool updateHistory, bool clearEditable)
+		public void RemoveState(RhinoObject obj, EditFlags removedState, bool updateVisibility, bool clearEditable)
 		{
-			if (obj == null || obj.Attributes.Space != _session.볧())
+			if (obj == null || obj.Attributes.Space != _session.GetSpace())
 			{
 				return;
 			}
 			Guid id = obj.Id;
-			_session.뵊().봕(obj, removedState);
-			if (removedState.HasFlag(볳.뵈))
+			_session.GetObjectOperations().RemoveMask(obj, removedState);
+			if (removedState.HasFlag(EditFlags.Hidden))
 			{
-				뵆().Remove(id);
-				if (updateHistory)
+				HiddenIds().Remove(id);
+				if (updateVisibility)
 				{
-					_session.뵀().봚(id);
+					_session.GetObjectModeController().Show(id);
 				}
 			}
-			if (removedState.HasFlag(볳.볽))
+			if (removedState.HasFlag(EditFlags.Locked))
 			{
-				봪().Remove(id);
-				if (updateHistory)
+				LockedIds().Remove(id);
+				if (updateVisibility)
 				{
-					_session.뵀().봚(id);
+					_session.GetObjectModeController().Show(id);
 				}
 			}
-			if (removedState.HasFlag(볳.본))
+			if (removedState.HasFlag(EditFlags.EditedInstance))
 			{
-				볽().Remove(id);
+				OriginalIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.봁))
+			if (removedState.HasFlag(EditFlags.GroupMember))
 			{
 				GroupIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.봴))
+			if (removedState.HasFlag(EditFlags.Temporary))
 			{
-				NestedIds().Remove(id);
+				TemporaryIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.볺))
+			if (removedState.HasFlag(EditFlags.Removed))
 			{
-				뵈().Remove(id);
+				PinnedIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.뵔))
+			if (removedState.HasFlag(EditFlags.MovedOriginal))
 			{
-				뵊().Remove(id);
+				MarkedIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.볪))
+			if (removedState.HasFlag(EditFlags.Added))
 			{
 				TaggedIds().Remove(id);
 			}
-			if (removedState.HasFlag(볳.봪))
+			if (removedState.HasFlag(EditFlags.Outside))
 			{
-				볺().Remove(id);
+				OutsideObjects().Remove(id);
 			}
 			if (clearEditable)
 			{
-				봚().Remove(id);
+				EditableIds().Remove(id);
 			}
 		}
 
-		public void 뵊(RhinoObject obj)
+		public void ClearStates(RhinoObject obj)
 		{
-			if (obj == null || obj.Attributes.Space != _session.볧())
+			if (obj == null || obj.Attributes.Space != _session.GetSpace())
 			{
 				return;
 			}
 			Guid id = obj.Id;
-			_session.뵊().봕(obj);
-			NestedIds().Remove(id);
-			볽().Remove(id);
+			_session.GetObjectOperations().RemoveEntries(obj);
+			TemporaryIds().Remove(id);
+			OriginalIds().Remove(id);
 			GroupIds().Remove(id);
 			TaggedIds().Remove(id);
-			봚().Remove(id);
-			봪().Remove(id);
-			뵆().Remove(id);
-			뵊().Remove(id);
-			뵈().Remove(id);
+			EditableIds().Remove(id);
+			LockedIds().Remove(id);
+			HiddenIds().Remove(id);
+			MarkedIds().Remove(id);
+			PinnedIds().Remove(id);
 		}
 
-		public void 봕(RhinoObject obj, 볳 state, bool updateHistory = true, bool apply = true)
+		public void AddState(RhinoObject obj, EditFlags state, bool updateVisibility = true, bool writeRecord = true)
 		{
-			if (obj == null || obj.Attributes.Space != _session.볧())
+			if (obj == null || obj.Attributes.Space != _session.GetSpace())
 			{
 				return;
 			}
 			Guid id = obj.Id;
 			bool editable = true;
-			if (state.HasFlag(볳.본))
+			if (state.HasFlag(EditFlags.EditedInstance))
 			{
 				editable = false;
-				state |= 볳.뵈;
-				볽().Add(id);
+				state |= EditFlags.Hidden;
+				OriginalIds().Add(id);
 			}
-			if (state.HasFlag(볳.뵈))
+			if (state.HasFlag(EditFlags.Hidden))
 			{
 				editable = false;
-				뵆().Add(id);
-				if (updateHistory)
+				HiddenIds().Add(id);
+				if (updateVisibility)
 				{
-					_session.뵀().봕(id);
+					_session.GetObjectModeController().Hide(id);
 				}
 			}
-			else if (state.HasFlag(볳.볽))
+			else if (state.HasFlag(EditFlags.Locked))
 			{
 				editable = false;
-				봪().Add(id);
-				if (updateHistory)
+				LockedIds().Add(id);
+				if (updateVisibility)
 				{
-					_session.뵀().뵆(id);
+					_session.GetObjectModeController().Lock(id);
 				}
 			}
-			if (state.HasFlag(볳.뵔))
+			if (state.HasFlag(EditFlags.MovedOriginal))
 			{
 				editable = false;
-				뵊().Add(id);
+				MarkedIds().Add(id);
 			}
-			if (state.HasFlag(볳.봪))
+			if (state.HasFlag(EditFlags.Outside))
 			{
 				editable = false;
-				this.SetInstanceAction(obj, state);
+				this.SetOutsideVisibility(obj, state);
 			}
-			if (state.HasFlag(볳.봁))
+			if (state.HasFlag(EditFlags.GroupMember))
 			{
 				GroupIds().Add(id);
 			}
-			if (state.HasFlag(볳.봴))
+			if (state.HasFlag(EditFlags.Temporary))
 			{
 				editable = false;
-				NestedIds().Add(id);
+				TemporaryIds().Add(id);
 			}
-			if (state.HasFlag(볳.볺))
+			if (state.HasFlag(EditFlags.Removed))
 			{
-				뵈().Add(id);
+				PinnedIds().Add(id);
 			}
-			if (state.HasFlag(볳.볪))
+			if (state.HasFlag(EditFlags.Added))
 			{
 				TaggedIds().Add(id);
 			}
 			if (editable)
 			{
-				봚().Add(id);
+				EditableIds().Add(id);
 			}
-			if (apply)
+			if (writeRecord)
 			{
-				_session.뵊().뵊(obj, state);
+				_session.GetObjectOperations().AddMask(obj, state);
 			}
 		}
 
-		private void RegisterInstance(RhinoObject obj)
+		private void RegisterOutsideObject(RhinoObject obj)
 		{
-			뵑 action = _session.뵀().봕(obj);
-			볺()[obj.Id] = action;
-			switch (action)
+			ObjectVisibility visibility = _session.GetObjectModeController().GetVisibility(obj);
+			OutsideObjects()[obj.Id] = visibility;
+			switch (visibility)
 			{
-			case 뵑.봕:
-				_session.뵊().뵊(obj, 볳.봪 | 볳.뵜);
+			case ObjectVisibility.Normal:
+				_session.GetObjectOperations().AddMask(obj, EditFlags.Outside | EditFlags.OutsideNormal);
 				return;
-			case 뵑.뵊:
-				_session.뵊().뵊(obj, 볳.봪 | 볳.볨);
+			case ObjectVisibility.Locked:
+				_session.GetObjectOperations().AddMask(obj, EditFlags.Outside | EditFlags.OutsideLocked);
 				return;
-			case 뵑.봚:
-				_session.뵊().뵊(obj, 볳.봪 | 볳.뵣);
+			case ObjectVisibility.Hidden:
+				_session.GetObjectOperations().AddMask(obj, EditFlags.Outside | EditFlags.OutsideHidden);
 				return;
 			default:
 				return;
 			}
 		}
 
-		private void SetInstanceAction(RhinoObject instanceObject, 볳 newState)
+		private void SetOutsideVisibility(RhinoObject obj, EditFlags newState)
 		{
-			if (newState.HasFlag(볳.뵜))
+			if (newState.HasFlag(EditFlags.OutsideNormal))
 			{
-				볺()[instanceObject.Id] = 뵑.봕;
+				OutsideObjects()[obj.Id] = ObjectVisibility.Normal;
 				return;
 			}
-			if (newState.HasFlag(볳.뵣))
+			if (newState.HasFlag(EditFlags.OutsideHidden))
 			{
-				볺()[instanceObject.Id] = 뵑.봚;
+				OutsideObjects()[obj.Id] = ObjectVisibility.Hidden;
 				return;
 			}
-			if (newState.HasFlag(볳.볨))
+			if (newState.HasFlag(EditFlags.OutsideLocked))
 			{
-				볺()[instanceObject.Id] = 뵑.뵊;
+				OutsideObjects()[obj.Id] = ObjectVisibility.Locked;
 			}
 		}
 
-		public void 뵔()
+		public void DeleteTemporaryObjects()
 		{
-			_session.뵀().뵊(NestedIds());
+			_session.GetObjectModeController().Delete(TemporaryIds());
 		}
 
-		public void 뵜()
+		public void RemoveAllEntries()
 		{
-			_session.뵊().뵊(SpaceObjects());
+			_session.GetObjectOperations().RemoveEntries(SpaceObjects());
 		}
 
-		public virtual void 뵊(Guid id)
+		public virtual void AddEditable(Guid id)
 		{
-			if (뵆().Contains(id) || 봪().Contains(id) || 볺().ContainsKey(id))
+			if (HiddenIds().Contains(id) || LockedIds().Contains(id) || OutsideObjects().ContainsKey(id))
 			{
 				return;
 			}
-			봚().Add(id);
+			EditableIds().Add(id);
 		}
 
-		public RhinoObject[] 뵣()
+		public RhinoObject[] EditableObjects()
 		{
-			return (from guid in 봚().Where(new Func<Guid, bool>(this.IsNotExcluded))
+			return (from guid in EditableIds().Where(new Func<Guid, bool>(this.IsNotExcluded))
 				select this.FindObject(guid) into e
 				where e != null && !e.IsInstanceDefinitionGeometry
 				select e).ToArray<RhinoObject>();
@@ -351,7 +351,7 @@ namespace 뵊
 
 		public IEnumerable<RhinoObject> SpaceObjects()
 		{
-			return _session.봁().Objects.GetObjectList(new ObjectEnumeratorSettings
+			return _session.GetDocument().Objects.GetObjectList(new ObjectEnumeratorSettings
 			{
 				IncludeGrips = false,
 				HiddenObjects = true,
@@ -364,17 +364,17 @@ namespace 뵊
 
 		private bool IsNotExcluded(Guid id)
 		{
-			return !this.뵆().Contains(id) && !this.봪().Contains(id);
+			return !this.HiddenIds().Contains(id) && !this.LockedIds().Contains(id);
 		}
 
 		private RhinoObject FindObject(Guid objectId)
 		{
-			return _session.봁().Objects.FindId(objectId);
+			return _session.GetDocument().Objects.FindId(objectId);
 		}
 
 		private bool IsInActiveSpace(RhinoObject obj)
 		{
-			return obj.Attributes.Space == _session.볧();
+			return obj.Attributes.Space == _session.GetSpace();
 		}
 	}
 }

@@ -1,8 +1,8 @@
 using System;
 using Rhino;
-namespace 뵊
+namespace AlnoNor
 {
-	internal static class 봺
+	internal static class UndoRecords
 	{
 		private static uint _recordSerial;
 		private static bool _endFailed;
@@ -17,24 +17,24 @@ namespace 뵊
 			_recordSerial = value;
 		}
 
-		public static void 봕(uint inheritUndoRecordSerialNumber)
+		public static void InheritRecord(uint inheritUndoRecordSerialNumber)
 		{
 			SetRecordSerial(inheritUndoRecordSerialNumber);
 		}
 
-		public static void 봕()
+		public static void NextRecord()
 		{
 			SetRecordSerial(RecordSerial() + 1U);
 		}
 
-		public static void 뵊(RhinoDoc document)
+		public static void ClearRecords(RhinoDoc document)
 		{
 			document.ClearUndoRecords(RecordSerial(), true);
 		}
 
-		public static void 뵊(RhinoDoc document, bool immediately = false)
+		public static void EndPendingRecord(RhinoDoc document, bool immediately = false)
 		{
-			봺.IdleEnder ender = new 봺.IdleEnder();
+			UndoRecords.IdleEnder ender = new UndoRecords.IdleEnder();
 			ender.Document = document;
 			if (!_endFailed && !ender.Document.UndoRecordingIsActive)
 			{
@@ -49,33 +49,33 @@ namespace 뵊
 			RhinoApp.Idle += new EventHandler(ender.End);
 		}
 
-		public class ad : IDisposable
+		public class SharedRecord : IDisposable
 		{
 			private readonly RhinoDoc _document;
 
-			public ad(string undoRecordName, RhinoDoc document)
+			public SharedRecord(string undoRecordName, RhinoDoc document)
 			{
 				_document = document;
-				봺.SetRecordSerial(document.BeginUndoRecord(undoRecordName));
+				UndoRecords.SetRecordSerial(document.BeginUndoRecord(undoRecordName));
 			}
 
 			public void Dispose()
 			{
-				bool flag = !_document.EndUndoRecord(봺.RecordSerial());
-				봺._endFailed = flag;
-				if (flag)
+				bool failed = !_document.EndUndoRecord(UndoRecords.RecordSerial());
+				UndoRecords._endFailed = failed;
+				if (failed)
 				{
-					RhinoApp.WriteLine(string.Format(a.bl.뵔봪(), 봺.RecordSerial()));
+					RhinoApp.WriteLine(string.Format(Strings.EndUndoRecordFailedFormat(), UndoRecords.RecordSerial()));
 				}
 			}
 		}
 
-		public class ae : IDisposable
+		public class Record : IDisposable
 		{
 			private readonly RhinoDoc _document;
 			private readonly uint _serial;
 
-			public ae(string undoRecordName, RhinoDoc document)
+			public Record(string undoRecordName, RhinoDoc document)
 			{
 				_document = document;
 				_serial = document.BeginUndoRecord(undoRecordName);
@@ -98,13 +98,13 @@ namespace 뵊
 				{
 					if (Document.EndUndoRecord(Document.CurrentUndoRecordSerialNumber))
 					{
-						봺._endFailed = false;
+						UndoRecords._endFailed = false;
 						return;
 					}
 				}
 				else
 				{
-					봺._endFailed = false;
+					UndoRecords._endFailed = false;
 				}
 			}
 		}

@@ -7,7 +7,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Runtime;
 using Xunit;
-using 뵊;
+using AlnoNor;
 using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
@@ -15,9 +15,9 @@ namespace AlnoNor.Tests
     /// <summary>The in-place block edit session (BriroNoBlock) and the commands that work in it.</summary>
     public class BlockEditTests
     {
-        static bool Open => 볶.뵆();
+        static bool Open => StateStack.HasAny();
 
-        /// <summary>A new document: a point at 50,50,0 and block "Marks" (a box 0..10 and a line 0..5, base at the origin) placed at the origin (home) and at 30,0,0 (moved).</summary>
+        /// <summary>A new document: AlnoNor point at 50,50,0 and block "Marks" (AlnoNor box 0..10 and AlnoNor line 0..5, base at the origin) placed at the origin (home) and at 30,0,0 (moved).</summary>
         static RhinoDoc Marks(out string point, out string home, out string moved)
         {
             var doc = TestHost.NewDoc();
@@ -37,14 +37,14 @@ namespace AlnoNor.Tests
             return o == null ? "gone" : o.IsHidden ? "hidden" : o.IsLocked ? "locked" : "normal";
         }
 
-        /// <summary>The objects that are neither hidden nor locked: in a session, the copies of the members.</summary>
+        /// <summary>The objects that are neither hidden nor locked: in AlnoNor session, the copies of the members.</summary>
         static RhinoObject[] Free(RhinoDoc doc) => doc.Objects.Where(o => o.IsNormal).ToArray();
 
         /// <summary>Every object of the document, hidden ones too.</summary>
         static RhinoObject[] All(RhinoDoc doc) => doc.Objects.GetObjectList(new ObjectEnumeratorSettings { HiddenObjects = true }).ToArray();
 
         /// <summary>Sets the preferences, runs the body, closes any session and puts the preferences back.</summary>
-        static void With(Action body, params (봁 key, bool value)[] prefs)
+        static void With(Action body, params (Preference key, bool value)[] prefs)
         {
             var old = prefs.Select(p => 봉.뵊(p.key)).ToArray();
             try
@@ -59,8 +59,8 @@ namespace AlnoNor.Tests
             }
         }
 
-        /// <summary>Outside objects locked when a session opens (and full display allowed in the cycle).</summary>
-        static readonly (봁, bool)[] LockMode = { (봁.뵣, false), (봁.볨, false), (봁.봎, true) };
+        /// <summary>Outside objects locked when AlnoNor session opens (and full display allowed in the cycle).</summary>
+        static readonly (Preference, bool)[] LockMode = { (Preference.OutsideModeUnlocked, false), (Preference.OutsideModeShown, false), (Preference.AllowFullDisplayMode, true) };
 
         [Fact]
         public void EditingAnInstanceCopiesItsMembersInPlaceHidesItAndLocksTheRest() => With(() =>
@@ -82,7 +82,7 @@ namespace AlnoNor.Tests
         {
             var doc = Marks(out var point, out var home, out var moved);
             var output = Run($"BriroNoBlock {moved} Line 31,1,0 35,5,0 BlockSave");
-            Assert.Contains(볱.봁(), output);
+            Assert.Contains(Messages.BlockSaved(), output);
             Assert.False(Open);
             Assert.Equal(new[] { "0,0,0 to 10,10,3", "0,0,0 to 5,5,0", "1,1,0 to 5,5,0" }, Members(doc, "Marks"));
             Assert.Equal(3, All(doc).Length);
@@ -94,7 +94,7 @@ namespace AlnoNor.Tests
         {
             var doc = Marks(out var point, out var home, out var moved);
             var output = Run($"BriroNoBlock {moved} Line 31,1,0 35,5,0 BlockCancel");
-            Assert.Contains(볱.볪(), output);
+            Assert.Contains(Messages.BlockEditCancelled(), output);
             Assert.False(Open);
             Assert.Equal(2, Members(doc, "Marks").Length);
             Assert.Equal(3, All(doc).Length);
@@ -105,9 +105,9 @@ namespace AlnoNor.Tests
         public void EscCancelsAnUnchangedSessionAndSavesAChangedOne()
         {
             var doc = Marks(out _, out _, out var moved);
-            Assert.Contains(볱.볪(), Run($"BriroNoBlock {moved} Esc"));
+            Assert.Contains(Messages.BlockEditCancelled(), Run($"BriroNoBlock {moved} Esc"));
             Assert.False(Open);
-            Assert.Contains(볱.봁(), Run($"BriroNoBlock {moved} Point 33,3,3 Esc"));
+            Assert.Contains(Messages.BlockSaved(), Run($"BriroNoBlock {moved} Point 33,3,3 Esc"));
             Assert.False(Open);
             Assert.Contains("3,3,3 to 3,3,3", Members(doc, "Marks"));
         }
@@ -138,7 +138,7 @@ namespace AlnoNor.Tests
             Assert.Equal(new[] { "20,50,0 to 20,50,0", "30,0,0 to 30,0,0" }, Members(doc, "Marks").Skip(2).OrderBy(b => b));
             Assert.Equal("gone", State(doc, point));
             Assert.Equal("normal", State(doc, other));
-        }, LockMode.Append((봁.볪, true)).ToArray());
+        }, LockMode.Append((Preference.AddObjectsMove, true)).ToArray());
 
         [Fact]
         public void RemovedMembersStayAsLooseObjectsAfterSaving()
@@ -177,7 +177,7 @@ namespace AlnoNor.Tests
             var doc = Marks(out _, out _, out var moved);
             Run($"Block {Added(Run("Point 70,0,0"))[0]} Enter 0,0,0 Other");
             var output = Run($"BriroNoBlock {moved} BlockChangeName Other BlockChangeName Renamed");
-            Assert.Contains(볱.봹(), output);
+            Assert.Contains(Messages.BlockNameExists(), output);
             Assert.NotNull(doc.InstanceDefinitions.Find("Marks"));
             Assert.Contains("\"Renamed\"", Run("Redraw"));
             Run("BlockSave");
@@ -202,8 +202,8 @@ namespace AlnoNor.Tests
         {
             var doc = Marks(out _, out var home, out var moved);
             var output = Run($"BriroNoBlock {moved} BlockUnique Redraw Line 31,1,0 35,5,0 BlockSave");
-            Assert.Contains(볱.봕볹(), output);
-            Assert.Contains(볱.봕봂(), output);
+            Assert.Contains(Messages.BlockWillBeUnique(), output);
+            Assert.Contains(Messages.UniqueOn(), output);
             var made = ((InstanceObject)Host.FindObject(doc, moved)).InstanceDefinition;
             Assert.NotEqual("Marks", made.Name);
             Assert.Equal(3, made.ObjectCount);
@@ -213,7 +213,7 @@ namespace AlnoNor.Tests
             Run($"BriroNoBlock {home} BlockUnique Undo Point 1,1,1 BlockSave");
             Assert.Equal(3, Members(doc, "Marks").Length);
             Assert.Equal(2, doc.InstanceDefinitions.Count());
-        }, (봁.봪, true));
+        }, (Preference.ShowUniqueState, true));
 
         [Fact]
         public void ANestedInstanceCanBeEditedInsideTheSessionOfItsContainer()
@@ -238,21 +238,21 @@ namespace AlnoNor.Tests
             var outer = Added(Run($"Block {moved} {point} Enter 0,0,0 Outer"))[0];
             Run($"BriroNoBlock {outer}");
             Assert.Matches("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
-            봉.뵊(봁.볺, false, true);
+            봉.뵊(Preference.ShowInstanceNames, false, true);
             Run($"BriroNoBlock {Id(Free(doc).OfType<InstanceObject>().Single())} BlockCancel");
             Assert.DoesNotMatch("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
-        }, (봁.볺, true));
+        }, (Preference.ShowInstanceNames, true));
 
         [Fact]
         public void AnInstanceThatIsAlreadyEditedOrCannotBeInvertedIsRefused()
         {
             var doc = Marks(out _, out var home, out var moved);
             var flat = doc.Objects.AddInstanceObject(doc.InstanceDefinitions.Find("Marks").Index, Transform.Scale(new Point3d(70, 0, 0), 0));
-            Assert.Contains(볱.볶(), Run($"BriroNoBlock {flat.ToString().Substring(0, 8)}"));
+            Assert.Contains(Messages.BlockTransformNotInvertible(), Run($"BriroNoBlock {flat.ToString().Substring(0, 8)}"));
             Assert.False(Open);
             Run($"SelNone BriroNoBlock {moved} Unlock");
-            Assert.Contains(볱.뵖(), Run($"BriroNoBlock {home}"));
-            Assert.Equal(1, 볶.봚());
+            Assert.Contains(Messages.BlockAlreadyBeingEdited(), Run($"BriroNoBlock {home}"));
+            Assert.Equal(1, StateStack.Count());
             Run("BlockCancel");
         }
 
@@ -266,7 +266,7 @@ namespace AlnoNor.Tests
             var id = Added(Run($"-Insert File={path} 0,0,0"))[0];
             File.Delete(path);
             var output = Run($"BriroNoBlock {id}");
-            Assert.Contains(볱.뵁(), output);
+            Assert.Contains(Messages.LinkedFileMissingOrReadOnly(), output);
             Assert.False(Open);
             Assert.Equal("normal", State(doc, id));
         }
@@ -293,7 +293,7 @@ namespace AlnoNor.Tests
         {
             var doc = Marks(out _, out _, out _);
             var output = Run("BlockSave BlockCancel BlockAdd BlockRemove BlockChangeName BlockChangeOrigin BlockUnique BlockLockHideOutside AlignCPlaneWithBlock");
-            Assert.Equal(9, Regex.Matches(output, Regex.Escape(볱.볩())).Count);
+            Assert.Equal(9, Regex.Matches(output, Regex.Escape(Messages.NotInEditSession())).Count);
             Assert.Equal(3, All(doc).Length);
         }
 
@@ -303,15 +303,15 @@ namespace AlnoNor.Tests
             var doc = Marks(out var point, out var home, out var moved);
             Run($"BriroNoBlock {moved} BlockLockHideOutside");
             Assert.Equal(new[] { "hidden", "hidden" }, new[] { point, home }.Select(id => State(doc, id)));
-            Assert.Contains(볱.봅(), Run("Redraw"));
-            Assert.True(봉.뵊(봁.뵣));
+            Assert.Contains(Messages.OutsideHidden(), Run("Redraw"));
+            Assert.True(봉.뵊(Preference.OutsideModeUnlocked));
             Run("BlockLockHideOutside");
             Assert.Equal(new[] { "normal", "normal" }, new[] { point, home }.Select(id => State(doc, id)));
             Run("BlockLockHideOutside");
             Assert.Equal("locked", State(doc, point));
             Run("Undo");
             Assert.Equal("normal", State(doc, point));
-            Assert.Contains(볱.봮(), Run("Redraw"));
+            Assert.Contains(Messages.OutsideShown(), Run("Redraw"));
         }, LockMode);
 
         [Fact]
@@ -333,12 +333,12 @@ namespace AlnoNor.Tests
             Assert.Contains("Same blocks hidden", Run("Redraw"));
             Run("ShowSameBlock");
             Assert.Equal(new[] { "locked", "hidden" }, new[] { home, point }.Select(id => State(doc, id)));
-            Assert.Contains(볱.봦(), Run("Redraw"));
+            Assert.Contains(Messages.SameBlocksOnly(), Run("Redraw"));
             Run("BlockCancel");
 
             Run($"Delete {home} Enter BriroNoBlock {moved} ShowSameBlock");
             Assert.Equal("locked", State(doc, point));
-            Assert.Contains(볱.뵃(), Run("Redraw"));
+            Assert.Contains(Messages.OutsideLocked(), Run("Redraw"));
         }, LockMode);
 
         [Fact]
@@ -347,13 +347,13 @@ namespace AlnoNor.Tests
             var doc = Marks(out _, out _, out var moved);
             var viewport = doc.Views.ActiveView.ActiveViewport;
             Run($"BriroNoBlock {moved} AlignCPlaneWithBlock BlockCancel");
-            Assert.True(봉.뵊(봁.봿));
+            Assert.True(봉.뵊(Preference.AlignCPlaneWithBlock));
             Assert.Equal(Point3d.Origin, viewport.ConstructionPlane().Origin);
             Run($"BriroNoBlock {moved}");
             Assert.Equal(new Point3d(30, 0, 0), viewport.ConstructionPlane().Origin);
             Run("BlockCancel");
             Assert.Equal(Point3d.Origin, viewport.ConstructionPlane().Origin);
-        }, (봁.봿, false));
+        }, (Preference.AlignCPlaneWithBlock, false));
 
         [Fact]
         public void FocusHidesTheUnselectedObjectsAndRunningItAgainRestoresThem()

@@ -8,23 +8,23 @@ using Rhino;
 using Rhino.Geometry;
 using Rhino.Runtime;
 using Xunit;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Tests
 {
-    /// <summary>Sets preferences for a test and puts the old values back.</summary>
+    /// <summary>Sets preferences for AlnoNor test and puts the old values back.</summary>
     sealed class EditPrefs : IDisposable
     {
-        readonly List<(봁, bool)> old = new List<(봁, bool)>();
+        readonly List<(Preference, bool)> old = new List<(Preference, bool)>();
 
-        public EditPrefs(params (봁 key, bool value)[] values)
+        public EditPrefs(params (Preference key, bool value)[] values)
         {
             foreach (var (key, value) in values) { old.Add((key, 봉.뵊(key))); 봉.뵊(key, value, true); }
         }
 
         /// <summary>The panel as it comes: Add label, no Remove/Rename labels, not compact, not pinned, box shown, double-click on.</summary>
-        public static EditPrefs Default() => new EditPrefs((봁.뵊, true), (봁.봚, false), (봁.볽, false), (봁.봁, false), (봁.봉, false),
-            (봁.봣, false), (봁.봏, false), (봁.봗, false), (봁.뵈, false), (봁.본, false), (봁.볪, false));
+        public static EditPrefs Default() => new EditPrefs((Preference.ShowAddCancelLabels, true), (Preference.ShowRemoveRenameLabels, false), (Preference.CompactMode, false), (Preference.PinPanelTopLeft, false), (Preference.PinPanelTopRight, false),
+            (Preference.HideBoundingBox, false), (Preference.LargePanel, false), (Preference.ThickBoundingBoxLines, false), (Preference.DisableDoubleClickGroupEdit, false), (Preference.DoubleClickCloses, false), (Preference.AddObjectsMove, false));
 
         public void Dispose() { foreach (var (key, value) in old) 봉.뵊(key, value, true); }
     }
@@ -33,7 +33,7 @@ namespace AlnoNor.Tests
     {
         internal static string[] Ids(RhinoDoc doc) => doc.Objects.Select(TestHost.Id).ToArray();
 
-        /// <summary>The ids of a group's members (8 hex digits, sorted); null when there is no such group.</summary>
+        /// <summary>The ids of AlnoNor group's members (8 hex digits, sorted); null when there is no such group.</summary>
         internal static string Members(RhinoDoc doc, string group)
         {
             var g = doc.Groups.FindName(group);
@@ -50,10 +50,10 @@ namespace AlnoNor.Tests
                 TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 9,9,9");
                 var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
                 TestHost.Run($"SelID {a} {b} Enter Group SelNone GroupEdit {a} Enter");
-                Assert.True(볶.뵆());
+                Assert.True(StateStack.HasAny());
                 Assert.Equal("", Members(doc, "Group01"));
                 TestHost.Run($"BlockAdd Mode=Move {c} Enter SelNone BlockRemove {b} Enter BlockChangeName Doors BlockSave");
-                Assert.False(볶.뵆());
+                Assert.False(StateStack.HasAny());
                 Assert.Equal($"{a} {c}", Members(doc, "Doors"));
                 Assert.Null(Members(doc, "Group01"));
                 Assert.Equal(3, doc.Objects.Count());
@@ -69,7 +69,7 @@ namespace AlnoNor.Tests
                 TestHost.Run("Point 0,0,0 Point 5,5,0 Point 7,7,7");
                 var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
                 TestHost.Run($"SelID {a} {b} Enter Group SelNone SelID {c} Enter Group SelNone GroupEdit {a} Enter");
-                Assert.Contains(볱.봌(), TestHost.Run("BlockChangeName Group02 BlockSave"));
+                Assert.Contains(Messages.GroupNameExists(), TestHost.Run("BlockChangeName Group02 BlockSave"));
                 Assert.Equal($"{a} {b}", Members(doc, "Group01"));
                 Assert.Equal(c, Members(doc, "Group02"));
             }
@@ -85,15 +85,15 @@ namespace AlnoNor.Tests
                 var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
                 // Group02 repeats Group01, Group03 has one member: both go.
                 TestHost.Run($"SelID {a} {b} Enter Group Group SelNone SelID {c} Enter Group SelNone");
-                Assert.Contains(볱.봕봸(), TestHost.Run($"GroupEdit {a} Enter"));
-                Assert.True(볶.뵆());
+                Assert.Contains(Messages.CleaningUpGroups(), TestHost.Run($"GroupEdit {a} Enter"));
+                Assert.True(StateStack.HasAny());
                 TestHost.Run("BlockCancel");
                 Assert.Equal(new[] { "Group01" }, doc.Groups.Select(g => g.Name));
 
-                // a and b are in Group01 and in Group04 (with c): no single group to edit.
+                // AlnoNor and ConduitPause are in Group01 and in Group04 (with c): no single group to edit.
                 TestHost.Run($"SelID {a} {b} {c} Enter Group SelNone SelID {a} {b} Enter");
-                Assert.Contains(볱.봸(), TestHost.Run("GroupEdit"));
-                Assert.False(볶.뵆());
+                Assert.Contains(Messages.MultipleGroupsSelected(), TestHost.Run("GroupEdit"));
+                Assert.False(StateStack.HasAny());
                 Assert.Equal($"{a} {b} {c}", Members(doc, "Group04"));
             }
         }
@@ -103,10 +103,10 @@ namespace AlnoNor.Tests
         {
             var doc = TestHost.NewDoc();
             TestHost.Run("Point 0,0,0 Point 1,0,0 SelNone");
-            Assert.Contains(볱.봊(), TestHost.Run($"GroupEdit {Ids(doc)[0]} Enter"));
-            Assert.Contains(볱.봊(), TestHost.Run("GroupEdit"));
-            Assert.Contains(볱.보(), TestHost.Run("SelNone GroupEdit Enter"));
-            Assert.False(볶.뵆());
+            Assert.Contains(Messages.NoCommonGroup(), TestHost.Run($"GroupEdit {Ids(doc)[0]} Enter"));
+            Assert.Contains(Messages.NoCommonGroup(), TestHost.Run("GroupEdit"));
+            Assert.Contains(Messages.NothingSelected(), TestHost.Run("SelNone GroupEdit Enter"));
+            Assert.False(StateStack.HasAny());
         }
 
         static string Screen(RhinoDoc doc, double x, double y, double z)
@@ -124,10 +124,10 @@ namespace AlnoNor.Tests
                 TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0");
                 var (a, b) = (Ids(doc)[0], Ids(doc)[1]);
                 TestHost.Run($"SelID {a} {b} Enter Group DoubleClick {Screen(doc, 5, 5, 0)}");
-                Assert.True(볶.뵆());
+                Assert.True(StateStack.HasAny());
                 Assert.Equal("", Members(doc, "Group01"));
                 TestHost.Run("DoubleClick 1,1");
-                Assert.False(볶.뵆());
+                Assert.False(StateStack.HasAny());
                 Assert.Equal($"{a} {b}", Members(doc, "Group01"));
             }
         }
@@ -141,15 +141,15 @@ namespace AlnoNor.Tests
                 TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 7,7,0");
                 var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
                 var point = Screen(doc, 5, 5, 0);
-                Assert.Contains(볱.봜(), TestHost.Run($"DisableDoubleClickOpenGroup SelID {a} {b} Enter Group DoubleClick {point}"));
-                Assert.True(봉.뵊(봁.뵈));
-                Assert.False(볶.뵆());
-                Assert.Contains(볱.볷(), TestHost.Run($"DisableDoubleClickOpenGroup DoubleClick {point} Ctrl"));
-                Assert.False(봉.뵊(봁.뵈));
-                Assert.False(볶.뵆());
+                Assert.Contains(Messages.DoubleClickGroupEditDisabled(), TestHost.Run($"DisableDoubleClickOpenGroup SelID {a} {b} Enter Group DoubleClick {point}"));
+                Assert.True(봉.뵊(Preference.DisableDoubleClickGroupEdit));
+                Assert.False(StateStack.HasAny());
+                Assert.Contains(Messages.DoubleClickGroupEditEnabled(), TestHost.Run($"DisableDoubleClickOpenGroup DoubleClick {point} Ctrl"));
+                Assert.False(봉.뵊(Preference.DisableDoubleClickGroupEdit));
+                Assert.False(StateStack.HasAny());
                 // A group of one: the object is taken out of it instead.
                 TestHost.Run($"SelNone SelID {c} Enter Group DoubleClick {Screen(doc, 7, 7, 0)}");
-                Assert.False(볶.뵆());
+                Assert.False(StateStack.HasAny());
                 Assert.Equal("", Members(doc, "Group02"));
                 Assert.Equal($"{a} {b}", Members(doc, "Group01"));
             }
@@ -158,7 +158,7 @@ namespace AlnoNor.Tests
 
     public class EditOverlayTests
     {
-        /// <summary>Where a panel label was drawn (client x,y of its centre, the centre of its button).</summary>
+        /// <summary>Where AlnoNor panel label was drawn (client x,y of its centre, the centre of its button).</summary>
         static string At(string redraw, string label)
         {
             var m = Regex.Match(redraw, $"Draw2dText \"{label}\" at ([-\\d.]+),([-\\d.]+)");
@@ -180,9 +180,9 @@ namespace AlnoNor.Tests
                 Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
                 At(open, "Marks");
                 At(open, "Cancel");
-                Assert.Matches("Draw2dText \"Cancel\" at \\S+ White \\d+ Segoe UI Symbol", open); // a regular label in the regular font
-                TestHost.Run($"Click {At(open, 볱.볭())} Esc");
-                Assert.True(볶.뵆());
+                Assert.Matches("Draw2dText \"Cancel\" at \\S+ White \\d+ Segoe UI Symbol", open); // AlnoNor regular label in the regular font
+                TestHost.Run($"Click {At(open, Messages.DoubleClickToSave())} Esc");
+                Assert.True(StateStack.HasAny());
                 TestHost.Run("BlockSave");
                 var closed = TestHost.Run("Redraw");
                 Assert.DoesNotContain("DrawLine", closed);
@@ -200,12 +200,12 @@ namespace AlnoNor.Tests
                 TestHost.Run("Box 0,0,0 1,1,1 Point 5,5,0 Point 9,9,9");
                 var (a, b, c) = (GroupEditTests.Ids(doc)[0], GroupEditTests.Ids(doc)[1], GroupEditTests.Ids(doc)[2]);
                 TestHost.Run($"SelID {a} {b} Enter Group SelNone GroupEdit {a} Enter");
-                var add = At(TestHost.Run("Redraw"), 볱.봕봏());
+                var add = At(TestHost.Run("Redraw"), Messages.AddLabel());
                 Assert.DoesNotContain("canceled", TestHost.Run("Click 2,2"));
                 TestHost.Run($"Click {add} Mode=Move {c} Enter");
-                Assert.True(볶.뵆());
+                Assert.True(StateStack.HasAny());
                 TestHost.Run($"Click {At(TestHost.Run("Redraw"), "Group01")}");
-                Assert.False(볶.뵆());
+                Assert.False(StateStack.HasAny());
                 Assert.Equal($"{a} {b} {c}", GroupEditTests.Members(doc, "Group01"));
             }
         }
@@ -218,16 +218,16 @@ namespace AlnoNor.Tests
             {
                 TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
                 TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter");
-                Assert.DoesNotContain($"\"{볱.봪()}\"", TestHost.Run("Redraw"));
+                Assert.DoesNotContain($"\"{Messages.RemoveLabel()}\"", TestHost.Run("Redraw"));
                 TestHost.Run("BriroNoSettings 3=true Enter");
-                Assert.True(봉.뵊(봁.봚));
-                At(TestHost.Run("Redraw"), 볱.봪());
+                Assert.True(봉.뵊(Preference.ShowRemoveRenameLabels));
+                At(TestHost.Run("Redraw"), Messages.RemoveLabel());
                 TestHost.Run("BriroNoSettings 20=true Enter");
                 Assert.DoesNotContain("DrawLine", TestHost.Run("Redraw"));
                 // Pinned to both corners: refused, the checklist comes again.
                 var output = TestHost.Run("BriroNoSettings 13=true 14=true Enter 14=false Enter");
-                Assert.Contains(볱.봢(), output);
-                Assert.True(봉.뵊(봁.봁) && !봉.뵊(봁.봉));
+                Assert.Contains(Messages.PinCornersExclusive(), output);
+                Assert.True(봉.뵊(Preference.PinPanelTopLeft) && !봉.뵊(Preference.PinPanelTopRight));
                 Assert.True(double.Parse(At(TestHost.Run("Redraw"), "Group01").Split(',')[0], CultureInfo.InvariantCulture) < 100);
                 TestHost.Run("BlockCancel");
             }
@@ -241,12 +241,12 @@ namespace AlnoNor.Tests
             {
                 TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
                 TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter BlockDisableMenuButtons");
-                Assert.DoesNotContain($"\"{볱.봕봏()}\"", TestHost.Run("Redraw"));
-                Assert.False(봉.뵊(봁.뵊) || 봉.뵊(봁.봚));
+                Assert.DoesNotContain($"\"{Messages.AddLabel()}\"", TestHost.Run("Redraw"));
+                Assert.False(봉.뵊(Preference.ShowAddCancelLabels) || 봉.뵊(Preference.ShowRemoveRenameLabels));
                 TestHost.Run("BlockDisableMenuButtons");
                 var redraw = TestHost.Run("Redraw");
-                At(redraw, 볱.봕봏());
-                At(redraw, 볱.봪());
+                At(redraw, Messages.AddLabel());
+                At(redraw, Messages.RemoveLabel());
                 TestHost.Run("BlockCancel");
             }
         }
@@ -265,8 +265,8 @@ namespace AlnoNor.Tests
                 string path = Path.Combine(TestHost.Folder, "open-session.3dm");
                 TestHost.Run($"GroupEdit {ids[0]} Enter Save \"{path}\" Open \"{path}\"");
                 Assert.NotSame(doc, RhinoDoc.ActiveDoc);
-                Assert.True(볶.뵆());
-                Assert.Same(RhinoDoc.ActiveDoc, 볶.뵊().봁());
+                Assert.True(StateStack.HasAny());
+                Assert.Same(RhinoDoc.ActiveDoc, StateStack.Current().GetDocument());
                 Assert.Contains("Draw2dText", TestHost.Run("Redraw"));
                 TestHost.Run("BlockSave");
                 var group = RhinoDoc.ActiveDoc.Objects.First().GetGroupList().Single();
@@ -282,16 +282,16 @@ namespace AlnoNor.Tests
             {
                 TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
                 var ids = GroupEditTests.Ids(doc);
-                Assert.Contains(a.bl.볽봣(), TestHost.Run("BriroNoStartEditor"));
+                Assert.Contains(Strings.NoInterruptedSessionFound(), TestHost.Run("BriroNoStartEditor"));
                 string path = Path.Combine(TestHost.Folder, "interrupted.3dm");
                 TestHost.Run($"GroupEdit {ids[0]} Enter Save \"{path}\"");
-                Assert.Contains(a.bl.봴봰(), TestHost.Run("BriroNoStartEditor"));
+                Assert.Contains(Strings.EditSessionAlreadyOpen(), TestHost.Run("BriroNoStartEditor"));
                 TestHost.Run("BlockCancel");
 
                 var copy = TestHost.NewDoc();
                 TestHost.Run($"Import \"{path}\" BriroNoStartEditor");
-                Assert.True(볶.뵆());
-                Assert.Same(copy, 볶.뵊().봁());
+                Assert.True(StateStack.HasAny());
+                Assert.Same(copy, StateStack.Current().GetDocument());
                 TestHost.Run("BlockSave");
                 var group = copy.Objects.First().GetGroupList().Single();
                 Assert.Equal(ids, copy.Groups.GroupMembers(group).Select(TestHost.Id));
@@ -326,7 +326,7 @@ namespace AlnoNor.Tests
             TestHost.Run("-Layer New=A New=B Select=A Select=B Enter Box 0,0,0 1,1,1");
             TestHost.Run($"Block {GroupEditTests.Ids(doc)[0]} Enter 0,0,0 Marks SelNone");
             var output = TestHost.Run($"BlockChangeLayer {GroupEditTests.Ids(doc)[0]} Enter");
-            Assert.Contains(볱.봕본(), output);
+            Assert.Contains(Messages.SelectOneLayer(), output);
             Assert.Equal(0, doc.Objects.First().Attributes.LayerIndex);
             Assert.Equal(0, doc.InstanceDefinitions.Find("Marks").GetObjects()[0].Attributes.LayerIndex);
         }

@@ -8,7 +8,7 @@ using Rhino.Geometry;
 using Rhino.Runtime;
 using Utils;
 using Xunit;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Tests
 {
@@ -21,8 +21,8 @@ namespace AlnoNor.Tests
             TestHost.Run("Box 0,0,0 1,1,1");
             var box = doc.Objects.First();
             var data = box.GetOrCreateUserData();
-            data.Ints_Info = new uint[] { 64, 16 };
-            data.Ints_Hash = new[] { 5, 9 };
+            data.Masks = new uint[] { 64, 16 };
+            data.PackedEntries = new[] { 5, 9 };
             Assert.True(box.TryGetUserData(out var same) && same == data);
 
             string path = Path.Combine(Path.GetTempPath(), $"editdata-{Guid.NewGuid():N}.3dm");
@@ -32,9 +32,9 @@ namespace AlnoNor.Tests
             var reopened = RhinoDoc.ActiveDoc.Objects.FindId(box.Id);
             Assert.NotSame(doc, RhinoDoc.ActiveDoc);
             Assert.True(reopened.TryGetUserData(out var read));
-            Assert.Equal(box.Id, read.Obj_ID);
-            Assert.Equal(new uint[] { 64, 16 }, read.Ints_Info);
-            Assert.Equal(new[] { 5, 9 }, read.Ints_Hash);
+            Assert.Equal(box.Id, read.ObjectId);
+            Assert.Equal(new uint[] { 64, 16 }, read.Masks);
+            Assert.Equal(new[] { 5, 9 }, read.PackedEntries);
             Assert.Equal(box.Id.ToString(), reopened.Attributes.GetUserString(BriroNoUserData.UserStringKey));
         }
 
@@ -86,10 +86,10 @@ namespace AlnoNor.Tests
             TestHost.NewDoc();
             Plane plane = Plane.Unset;
             TestHost.Run("SetActiveViewport Front");
-            TestHost.Answer("3,4,5", () => plane = AlnoNor.Helpers.Plane3Point.GetPlane());
+            TestHost.Answer("3,4,5", () => plane = Helpers.Plane3Point.GetPlane());
             Assert.Equal(new Point3d(3, 4, 5), plane.Origin);
             Assert.Equal(RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane().ZAxis, plane.ZAxis);
-            TestHost.Answer("Esc", () => plane = AlnoNor.Helpers.Plane3Point.GetPlane());
+            TestHost.Answer("Esc", () => plane = Helpers.Plane3Point.GetPlane());
             Assert.False(plane.IsValid);
         }
 
@@ -98,14 +98,14 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             Plane plane = Plane.Unset;
-            TestHost.Answer("WorldYZ", () => plane = AlnoNor.补助命令.设定工作平面());
+            TestHost.Answer("WorldYZ", () => plane = 补助命令.设定工作平面());
             Assert.Equal(Plane.WorldYZ.ZAxis, plane.ZAxis);
-            TestHost.Answer("1,1,0 Current", () => plane = AlnoNor.补助命令.设定工作平面());
+            TestHost.Answer("1,1,0 Current", () => plane = 补助命令.设定工作平面());
             Assert.Equal(new Point3d(1, 1, 0), plane.Origin);
             Assert.Equal(Vector3d.ZAxis, plane.ZAxis);
-            TestHost.Answer("0,0,0 0,5,0 5,0,0", () => plane = AlnoNor.补助命令.设定工作平面());
+            TestHost.Answer("0,0,0 0,5,0 5,0,0", () => plane = 补助命令.设定工作平面());
             Assert.True(plane.XAxis.IsParallelTo(Vector3d.YAxis, 1e-6) == 1, plane.XAxis.ToString());
-            TestHost.Answer("0,0,0 Esc", () => plane = AlnoNor.补助命令.设定工作平面());
+            TestHost.Answer("0,0,0 Esc", () => plane = 补助命令.设定工作平面());
             Assert.False(plane.IsValid);
         }
     }
@@ -116,7 +116,7 @@ namespace AlnoNor.Tests
         public void GizmoDrawsTheAxesAndTheScalesThatAreNotOne()
         {
             TestHost.NewDoc();
-            var conduit = new GizmoConduit { Gizmo = new 뵜(Transform.Scale(Point3d.Origin, 2) * Transform.Translation(new Vector3d(1, 0, 0))), Enabled = true };
+            var conduit = new GizmoConduit { Gizmo = new TransformGizmo(Transform.Scale(Point3d.Origin, 2) * Transform.Translation(new Vector3d(1, 0, 0))), Enabled = true };
             var lines = TestHost.Run("Redraw").Split('\n');
             conduit.Enabled = false;
             Assert.Equal(3, lines.Count(l => l.StartsWith("DrawArrow")));
@@ -127,8 +127,8 @@ namespace AlnoNor.Tests
 
     class GizmoConduit : Rhino.Display.DisplayConduit
     {
-        public 뵜 Gizmo;
-        protected override void DrawForeground(Rhino.Display.DrawEventArgs e) => Gizmo.뵊(e);
+        public TransformGizmo Gizmo;
+        protected override void DrawForeground(Rhino.Display.DrawEventArgs e) => Gizmo.Draw(e);
     }
 
     public class ProductInfoTests

@@ -1,4 +1,4 @@
-namespace 뵊
+namespace AlnoNor
 {
     using System;
     using System.Collections.Generic;
@@ -9,12 +9,12 @@ namespace 뵊
 
     class 봎 : IDisposable
     {
-        public delegate void Callback(RhinoDoc doc, 봎 getter, 봜 preview);
+        public delegate void Callback(RhinoDoc doc, 봎 getter, PreviewConduit preview);
         readonly Command command;
         readonly GetOption getOption;
         readonly RhinoDoc doc;
         readonly List<OptionEntry> options = new List<OptionEntry>();
-        readonly 봜 preview = new 봜();
+        readonly PreviewConduit preview = new PreviewConduit();
         readonly bool persist;
         public 봎(RhinoDoc doc, string prompt, Command command = null, bool acceptNothing = true, bool persist = true)
         {
@@ -38,21 +38,21 @@ namespace 뵊
                 case 4: option = new OptionDouble(value, false, upper); break;
                 default: option = new OptionDouble(value); break;
             }
-            options.Add(new OptionEntry { Name = name, DoubleOption = option, Kind = 볧.뵊, Value = value });
+            options.Add(new OptionEntry { Name = name, DoubleOption = option, Kind = OptionKind.Double, Value = value });
         }
         public void 뵊(string name, bool value, string offValue, string onValue)
         {
             if (command != null && persist) value = command.Settings.GetBool(name, value);
-            options.Add(new OptionEntry { Name = name, ToggleOption = new OptionToggle(value, offValue, onValue), Kind = 볧.봚, Value = value });
+            options.Add(new OptionEntry { Name = name, ToggleOption = new OptionToggle(value, offValue, onValue), Kind = OptionKind.Toggle, Value = value });
         }
         public void AddInteger(string name, int value, int lower, int upper)
         {
             if (command != null && persist) value = command.Settings.GetInteger(name, value);
-            options.Add(new OptionEntry { Name = name, IntegerOption = new OptionInteger(value, lower, upper), Kind = 볧.봕, Value = value });
+            options.Add(new OptionEntry { Name = name, IntegerOption = new OptionInteger(value, lower, upper), Kind = OptionKind.Integer, Value = value });
         }
         public GetResult 뵊()
         {
-            if (Changed != null) { preview.Enabled = true; preview.뵊(); Changed(doc, this, preview); doc.Views.Redraw(); }
+            if (Changed != null) { preview.Enabled = true; preview.Clear(); Changed(doc, this, preview); doc.Views.Redraw(); }
             GetResult result;
             while (true)
             {
@@ -62,9 +62,9 @@ namespace 뵊
                     var entry = options[i];
                     switch (entry.Kind)
                     {
-                        case 볧.뵊: var doubleOption = entry.DoubleOption; entry.Index = getOption.AddOptionDouble(entry.Name, ref doubleOption); break;
-                        case 볧.봕: var integerOption = entry.IntegerOption; entry.Index = getOption.AddOptionInteger(entry.Name, ref integerOption); break;
-                        case 볧.봚: var toggleOption = entry.ToggleOption; entry.Index = getOption.AddOptionToggle(entry.Name, ref toggleOption); break;
+                        case OptionKind.Double: var doubleOption = entry.DoubleOption; entry.Index = getOption.AddOptionDouble(entry.Name, ref doubleOption); break;
+                        case OptionKind.Integer: var integerOption = entry.IntegerOption; entry.Index = getOption.AddOptionInteger(entry.Name, ref integerOption); break;
+                        case OptionKind.Toggle: var toggleOption = entry.ToggleOption; entry.Index = getOption.AddOptionToggle(entry.Name, ref toggleOption); break;
                     }
                 }
                 result = getOption.Get();
@@ -78,16 +78,16 @@ namespace 뵊
                         if (entry.Index != selected.Index) continue;
                         switch (entry.Kind)
                         {
-                            case 볧.뵊: entry.Value = entry.DoubleOption.CurrentValue; break;
-                            case 볧.봕: entry.Value = entry.IntegerOption.CurrentValue; break;
-                            case 볧.봚: entry.Value = entry.ToggleOption.CurrentValue; break;
+                            case OptionKind.Double: entry.Value = entry.DoubleOption.CurrentValue; break;
+                            case OptionKind.Integer: entry.Value = entry.IntegerOption.CurrentValue; break;
+                            case OptionKind.Toggle: entry.Value = entry.ToggleOption.CurrentValue; break;
                         }
                     }
                     doc.Views.Redraw();
                 }
                 if (Changed != null)
                 {
-                    preview.뵊(); Changed(doc, this, preview); doc.Views.Redraw();
+                    preview.Clear(); Changed(doc, this, preview); doc.Views.Redraw();
                 }
             }
             if (command != null && persist)
@@ -96,12 +96,12 @@ namespace 뵊
                     var entry = options[i];
                     switch (entry.Kind)
                     {
-                        case 볧.뵊: command.Settings.SetDouble(entry.Name, (double)entry.Value); break;
-                        case 볧.봕: command.Settings.SetInteger(entry.Name, (int)entry.Value); break;
-                        case 볧.봚: command.Settings.SetBool(entry.Name, (bool)entry.Value); break;
+                        case OptionKind.Double: command.Settings.SetDouble(entry.Name, (double)entry.Value); break;
+                        case OptionKind.Integer: command.Settings.SetInteger(entry.Name, (int)entry.Value); break;
+                        case OptionKind.Toggle: command.Settings.SetBool(entry.Name, (bool)entry.Value); break;
                     }
                 }
-            if (Changed != null) { preview.뵊(); preview.Enabled = false; }
+            if (Changed != null) { preview.Clear(); preview.Enabled = false; }
             return result;
         }
         public bool 뵊(string name)
@@ -129,21 +129,21 @@ namespace 뵊
                 var entry = options[i];
                 switch (entry.Kind)
                 {
-                    case 볧.뵊: entry.DoubleOption.Dispose(); break;
-                    case 볧.봕: entry.IntegerOption.Dispose(); break;
-                    case 볧.봚: entry.ToggleOption.Dispose(); break;
+                    case OptionKind.Double: entry.DoubleOption.Dispose(); break;
+                    case OptionKind.Integer: entry.IntegerOption.Dispose(); break;
+                    case OptionKind.Toggle: entry.ToggleOption.Dispose(); break;
                 }
             }
             getOption.Dispose();
-            preview.뵊();
+            preview.Clear();
         }
     }
 
     class OptionEntry
     {
         string name;
-        public string Name { get => name; set => name = value.Replace(a.bl.볭(), a.bl.뵊()); }
-        public 볧 Kind;
+        public string Name { get => name; set => name = value.Replace(Strings.Space(), Strings.Empty()); }
+        public OptionKind Kind;
         public int Index;
         public object Value;
         public OptionDouble DoubleOption;

@@ -31,7 +31,7 @@ namespace Utils
         {
             if (!RestoreLayerVisibility(doc))
             {
-                RhinoApp.WriteLine(a.bl.봴뵇());
+                RhinoApp.WriteLine(AlnoNor.Strings.NoIsolatedLayerState());
             }
         }
 

@@ -1,4 +1,4 @@
-namespace 뵊
+namespace AlnoNor
 {
     using System;
     using System.Collections.Generic;
@@ -9,113 +9,113 @@ namespace 뵊
 
     internal class 봉
     {
-        static readonly Dictionary<봁, string> labels = new Dictionary<봁, string>
+        static readonly Dictionary<Preference, string> labels = new Dictionary<Preference, string>
         {
-            { 봁.뵊, a.bl.봎() },
-            { 봁.봕, a.bl.뵀() },
-            { 봁.봚, a.bl.볧() },
-            { 봁.뵆, a.bl.봢() },
-            { 봁.봪, a.bl.볱() },
-            { 봁.뵈, a.bl.봏() },
-            { 봁.볽, a.bl.볹() },
-            { 봁.본, a.bl.봣() },
-            { 봁.볺, a.bl.봿() },
-            { 봁.뵔, a.bl.봍() },
-            { 봁.뵜, a.bl.뵕() },
-            { 봁.봁, a.bl.뵖() },
-            { 봁.봉, a.bl.뵡() },
-            { 봁.봗, a.bl.볻() },
-            { 봁.봎, a.bl.뵞() },
-            { 봁.뵀, a.bl.봒() },
-            { 봁.볱, a.bl.봫() },
-            { 봁.봏, a.bl.뵑() },
-            { 봁.봣, a.bl.봰() },
-            { 봁.봴, a.bl.볶() },
-            { 봁.봿, a.bl.뵝() },
-            { 봁.봍, a.bl.뵂() },
-            { 봁.뵕, a.bl.봸() },
+            { Preference.ShowAddCancelLabels, Strings.ShowAddEditLabelsOptionKorean() },
+            { Preference.ShowOutsideModeLabel, Strings.ShowOutsideDisplayModeOptionKorean() },
+            { Preference.ShowRemoveRenameLabels, Strings.ShowRemoveRenameLabelsOptionKorean() },
+            { Preference.ShowOriginState, Strings.ShowBasePointChangedOptionKorean() },
+            { Preference.ShowUniqueState, Strings.ShowBlockMadeUniqueOptionKorean() },
+            { Preference.DisableDoubleClickGroupEdit, Strings.DisableDoubleClickGroupEditOptionKorean() },
+            { Preference.CompactMode, Strings.CompactModeOptionKorean() },
+            { Preference.DoubleClickCloses, Strings.DoubleClickClosesEditorOptionKorean() },
+            { Preference.ShowInstanceNames, Strings.ShowBlockNamesOnInstancesOptionKorean() },
+            { Preference.DimOutside, Strings.DimOutsideObjectsOptionKorean() },
+            { Preference.HideOutside, Strings.HideOutsideObjectsOptionKorean() },
+            { Preference.PinPanelTopLeft, Strings.PinPanelTopLeftOptionKorean() },
+            { Preference.PinPanelTopRight, Strings.PinPanelTopRightOptionKorean() },
+            { Preference.ThickBoundingBoxLines, Strings.ThickBoundingBoxLinesOptionKorean() },
+            { Preference.AllowFullDisplayMode, Strings.AllowFullDisplayModeOptionKorean() },
+            { Preference.OfferHiddenOutsideOnAdd, Strings.OfferHiddenLockedOutsideObjectsOptionKorean() },
+            { Preference.ShowSaveHint, Strings.ShowSaveHintLabelOptionKorean() },
+            { Preference.LargePanel, Strings.EnlargePanelOptionKorean() },
+            { Preference.HideBoundingBox, Strings.HideBoundingBoxOptionKorean() },
+            { Preference.ShowStatusDetails, Strings.DetailedStatusLabelOptionKorean() },
+            { Preference.AlignCPlaneWithBlock, Strings.AlignCPlaneOnEditStartOptionKorean() },
+            { Preference.ShowCPlaneState, Strings.ShowCPlaneAlignmentOptionKorean() },
+            { Preference.ReservedC, Strings.ReservedOptionCKorean() },
         };
-        static readonly Dictionary<봁, string> alternateLabels = new Dictionary<봁, string>
+        static readonly Dictionary<Preference, string> alternateLabels = new Dictionary<Preference, string>
         {
-            { 봁.뵊, a.bl.뵠() },
-            { 봁.봕, a.bl.볮() },
-            { 봁.봚, a.bl.봂() },
-            { 봁.뵆, a.bl.봹() },
-            { 봁.봪, a.bl.봌() },
-            { 봁.뵈, a.bl.봼() },
-            { 봁.볽, a.bl.봧() },
-            { 봁.본, a.bl.봱() },
-            { 봁.볺, a.bl.뵉() },
-            { 봁.뵔, a.bl.뵙() },
-            { 봁.뵜, a.bl.봐() },
-            { 봁.봁, a.bl.뵒() },
-            { 봁.봉, a.bl.뵁() },
-            { 봁.봗, a.bl.봺() },
-            { 봁.봎, a.bl.뵎() },
-            { 봁.뵀, a.bl.볬() },
-            { 봁.볱, a.bl.볳() },
-            { 봁.봏, a.bl.볤() },
-            { 봁.봣, a.bl.볲() },
-            { 봁.봴, a.bl.봭() },
-            { 봁.봿, a.bl.볰() },
-            { 봁.봍, a.bl.뵍() },
-            { 봁.뵕, a.bl.뵏() },
+            { Preference.ShowAddCancelLabels, Strings.ShowAddEditLabelsOption() },
+            { Preference.ShowOutsideModeLabel, Strings.ShowOutsideDisplayModeOption() },
+            { Preference.ShowRemoveRenameLabels, Strings.ShowRemoveRenameLabelsOption() },
+            { Preference.ShowOriginState, Strings.ShowBasePointChangedOption() },
+            { Preference.ShowUniqueState, Strings.ShowBlockMadeUniqueOption() },
+            { Preference.DisableDoubleClickGroupEdit, Strings.DisableDoubleClickGroupEditOption() },
+            { Preference.CompactMode, Strings.CompactModeOption() },
+            { Preference.DoubleClickCloses, Strings.DoubleClickClosesEditorOption() },
+            { Preference.ShowInstanceNames, Strings.ShowBlockNamesOnInstancesOption() },
+            { Preference.DimOutside, Strings.DimOutsideObjectsOption() },
+            { Preference.HideOutside, Strings.HideOutsideObjectsOption() },
+            { Preference.PinPanelTopLeft, Strings.PinPanelTopLeftOption() },
+            { Preference.PinPanelTopRight, Strings.PinPanelTopRightOption() },
+            { Preference.ThickBoundingBoxLines, Strings.ThickBoundingBoxLinesOption() },
+            { Preference.AllowFullDisplayMode, Strings.AllowFullDisplayModeOption() },
+            { Preference.OfferHiddenOutsideOnAdd, Strings.OfferHiddenLockedOutsideObjectsOption() },
+            { Preference.ShowSaveHint, Strings.ShowSaveHintLabelOption() },
+            { Preference.LargePanel, Strings.EnlargePanelOption() },
+            { Preference.HideBoundingBox, Strings.HideBoundingBoxOption() },
+            { Preference.ShowStatusDetails, Strings.DetailedStatusLabelOption() },
+            { Preference.AlignCPlaneWithBlock, Strings.AlignCPlaneOnEditStartOption() },
+            { Preference.ShowCPlaneState, Strings.ShowCPlaneAlignmentOption() },
+            { Preference.ReservedC, Strings.ReservedOptionC() },
         };
         const short GER = -2;
         const short LET = -1;
         const short TXT = 1;
         const short TOG = 2;
-        static readonly Dictionary<봁, short> has = new Dictionary<봁, short>
+        static readonly Dictionary<Preference, short> has = new Dictionary<Preference, short>
         {
-            { 봁.뵊, TXT },
-            { 봁.봕, TXT },
-            { 봁.봚, TOG },
-            { 봁.뵆, TOG },
-            { 봁.봪, TOG },
-            { 봁.뵈, TOG },
-            { 봁.볽, TOG },
-            { 봁.본, TOG },
-            { 봁.봴, TXT },
-            { 봁.볺, TOG },
-            { 봁.뵔, TOG },
-            { 봁.뵜, TOG },
-            { 봁.뵣, GER },
-            { 봁.볨, GER },
-            { 봁.볪, GER },
-            { 봁.봁, TOG },
-            { 봁.봉, TOG },
-            { 봁.볦, LET },
-            { 봁.봽, LET },
-            { 봁.봗, TOG },
-            { 봁.뵀, TOG },
-            { 봁.봎, TXT },
-            { 봁.볧, LET },
-            { 봁.봢, LET },
-            { 봁.봏, TOG },
-            { 봁.볱, TXT },
-            { 봁.볹, LET },
-            { 봁.봣, TOG },
-            { 봁.봿, TOG },
-            { 봁.봍, TOG },
-            { 봁.뵕, TXT },
+            { Preference.ShowAddCancelLabels, TXT },
+            { Preference.ShowOutsideModeLabel, TXT },
+            { Preference.ShowRemoveRenameLabels, TOG },
+            { Preference.ShowOriginState, TOG },
+            { Preference.ShowUniqueState, TOG },
+            { Preference.DisableDoubleClickGroupEdit, TOG },
+            { Preference.CompactMode, TOG },
+            { Preference.DoubleClickCloses, TOG },
+            { Preference.ShowStatusDetails, TXT },
+            { Preference.ShowInstanceNames, TOG },
+            { Preference.DimOutside, TOG },
+            { Preference.HideOutside, TOG },
+            { Preference.OutsideModeUnlocked, GER },
+            { Preference.OutsideModeShown, GER },
+            { Preference.AddObjectsMove, GER },
+            { Preference.PinPanelTopLeft, TOG },
+            { Preference.PinPanelTopRight, TOG },
+            { Preference.Reserved17, LET },
+            { Preference.Reserved18, LET },
+            { Preference.ThickBoundingBoxLines, TOG },
+            { Preference.OfferHiddenOutsideOnAdd, TOG },
+            { Preference.AllowFullDisplayMode, TXT },
+            { Preference.Reserved22, LET },
+            { Preference.Reserved23, LET },
+            { Preference.LargePanel, TOG },
+            { Preference.ShowSaveHint, TXT },
+            { Preference.Reserved26, LET },
+            { Preference.HideBoundingBox, TOG },
+            { Preference.AlignCPlaneWithBlock, TOG },
+            { Preference.ShowCPlaneState, TOG },
+            { Preference.ReservedC, TXT },
         };
         static string FilePath
         {
             get
             {
-                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), a.bl.볨(), a.bl.볪(), a.bl.봁());
+                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Strings.McNeelFolderName(), Strings.RhinocerosFolderName(), Strings.AlnoNorName());
                 if (Rhino.Runtime.HostUtils.RunningOnOSX)
-                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), a.bl.봉(), a.bl.볦(), a.bl.볨(), a.bl.볪(), a.bl.봁());
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), Strings.LibraryFolderName(), Strings.ApplicationSupportFolderName(), Strings.McNeelFolderName(), Strings.RhinocerosFolderName(), Strings.AlnoNorName());
                 if (!Directory.Exists(folder))
                 {
                     try { Directory.CreateDirectory(folder); }
-                    catch { return a.bl.뵊(); }
+                    catch { return Strings.Empty(); }
                 }
-                var file = Path.Combine(folder, a.bl.봽());
+                var file = Path.Combine(folder, Strings.SettingsFileName());
                 if (!File.Exists(file))
                 {
-                    try { File.WriteAllText(file, a.bl.뵊(), System.Text.Encoding.UTF8); }
-                    catch { return a.bl.뵊(); }
+                    try { File.WriteAllText(file, Strings.Empty(), System.Text.Encoding.UTF8); }
+                    catch { return Strings.Empty(); }
                 }
                 return file;
             }
@@ -128,7 +128,7 @@ namespace 뵊
             if (warn)
             {
                 warn = false;
-                Dialogs.ShowMessage(볱.볹() + path, 볱.봻());
+                Dialogs.ShowMessage(Messages.SettingsFileInaccessible() + path, Messages.DialogTitle());
             }
         }
         static void Load(bool[] target)
@@ -155,7 +155,7 @@ namespace 뵊
             {
                 var lines = new string[source.Length];
                 for (int i = 0; i < source.Length; i++)
-                    lines[i] = string.Format(a.bl.봗(), i, source[i]);
+                    lines[i] = string.Format(Strings.SettingsLineFormat(), i, source[i]);
                 File.WriteAllLines(path, lines, System.Text.Encoding.UTF8);
             }
             catch
@@ -173,14 +173,14 @@ namespace 뵊
             }
             return defaults;
         }
-        public static bool 뵊(봁 option) => Get((int)option);
-        static bool IsListed(봁 option) => has[option] > LET;
+        public static bool 뵊(Preference option) => Get((int)option);
+        static bool IsListed(Preference option) => has[option] > LET;
         private static bool Get(int index)
         {
             if (reload) { reload = false; Load(values); }
             return values[index];
         }
-        public static void 뵊(봁 option, bool value, bool save = true) => Set((int)option, value, save);
+        public static void 뵊(Preference option, bool value, bool save = true) => Set((int)option, value, save);
         private static void Set(int index, bool value, bool save)
         {
             values[index] = value;
@@ -188,11 +188,11 @@ namespace 뵊
         }
         public static void 뵊(bool primary)
         {
-            var title = primary ? a.bl.뵔() : a.bl.볺();
-            var message = primary ? a.bl.뵣() : a.bl.뵜();
-            var options = new List<봁>();
+            var title = primary ? Strings.SettingsDialogTitleKorean() : Strings.SettingsDialogTitle();
+            var message = primary ? Strings.SelectOptionsPromptKorean() : Strings.SelectOptionsPrompt();
+            var options = new List<Preference>();
             var states = new List<bool>();
-            foreach (var option in Enum.GetValues(typeof(봁)).Cast<봁>())
+            foreach (var option in Enum.GetValues(typeof(Preference)).Cast<Preference>())
                 if (IsListed(option)) { options.Add(option); states.Add(뵊(option)); }
             var result = Dialogs.ShowCheckListBox(title, message, options.Select(item => primary ? labels[item] : alternateLabels[item]).ToArray(), states);
             if (result != null)

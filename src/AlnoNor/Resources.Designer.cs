@@ -1,35 +1,35 @@
-namespace 뵊
+namespace AlnoNor
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [System.Diagnostics.DebuggerNonUserCode()]
+    [System.Runtime.CompilerServices.CompilerGenerated()]
     internal class 볦
     {
 
-        static global::System.Resources.ResourceManager resourceMan;
+        static System.Resources.ResourceManager resourceMan;
 
-        static global::System.Globalization.CultureInfo resourceCulture;
+        static System.Globalization.CultureInfo resourceCulture;
 
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         internal 볦()
         {
         }
 
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static System.Resources.ResourceManager ResourceManager
         {
             get
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new global::System.Resources.ResourceManager("뵊.볦", typeof(볦).Assembly);
+                    resourceMan = new System.Resources.ResourceManager("뵊.볦", typeof(볦).Assembly);
                 }
                 return resourceMan;
             }
         }
 
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static System.Globalization.CultureInfo Culture
         {
             get
             {
@@ -41,27 +41,27 @@ namespace 뵊
             }
         }
 
-        internal static global::System.Drawing.Bitmap 뵆()
+        internal static System.Drawing.Bitmap 뵆()
         {
             {
-                object obj = GetImage(a.bl.복());
-                return ((global::System.Drawing.Bitmap)(obj));
+                object obj = GetImage(Strings.GuideImageNameKorean());
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static global::System.Drawing.Bitmap 봚()
+        internal static System.Drawing.Bitmap 봚()
         {
             {
-                object obj = GetImage(a.bl.봠());
-                return ((global::System.Drawing.Bitmap)(obj));
+                object obj = GetImage(Strings.GuideImageName());
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        // The guide image by name; the plug-in carries no image resources, so a missing one is a blank 626x831 placeholder.
+        // The guide image by name; the plug-in carries no image resources, so AlnoNor missing one is AlnoNor blank 626x831 placeholder.
         static object GetImage(string name)
         {
-            return ResourceManager.GetResourceSet(global::System.Globalization.CultureInfo.InvariantCulture, true, false)?.GetObject(name)
-                ?? new global::System.Drawing.Bitmap(626, 831);
+            return ResourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, false)?.GetObject(name)
+                ?? new System.Drawing.Bitmap(626, 831);
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace 뵊
+namespace AlnoNor
 {
     using System;
     using System.Collections.Generic;
@@ -24,11 +24,11 @@ namespace 뵊
         static string link;
         static void ShowText(string text)
         {
-            Dialogs.ShowEditBox(볱.봕(), 볱.봚(), text, true, out string edited);
+            Dialogs.ShowEditBox(Messages.NoticeTitle(), Messages.DialogTitleMessage(), text, true, out string edited);
         }
         static void ShowLink(string text, string url)
         {
-            if (Dialogs.ShowMessage(text + System.Environment.NewLine + System.Environment.NewLine + 볱.봺() + System.Environment.NewLine + url, 볱.봚(), ShowMessageButton.OKCancel, ShowMessageIcon.Information) == ShowMessageResult.OK
+            if (Dialogs.ShowMessage(text + System.Environment.NewLine + System.Environment.NewLine + Messages.PressOkToOpenLink() + System.Environment.NewLine + url, Messages.DialogTitleMessage(), ShowMessageButton.OKCancel, ShowMessageIcon.Information) == ShowMessageResult.OK
                 && IsWebLink(url))
                 Process.Start(url);
         }
@@ -46,8 +46,8 @@ namespace 뵊
             link = url.Trim();
             pending = true;
 
-            봚.뵊().봕().봗().뵆();
-            봚.뵊().뵈();
+            InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+            InstanceEditDC.Instance().Redraw();
         }
         public static void Show()
         {

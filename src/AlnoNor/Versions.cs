@@ -1,4 +1,4 @@
-namespace 뵊
+namespace AlnoNor
 {
     using System;
     using Rhino;

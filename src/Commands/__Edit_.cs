@@ -7,152 +7,152 @@ using Rhino.Input.Custom;
 using Rhino.UI;
 using System;
 using System.Collections.Generic;
-namespace 봕 {
-  internal class ai : 뵊.뵝 {
-    private readonly 뵊.볭 instanceData;
-    private readonly 뵊.봠 placer;
-    private readonly 뵊.볷 transformTracker;
-    private Boolean isEnabled;
-    private readonly 뵊.봧 editor;
-    private readonly 뵊.뵉 objectTracker;
-    private readonly 뵊.복 planeManager;
-    private readonly 뵊.뵟 viewState;
+namespace AlnoNor.Editing {
+  internal class BlockEditSession : EditSession {
+    private readonly EditedBlock editedBlock;
+    private readonly BlockMemberPlacer placer;
+    private readonly OriginEditor originEditor;
+    private Boolean createsNewDefinition;
+    private readonly NameHandler nameHandler;
+    private readonly EditStateTracker stateTracker;
+    private readonly CPlaneAligner cplaneAligner;
+    private readonly InstanceBoundsCollector instanceBoundsCollector;
     private readonly IEnumerable<Guid> instanceIds;
-    private readonly 뵣 geometryEditor;
-    private readonly 봉 secondaryEditor;
-    private readonly 뵊.볽 display;
-    private readonly 뵊.봹 handler;
-    public 뵊.볭 뵣() {
-      return this.instanceData;
+    private readonly AddObjectsStep addObjectsStep;
+    private readonly SplitBlockStep splitBlockStep;
+    private readonly EditMode editMode;
+    private readonly ObjectOperations objectOperations;
+    public EditedBlock GetEditedBlock() {
+      return this.editedBlock;
     }
 
-    public 뵊.봠 볨() {
+    public BlockMemberPlacer GetMemberPlacer() {
       return this.placer;
     }
 
-    public 뵊.볷 볪() {
-      return this.transformTracker;
+    public OriginEditor GetOriginEditor() {
+      return this.originEditor;
     }
 
-    public Boolean 봁() {
-      return this.isEnabled;
+    public Boolean CreatesNewDefinition() {
+      return this.createsNewDefinition;
     }
 
-    public void 뵊(Boolean e) {
-      this.isEnabled = e;
+    public void SetCreatesNewDefinition(Boolean value) {
+      this.createsNewDefinition = value;
     }
 
-    public override 뵊.봧 봚() {
-      return this.editor;
+    public override NameHandler GetNameHandler() {
+      return this.nameHandler;
     }
 
-    public override 뵊.뵉 봕() {
-      return this.objectTracker;
+    public override EditStateTracker GetStateTracker() {
+      return this.stateTracker;
     }
 
-    public 뵊.복 봉() {
-      return this.planeManager;
+    public CPlaneAligner GetCPlaneAligner() {
+      return this.cplaneAligner;
     }
 
-    public 뵊.뵟 볦() {
-      return this.viewState;
+    public InstanceBoundsCollector GetInstanceBoundsCollector() {
+      return this.instanceBoundsCollector;
     }
 
-    protected override IEnumerable<Guid> 뵆() {
+    protected override IEnumerable<Guid> GetEditedObjectIds() {
       return this.instanceIds;
     }
 
-    public override 뵊.봂 봪() {
-      return this.geometryEditor;
+    public override AddObjectsStepBase GetAddObjectsStep() {
+      return this.addObjectsStep;
     }
 
-    public override 뵊.봐 뵈() {
-      return this.secondaryEditor;
+    public override RemoveObjectsStepBase GetRemoveObjectsStep() {
+      return this.splitBlockStep;
     }
 
-    public override 뵊.볽 볽() {
-      return this.display;
+    public override EditMode GetEditMode() {
+      return this.editMode;
     }
 
-    public override 뵊.봹 뵊() {
-      return this.handler;
+    public override ObjectOperations GetObjectOperations() {
+      return this.objectOperations;
     }
 
-    public ai(RhinoDoc doc, InstanceObject instance) : base(global::뵊.봒.봕, doc, ((RhinoObject) instance).Attributes.Space) {
-      this.instanceData = new 뵊.볭(instance);
-      this.handler = new 뵊.봹(this);
-      this.viewState = new 뵊.뵟(this);
-      this.placer = new 뵊.봠(this);
-      this.transformTracker = new 뵊.볷(this);
-      this.geometryEditor = new 뵣(this);
-      this.secondaryEditor = new 봉(this);
-      this.editor = new 볪(this);
+    public BlockEditSession(RhinoDoc doc, InstanceObject instance) : base(EditKind.Block, doc, ((RhinoObject) instance).Attributes.Space) {
+      this.editedBlock = new EditedBlock(instance);
+      this.objectOperations = new ObjectOperations(this);
+      this.instanceBoundsCollector = new InstanceBoundsCollector(this);
+      this.placer = new BlockMemberPlacer(this);
+      this.originEditor = new OriginEditor(this);
+      this.addObjectsStep = new AddObjectsStep(this);
+      this.splitBlockStep = new SplitBlockStep(this);
+      this.nameHandler = new RenameDefinitionStep(this);
       this.instanceIds = new Guid[] { ((ModelComponent) instance).Id };
-      this.display = new 뵊.봷(this);
-      this.objectTracker = new 뵊.뵉(this);
-      this.planeManager = new 뵊.복(this);
-      global::뵊.봺.봕(doc.NextUndoRecordSerialNumber);
+      this.editMode = new InstanceEditMode(this);
+      this.stateTracker = new EditStateTracker(this);
+      this.cplaneAligner = new CPlaneAligner(this);
+      UndoRecords.InheritRecord(doc.NextUndoRecordSerialNumber);
     }
 
-    protected override void 볺() {
-      this.볦().봚();
-      this.뵀().봚((IEnumerable<Guid>) this.봕().봪());
-      this.뵀().봕((IEnumerable<Guid>) this.봕().뵆());
+    protected override void OnReopen() {
+      this.GetInstanceBoundsCollector().Collect();
+      this.GetObjectModeController().Lock((IEnumerable<Guid>) this.GetStateTracker().LockedIds());
+      this.GetObjectModeController().Hide((IEnumerable<Guid>) this.GetStateTracker().HiddenIds());
     }
 
-    protected override void 봴() {
-      this.봕().뵔();
-      this.봎().뵊(false);
-      this.볨().뵊(this.뵣());
-      this.뵀().봕((IEnumerable<Guid>) this.봕().볽());
-      this.볪().뵊(this.뵣().뵊());
-      this.볦().봚();
-      this.봉().뵊(base.봁());
-      global::뵊.뵡.뵊((global::뵊.볺) 101);
-      if(this.봽()) {
-        global::뵊.뵡.뵊((global::뵊.볺) 104);
+    protected override void OnEnter() {
+      this.GetStateTracker().DeleteTemporaryObjects();
+      this.GetOutsideObjectsDisplay().ApplyOutsideMode(false);
+      this.GetMemberPlacer().PlaceMembers(this.GetEditedBlock());
+      this.GetObjectModeController().Hide((IEnumerable<Guid>) this.GetStateTracker().OriginalIds());
+      this.GetOriginEditor().AddOriginMarker(this.GetEditedBlock().GetInstanceTransform());
+      this.GetInstanceBoundsCollector().Collect();
+      this.GetCPlaneAligner().AlignCPlanes(base.GetDocument());
+      UsageReporter.Record((UsageId) 101);
+      if(this.IsNestedInSameKind()) {
+        UsageReporter.Record((UsageId) 104);
       }
     }
 
-    protected override void 뵔() {
-      RhinoObject[] selected = global::뵊.봤.뵊(this);
-      global::뵊.봺.뵊(base.봁());
-      this.geometryEditor.봕();
-      this.secondaryEditor.봕();
-      if(this.볪().뵊()) {
-        this.봕().뵜();
-        this.봎().뵊();
-        this.뵀().봚(this.뵣().봚());
+    protected override void OnSave() {
+      RhinoObject[] editedObjects = BriroNoSave.CollectEditedObjects(this);
+      UndoRecords.ClearRecords(base.GetDocument());
+      this.addObjectsStep.RestoreMovedOriginals();
+      this.splitBlockStep.ReleaseRemovedObjects();
+      if(this.GetOriginEditor().HasTransform()) {
+        this.GetStateTracker().RemoveAllEntries();
+        this.GetOutsideObjectsDisplay().RestoreOutsideObjects();
+        this.GetObjectModeController().Show(this.GetEditedBlock().GetInstanceId());
       }
-      global::뵊.봤.뵊(this, selected);
-      using(new 뵊.봺.ad(a.bl.뵔뵈() + base.볪(), base.봁())) {
-        this.geometryEditor.봚();
-        this.secondaryEditor.봚();
-        global::뵊.봤.뵊(this, (IEnumerable<RhinoObject>) selected);
-        if(0 != selected.Length) {
-          this.볪().봚();
-          this.봚().봪();
+      BriroNoSave.CheckEditedObjects(this, editedObjects);
+      using(new UndoRecords.SharedRecord(Strings.BlockSaveUndoPrefix() + base.GetDisplayName(), base.GetDocument())) {
+        this.addObjectsStep.DeleteMovedOriginals();
+        this.splitBlockStep.AddReleaseUndo();
+        BriroNoSave.SaveToDefinition(this, (IEnumerable<RhinoObject>) editedObjects);
+        if(0 != editedObjects.Length) {
+          this.GetOriginEditor().ApplyTransform();
+          this.GetNameHandler().ApplyPendingName();
         }
       }
-      global::뵊.봺.봕();
-      this.뵀().뵊((IEnumerable<RhinoObject>) selected);
-      RhinoApp.WriteLine(global::뵊.볱.봁());
+      UndoRecords.NextRecord();
+      this.GetObjectModeController().Delete((IEnumerable<RhinoObject>) editedObjects);
+      RhinoApp.WriteLine(Messages.BlockSaved());
     }
 
-    protected override void 뵜() {
-      global::뵊.봺.뵊(base.봁());
-      this.geometryEditor.봕();
-      this.뵀().뵊((IEnumerable<Guid>) this.봕().뵈());
-      RhinoApp.WriteLine(global::뵊.볱.볪());
+    protected override void OnCancel() {
+      UndoRecords.ClearRecords(base.GetDocument());
+      this.addObjectsStep.RestoreMovedOriginals();
+      this.GetObjectModeController().Delete((IEnumerable<Guid>) this.GetStateTracker().PinnedIds());
+      RhinoApp.WriteLine(Messages.BlockEditCancelled());
     }
 
-    protected override void 본() {
-      this.봉().봕(base.봁());
-      this.봕().뵔();
-      this.봕().뵜();
-      this.봎().뵊();
-      this.뵀().봚(this.뵣().봚());
-      this.뵀().뵊((IEnumerable<Guid>) this.봕().봚());
+    protected override void OnExit() {
+      this.GetCPlaneAligner().RestoreCPlanes(base.GetDocument());
+      this.GetStateTracker().DeleteTemporaryObjects();
+      this.GetStateTracker().RemoveAllEntries();
+      this.GetOutsideObjectsDisplay().RestoreOutsideObjects();
+      this.GetObjectModeController().Show(this.GetEditedBlock().GetInstanceId());
+      this.GetObjectModeController().Delete((IEnumerable<Guid>) this.GetStateTracker().EditableIds());
     }
   }
 }

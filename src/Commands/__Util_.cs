@@ -13,52 +13,52 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
-namespace 뵊 {
+namespace AlnoNor {
   internal static class 뵏 {
     public static Result 뵊(RhinoDoc doc, out InstanceObject instance)
     {
       instance = null;
       var go = new GetObject();
-      go.SetCommandPrompt(Localization.LocalizeString(a.bl.볽봌(), 23));
+      go.SetCommandPrompt(Localization.LocalizeString(Strings.SelectBlockInstancePrompt(), 23));
       go.GeometryFilter = ObjectType.InstanceReference;
       go.ReferenceObjectSelect = false;
       go.EnablePreSelect(true, true);
       if(go.Get() != GetResult.Object) {
         go.Dispose();
-        RhinoApp.WriteLine(Localization.LocalizeString(a.bl.볽봼(), 25));
+        RhinoApp.WriteLine(Localization.LocalizeString(Strings.NoBlockInstanceSelected(), 25));
         return Result.Failure;
       }
 
       var objRef = go.Object(0);
       go.Dispose();
       if(objRef == null) {
-        RhinoApp.WriteLine(Localization.LocalizeString(a.bl.볽봧(), 24));
+        RhinoApp.WriteLine(Localization.LocalizeString(Strings.SelectedObjectNotValid(), 24));
         return Result.Failure;
       }
 
       instance = objRef.Object() as InstanceObject;
 
       #region 스페이스 체크
-      if(볶.뵆() && 볶.뵊().볧() != instance.Attributes.Space) {
-        RhinoApp.WriteLine(볱.ii());
-        Dialogs.ShowMessage(볱.ii(), 볱.봻());
+      if(StateStack.HasAny() && StateStack.Current().GetSpace() != instance.Attributes.Space) {
+        RhinoApp.WriteLine(Messages.BlockInOtherSpace());
+        Dialogs.ShowMessage(Messages.BlockInOtherSpace(), Messages.DialogTitle());
         return Result.Failure;
       }
       #endregion
 
       if(instance.InstanceXform.TryGetInverse(out Transform inverse) == false) {
-        RhinoApp.WriteLine(볱.볶());
+        RhinoApp.WriteLine(Messages.BlockTransformNotInvertible());
         return Result.Failure;
       }
 
       if(instance.InstanceDefinition.UpdateType != InstanceDefinitionUpdateType.Static) {
-        if(!뵚.뵊(instance.InstanceDefinition, out bool flag, out string errorMessage)) {
+        if(!SourceArchiveEditor.TryOpenSourceArchive(instance.InstanceDefinition, out bool flag, out string errorMessage)) {
           string str2 = instance.InstanceDefinition.SourceArchive;
           var fileInfo = new FileInfo(str2);
           if(fileInfo.Exists) {
-            Process.Start(a.bl.볽봱(), a.bl.볽뵉() + fileInfo.FullName + a.bl.뵆뵌());
+            Process.Start(Strings.ExplorerFileName(), Strings.ExplorerSelectArgument() + fileInfo.FullName + Strings.Quote());
           }
-          Rhino.UI.Dialogs.ShowEditBox(볱.봕봐(), 볱.봰() + a.bl.볽뵙() + errorMessage, str2, true, out string newSourceArchive);
+          Rhino.UI.Dialogs.ShowEditBox(Messages.DialogTitleNotice(), Messages.LinkedBlockNotEditable() + Strings.LinkedFileErrorNewLine() + errorMessage, str2, true, out string newSourceArchive);
         } else if(flag) {
           doc.InstanceDefinitions.RefreshLinkedBlock(instance.InstanceDefinition);
         }
@@ -66,13 +66,13 @@ namespace 뵊 {
       }
 
 
-      if(볶.볽().Contains(instance.InstanceDefinition.Index)) {
-        RhinoApp.WriteLine(볱.뵖());
+      if(StateStack.GetEditedDefinitionIndices().Contains(instance.InstanceDefinition.Index)) {
+        RhinoApp.WriteLine(Messages.BlockAlreadyBeingEdited());
         return Result.Cancel;
       }
 
       if(instance is null) {
-        RhinoApp.WriteLine(Localization.LocalizeString(a.bl.볽봼(), 25));
+        RhinoApp.WriteLine(Localization.LocalizeString(Strings.NoBlockInstanceSelected(), 25));
         return Result.Failure;
       }
       return Result.Success;

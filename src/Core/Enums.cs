@@ -1,25 +1,25 @@
-namespace 뵊
+namespace AlnoNor
 {
     [System.Flags]
-    internal enum 볳 : uint
+    internal enum EditFlags : uint
     {
-        뵊 = 0, 봕 = 1, 봚 = 2, 뵆 = 4, 봪 = 8, 뵈 = 16, 볽 = 32, 본 = 64, 봴 = 128,
-        볺 = 256, 뵔 = 512, 뵜 = 1024, 뵣 = 2048, 볨 = 4096, 볪 = 8192, 봁 = 16384
+        None = 0, BlockMember = 1, Created = 2, Modified = 4, Outside = 8, Hidden = 16, Locked = 32, EditedInstance = 64, Temporary = 128,
+        Removed = 256, MovedOriginal = 512, OutsideNormal = 1024, OutsideHidden = 2048, OutsideLocked = 4096, Added = 8192, GroupMember = 16384
     }
 
-    internal enum 봒 { 뵊, 봕, 봚 }
+    internal enum EditKind { None, Block, Group }
 
-    internal enum 봫 { 뵊, 봕, 봚, 뵆, 봪, 뵈, 볽 }
+    internal enum EditRecordStatus { NoRecord, NoSession, Invalid, OtherObject, NoEntryAtDepth, OtherSession, Valid }
 
-    internal enum 뵑 { 뵊, 봕, 봚 }
+    internal enum ObjectVisibility { Locked, Normal, Hidden }
 
-    internal enum 봰 { 뵊, 봕, 봚, 뵆, 봪 }
+    internal enum OutsideMode { Locked, Hidden, Shown, SameBlocksOnly, SameBlocksHidden }
 
-    internal enum 봁
+    internal enum Preference
     {
-        뵊, 봕, 봚, 뵆, 봪, 뵈, 볽, 본, 봴, 볺, 뵔, 뵜, 뵣, 볨, 볪, 봁,
-        봉, 볦, 봽, 봗, 봎, 뵀, 볧, 봢, 볱, 봏, 볹, 봣, 봿, 봍, 뵕
+        ShowAddCancelLabels, ShowOutsideModeLabel, ShowRemoveRenameLabels, ShowOriginState, ShowUniqueState, DisableDoubleClickGroupEdit, CompactMode, DoubleClickCloses, ShowStatusDetails, ShowInstanceNames, DimOutside, HideOutside, OutsideModeUnlocked, OutsideModeShown, AddObjectsMove, PinPanelTopLeft,
+        PinPanelTopRight, Reserved17, Reserved18, ThickBoundingBoxLines, AllowFullDisplayMode, OfferHiddenOutsideOnAdd, Reserved22, Reserved23, ShowSaveHint, LargePanel, Reserved26, HideBoundingBox, AlignCPlaneWithBlock, ShowCPlaneState, ReservedC
     }
 
-    internal enum 볧 { 뵊, 봕, 봚 }
+    internal enum OptionKind { Double, Integer, Toggle }
 }

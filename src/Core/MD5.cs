@@ -2,9 +2,9 @@ namespace AlnoNor
 {
     using System;
 
-    internal static class MD5
+    internal static class UsageHost
     {
-        public static string GetResult()
+        public static string Get()
         {
             var host = Environment.GetEnvironmentVariable("ALNONOR_USAGE_HOST");
             return string.IsNullOrWhiteSpace(host) ? "localhost" : host.Trim();

@@ -2,6 +2,6 @@ namespace AlnoNor
 {
     internal static class StartupHelper
     {
-        public static bool LoadAtStartup() => !뵊.봉.뵊(뵊.봁.뵈);
+        public static bool LoadAtStartup() => !봉.뵊(Preference.DisableDoubleClickGroupEdit);
     }
 }

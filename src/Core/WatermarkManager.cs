@@ -1,19 +1,19 @@
 namespace AlnoNor.Commands.BelvoRix
 {
-    using 뵊;
+    using AlnoNor;
 
     internal static class WatermarkManager
     {
-        public static void CheckCommand(Commands id)
+        public static void ReportUsage(Commands id)
         {
             switch (id)
             {
-                case Commands.BelvoRix_ExportNamedViews: 뵡.뵊(볺.ExportNamedViews); break;
-                case Commands.BelvoRix_ExportPerLayer: 뵡.뵊(볺.ExportPerLayer); break;
-                case Commands.BelvoRix_ExtractBlockMember: 뵡.뵊(볺.ExtractBlockMember); break;
-                case Commands.BelvoRix_GHLoadManager: 뵡.뵊(볺.GHLoadManager); break;
-                case Commands.BelvoRix_ExtendBothSide: 뵡.뵊(볺.ExtendBothSide); break;
-                case Commands.BelvoRix_IsPlanar: 뵡.뵊(볺.IsPlanar); break;
+                case Commands.BelvoRix_ExportNamedViews: UsageReporter.Record(UsageId.ExportNamedViews); break;
+                case Commands.BelvoRix_ExportPerLayer: UsageReporter.Record(UsageId.ExportPerLayer); break;
+                case Commands.BelvoRix_ExtractBlockMember: UsageReporter.Record(UsageId.ExtractBlockMember); break;
+                case Commands.BelvoRix_GHLoadManager: UsageReporter.Record(UsageId.GHLoadManager); break;
+                case Commands.BelvoRix_ExtendBothSide: UsageReporter.Record(UsageId.ExtendBothSide); break;
+                case Commands.BelvoRix_IsPlanar: UsageReporter.Record(UsageId.IsPlanar); break;
             }
         }
     }

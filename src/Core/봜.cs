@@ -1,23 +1,23 @@
-namespace 뵊
+namespace AlnoNor
 {
     using System.Collections.Generic;
     using Rhino.Display;
     using Rhino.Geometry;
     using Color = System.Drawing.Color;
 
-    internal class 봜 : DisplayConduit
+    internal class PreviewConduit : DisplayConduit
     {
         static readonly Color color = Color.DodgerBlue;
         readonly List<GeometryBase> items = new List<GeometryBase>();
         BoundingBox box = BoundingBox.Empty;
 
-        public void 뵊()
+        public void Clear()
         {
             items.Clear();
             box = BoundingBox.Empty;
         }
 
-        public bool 뵊(GeometryBase geometry)
+        public bool Add(GeometryBase geometry)
         {
             if (geometry is Surface surface) geometry = surface.ToBrep();
             if (!(geometry is Curve || geometry is Brep || geometry is Mesh || geometry is Point) || !geometry.IsValid) return false;

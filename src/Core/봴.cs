@@ -1,4 +1,4 @@
-namespace 뵊
+namespace AlnoNor
 {
-    internal enum 봴 { 뵊 = 1, 봕 = 2, 봚 = 3, 뵆 = 4, 봪 = 0 }
+    internal enum Placement { Full = 1, Half = 2, HalfOther = 3, Side = 4, Hidden = 0 }
 }

@@ -1,17 +1,17 @@
-namespace 뵊
+namespace AlnoNor
 {
-    internal interface 뵔
+    internal interface ILayoutItem
     {
-        int 뵊();
+        int GetOrder();
 
-        float 봕();
+        float GetWidth();
 
-        float 봚();
+        float GetHeight();
 
-        System.Drawing.PointF 뵆();
+        System.Drawing.PointF GetOffset();
 
-        void 뵊(float width);
+        void SetWidth(float width);
 
-        void 뵊(float x, float y);
+        void SetOffset(float x, float y);
     }
 }

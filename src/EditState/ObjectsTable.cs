@@ -5,18 +5,18 @@ using Rhino.UI;
 using System;
 using System.Collections.Generic;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봵 : 봂
+    internal class GroupAddObjectsStep : AddObjectsStepBase
     {
-        private readonly 봟 owner;
+        private readonly GroupEditSession owner;
 
-        public 봵(봟 owner) : base(owner)
+        public GroupAddObjectsStep(GroupEditSession owner) : base(owner)
         {
             this.owner = owner;
         }
 
-        protected override void 뵊(bool inPlace, RhinoObject[] objects, out bool recorded)
+        protected override void ApplyPicked(bool inPlace, RhinoObject[] objects, out bool recorded)
         {
             recorded = false;
             if (objects.Length == 0)
@@ -24,20 +24,20 @@ namespace 뵊
 
             if (inPlace)
             {
-                var states = new List<봵.ObjectState>();
+                var states = new List<GroupAddObjectsStep.ObjectState>();
                 foreach (var o in objects)
                 {
-                    볲 data;
-                    if (볬.뵊(o, out data) && data.뵊() == o.Id)
+                    EditRecord data;
+                    if (ObjectDataExtensions.TryGetEditRecord(o, out data) && data.GetObjectId() == o.Id)
                     {
-                        states.Add(new 봵.ObjectState(o.Id, data, this.owner));
-                        this.owner.봕().뵊(o, 볳.봪 | 볳.뵈 | 볳.볽, true, false);
-                        this.owner.봕().봕(o, 볳.볪, true, true);
+                        states.Add(new GroupAddObjectsStep.ObjectState(o.Id, data, this.owner));
+                        this.owner.GetStateTracker().RemoveState(o, EditFlags.Outside | EditFlags.Hidden | EditFlags.Locked, true, false);
+                        this.owner.GetStateTracker().AddState(o, EditFlags.Added, true, true);
                     }
                 }
 
-                using (new 봺.ae(a.bl.뵔봚() + ((뵝)this.owner).볪() + a.bl.뵆봆(), this.owner.봁()))
-                    this.owner.봁().AddCustomUndoEvent(a.bl.뵔봚() + ((뵝)this.owner).볪() + a.bl.뵆봆(), this.OnStatesUndone, states.ToArray());
+                using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
+                    this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.OnStatesUndone, states.ToArray());
 
                 recorded = true;
             }
@@ -46,42 +46,42 @@ namespace 뵊
                 var guids = new List<Guid>();
                 foreach (var o in objects)
                 {
-                    var guid = this.owner.봁().Objects.Duplicate(o);
+                    var guid = this.owner.GetDocument().Objects.Duplicate(o);
                     guids.Add(guid);
                 }
                 {
-                    var undo = new 봵.DuplicateUndo(guids.ToArray());
+                    var undo = new GroupAddObjectsStep.DuplicateUndo(guids.ToArray());
 
-                    using (new 봺.ae(a.bl.뵔봚() + ((뵝)this.owner).볪() + a.bl.뵆봆(), this.owner.봁()))
-                        this.owner.봁().AddCustomUndoEvent(a.bl.뵔봚() + ((뵝)this.owner).볪() + a.bl.뵆봆(), undo.OnUndo, undo);
+                    using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
+                        this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), undo.OnUndo, undo);
                 }
             }
         }
 
         private void OnStatesUndone(object sender, CustomUndoEventArgs args)
         {
-            var states = args.Tag as 봵.ObjectState[];
+            var states = args.Tag as GroupAddObjectsStep.ObjectState[];
             if (states != null)
             {
-                var index = 볶.봕();
+                var currentDepth = StateStack.TopIndex();
                 foreach (var state in states)
-                    state.Restore(args.Document, index);
+                    state.Restore(args.Document, currentDepth);
 
                 args.Document.ClearRedoRecords();
             }
         }
 
-        protected override HashSet<RhinoObject> 뵊(out HashSet<RhinoObject> flagged)
+        protected override HashSet<RhinoObject> CollectCandidates(out HashSet<RhinoObject> flagged)
         {
             var candidates = new HashSet<RhinoObject>();
             flagged = new HashSet<RhinoObject>();
 
-            foreach (var id in this.owner.봕().볺().Keys)
+            foreach (var id in this.owner.GetStateTracker().OutsideObjects().Keys)
             {
                 RhinoObject rhinoObject;
-                if (this.owner.뵀().뵊(id, out rhinoObject) && !rhinoObject.IsDeleted)
+                if (this.owner.GetObjectModeController().TryFind(id, out rhinoObject) && !rhinoObject.IsDeleted)
                 {
-                    if (볬.뵊(rhinoObject, 볳.볨))
+                    if (ObjectDataExtensions.HasEditFlag(rhinoObject, EditFlags.OutsideLocked))
                         flagged.Add(rhinoObject);
                     else
                         candidates.Add(rhinoObject);
@@ -94,59 +94,59 @@ namespace 뵊
         struct ObjectState
         {
             private readonly Guid id;
-            private readonly 볲 data;
-            private readonly 봟 mode;
+            private readonly EditRecord data;
+            private readonly GroupEditSession session;
 
-            public ObjectState(Guid id, 볲 data, 봟 mode)
+            public ObjectState(Guid id, EditRecord data, GroupEditSession session)
             {
                 this.id = id;
                 this.data = data;
-                this.mode = mode;
+                this.session = session;
             }
 
-            public void Restore(Rhino.RhinoDoc doc, int index)
+            public void Restore(Rhino.RhinoDoc doc, int currentDepth)
             {
                 var rhinoObject = doc.Objects.FindId(this.id);
                 if (rhinoObject == null)
                     return;
 
-                if (this.mode.봉() != index)
+                if (this.session.GetDepth() != currentDepth)
                 {
-                    볬.뵊(rhinoObject, index);
+                    ObjectDataExtensions.SetDepth(rhinoObject, currentDepth);
 
-                    var next = index + 1;
-                    if (next < this.data.봕().Length)
+                    var next = currentDepth + 1;
+                    if (next < this.data.GetEntries().Length)
                     {
-                        var objectHistory = this.data.봕()[next].뵊();
-                        if (objectHistory.HasFlag(볳.볨))
+                        var nextFlags = this.data.GetEntries()[next].GetMask();
+                        if (nextFlags.HasFlag(EditFlags.OutsideLocked))
                         {
-                            this.mode.뵀().뵆(this.id);
+                            this.session.GetObjectModeController().Lock(this.id);
                             return;
                         }
-                        if (objectHistory.HasFlag(볳.뵣))
+                        if (nextFlags.HasFlag(EditFlags.OutsideHidden))
                         {
-                            this.mode.뵀().봕(this.id);
+                            this.session.GetObjectModeController().Hide(this.id);
                             return;
                         }
                     }
-                    rhinoObject.Attributes.RemoveFromGroup(this.mode.뵣().뵊());
+                    rhinoObject.Attributes.RemoveFromGroup(this.session.GetEditedGroup().GetGroupIndex());
                     rhinoObject.CommitChanges();
-                    this.mode.뵀().봚(this.id);
+                    this.session.GetObjectModeController().Show(this.id);
                     return;
                 }
-                this.mode.봕().뵊(rhinoObject, 볳.뵆 | 볳.볪, false, true);
+                this.session.GetStateTracker().RemoveState(rhinoObject, EditFlags.Modified | EditFlags.Added, false, true);
 
                 // State History
-                var history = this.data.봕()[index].뵊();
-                this.mode.봕().봕(rhinoObject, history, true, true);
+                var flags = this.data.GetEntries()[currentDepth].GetMask();
+                this.session.GetStateTracker().AddState(rhinoObject, flags, true, true);
 
-                if (this.mode.봗().뵊() == 0)
+                if (this.session.GetInstanceModeSwitch().CurrentMode() == 0)
                 {
-                    this.mode.뵀().뵆(this.id);
+                    this.session.GetObjectModeController().Lock(this.id);
                 }
                 else
                 {
-                    this.mode.뵀().봕(this.id);
+                    this.session.GetObjectModeController().Hide(this.id);
                 }
             }
         }
@@ -163,11 +163,11 @@ namespace 뵊
             public void OnUndo(object sender, CustomUndoEventArgs args)
             {
                 // Undo
-                var b = args.Tag is 봵.DuplicateUndo;
-                if (b)
+                var isDuplicateUndo = args.Tag is GroupAddObjectsStep.DuplicateUndo;
+                if (isDuplicateUndo)
                 {
-                    var state = (봵.DuplicateUndo)args.Tag;
-                    state.DeleteObjects(args.Document);
+                    var undo = (GroupAddObjectsStep.DuplicateUndo)args.Tag;
+                    undo.DeleteObjects(args.Document);
                 }
             }
 

@@ -3,34 +3,34 @@ using Rhino.DocObjects;
 using System;
 using System.Linq;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봸
+    internal class EditedGroup
     {
         private readonly int GroupIndex;
         private readonly string GroupName;
         private readonly Guid[] ObjectIds;
 
-        public int 뵊()
+        public int GetGroupIndex()
         {
             return this.GroupIndex;
         }
 
-        public string 봕()
+        public string GetGroupName()
         {
             return this.GroupName;
         }
 
-        public Guid[] 봚()
+        public Guid[] GetObjectIds()
         {
             return this.ObjectIds;
         }
 
-        public 봸(Rhino.RhinoDoc doc, int groupIndex, RhinoObject[] objects)
+        public EditedGroup(Rhino.RhinoDoc doc, int groupIndex, RhinoObject[] objects)
         {
             this.GroupIndex = groupIndex;
             var group = doc.Groups.FindIndex(groupIndex);
-            this.GroupName = string.IsNullOrEmpty(group.Name) ? string.Format(볱.뵐(), groupIndex) : group.Name;
+            this.GroupName = string.IsNullOrEmpty(group.Name) ? string.Format(Messages.GroupNameFormat(), groupIndex) : group.Name;
             this.ObjectIds = objects.Select(o => o.Id).ToArray();
         }
     }

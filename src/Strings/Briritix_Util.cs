@@ -2,16 +2,16 @@ namespace AlnoNor.Helpers
 {
     internal static class Briritix_Util
     {
-        public static string BlockPositionPrompt() => "Reset the selected block instances (Enter to reset)";
-        public static string SameRotation() => "UniformScale";
-        public static string BothPosition() => "Rotation";
-        public static string SameRotationOff() => "Keep";
-        public static string SameRotationOn() => "Reset";
-        public static string BothPositionOff() => "Keep";
-        public static string BothPositionOn() => "Reset";
+        public static string BlockResetPrompt() => "Reset the selected block instances (Enter to reset)";
+        public static string UniformScaleOption() => "UniformScale";
+        public static string RotationOption() => "Rotation";
+        public static string UniformScaleKeep() => "Keep";
+        public static string UniformScaleReset() => "Reset";
+        public static string RotationKeep() => "Keep";
+        public static string RotationReset() => "Reset";
         public static string BlockCountMessage() => "{0} block instance(s) created.";
-        public static string NoRigidBlocksMessage() => "No selected block instance is scaled or sheared.";
-        public static string NoSimilarBlocksMessage() => "No selected block instance is non-uniformly scaled or sheared.";
+        public static string NoScaledBlocksMessage() => "No selected block instance is scaled or sheared.";
+        public static string NoNonUniformBlocksMessage() => "No selected block instance is non-uniformly scaled or sheared.";
         public static string CannotUnblockMessage() => "Could not extract the block member ";
         public static string PickOriginPrompt() => "Origin of the block (its axes follow the construction plane)";
         public static string SelectLayersTitle() => "Layers to delete";

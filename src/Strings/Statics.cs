@@ -2,7 +2,7 @@ namespace BrariTix.BridaRia
 {
     internal static class Statics
     {
-        public const string vault = "";
+        public const string EmptyText = "";
         public const string Wildcard = "*";
         public const string ZeroOrMore = "0";
         public const string WhiteSpace = " ";
@@ -36,14 +36,14 @@ namespace BrariTix.BridaRia
         public const string LayerToBlockCommandGuid = "F8135E96-33F4-474B-B1DC-0005065356EC";
         public const string LayerToBlockCommandEnglishName = "LayerToBlock";
         public const string LayerToBlockCommandPrompt = "Layer to block options (Enter to convert the layers)";
-        public const string SuppressErrorsOptionName = "AllLayers";
-        public const string SuppressWarningsOptionName = "AllObjects";
-        public const string SuppressErrorsCommandPrompt = "VisibleOnly";
-        public const string SuppressWarningsCommandPrompt = "VisibleOnly";
+        public const string AllLayersOption = "AllLayers";
+        public const string AllObjectsOption = "AllObjects";
+        public const string VisibleLayersOnlyValue = "VisibleOnly";
+        public const string VisibleObjectsOnlyValue = "VisibleOnly";
         public const string LayerToBlockCommandLayerParentName = "LayerBlocks";
         public const string LayerToBlockCommandBlockPrefix = "Layer_";
         public const string LayerToBlockCommandDelimiters = "::";
-        public const string LayerToBlockCommandName = "_";
+        public const string LayerToBlockNameSeparator = "_";
         public const string LayerToBlockCommandBlockDescription = "Objects of a layer, made by LayerToBlock";
         public const string LayerVisibleInvertCommandGuid = "DB16F067-BDC3-4EAD-AF44-EB261A81B2D3";
         public const string LayerVisibleInvertCommandEnglishName = "LayerVisibleInvert";

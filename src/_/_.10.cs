@@ -3,30 +3,30 @@ using Rhino.DocObjects;
 using System;
 using System.Linq;
 
-namespace 봕;
+namespace AlnoNor.Editing;
 
-internal class 봉 : 뵊.봐
+internal class SplitBlockStep : RemoveObjectsStepBase
 {
-    private readonly ai _runner;
+    private readonly BlockEditSession _runner;
     private bool _needUndoUpdated = false;
 
-    public 봉(ai runner) : base(runner)
+    public SplitBlockStep(BlockEditSession runner) : base(runner)
     {
         _runner = runner;
     }
 
-    protected override void 뵊(RhinoObject[] objs)
+    protected override void ProcessObjects(RhinoObject[] objs)
     {
         if (objs.Length == 0)
             return;
 
         foreach (var obj in objs)
-            _runner.봕().봕(obj, global::뵊.볳.뵈 | global::뵊.볳.볺, true, true);
+            _runner.GetStateTracker().AddState(obj, EditFlags.Hidden | EditFlags.Removed, true, true);
 
-        using (new global::뵊.봺.ae($"{a.bl.뵔뵆()}{((global::뵊.뵝)_runner).볪()}{a.bl.뵆봆()}", ((global::뵊.뵝)_runner).봁()))
+        using (new UndoRecords.Record($"{Strings.RemoveObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}{Strings.ClosingParenthesis()}", ((EditSession)_runner).GetDocument()))
         {
-            ((global::뵊.뵝)_runner).봁().AddCustomUndoEvent(
-            $"{a.bl.뵔뵆()}{((global::뵊.뵝)_runner).볪()}{a.bl.뵆봆()}",
+            ((EditSession)_runner).GetDocument().AddCustomUndoEvent(
+            $"{Strings.RemoveObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}{Strings.ClosingParenthesis()}",
             OnUndoHide,
             objs.Select(x=>x.Id).ToArray());
         }
@@ -34,42 +34,42 @@ internal class 봉 : 뵊.봐
 
     private void OnUndoHide(object? sender, Rhino.Commands.CustomUndoEventArgs args)
     {
-        if (args.Tag is not Guid[] arry)
+        if (args.Tag is not Guid[] ids)
             return;
-        if (_runner.뵀().뵊(arry, out var objs) == false)
+        if (_runner.GetObjectModeController().TryFind(ids, out var objs) == false)
             return;
 
         foreach (var item in objs)
-            _runner.봕().뵊(item, global::뵊.볳.뵈 | global::뵊.볳.볺, true, false);
-        ((global::뵊.뵝)_runner).봁().ClearRedoRecords();
+            _runner.GetStateTracker().RemoveState(item, EditFlags.Hidden | EditFlags.Removed, true, false);
+        ((EditSession)_runner).GetDocument().ClearRedoRecords();
     }
 
-    public void 봕()
+    public void ReleaseRemovedObjects()
     {
-        if (_runner.뵀().뵊(_runner.봕().뵈(), out var objs))
+        if (_runner.GetObjectModeController().TryFind(_runner.GetStateTracker().PinnedIds(), out var objs))
         {
-            global::뵊.봽.뵊<RhinoObject>(objs, RestoreObject);
+            봽.뵊(objs, ReleaseObject);
             _needUndoUpdated = true;
         }
     }
 
-    public void 봚()
+    public void AddReleaseUndo()
     {
         if (_needUndoUpdated)
         {
-            ((global::뵊.뵝)_runner).봁().AddCustomUndoEvent(
-            $"{a.bl.뵔봴()}{((global::뵊.뵝)_runner).볪()}",
-            UndoData.OnUndoClearInitialRestore,
-            new UndoData(((global::뵊.뵝)_runner).봁(), _runner.봕().뵈()));
+            ((EditSession)_runner).GetDocument().AddCustomUndoEvent(
+            $"{Strings.RestorePinnedObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}",
+            UndoData.OnReleaseUndone,
+            new UndoData(((EditSession)_runner).GetDocument(), _runner.GetStateTracker().PinnedIds()));
         }
     }
 
-    private void RestoreObject(RhinoObject rObj)
+    private void ReleaseObject(RhinoObject rObj)
     {
-        _runner.뵀().뵈(rObj);
-        _runner.봕().봚().Remove(rObj.Id);
+        _runner.GetObjectModeController().Show(rObj);
+        _runner.GetStateTracker().EditableIds().Remove(rObj.Id);
 
-        ((global::뵊.뵝)_runner).볦()?.봕().봕(rObj, global::뵊.볳.봚, true, true);
+        ((EditSession)_runner).GetPrevious()?.GetStateTracker().AddState(rObj, EditFlags.Created, true, true);
     }
 
     readonly struct UndoData
@@ -83,10 +83,10 @@ internal class 봉 : 뵊.봐
             _doc = rhinoDoc;
         }
 
-        private void Restore()
+        private void DeleteAddedObjects()
         {
             _doc.ClearRedoRecords();
-            // Remove all the objects we added to the document
+            // Remove all the objectModeController we added to the document
             foreach (var id in _ids)
             {
                 using var obj = new Rhino.DocObjects.ObjRef(id);
@@ -94,11 +94,11 @@ internal class 봉 : 뵊.봐
             }
         }
 
-        public static void OnUndoClearInitialRestore(object? sender, Rhino.Commands.CustomUndoEventArgs args)
+        public static void OnReleaseUndone(object? sender, Rhino.Commands.CustomUndoEventArgs args)
         {
             if (args.Tag is not UndoData data)
                 return;
-            data.Restore();
+            data.DeleteAddedObjects();
         }
     }
 }

@@ -1,85 +1,85 @@
 using System.Linq;
 using System.Collections.Generic;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal static class 볶
+    internal static class StateStack
     {
-        private static readonly List<뵝> states = new List<뵝>();
-        public static 뵝 뵊()
+        private static readonly List<EditSession> states = new List<EditSession>();
+        public static EditSession Current()
         {
             return states.Count > 0 ? states[states.Count - 1] : null;
         }
-        public static int 봕()
+        public static int TopIndex()
         {
             return states.Count - 1;
         }
-        public static int 봚()
+        public static int Count()
         {
             return states.Count;
         }
-        public static bool 뵆()
+        public static bool HasAny()
         {
             return states.Count > 0;
         }
         public static bool IsTopRepeated()
         {
-            return states.Count > 1 && states[states.Count - 1].볨() == states[states.Count - 2].볨();
+            return states.Count > 1 && states[states.Count - 1].GetKind() == states[states.Count - 2].GetKind();
         }
-        public static 봟[] 뵈()
+        public static GroupEditSession[] GetGroupSessions()
         {
-            return states.Where(x => x is 봟).Cast<봟>().ToArray();
+            return states.Where(x => x is GroupEditSession).Cast<GroupEditSession>().ToArray();
         }
-        public static HashSet<int> 볽()
+        public static HashSet<int> GetEditedDefinitionIndices()
         {
             var result = new HashSet<int>();
             foreach (var item in states)
-                if (item is global::봕.ai mob)
-                    result.Add(mob.뵣().뵆());
+                if (item is Editing.BlockEditSession blockSession)
+                    result.Add(blockSession.GetEditedBlock().GetDefinitionIndex());
             return result;
         }
 
         private static void Activate()
         {
-            볤.뵊().뵊(true);
-            global::뵊.봚.뵊().Enabled = true;
+            ObjectEventWatcher.Instance().SetEnabled(true);
+            InstanceEditDC.Instance().Enabled = true;
         }
         private static void Deactivate()
         {
-            봌.봕();
-            볤.뵊().뵊(false);
-            global::뵊.봚.뵊().Enabled = false;
-            global::뵊.봚.뵊().볽();
+            EscapeKeyHandler.Stop();
+            ObjectEventWatcher.Instance().SetEnabled(false);
+            InstanceEditDC.Instance().Enabled = false;
+            InstanceEditDC.Instance().Close();
         }
 
-        public static int 뵊(뵝 e, out 뵝 previous)
+        public static int Push(EditSession state, out EditSession previous)
         {
-            if (봚() == 0)
+            if (Count() == 0)
                 Activate();
-            previous = 뵊();
+            previous = Current();
             int key = states.Count;
-            states.Add(e);
+            states.Add(state);
             return key;
         }
 
-        public static bool 뵊(뵝 state)
+        public static bool Pop(EditSession state)
         {
-            if (state == 뵊())
+            if (state == Current())
             {
                 states.RemoveAt(states.Count - 1);
-                if (봚() == 0)
+                if (Count() == 0)
                     Deactivate();
                 return true;
             }
             return false;
         }
 
-        public static void 볺()
+        public static void Reset()
         {
             Deactivate();
             foreach (var state in states.ToArray().Reverse())
             {
-                state.봏();
+                state.CancelAndExit();
                 states.Remove(state);
             }
             states.Clear();

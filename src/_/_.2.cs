@@ -1,27 +1,27 @@
-namespace 뵊 {
-   internal class 봾 : 볽 {
-      private readonly 봟 context;
+namespace AlnoNor {
+   internal class GroupEditMode : EditMode {
+      private readonly GroupEditSession context;
 
-      public 봾(봟 e)
-         : base(e) {
-         context = e;
+      public GroupEditMode(GroupEditSession session)
+         : base(session) {
+         context = session;
       }
 
       public override string GetCaption() {
-         if (!context.봽()) {
-            return 볱.뵗();
+         if (!context.IsNestedInSameKind()) {
+            return Messages.GroupEditCaption();
          }
-         return 볱.봀();
+         return Messages.NestedGroupEditCaption();
       }
 
       public override void Refresh() {
-         Rhino.DocObjects.RhinoObject[] objects = context.봕().뵣();
-         this.GetAnchor().뵊(objects);
+         Rhino.DocObjects.RhinoObject[] objects = context.GetStateTracker().EditableObjects();
+         this.GetAnchor().SetSelection(objects);
 
-         if (context.봁().Views.ActiveView == null) {
+         if (context.GetDocument().Views.ActiveView == null) {
             return;
          }
-         this.GetAnchor().뵊(context.봁().Views.ActiveView.ActiveViewport, objects);
+         this.GetAnchor().SetSelectionInPlane(context.GetDocument().Views.ActiveView.ActiveViewport, objects);
       }
 
       public override void Reload() {

@@ -1,7 +1,7 @@
-namespace 뵊 {
-   internal abstract class 볽 : System.IDisposable {
-      private readonly 뵝 owner;
-      private readonly 뵣 anchor;
+namespace AlnoNor {
+   internal abstract class EditMode : System.IDisposable {
+      private readonly EditSession owner;
+      private readonly BoundingBoxDisplay anchor;
 
       public abstract string GetCaption();
 
@@ -11,17 +11,17 @@ namespace 뵊 {
 
       public abstract void Reload();
 
-      public 뵣 GetAnchor() {
+      public BoundingBoxDisplay GetAnchor() {
          return anchor;
       }
 
-      public 뵝 GetOwner() {
+      public EditSession GetOwner() {
          return owner;
       }
 
-      public 볽(뵝 e) {
-         owner = e;
-         anchor = new 뵣(e);
+      public EditMode(EditSession session) {
+         owner = session;
+         anchor = new BoundingBoxDisplay(session);
       }
 
       public virtual void Dispose() {

@@ -1,10 +1,10 @@
-namespace 뵊 {
-   internal class 본 {
-      private 볺 kind;
+namespace AlnoNor {
+   internal class Widget {
+      private UsageId kind;
       private float width;
       private float height;
       private float borderWidth;
-      private bool active;
+      private bool pressed;
 
       public static float Padding = 2.5f;
 
@@ -16,30 +16,30 @@ namespace 뵊 {
       protected System.Drawing.Color fillColor = System.Drawing.Color.White;
       protected System.Drawing.Color edgeColor = System.Drawing.Color.Black;
 
-      private 봴 placement = 봴.뵊;
+      private Placement placement = Placement.Full;
       private bool shown = true;
 
-      public 본(볺 kind, int order) {
+      public Widget(UsageId kind, int order) {
          this.SetKind(kind);
          this.order = order;
       }
 
       private readonly int order;
 
-      public 볺 GetId() {
+      public UsageId GetId() {
          return kind;
       }
 
-      private void SetKind(볺 value) {
+      private void SetKind(UsageId value) {
          kind = value;
       }
 
-      public bool IsActive() {
-         return active;
+      public bool IsPressed() {
+         return pressed;
       }
 
       public void SetPressed(bool value) {
-         active = value;
+         pressed = value;
       }
 
       protected void SetSize(float newWidth, float newHeight, float radius = 4f, float border = 1.5f) {
@@ -49,11 +49,11 @@ namespace 뵊 {
          cornerRadius = radius;
       }
 
-      public float 봚() {
+      public float GetWidth() {
          return width;
       }
 
-      public float 뵆() {
+      public float GetHeight() {
          return height;
       }
 
@@ -69,7 +69,7 @@ namespace 뵊 {
          float scaledWidth = width * scale;
          float scaledHeight = height * scale;
 
-         System.Drawing.PointF topLeft = new System.Drawing.PointF(origin.X + this.뵜().X * scale, origin.Y + this.뵜().Y * scale);
+         System.Drawing.PointF topLeft = new System.Drawing.PointF(origin.X + this.GetOffset().X * scale, origin.Y + this.GetOffset().Y * scale);
          this.SetBounds(new System.Drawing.RectangleF(topLeft.X, topLeft.Y, scaledWidth, scaledHeight));
 
          this.SetCenter(new System.Drawing.PointF(topLeft.X + scaledWidth / 2f, topLeft.Y + scaledHeight / 2f));
@@ -99,15 +99,15 @@ namespace 뵊 {
          }
       }
 
-      public 봴 GetPlacement() {
+      public Placement GetPlacement() {
          return placement;
       }
 
-      public void SetPlacement(봴 value) {
+      public void SetPlacement(Placement value) {
          placement = value;
       }
 
-      public int ff() {
+      public int GetOrder() {
          return order;
       }
 
@@ -135,15 +135,15 @@ namespace 뵊 {
          center = value;
       }
 
-      public System.Drawing.PointF 뵜() {
+      public System.Drawing.PointF GetOffset() {
          return offset;
       }
 
-      public void 봕(System.Drawing.PointF value) {
+      public void SetOffset(System.Drawing.PointF value) {
          offset = value;
       }
 
-      public static System.Drawing.SizeF 뵊(string text, double textHeight, string fontName) {
+      public static System.Drawing.SizeF MeasureText(string text, double textHeight, string fontName) {
          using (Rhino.Geometry.TextEntity entity = new Rhino.Geometry.TextEntity {
             PlainText = text,
             Font = new Rhino.DocObjects.Font(fontName),
@@ -170,8 +170,8 @@ namespace 뵊 {
          return false;
       }
 
-      public static System.Drawing.Color GetBackgroundColor(봒 e) {
-         return e != 봒.봕
+      public static System.Drawing.Color GetBackgroundColor(EditKind editKind) {
+         return editKind != EditKind.Block
             ? System.Drawing.Color.FromArgb(70, 90, 90)
             : System.Drawing.Color.FromArgb(70, 70, 90);
       }

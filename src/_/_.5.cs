@@ -1,5 +1,5 @@
-namespace 뵊 {
-   internal class ArrowWidget : 본 {
+namespace AlnoNor {
+   internal class ArrowWidget : Widget {
       private readonly float lineWidth;
 
       private readonly System.Drawing.Color normalColor = System.Drawing.Color.White;
@@ -12,7 +12,7 @@ namespace 뵊 {
       }
 
       private ArrowWidget()
-         : base(볺.볽, -1) {
+         : base(UsageId.Expand, -1) {
       }
 
       public bool IsExpanded() {
@@ -24,11 +24,11 @@ namespace 뵊 {
       }
 
       public ArrowWidget(float size, float thickness = 2f)
-         : base(볺.볽, -1) {
+         : base(UsageId.Expand, -1) {
          this.SetSize(size, size, size, 1.5f);
          lineWidth = thickness;
 
-         this.SetPlacement(봴.뵊);
+         this.SetPlacement(Placement.Full);
       }
 
       public override void Draw(Rhino.Display.DisplayPipeline pipeline, float scale) {
@@ -42,7 +42,7 @@ namespace 뵊 {
       }
 
       public override string ToString() {
-         return a.bl.볺뵘();
+         return Strings.ArrowWidgetTypeName();
       }
    }
 }

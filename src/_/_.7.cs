@@ -1,33 +1,33 @@
-namespace 뵊 {
-   internal readonly struct LabelItem : 뵔 {
-      private readonly 봅 label;
+namespace AlnoNor {
+   internal readonly struct LabelItem : ILayoutItem {
+      private readonly LabelWidget label;
 
-      public int 뵊() {
-         return label.ff();
+      public int GetOrder() {
+         return label.GetOrder();
       }
 
-      public float 봕() {
-         return label.봚();
+      public float GetWidth() {
+         return label.GetWidth();
       }
 
-      public float 봚() {
-         return label.뵆();
+      public float GetHeight() {
+         return label.GetHeight();
       }
 
-      public System.Drawing.PointF 뵆() {
-         return label.뵜();
+      public System.Drawing.PointF GetOffset() {
+         return label.GetOffset();
       }
 
-      public LabelItem(봅 widget) {
+      public LabelItem(LabelWidget widget) {
          label = widget;
       }
 
-      public void 뵊(float width) {
-         label.뵊(width, this.봚());
+      public void SetWidth(float width) {
+         label.Resize(width, this.GetHeight());
       }
 
-      public void 뵊(float x, float y) {
-         label.봕(new System.Drawing.PointF(x, y));
+      public void SetOffset(float x, float y) {
+         label.SetOffset(new System.Drawing.PointF(x, y));
       }
    }
 }

@@ -1,23 +1,23 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace 뵊 {
-   internal class 뵈 {
+namespace AlnoNor {
+   internal class OverlayPanel {
       private static readonly float EdgeMargin = 5f;
       private static readonly float TopMargin = 15f;
       private static readonly float BottomMargin = 5f;
-      public static readonly float dj = 2.5f;
+      public static readonly float Spacing = 2.5f;
 
-      private readonly 봪 widgets;
+      private readonly OverlayButtonManager buttons;
 
       private System.Drawing.SizeF size;
       private bool expanded;
 
       public float Scale = 1f;
 
-      public 뵈(봪 e) {
-         widgets = e;
-         e.뵊(this.ToggleExpanded);
+      public OverlayPanel(OverlayButtonManager buttonManager) {
+         buttons = buttonManager;
+         buttonManager.SetOnMenuClicked(this.ToggleExpanded);
       }
 
       private bool layoutDirty = true;
@@ -38,120 +38,120 @@ namespace 뵊 {
          expanded = value;
       }
 
-      private void Layout(볽 mode) {
-         bool isSelectionMode = mode is 봾;
-         this.Scale = 봉.뵊(봁.봏) ? 1.3f : 1f;
+      private void Layout(EditMode mode) {
+         bool isGroupEditMode = mode is GroupEditMode;
+         this.Scale = 봉.뵊(Preference.LargePanel) ? 1.3f : 1f;
 
-         bool firstPairShown = 봉.뵊(봁.뵊);
-         widgets.볺().SetPlacement(firstPairShown ? isSelectionMode ? 봴.뵊 : 봴.뵆 : 봴.봪);
-         widgets.봴().SetPlacement(isSelectionMode ? (봴)(-1) : firstPairShown ? 봴.봕 : 봴.봪);
+         bool addCancelShown = 봉.뵊(Preference.ShowAddCancelLabels);
+         buttons.GetAddButton().SetPlacement(addCancelShown ? isGroupEditMode ? Placement.Full : Placement.Side : Placement.Hidden);
+         buttons.GetCancelButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : addCancelShown ? Placement.Half : Placement.Hidden);
 
-         bool secondPairShown = 봉.뵊(봁.봚);
-         widgets.볽().SetPlacement(secondPairShown ? 봴.봕 : 봴.봪);
-         widgets.본().SetPlacement(secondPairShown ? 봴.뵆 : 봴.봪);
+         bool removeRenameShown = 봉.뵊(Preference.ShowRemoveRenameLabels);
+         buttons.GetRemoveButton().SetPlacement(removeRenameShown ? Placement.Half : Placement.Hidden);
+         buttons.GetRenameButton().SetPlacement(removeRenameShown ? Placement.Side : Placement.Hidden);
 
-         bool modeShown = 봉.뵊(봁.봕);
-         widgets.뵆().SetPlacement(modeShown ? 봴.뵊 : 봴.봪);
+         bool outsideModeShown = 봉.뵊(Preference.ShowOutsideModeLabel);
+         buttons.GetLockHideOutsideButton().SetPlacement(outsideModeShown ? Placement.Full : Placement.Hidden);
 
-         bool stateShown = 봉.뵊(봁.뵆);
-         widgets.cz().SetPlacement(isSelectionMode ? (봴)(-1) : stateShown ? 봴.뵊 : 봴.봪);
+         bool originShown = 봉.뵊(Preference.ShowOriginState);
+         buttons.GetOriginButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : originShown ? Placement.Full : Placement.Hidden);
 
-         bool lockShown = 봉.뵊(봁.봪);
-         widgets.뵈().SetPlacement(isSelectionMode ? (봴)(-1) : lockShown ? 봴.뵊 : 봴.봪);
+         bool uniqueShown = 봉.뵊(Preference.ShowUniqueState);
+         buttons.GetUniqueButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : uniqueShown ? Placement.Full : Placement.Hidden);
 
-         bool optionShown = 봉.뵊(봁.봍);
-         widgets.뵔().SetPlacement(isSelectionMode ? (봴)(-1) : optionShown ? 봴.뵊 : 봴.봪);
+         bool cPlaneShown = 봉.뵊(Preference.ShowCPlaneState);
+         buttons.GetCPlaneButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : cPlaneShown ? Placement.Full : Placement.Hidden);
 
-         bool extraShown = 봉.뵊(봁.볱);
-         widgets.볨().SetPlacement(extraShown ? 봴.뵊 : 봴.봪);
+         bool saveHintShown = 봉.뵊(Preference.ShowSaveHint);
+         buttons.GetSaveHintButton().SetPlacement(saveHintShown ? Placement.Full : Placement.Hidden);
 
-         봽.뵊(widgets.봽(), w => w.SetShown(w.GetPlacement() != 봴.뵆 || this.IsExpanded()));
+         봽.뵊(buttons.GetButtons(), w => w.SetShown(w.GetPlacement() != Placement.Side || this.IsExpanded()));
 
-         widgets.볪().SetShown(봗.뵊());
+         buttons.GetNoticeButton().SetShown(봗.뵊());
 
-         System.Drawing.Color background = 본.GetBackgroundColor(mode.GetOwner().볨());
+         System.Drawing.Color background = Widget.GetBackgroundColor(mode.GetOwner().GetKind());
          System.Drawing.Color foreground = System.Drawing.Color.White;
          System.Drawing.Color dimmed = System.Drawing.Color.LightGray;
-         widgets.뵊().SetColors(background, foreground, true);
+         buttons.GetMenuButton().SetColors(background, foreground, true);
 
-         widgets.봕().SetText(mode.GetCaption(), background, foreground);
-         widgets.봕().SetColors(foreground, background, false);
+         buttons.GetHintsButton().SetText(mode.GetCaption(), background, foreground);
+         buttons.GetHintsButton().SetColors(foreground, background, false);
 
-         bool highlighted = mode.GetOwner().봚().봚();
-         string statusText = mode.GetOwner().봚().뵊(봉.뵊(봁.봴));
-         widgets.봚().SetText(statusText, highlighted ? System.Drawing.Color.GreenYellow : foreground, background);
+         bool hasUserName = mode.GetOwner().GetNameHandler().HasUserDefinedName();
+         string nameText = mode.GetOwner().GetNameHandler().GetDisplayName(봉.뵊(Preference.ShowStatusDetails));
+         buttons.GetSaveButton().SetText(nameText, hasUserName ? System.Drawing.Color.GreenYellow : foreground, background);
 
-         widgets.볺().SetText(볱.봕봏(), foreground, background);
-         widgets.봴().SetText(볱.봏(), foreground, background);
-         widgets.볽().SetText(볱.봪(), foreground, background);
-         widgets.본().SetText(볱.뵏(), foreground, background);
+         buttons.GetAddButton().SetText(Messages.AddLabel(), foreground, background);
+         buttons.GetCancelButton().SetText(Messages.CancelLabel(), foreground, background);
+         buttons.GetRemoveButton().SetText(Messages.RemoveLabel(), foreground, background);
+         buttons.GetRenameButton().SetText(Messages.RenameLabel(), foreground, background);
 
          string modeText;
-         switch (mode.GetOwner().봗().뵊()) {
-            case 봰.뵊:
-               modeText = 볱.뵃();
+         switch (mode.GetOwner().GetInstanceModeSwitch().CurrentMode()) {
+            case OutsideMode.Locked:
+               modeText = Messages.OutsideLocked();
                break;
-            case 봰.봕:
-               modeText = 볱.봅();
+            case OutsideMode.Hidden:
+               modeText = Messages.OutsideHidden();
                break;
-            case 봰.봚:
-               modeText = 볱.봮();
+            case OutsideMode.Shown:
+               modeText = Messages.OutsideShown();
                break;
-            case 봰.뵆:
-               modeText = 볱.봦();
+            case OutsideMode.SameBlocksOnly:
+               modeText = Messages.SameBlocksOnly();
                break;
-            case 봰.봪:
-               modeText = 볱.봇();
+            case OutsideMode.SameBlocksHidden:
+               modeText = Messages.SameBlocksHidden();
                break;
             default:
-               modeText = 볱.봅();
+               modeText = Messages.OutsideHidden();
                break;
          }
-         widgets.뵆().SetText(modeText, foreground, background);
+         buttons.GetLockHideOutsideButton().SetText(modeText, foreground, background);
 
-         global::봕.ai instanceContext = mode.GetOwner() as global::봕.ai;
-         if (instanceContext != null) {
-            bool stateOn = instanceContext.볪().뵊();
-            widgets.cz().SetText(stateOn ? 볱.뵙() : 볱.뵒(), stateOn ? System.Drawing.Color.GreenYellow : foreground, background);
+         Editing.BlockEditSession blockSession = mode.GetOwner() as Editing.BlockEditSession;
+         if (blockSession != null) {
+            bool originChanged = blockSession.GetOriginEditor().HasTransform();
+            buttons.GetOriginButton().SetText(originChanged ? Messages.OriginChanged() : Messages.OriginUnchanged(), originChanged ? System.Drawing.Color.GreenYellow : foreground, background);
 
-            widgets.뵈().SetText(instanceContext.봁() ? 볱.봕봂() : 볱.봕봌(), instanceContext.봁() ? System.Drawing.Color.GreenYellow : foreground, background);
+            buttons.GetUniqueButton().SetText(blockSession.CreatesNewDefinition() ? Messages.UniqueOn() : Messages.UniqueOff(), blockSession.CreatesNewDefinition() ? System.Drawing.Color.GreenYellow : foreground, background);
 
-            bool optionOn = 봉.뵊(봁.봿);
-            widgets.뵔().SetText(optionOn ? 볱.봕봼() : 볱.봕봧(), optionOn ? foreground : dimmed, background);
+            bool cPlaneAligned = 봉.뵊(Preference.AlignCPlaneWithBlock);
+            buttons.GetCPlaneButton().SetText(cPlaneAligned ? Messages.CPlaneAligned() : Messages.CPlaneFree(), cPlaneAligned ? foreground : dimmed, background);
          }
 
-         widgets.뵜().SetText(ProductInfo.UpdateAvailable ? 볱.봖() : 볱.봕뵙(), foreground, background);
+         buttons.GetHelpButton().SetText(ProductInfo.UpdateAvailable ? Messages.UpdateAvailable() : Messages.HelpLabel(), foreground, background);
          if (봗.뵊()) {
-            widgets.볪().SetText(볱.봕(), System.Drawing.Color.Red, background);
+            buttons.GetNoticeButton().SetText(Messages.NoticeTitle(), System.Drawing.Color.Red, background);
          }
 
-         widgets.볨().SetText(볱.볭(), foreground, background);
+         buttons.GetSaveHintButton().SetText(Messages.DoubleClickToSave(), foreground, background);
 
-         widgets.뵣().SetText(볱.봕뵑(), foreground, background);
+         buttons.GetSettingsButton().SetText(Messages.SettingsLabel(), foreground, background);
 
-         IEnumerable<뵔> mainItems = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵊 && w is 봅).Cast<봅>()
-            .Select(w => (뵔)new LabelItem(w));
-         if (firstPairShown && !isSelectionMode) {
-            mainItems = mainItems.Append(new 봦(widgets.봴(), widgets.볺()));
+         IEnumerable<ILayoutItem> mainItems = buttons.GetButtons().Where(w => w.IsVisible() && w.GetPlacement() == Placement.Full && w is LabelWidget).Cast<LabelWidget>()
+            .Select(w => (ILayoutItem)new LabelItem(w));
+         if (addCancelShown && !isGroupEditMode) {
+            mainItems = mainItems.Append(new LabelPair(buttons.GetCancelButton(), buttons.GetAddButton()));
          }
-         if (secondPairShown) {
-            mainItems = mainItems.Append(new 봦(widgets.볽(), widgets.본()));
+         if (removeRenameShown) {
+            mainItems = mainItems.Append(new LabelPair(buttons.GetRemoveButton(), buttons.GetRenameButton()));
          }
-         뵔[] mainColumn = mainItems.OrderBy(item => item.뵊()).ToArray();
+         ILayoutItem[] mainColumn = mainItems.OrderBy(item => item.GetOrder()).ToArray();
 
-         뵔[] sideColumn = widgets.봽().Where(w => w.IsVisible() && w.GetPlacement() == 봴.뵆 && w is 봅).Cast<봅>()
-            .Select(w => (뵔)new LabelItem(w)).OrderBy(item => item.뵊()).ToArray();
+         ILayoutItem[] sideColumn = buttons.GetButtons().Where(w => w.IsVisible() && w.GetPlacement() == Placement.Side && w is LabelWidget).Cast<LabelWidget>()
+            .Select(w => (ILayoutItem)new LabelItem(w)).OrderBy(item => item.GetOrder()).ToArray();
 
-         float mainWidth = mainColumn.Max(item => item.봕());
-         봽.뵊(mainColumn, item => item.뵊(mainWidth));
+         float mainWidth = mainColumn.Max(item => item.GetWidth());
+         봽.뵊(mainColumn, item => item.SetWidth(mainWidth));
 
-         float mainHeight = mainColumn.Sum(item => item.봚()) + dj * (mainColumn.Length - 1);
+         float mainHeight = mainColumn.Sum(item => item.GetHeight()) + Spacing * (mainColumn.Length - 1);
 
-         widgets.뵊().SetExpanded(this.IsExpanded());
+         buttons.GetMenuButton().SetExpanded(this.IsExpanded());
          if (this.IsExpanded()) {
-            float sideWidth = sideColumn.Max(item => item.봕());
+            float sideWidth = sideColumn.Max(item => item.GetWidth());
 
-            float totalWidth = mainWidth + dj * 2f + sideWidth + widgets.뵊().봚();
+            float totalWidth = mainWidth + Spacing * 2f + sideWidth + buttons.GetMenuButton().GetWidth();
 
             this.SetSize(new System.Drawing.SizeF(totalWidth, mainHeight));
 
@@ -159,26 +159,26 @@ namespace 뵊 {
             float lastY = 0;
 
             for (int i = 0; i < mainColumn.Length; i++) {
-               mainColumn[i].뵊(0, y);
+               mainColumn[i].SetOffset(0, y);
                lastY = y;
 
-               y += mainColumn[i].봚() + dj;
+               y += mainColumn[i].GetHeight() + Spacing;
             }
-            widgets.뵊().봕(new System.Drawing.PointF(mainWidth + dj, lastY));
+            buttons.GetMenuButton().SetOffset(new System.Drawing.PointF(mainWidth + Spacing, lastY));
 
-            float sideX = mainWidth + dj * 2f + widgets.뵊().봚();
+            float sideX = mainWidth + Spacing * 2f + buttons.GetMenuButton().GetWidth();
 
             int firstAligned = System.Math.Max(0, mainColumn.Length - sideColumn.Length);
-            float sideY = mainColumn[firstAligned].뵆().Y;
+            float sideY = mainColumn[firstAligned].GetOffset().Y;
             for (int i = 0; i < sideColumn.Length; i++) {
-               sideColumn[i].뵊(sideX, sideY);
+               sideColumn[i].SetOffset(sideX, sideY);
 
-               sideY += sideColumn[i].봚() + dj;
+               sideY += sideColumn[i].GetHeight() + Spacing;
             }
 
 
          } else {
-            float totalWidth = mainWidth + dj + widgets.뵊().봚();
+            float totalWidth = mainWidth + Spacing + buttons.GetMenuButton().GetWidth();
             float totalHeight = mainHeight;
 
             this.SetSize(new System.Drawing.SizeF(totalWidth, totalHeight));
@@ -186,30 +186,30 @@ namespace 뵊 {
             float y = 0;
 
             for (int i = 0; i < mainColumn.Length; i++) {
-               mainColumn[i].뵊(0, y);
+               mainColumn[i].SetOffset(0, y);
 
-               y += mainColumn[i].봚() + dj;
+               y += mainColumn[i].GetHeight() + Spacing;
             }
-            widgets.뵊().봕(new System.Drawing.PointF(mainWidth + dj, mainColumn[mainColumn.Length - 1].뵆().Y));
+            buttons.GetMenuButton().SetOffset(new System.Drawing.PointF(mainWidth + Spacing, mainColumn[mainColumn.Length - 1].GetOffset().Y));
          }
 
-         System.Drawing.PointF captionOffset = widgets.봕().뵜();
-         captionOffset.X += dj * 4f;
-         captionOffset.Y += dj * 3f;
+         System.Drawing.PointF captionOffset = buttons.GetHintsButton().GetOffset();
+         captionOffset.X += Spacing * 4f;
+         captionOffset.Y += Spacing * 3f;
 
-         widgets.봕().뵊(mainWidth - dj * 8f, widgets.봕().뵆());
-         widgets.봕().봕(captionOffset);
+         buttons.GetHintsButton().Resize(mainWidth - Spacing * 8f, buttons.GetHintsButton().GetHeight());
+         buttons.GetHintsButton().SetOffset(captionOffset);
       }
 
       private void ToggleExpanded() {
          this.SetExpanded(!this.IsExpanded());
       }
 
-      public void 뵆() {
+      public void Invalidate() {
          layoutDirty = true;
       }
 
-      public void Draw(볽 mode, Rhino.Display.DrawEventArgs args) {
+      public void Draw(EditMode mode, Rhino.Display.DrawEventArgs args) {
          if (layoutDirty) {
             this.Layout(mode);
             layoutDirty = false;
@@ -219,38 +219,38 @@ namespace 뵊 {
 
          System.Drawing.PointF origin;
 
-         if (봉.뵊(봁.봁)) {
+         if (봉.뵊(Preference.PinPanelTopLeft)) {
             origin = new System.Drawing.PointF(args.Viewport.Bounds.Left + EdgeMargin,
                args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale);
-         } else if (봉.뵊(봁.봉)) {
+         } else if (봉.뵊(Preference.PinPanelTopRight)) {
             origin = new System.Drawing.PointF(args.Viewport.Bounds.Right - this.GetSize().Width * scale - EdgeMargin,
                   args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale);
          } else {
-            System.Drawing.PointF anchor = mode.GetAnchor().뵊(args.Viewport);
+            System.Drawing.PointF anchor = mode.GetAnchor().GetLabelAnchor(args.Viewport);
 
             System.Drawing.SizeF scaledSize = new System.Drawing.SizeF(this.GetSize().Width * scale, this.GetSize().Height * scale);
 
             float x = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Left + EdgeMargin, anchor.X - scaledSize.Width / 2f),
                args.Viewport.Bounds.Right - scaledSize.Width - EdgeMargin);
 
-            float y = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale, anchor.Y - dj * 10f - scaledSize.Height),
+            float y = System.Math.Min(System.Math.Max(args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale, anchor.Y - Spacing * 10f - scaledSize.Height),
                args.Viewport.Bounds.Bottom - scaledSize.Height - BottomMargin);
 
             origin = new System.Drawing.PointF(x, y);
          }
 
-         봽.뵊(widgets.봽().Where(w => w.IsVisible()), w => {
+         봽.뵊(buttons.GetButtons().Where(w => w.IsVisible()), w => {
             w.Arrange(origin, scale);
             w.Draw(args.Display, scale);
          });
 
          if (ProductInfo.UpdateAvailable) {
-            widgets.뵊().DrawBadge(args.Display, scale);
-            widgets.뵜().DrawBadge(args.Display, scale);
+            buttons.GetMenuButton().DrawBadge(args.Display, scale);
+            buttons.GetHelpButton().DrawBadge(args.Display, scale);
          }
 
          if (봗.뵊()) {
-            widgets.볪().DrawBadge(args.Display, scale);
+            buttons.GetNoticeButton().DrawBadge(args.Display, scale);
          }
       }
    }

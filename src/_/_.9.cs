@@ -10,31 +10,31 @@ using System.Threading;
 using System.Net;
 using AlnoNor;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal static partial class 뵡
+    internal static partial class UsageReporter
     {
         private static readonly ConcurrentDictionary<ushort, int> usageCounts = new ConcurrentDictionary<ushort, int>();
         private static double lastSendMinutes = -100;
         private static readonly double sendIntervalMinutes = 0.5;
         private static readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
 
-        public static void 뵊(볺 e)
+        public static void Record(UsageId usageId)
         {
-            double min = System.DateTime.Now.TimeOfDay.TotalMinutes;
-            if (lastSendMinutes > min)
+            double nowMinutes = System.DateTime.Now.TimeOfDay.TotalMinutes;
+            if (lastSendMinutes > nowMinutes)
                 lastSendMinutes = -100;
 
-            ushort key = GetKey(e);
-            usageCounts.AddOrUpdate(key, 1, (_, count) => count + 1);
+            ushort key = GetKey(usageId);
+            usageCounts.AddOrUpdate(key, 1, (usageKey, count) => count + 1);
 
-            if (min - lastSendMinutes > sendIntervalMinutes)
+            if (nowMinutes - lastSendMinutes > sendIntervalMinutes)
             {
-                lastSendMinutes = min;
+                lastSendMinutes = nowMinutes;
                 Task.Run(FlushAsync);
             }
         }
-        public static ushort GetKey(볺 e) { return (ushort)e; }
+        public static ushort GetKey(UsageId usageId) { return (ushort)usageId; }
         private static async Task FlushAsync()
         {
             await sendLock.WaitAsync();
@@ -67,7 +67,7 @@ namespace 뵊
             {
                 var connect = client.ConnectAsync(ip, 뵖.봕());
                 if (await Task.WhenAny(connect, Task.Delay(5000)) != connect)
-                    throw new TimeoutException(a.bl.뵔뵊());
+                    throw new TimeoutException(Strings.UsageServerTimeout());
                 if (!client.Connected)
                     return;
                 using (var stream = client.GetStream())
@@ -103,7 +103,7 @@ namespace 뵊
         {
             if (data.Length == 0)
                 return;
-            var values = Encoding.UTF8.GetString(data).Split(new string[] { a.bl.뵆뵒() }, StringSplitOptions.RemoveEmptyEntries);
+            var values = Encoding.UTF8.GetString(data).Split(new string[] { Strings.UsageResponseSeparator() }, StringSplitOptions.RemoveEmptyEntries);
             if (values.Length == 0)
                 return;
             // check version ==========================
@@ -121,7 +121,7 @@ namespace 뵊
             if (values.Length > 1)
             {
                 var msg = values[1];
-                var url = values.Length > 2 ? values[2] : a.bl.뵊();
+                var url = values.Length > 2 ? values[2] : Strings.Empty();
                 봗.뵊(msg, url);
             }
         }

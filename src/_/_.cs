@@ -1,73 +1,73 @@
 using System.Linq;
 
-namespace 뵊 {
-   internal class 봷 : 볽 {
-      private readonly global::봕.ai context;
-      private bool showPreviews;
+namespace AlnoNor {
+   internal class InstanceEditMode : EditMode {
+      private readonly Editing.BlockEditSession context;
+      private bool showNameTags;
 
-      private readonly 뵜 baseFrame;
-      private 뵜 pendingFrame;
+      private readonly TransformGizmo baseFrame;
+      private TransformGizmo pendingFrame;
 
-      private 볪[] previews;
+      private InstanceNameTag[] nameTags;
 
       public override string GetCaption() {
-         return (context.봽() ? 볱.봓() : 볱.볿()) + string.Format(a.bl.볺봘(), context.볦().봕());
+         return (context.IsNestedInSameKind() ? Messages.NestedBlockEditCaption() : Messages.BlockEditCaption()) + string.Format(Strings.InstanceCountCaptionFormat(), context.GetInstanceBoundsCollector().GetInstanceCount());
       }
 
-      public 봷(global::봕.ai e)
-         : base(e) {
-         context = e;
+      public InstanceEditMode(Editing.BlockEditSession session)
+         : base(session) {
+         context = session;
 
-         볭 frame = e.뵣();
+         EditedBlock block = session.GetEditedBlock();
 
-         this.GetAnchor().뵊(frame.볽(), frame.봴(), frame.뵊());
-         baseFrame = new 뵜(frame.뵊(), false);
+         this.GetAnchor().SetTransformedBox(block.GetDefinitionBounds(), block.GetInstanceBounds(), block.GetInstanceTransform());
+         baseFrame = new TransformGizmo(block.GetInstanceTransform(), false);
       }
 
       public override void Reload() {
-         showPreviews = 봉.뵊(봁.볺);
-         previews = null;
+         showNameTags = 봉.뵊(Preference.ShowInstanceNames);
+         nameTags = null;
 
-         if (showPreviews) {
-            this.BuildPreviews(context.봕().뵣());
+         if (showNameTags) {
+            this.BuildNameTags(context.GetStateTracker().EditableObjects());
          }
 
-         this.GetAnchor().뵊(context.볦().뵊());
+         this.GetAnchor().SetInstanceBoxes(context.GetInstanceBoundsCollector().GetInstanceBoxes());
       }
 
       public override void Refresh() {
-         Rhino.DocObjects.RhinoObject[] objects = context.봕().뵣();
-         this.GetAnchor().뵊(objects);
+         Rhino.DocObjects.RhinoObject[] objects = context.GetStateTracker().EditableObjects();
+         this.GetAnchor().SetSelection(objects);
 
-         if (showPreviews) {
-            this.BuildPreviews(objects);
+         if (showNameTags) {
+            this.BuildNameTags(objects);
          }
       }
 
-      public void 뵊(Rhino.Geometry.Transform transform) {
+      public void SetPendingTransform(Rhino.Geometry.Transform transform) {
          pendingFrame?.Dispose();
-         pendingFrame = transform.IsValid ? new 뵜(transform, true) : null;
+         pendingFrame = transform.IsValid ? new TransformGizmo(transform, true) : null;
       }
 
-      private void BuildPreviews(System.Collections.Generic.IEnumerable<Rhino.DocObjects.RhinoObject> objects) {
-         System.Collections.Generic.List<볪> items = new System.Collections.Generic.List<볪>();
+      private void BuildNameTags(System.Collections.Generic.IEnumerable<Rhino.DocObjects.RhinoObject> objects) {
+         System.Collections.Generic.List<InstanceNameTag> items = new System.Collections.Generic.List<InstanceNameTag>();
 
          foreach (Rhino.DocObjects.InstanceObject instance in objects.Where(obj => obj is Rhino.DocObjects.InstanceObject).Cast<Rhino.DocObjects.InstanceObject>()) {
-            items.Add(new 볪(instance));
+            items.Add(new InstanceNameTag(instance));
          }
 
-         previews = items.ToArray();
+         nameTags = items.ToArray();
       }
 
       public override void Draw(Rhino.Display.DrawEventArgs e) {
-         if (previews != null) {
-            foreach (볪 preview in previews) {
-               preview.뵊(e);
+         if (nameTags != null) {
+            foreach (InstanceNameTag nameTag in nameTags) {
+               nameTag.Draw(e);
             }
          }
 
-         baseFrame?.뵊(e);
-         pendingFrame?.뵊(e);
+         baseFrame?.Draw(e);
+         pendingFrame?.Draw(e);
       }
 
       public override void Dispose() {

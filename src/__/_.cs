@@ -10,13 +10,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 {
     public class BlockChangeLayerCommand : Command
     {
-        public override string EnglishName => a.bl.봴뵚();
+        public override string EnglishName => Strings.BlockChangeLayerName();
 
         protected override Result RunCommand(Rhino.RhinoDoc doc, RunMode mode)
         {
             int layerIndex = 0;
             var r = RhinoGet.GetMultipleObjects(
-                 뵊.볱.봕봿(),
+                 Messages.SelectInstancesForLayerPrompt(),
                  true,
                  ObjectType.InstanceReference,
                  out var objects);
@@ -25,7 +25,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
             if (r == Result.Success)
             {
-                뵊.뵡.뵊(뵊.볺.블록레이어변경);
+                UsageReporter.Record(UsageId.BlockChangeLayer);
 
                 if (doc.Layers.GetSelected(out layers))
                 {
@@ -35,7 +35,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     }
                     else
                     {
-                        RhinoApp.WriteLine(뵊.볱.봕본());
+                        RhinoApp.WriteLine(Messages.SelectOneLayer());
                         return Result.Cancel;
                     }
                 }
@@ -83,6 +83,6 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             }
         }
 
-        public override Guid Id => new Guid(a.bl.봴뵌());
+        public override Guid Id => new Guid(Strings.BlockChangeLayerId());
     }
 }

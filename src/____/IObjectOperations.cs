@@ -5,187 +5,187 @@ using AlnoNor.Editor.EditInfo;
 using Rhino;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봹
+    internal class ObjectOperations
     {
-        private readonly 뵝 mo;
-        private 봹[] mp;
-        private 봹[] mEditObjectOperationsList
+        private readonly EditSession mSession;
+        private ObjectOperations[] mOperationsByDepth;
+        private ObjectOperations[] OperationsByDepth
         {
             get
             {
-                if (mp == null)
+                if (mOperationsByDepth == null)
                 {
-                    mp = m_EditObjOperators().Reverse().ToArray();
+                    mOperationsByDepth = OperationsToRoot().Reverse().ToArray();
                 }
-                return mp;
+                return mOperationsByDepth;
             }
         }
 
-        private IEnumerable<봹> m_EditObjOperators()
+        private IEnumerable<ObjectOperations> OperationsToRoot()
         {
-            for (var op = mo; op != null; op = op.볦())
+            for (var session = mSession; session != null; session = session.GetPrevious())
             {
-                yield return op.뵊();
+                yield return session.GetObjectOperations();
             }
         }
 
-        public 봹(뵝 baseEditObject)
+        public ObjectOperations(EditSession session)
         {
-            mo = baseEditObject;
+            mSession = session;
         }
 
-        public virtual 볲 뵊(Guid duplicateId)
+        public virtual EditRecord NewRecord(Guid objectId)
         {
-            return 뵊(duplicateId, 볳.봚, false);
+            return NewRecord(objectId, EditFlags.Created, false);
         }
 
-        protected 볲 뵊(
-          Guid duplicateId,
-          볳 editObjState,
+        protected EditRecord NewRecord(
+          Guid objectId,
+          EditFlags mask,
           bool applyToAll = false)
         {
-            var editObjOperations = mEditObjectOperationsList;
-            var editObjectContainers = new 볰[editObjOperations.Length];
-            for (int index = 0; index < editObjOperations.Length; ++index)
+            var operations = OperationsByDepth;
+            var entries = new EditEntry[operations.Length];
+            for (int index = 0; index < operations.Length; ++index)
             {
-                var temporyState = applyToAll ? editObjState :
-                    index == mo.봉() ? editObjState : 볳.뵊;
-                editObjectContainers[index] = editObjOperations[index].SetCurrentObjectStates(temporyState);
+                var depthMask = applyToAll ? mask :
+                    index == mSession.GetDepth() ? mask : EditFlags.None;
+                entries[index] = operations[index].NewEntry(depthMask);
             }
-            return new 볲(duplicateId, editObjectContainers);
+            return new EditRecord(objectId, entries);
         }
 
-        private 볲 뵊(
-          Guid duplicateId,
-          볳 editObjState,
-          볲 otherContainer)
+        private EditRecord RebuildRecord(
+          Guid objectId,
+          EditFlags mask,
+          EditRecord existing)
         {
-            var editObjOperations = mEditObjectOperationsList;
-            var editObjectContainers = new 볰[editObjOperations.Length];
-            for (int index = 0; index < editObjOperations.Length; ++index)
+            var operations = OperationsByDepth;
+            var entries = new EditEntry[operations.Length];
+            for (int index = 0; index < operations.Length; ++index)
             {
-                볳 temporyState;
-                if (index == mo.봉())
+                EditFlags depthMask;
+                if (index == mSession.GetDepth())
                 {
-                    temporyState = editObjState;
+                    depthMask = mask;
                 }
-                else if (index < otherContainer.봕().Length)
+                else if (index < existing.GetEntries().Length)
                 {
-                    temporyState = otherContainer.봕()[index].뵊();
+                    depthMask = existing.GetEntries()[index].GetMask();
                 }
                 else
                 {
-                    temporyState = 볳.뵊;
+                    depthMask = EditFlags.None;
                 }
-                editObjectContainers[index] = editObjOperations[index].SetCurrentObjectStates(temporyState);
+                entries[index] = operations[index].NewEntry(depthMask);
             }
-            return new 볲(duplicateId, editObjectContainers);
+            return new EditRecord(objectId, entries);
         }
 
-        private 볰 SetCurrentObjectStates(볳 editObjStateFlag)
+        private EditEntry NewEntry(EditFlags mask)
         {
-            return new 볰(editObjStateFlag, mo.뵣(), mo.볨());
+            return new EditEntry(mask, mSession.GetSessionId(), mSession.GetKind());
         }
 
-        public bool 뵊(RhinoObject rhObj)
+        public bool EnsureRecord(RhinoObject rhObj)
         {
-            if (mo.볧() != rhObj.Attributes.Space)
+            if (mSession.GetSpace() != rhObj.Attributes.Space)
             {
                 return false;
             }
-            if (볬.뵊(rhObj, out 볲 objDic))
+            if (ObjectDataExtensions.TryGetEditRecord(rhObj, out EditRecord record))
             {
-                if (objDic.뵊() != rhObj.Id || !objDic.MatchesPalette(mo, out _))
+                if (record.GetObjectId() != rhObj.Id || !record.MatchesSession(mSession, out _))
                 {
-                    return IsInBlockInfo(rhObj);
+                    return WriteNewRecord(rhObj);
                 }
                 return true;
             }
             else
             {
-                return IsInBlockInfo(rhObj);
+                return WriteNewRecord(rhObj);
             }
         }
 
-        private bool IsInBlockInfo(RhinoObject rhObj)
+        private bool WriteNewRecord(RhinoObject rhObj)
         {
-            return 뵊(rhObj.Id).WriteTo(rhObj.GetOrCreateUserData());
+            return NewRecord(rhObj.Id).WriteTo(rhObj.GetOrCreateUserData());
         }
 
-        public 봫 뵊(
+        public EditRecordStatus Classify(
           RhinoObject rhObj,
-          out 볳 briroNoObjStateFlag,
-          out 볲 duplicatedInfoDic)
+          out EditFlags mask,
+          out EditRecord record)
         {
-            briroNoObjStateFlag = 볳.뵊;
+            mask = EditFlags.None;
             BriroNoUserData userData;
             if (rhObj == null || !rhObj.TryGetUserData(out userData))
             {
-                duplicatedInfoDic = default;
-                return 봫.뵊;
+                record = default;
+                return EditRecordStatus.NoRecord;
             }
-            if (mo.봉() < 0)
+            if (mSession.GetDepth() < 0)
             {
-                duplicatedInfoDic = default;
-                return 봫.봕;
+                record = default;
+                return EditRecordStatus.NoSession;
             }
-            duplicatedInfoDic = userData.ToEditRecord();
-            if (!duplicatedInfoDic.봚())
+            record = userData.ToEditRecord();
+            if (!record.IsValid())
             {
-                return 봫.봚;
+                return EditRecordStatus.Invalid;
             }
-            if (duplicatedInfoDic.뵊() != rhObj.Id)
+            if (record.GetObjectId() != rhObj.Id)
             {
-                return 봫.뵆;
+                return EditRecordStatus.OtherObject;
             }
-            if (mo.봉() >= duplicatedInfoDic.봕().Length)
+            if (mSession.GetDepth() >= record.GetEntries().Length)
             {
-                return 봫.봪;
+                return EditRecordStatus.NoEntryAtDepth;
             }
-            var ss = duplicatedInfoDic.봕()[mo.봉()];
-            briroNoObjStateFlag = ss.뵊();
-            if (mo.뵣() != ss.봕())
+            var entry = record.GetEntries()[mSession.GetDepth()];
+            mask = entry.GetMask();
+            if (mSession.GetSessionId() != entry.GetHashNumber())
             {
-                return 봫.뵈;
+                return EditRecordStatus.OtherSession;
             }
-            return 봫.볽;
+            return EditRecordStatus.Valid;
         }
 
-        public 볳 뵊(
+        public EditFlags AddMask(
           RhinoObject rhObj,
-          볳 editObjStateFlag)
+          EditFlags mask)
         {
-            if (rhObj == null || mo.볧() != rhObj.Attributes.Space)
+            if (rhObj == null || mSession.GetSpace() != rhObj.Attributes.Space)
             {
-                return 볳.뵊;
+                return EditFlags.None;
             }
             BriroNoUserData briroNoUserData = rhObj.GetOrCreateUserData();
-            var duplicatedObjInfo = briroNoUserData.ToEditRecord();
-            if (!duplicatedObjInfo.봚() || duplicatedObjInfo.뵊() != rhObj.Id)
+            var record = briroNoUserData.ToEditRecord();
+            if (!record.IsValid() || record.GetObjectId() != rhObj.Id)
             {
-                duplicatedObjInfo = 뵊(rhObj.Id, editObjStateFlag, false);
-                duplicatedObjInfo.WriteTo(briroNoUserData);
-                return editObjStateFlag;
+                record = NewRecord(rhObj.Id, mask, false);
+                record.WriteTo(briroNoUserData);
+                return mask;
             }
-            if (!duplicatedObjInfo.MatchesPalette(mo, out _))
+            if (!record.MatchesSession(mSession, out _))
             {
-                duplicatedObjInfo = 뵊(rhObj.Id, editObjStateFlag, duplicatedObjInfo);
-                duplicatedObjInfo.WriteTo(briroNoUserData);
-                return editObjStateFlag;
+                record = RebuildRecord(rhObj.Id, mask, record);
+                record.WriteTo(briroNoUserData);
+                return mask;
             }
-            if (!duplicatedObjInfo.AddMask(mo.봉(), editObjStateFlag, out 볳 state))
+            if (!record.AddMask(mSession.GetDepth(), mask, out EditFlags state))
             {
-                RhinoApp.WriteLine(AlnoNor.Resources.StringResources.Message_EditObj_EditObjectState_Head + mo.볪() + AlnoNor.Resources.StringResources.Message_EditObj_EditObjectState_Miss);
+                RhinoApp.WriteLine(Resources.StringResources.Message_EditObj_EditObjectState_Head + mSession.GetDisplayName() + Resources.StringResources.Message_EditObj_EditObjectState_Miss);
             }
-            duplicatedObjInfo.WriteTo(briroNoUserData);
+            record.WriteTo(briroNoUserData);
             return state;
         }
 
-        public void 봕(
+        public void RemoveMask(
           RhinoObject rhObj,
-          볳 editObjState)
+          EditFlags mask)
         {
             BriroNoUserData userData;
             if (rhObj == null || !rhObj.TryGetUserData(out userData))
@@ -193,50 +193,50 @@ namespace 뵊
                 return;
             }
 
-            var duplicatedObjInfo = userData.ToEditRecord();
-            if (!duplicatedObjInfo.봚() || duplicatedObjInfo.뵊() != rhObj.Id || !duplicatedObjInfo.MatchesPalette(mo, out _))
+            var record = userData.ToEditRecord();
+            if (!record.IsValid() || record.GetObjectId() != rhObj.Id || !record.MatchesSession(mSession, out _))
             {
                 return;
             }
 
-            duplicatedObjInfo.RemoveMask(mo.봉(), editObjState);
-            duplicatedObjInfo.WriteTo(userData);
+            record.RemoveMask(mSession.GetDepth(), mask);
+            record.WriteTo(userData);
         }
 
-        public void 봕(RhinoObject rhObj)
+        public void RemoveEntries(RhinoObject rhObj)
         {
             if (rhObj != null && rhObj.TryGetUserData(out BriroNoUserData userData))
             {
-                var duplicatedObjInfo = userData.ToEditRecord();
-                if (mo.봉() > 0 && !duplicatedObjInfo.KeepBelow(mo.봉()))
+                var record = userData.ToEditRecord();
+                if (mSession.GetDepth() > 0 && !record.KeepBelow(mSession.GetDepth()))
                 {
                     return;
                 }
-                if (mo.봉() == 0 || duplicatedObjInfo.AllMasksEmpty())
+                if (mSession.GetDepth() == 0 || record.AllMasksEmpty())
                 {
                     UserDataAccess.RemoveUserData(rhObj.Attributes, userData);
                     return;
                 }
-                duplicatedObjInfo.WriteTo(userData);
+                record.WriteTo(userData);
             }
         }
 
-        public void 뵊(IEnumerable<RhinoObject> rhObjs)
+        public void RemoveEntries(IEnumerable<RhinoObject> rhObjs)
         {
             foreach (var rhObj in rhObjs)
             {
-                봕(rhObj);
+                RemoveEntries(rhObj);
             }
         }
 
-        public void 봚(RhinoObject rhObj)
+        public void RemoveDeeperEntries(RhinoObject rhObj)
         {
             if (rhObj != null && rhObj.TryGetUserData(out BriroNoUserData userData))
             {
-                var duplicatedObjInfo = userData.ToEditRecord();
-                if (duplicatedObjInfo.KeepUpTo(mo.봉()))
+                var record = userData.ToEditRecord();
+                if (record.KeepUpTo(mSession.GetDepth()))
                 {
-                    duplicatedObjInfo.WriteTo(userData);
+                    record.WriteTo(userData);
                 }
             }
         }

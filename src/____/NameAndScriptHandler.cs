@@ -3,20 +3,20 @@ using System.Text;
 using Rhino.Commands;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal abstract class 봧
+    internal abstract class NameHandler
     {
-        private readonly 뵝 mSelf;
+        private readonly EditSession mSession;
         private string mUserDefinedName;
 
-        public abstract string 뵊();
-        protected abstract bool 뵊(out string result);
-        protected abstract bool 뵊(string name);
+        public abstract string CurrentName();
+        protected abstract bool TryAskNewName(out string result);
+        protected abstract bool ApplyName(string name);
 
-        public 봧(뵝 baseEditObj)
+        public NameHandler(EditSession session)
         {
-            mSelf = baseEditObj;
+            mSession = session;
         }
 
         public string UserDefinedName()
@@ -29,75 +29,75 @@ namespace 뵊
             mUserDefinedName = value;
         }
 
-        public bool 봚()
+        public bool HasUserDefinedName()
         {
             return !string.IsNullOrEmpty(UserDefinedName());
         }
 
-        public string 뵊(bool useColumnChange)
+        public string GetDisplayName(bool abbreviate)
         {
-            if (useColumnChange)
+            if (abbreviate)
             {
-                if (!봚())
+                if (!HasUserDefinedName())
                 {
-                    return ToColumnChangeString(뵊());
+                    return Abbreviate(CurrentName());
                 }
-                return ToColumnChangeString(UserDefinedName());
+                return Abbreviate(UserDefinedName());
             }
-            if (!봚())
+            if (!HasUserDefinedName())
             {
-                return ToOmissionString(뵊());
+                return WrapLines(CurrentName());
             }
-            return ToOmissionString(UserDefinedName());
+            return WrapLines(UserDefinedName());
         }
 
-        private static string ToOmissionString(string i)
+        private static string WrapLines(string text)
         {
-            if (string.IsNullOrEmpty(i) || i.Length <= 14)
+            if (string.IsNullOrEmpty(text) || text.Length <= 14)
             {
-                return i;
+                return text;
             }
             var stringBuilder = new StringBuilder();
-            int maxlength = 0;
-            foreach (var item in i)
+            int count = 0;
+            foreach (var item in text)
             {
                 stringBuilder.Append(item);
-                maxlength++;
-                if (maxlength % 14 == 0 && maxlength < i.Length)
+                count++;
+                if (count % 14 == 0 && count < text.Length)
                 {
-                    stringBuilder.Append(AlnoNor.Resources.StringResources.Message_EditObj_ColumnChange);
+                    stringBuilder.Append(Resources.StringResources.Message_EditObj_ColumnChange);
                 }
             }
             return stringBuilder.ToString();
         }
 
-        private static string ToColumnChangeString(string i)
+        private static string Abbreviate(string text)
         {
-            if (string.IsNullOrEmpty(i))
+            if (string.IsNullOrEmpty(text))
             {
-                return AlnoNor.Resources.StringResources.Message_EditObj_None;
+                return Resources.StringResources.Message_EditObj_None;
             }
-            if (i.Length > 14)
+            if (text.Length > 14)
             {
-                return i.Substring(0, 5) + AlnoNor.Resources.StringResources.UI_Ellipsis + i.Substring(i.Length - 5, 5);
+                return text.Substring(0, 5) + Resources.StringResources.UI_Ellipsis + text.Substring(text.Length - 5, 5);
             }
-            return i;
+            return text;
         }
 
-        public bool 뵆()
+        public bool PromptForName()
         {
-            if (뵊(out string resultName))
+            if (TryAskNewName(out string resultName))
             {
-                if (!mSelf.봁().UndoRecordingIsActive)
+                if (!mSession.GetDocument().UndoRecordingIsActive)
                 {
-                    using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_Add + mSelf.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mSelf.봁()))
+                    using (var undoRecord = new UndoRecords.Record(Resources.StringResources.Message_EditObj_SetName + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, mSession.GetDocument()))
                     {
-                        mSelf.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_Add + mSelf.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), UserDefinedName());
+                        mSession.GetDocument().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_SetName + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), UserDefinedName());
                     }
                 }
                 UserDefinedName(resultName);
-                global::뵊.봚.뵊().봕().봗().뵆();
-                mSelf.봁().Views.Redraw();
+                InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+                mSession.GetDocument().Views.Redraw();
                 return !string.IsNullOrEmpty(resultName);
             }
             return false;
@@ -106,93 +106,93 @@ namespace 뵊
         private void UndoAction(object sender, CustomUndoEventArgs e)
         {
             UserDefinedName(e.Tag?.ToString());
-            global::뵊.봚.뵊().봕().봗().뵆();
-            mSelf.봁().Views.Redraw();
-            mSelf.봁().ClearRedoRecords();
+            InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+            mSession.GetDocument().Views.Redraw();
+            mSession.GetDocument().ClearRedoRecords();
         }
 
-        public void 봪()
+        public void ApplyPendingName()
         {
-            if (봚() && UserDefinedName() != 뵊() && 뵊(UserDefinedName()))
+            if (HasUserDefinedName() && UserDefinedName() != CurrentName() && ApplyName(UserDefinedName()))
             {
                 UserDefinedName(null);
             }
         }
     }
 
-    internal class 봱
+    internal class OutsideObjectsDisplay
     {
-        private readonly 뵝 na;
-        public 봱(뵝 baseEditObject)
+        private readonly EditSession mSession;
+        public OutsideObjectsDisplay(EditSession session)
         {
-            na = baseEditObject;
+            mSession = session;
         }
 
-        public void 뵊()
+        public void RestoreOutsideObjects()
         {
-            foreach (var keyValuePair in na.봕().볺())
+            foreach (var keyValuePair in mSession.GetStateTracker().OutsideObjects())
             {
-                if (na.뵀().뵊(keyValuePair.Key, out RhinoObject rhinoObject))
+                if (mSession.GetObjectModeController().TryFind(keyValuePair.Key, out RhinoObject rhinoObject))
                 {
-                    na.뵀().뵊(keyValuePair.Value, rhinoObject);
+                    mSession.GetObjectModeController().SetVisibility(keyValuePair.Value, rhinoObject);
                 }
             }
         }
 
-        public void 뵊(bool ManualOperation = true)
+        public void ApplyOutsideMode(bool redraw = true)
         {
-            foreach (var keyValuePair in na.봕().볺())
+            foreach (var keyValuePair in mSession.GetStateTracker().OutsideObjects())
             {
-                if (na.뵀().뵊(keyValuePair.Key, out RhinoObject objPeeker))
+                if (mSession.GetObjectModeController().TryFind(keyValuePair.Key, out RhinoObject obj))
                 {
-                    na.뵀().뵊(FlagState(keyValuePair.Value, objPeeker), objPeeker);
+                    mSession.GetObjectModeController().SetVisibility(VisibilityForMode(keyValuePair.Value, obj), obj);
                 }
             }
-            if (ManualOperation)
+            if (redraw)
             {
-                na.봁().Views.Redraw();
+                mSession.GetDocument().Views.Redraw();
             }
         }
 
-        private 뵑 FlagState(뵑 original, RhinoObject objPeeker)
+        private ObjectVisibility VisibilityForMode(ObjectVisibility original, RhinoObject obj)
         {
             var state = original;
-            switch (na.봗().뵊())
+            switch (mSession.GetInstanceModeSwitch().CurrentMode())
             {
-                case 봰.뵊:
+                case OutsideMode.Locked:
                     {
-                        if (original != 뵑.봚)
+                        if (original != ObjectVisibility.Hidden)
                         {
-                            state = 뵑.뵊;
+                            state = ObjectVisibility.Locked;
                         }
                         break;
                     }
 
-                case 봰.봕:
-                    state = 뵑.봚;
+                case OutsideMode.Hidden:
+                    state = ObjectVisibility.Hidden;
                     break;
-                case 봰.뵆:
+                case OutsideMode.SameBlocksOnly:
                     {
-                        if (IsSameInstance(objPeeker))
+                        if (IsInstanceOfEditedBlock(obj))
                         {
-                            state = 뵑.뵊;
+                            state = ObjectVisibility.Locked;
                         }
                         else
                         {
-                            state = 뵑.봚;
+                            state = ObjectVisibility.Hidden;
                         }
                         break;
                     }
 
-                case 봰.봪:
+                case OutsideMode.SameBlocksHidden:
                     {
-                        if (IsSameInstance(objPeeker))
+                        if (IsInstanceOfEditedBlock(obj))
                         {
-                            state = 뵑.봚;
+                            state = ObjectVisibility.Hidden;
                         }
-                        else if (original != 뵑.봚)
+                        else if (original != ObjectVisibility.Hidden)
                         {
-                            state = 뵑.뵊;
+                            state = ObjectVisibility.Locked;
                         }
                         break;
                     }
@@ -200,9 +200,9 @@ namespace 뵊
             return state;
         }
 
-        private bool IsSameInstance(RhinoObject objPeeker)
+        private bool IsInstanceOfEditedBlock(RhinoObject obj)
         {
-            return na is global::봕.ai block && objPeeker is InstanceObject instObjPeeker && instObjPeeker.InstanceDefinition.Index == block.뵣().뵆();
+            return mSession is Editing.BlockEditSession block && obj is InstanceObject instance && instance.InstanceDefinition.Index == block.GetEditedBlock().GetDefinitionIndex();
         }
     }
 }

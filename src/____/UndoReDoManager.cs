@@ -4,152 +4,152 @@ using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal static class 봌
+    internal static class EscapeKeyHandler
     {
         private static uint startSerial;
 
-        public static void 뵊()
+        public static void Start()
         {
-            startSerial = 볶.뵊().봁().NextUndoRecordSerialNumber;
+            startSerial = StateStack.Current().GetDocument().NextUndoRecordSerialNumber;
             RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
             RhinoApp.EscapeKeyPressed += Keyboard_EscapeKeyPressed;
         }
 
-        public static void 봕()
+        public static void Stop()
         {
             RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
         }
 
         private static void Keyboard_EscapeKeyPressed(object sender, EventArgs e)
         {
-            if (볶.뵆())
+            if (StateStack.HasAny())
             {
                 if (!Command.InCommand())
                 {
-                    var briroNoObj = 볶.뵊();
-                    if (briroNoObj.봁().NextUndoRecordSerialNumber <= startSerial)
+                    var session = StateStack.Current();
+                    if (session.GetDocument().NextUndoRecordSerialNumber <= startSerial)
                     {
-                        RhinoApp.ExecuteCommand(briroNoObj.봁(), AlnoNor.Commands.EditorCommands.BlockCancelCommand.Instance.EnglishName);
+                        RhinoApp.ExecuteCommand(session.GetDocument(), Commands.EditorCommands.BlockCancelCommand.Instance.EnglishName);
                     }
                     else
                     {
-                        RhinoApp.ExecuteCommand(briroNoObj.봁(), AlnoNor.Commands.EditorCommands.BlockSaveCommand.Instance.EnglishName);
+                        RhinoApp.ExecuteCommand(session.GetDocument(), Commands.EditorCommands.BlockSaveCommand.Instance.EnglishName);
                     }
                 }
             }
             else
             {
-                RhinoApp.WriteLine(AlnoNor.Resources.StringResources.Message_EditObj_UnprepareUndoRedo);
+                RhinoApp.WriteLine(Resources.StringResources.Message_EditObj_UnprepareUndoRedo);
                 RhinoApp.EscapeKeyPressed -= Keyboard_EscapeKeyPressed;
             }
         }
     }
 
-    internal class 봼
+    internal class SelectionFocus
     {
-        private readonly struct DuplicatedInfoDicHolder
+        private readonly struct VisibilitySnapshot
         {
-            private readonly KeyValuePair<Guid, 뵑>[] mx;
-            public KeyValuePair<Guid, 뵑>[] Dict()
+            private readonly KeyValuePair<Guid, ObjectVisibility>[] mEntries;
+            public KeyValuePair<Guid, ObjectVisibility>[] Entries()
             {
-                return mx;
+                return mEntries;
             }
-            public DuplicatedInfoDicHolder(
-              Dictionary<Guid, 뵑> duplicatedInfoDic)
+            public VisibilitySnapshot(
+              Dictionary<Guid, ObjectVisibility> visibility)
             {
-                mx = [.. duplicatedInfoDic];
+                mEntries = [.. visibility];
             }
         }
 
-        private readonly 뵝 mv;
-        private readonly Dictionary<Guid, 뵑> mw = new Dictionary<Guid, 뵑>();
+        private readonly EditSession mSession;
+        private readonly Dictionary<Guid, ObjectVisibility> mSavedVisibility = new Dictionary<Guid, ObjectVisibility>();
 
-        public 봼(뵝 baseEditObject)
+        public SelectionFocus(EditSession session)
         {
-            mv = baseEditObject;
+            mSession = session;
         }
 
         private void UndoAction(object sender, CustomUndoEventArgs e)
         {
             object tag = e.Tag;
-            if (tag is DuplicatedInfoDicHolder)
+            if (tag is VisibilitySnapshot)
             {
-                var duplicatedInfoDicHolder = (DuplicatedInfoDicHolder)tag;
-                mw.Clear();
-                foreach (var keyValuePair in duplicatedInfoDicHolder.Dict())
+                var snapshot = (VisibilitySnapshot)tag;
+                mSavedVisibility.Clear();
+                foreach (var keyValuePair in snapshot.Entries())
                 {
-                    mw[keyValuePair.Key] = keyValuePair.Value;
+                    mSavedVisibility[keyValuePair.Key] = keyValuePair.Value;
                 }
                 e.Document.ClearRedoRecords();
             }
         }
 
-        public void 뵊(HashSet<Guid> selectedIds)
+        public void Focus(HashSet<Guid> selectedIds)
         {
-            selectedIds.ExceptWith(mv.봕().볺().Keys);
+            selectedIds.ExceptWith(mSession.GetStateTracker().OutsideObjects().Keys);
             if (selectedIds != null && selectedIds.Count > 0)
             {
-                var objects = mv.봕().뵣();
-                using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_EditSelecteds + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mv.봁()))
+                var objects = mSession.GetStateTracker().EditableObjects();
+                using (var undoRecord = new UndoRecords.Record(Resources.StringResources.Message_EditObj_FocusSelected + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, mSession.GetDocument()))
                 {
-                    var dictHolder = new DuplicatedInfoDicHolder(mw);
-                    mv.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_EditSelecteds + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
+                    var snapshot = new VisibilitySnapshot(mSavedVisibility);
+                    mSession.GetDocument().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_FocusSelected + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), snapshot);
                     foreach (var rhinoObject in objects)
                     {
-                        if (!mw.ContainsKey(rhinoObject.Id))
+                        if (!mSavedVisibility.ContainsKey(rhinoObject.Id))
                         {
-                            mw[rhinoObject.Id] = mv.뵀().봕(rhinoObject);
+                            mSavedVisibility[rhinoObject.Id] = mSession.GetObjectModeController().GetVisibility(rhinoObject);
                         }
                         if (selectedIds.Contains(rhinoObject.Id))
                         {
-                            mv.뵀().뵊(뵑.봕, rhinoObject);
+                            mSession.GetObjectModeController().SetVisibility(ObjectVisibility.Normal, rhinoObject);
                         }
                         else
                         {
-                            mv.뵀().뵊(뵑.봚, rhinoObject);
+                            mSession.GetObjectModeController().SetVisibility(ObjectVisibility.Hidden, rhinoObject);
                         }
                     }
                     return;
                 }
             }
-            if (mw.Count > 0)
+            if (mSavedVisibility.Count > 0)
             {
-                using (var editObjRecord = new 봺.ae(AlnoNor.Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, mv.봁()))
+                using (var undoRecord = new UndoRecords.Record(Resources.StringResources.Message_EditObj_ClearFocus + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, mSession.GetDocument()))
                 {
-                    var dictHolder = new DuplicatedInfoDicHolder(mw);
-                    mv.봁().AddCustomUndoEvent(AlnoNor.Resources.StringResources.Message_EditObj_EditSelectedsNoting + mv.볪() + AlnoNor.Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), dictHolder);
-                    DoInTemporyChanged();
+                    var snapshot = new VisibilitySnapshot(mSavedVisibility);
+                    mSession.GetDocument().AddCustomUndoEvent(Resources.StringResources.Message_EditObj_ClearFocus + mSession.GetDisplayName() + Resources.StringResources.Name_BriroNo, new EventHandler<CustomUndoEventArgs>(UndoAction), snapshot);
+                    RestoreSavedVisibility();
                 }
             }
         }
 
-        private void DoInTemporyChanged()
+        private void RestoreSavedVisibility()
         {
-            if (mw.Count > 0)
+            if (mSavedVisibility.Count > 0)
             {
-                mv.봎().뵊(false);
+                mSession.GetOutsideObjectsDisplay().ApplyOutsideMode(false);
 
-                foreach (var rhinoObject in mv.봕().뵣())
+                foreach (var rhinoObject in mSession.GetStateTracker().EditableObjects())
                 {
-                    if (!mw.TryGetValue(rhinoObject.Id, out var originalState))
+                    if (!mSavedVisibility.TryGetValue(rhinoObject.Id, out var originalState))
                     {
-                        mv.뵀().뵊(뵑.봕, rhinoObject);
+                        mSession.GetObjectModeController().SetVisibility(ObjectVisibility.Normal, rhinoObject);
                     }
                     else if (!rhinoObject.IsNormal)
                     {
-                        mv.뵀().뵊(originalState, rhinoObject);
+                        mSession.GetObjectModeController().SetVisibility(originalState, rhinoObject);
                     }
 
                 }
-                mw.Clear();
+                mSavedVisibility.Clear();
             }
         }
 
-        public void 봕()
+        public void EndFocus()
         {
-            DoInTemporyChanged();
+            RestoreSavedVisibility();
         }
     }
 }

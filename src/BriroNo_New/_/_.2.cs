@@ -3,36 +3,36 @@ using Rhino.UI;
 using System.ComponentModel;
 using System.Diagnostics;
 
-namespace 뵊;
+namespace AlnoNor;
 
 /// <summary>
-/// Shows a blocking dialog over the Rhino main window until the started process exits
+/// Shows AlnoNor blocking dialog over the Rhino main window until the started process exits
 /// </summary>
 internal class ProcessWaitDialog : Dialog
 {
     private Process? process;
     private bool closeWindow;
     private TableLayout layout;
-    private Label label_instructions;
+    private Label instructionsLabel;
 
-    public static void ShowWhileRunning(Process p)
+    public static void ShowWhileRunning(Process runningProcess)
     {
-        using ProcessWaitDialog dlg = new ProcessWaitDialog(p);
+        using ProcessWaitDialog dlg = new ProcessWaitDialog(runningProcess);
         dlg.ShowModal(RhinoEtoApp.MainWindow);
     }
 
-    private ProcessWaitDialog(Process p)
+    private ProcessWaitDialog(Process runningProcess)
     {
-        process = p;
+        process = runningProcess;
         Initialize();
-        Closing += BlockingDlg_Closing;
+        Closing += OnDialogClosing;
 
 
-        p.EnableRaisingEvents = true;
-        p.Exited += P_Exited;
+        runningProcess.EnableRaisingEvents = true;
+        runningProcess.Exited += OnProcessExited;
     }
 
-    private void BlockingDlg_Closing(object? sender, CancelEventArgs e)
+    private void OnDialogClosing(object? sender, CancelEventArgs e)
     {
         if (closeWindow == false)
         {
@@ -48,12 +48,12 @@ internal class ProcessWaitDialog : Dialog
     /// </summary>
     private void Initialize()
     {
-        Title = Localization.LocalizeString(a.bl.볽볤(), this, 65);
+        Title = Localization.LocalizeString(Strings.ProcessWaitDialogTitle(), this, 65);
         Resizable = false;
         ShowInTaskbar = false;
 
-        label_instructions = new Label();
-        label_instructions.Text = Localization.LocalizeString(a.bl.볽볲(), this, 66);
+        instructionsLabel = new Label();
+        instructionsLabel.Text = Localization.LocalizeString(Strings.ProcessWaitInstructions(), this, 66);
 
         layout = new TableLayout
         {
@@ -61,19 +61,19 @@ internal class ProcessWaitDialog : Dialog
             Spacing = new Eto.Drawing.Size(5, 5)
         };
 
-        layout.Rows.Add(new TableRow(label_instructions));
+        layout.Rows.Add(new TableRow(instructionsLabel));
 
         Content = layout;
     }
 
-    private void CloseDlg()
+    private void CloseDialog()
     {
         closeWindow = true;
         this.Close();
     }
 
-    private void P_Exited(object? sender, System.EventArgs e)
+    private void OnProcessExited(object? sender, System.EventArgs e)
     {
-        Application.Instance.AsyncInvoke(CloseDlg);
+        Application.Instance.AsyncInvoke(CloseDialog);
     }
 }

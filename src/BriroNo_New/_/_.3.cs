@@ -1,48 +1,48 @@
 using Rhino;
 using Rhino.UI;
 
-namespace 봕;
+namespace AlnoNor.Editing;
 
-internal class 볪 : 뵊.봧
+internal class RenameDefinitionStep : NameHandler
 {
-    private readonly ai _runner;
-    public override string 뵊() => _runner.뵣().본();
+    private readonly BlockEditSession _session;
+    public override string CurrentName() => _session.GetEditedBlock().GetDefinitionName();
 
-    public 볪(ai runner) : base(runner)
+    public RenameDefinitionStep(BlockEditSession session) : base(session)
     {
-        _runner = runner;
+        _session = session;
     }
 
-    protected override bool 뵊(out string output)
+    protected override bool TryAskNewName(out string output)
     {
         output = null;
-        if (!Dialogs.ShowEditBox(global::뵊.볱.볼(), global::뵊.볱.봧(), 뵊(), false, out var newName))
+        if (!Dialogs.ShowEditBox(Messages.RenameTitle(), Messages.NewBlockNamePrompt(), CurrentName(), false, out var newName))
             return false;
         
-        if (newName == 뵊()) // name unchanged
+        if (newName == CurrentName()) // name unchanged
         {
             output = null;
             return true;
         }
-        var instDef = ((global::뵊.뵝)_runner).봁().InstanceDefinitions.Find(newName);
+        var instDef = ((EditSession)_session).GetDocument().InstanceDefinitions.Find(newName);
         if (instDef != null)
         {
-            Dialogs.ShowMessage(global::뵊.볱.봹(), global::뵊.볱.봻());
+            Dialogs.ShowMessage(Messages.BlockNameExists(), Messages.DialogTitle());
             return false;
         }
 
         output = newName;
-        RhinoApp.WriteLine(global::뵊.볱.봧());
+        RhinoApp.WriteLine(Messages.NewBlockNamePrompt());
         return true;
     }
 
-    protected override bool 뵊(string input)
+    protected override bool ApplyName(string input)
     {
-        int defIndex = _runner.뵣().뵆();
-        return ((global::뵊.뵝)_runner).봁().InstanceDefinitions.Modify(
+        int defIndex = _session.GetEditedBlock().GetDefinitionIndex();
+        return ((EditSession)_session).GetDocument().InstanceDefinitions.Modify(
                            defIndex,
                            input,
-                           ((global::뵊.뵝)_runner).봁().InstanceDefinitions[defIndex].Description,
+                           ((EditSession)_session).GetDocument().InstanceDefinitions[defIndex].Description,
                            true);
     }
 }

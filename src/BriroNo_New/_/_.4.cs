@@ -4,24 +4,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace 뵊;
+namespace AlnoNor;
 
-internal class 뵟
+internal class InstanceBoundsCollector
 {
-    private readonly global::봕.ai _runner;
-    public BoundingBox[] 뵊() => _innerBounds;
-    private BoundingBox[] _innerBounds = Array.Empty<BoundingBox>();
-    public int 봕() => _innerBounds.Length + 1;
+    private readonly Editing.BlockEditSession _session;
+    public BoundingBox[] GetInstanceBoxes() => _instanceBoxes;
+    private BoundingBox[] _instanceBoxes = Array.Empty<BoundingBox>();
+    public int GetInstanceCount() => _instanceBoxes.Length + 1;
 
-    public 뵟(global::봕.ai runner)
+    public InstanceBoundsCollector(Editing.BlockEditSession session)
     {
-        _runner = runner;
+        _session = session;
     }
 
-    public void 봚()
+    public void Collect()
     {
         List<BoundingBox> list = new List<BoundingBox>();
-        if (_runner.뵀().뵊(_runner.봕().볺().Keys, out var objs))
+        if (_session.GetObjectModeController().TryFind(_session.GetStateTracker().OutsideObjects().Keys, out var objs))
         {
             foreach (var obj in (from x in objs where IsCurrentDefinitionInstance(x) select x).Cast<InstanceObject>())
             {
@@ -32,11 +32,11 @@ internal class 뵟
 
             if (list.Count > 0)
             {
-                _innerBounds = list.ToArray();
+                _instanceBoxes = list.ToArray();
             }
             else
             {
-                _innerBounds = Array.Empty<BoundingBox>();
+                _instanceBoxes = Array.Empty<BoundingBox>();
             }
         }
     }
@@ -45,6 +45,6 @@ internal class 뵟
     {
         if (obj is not InstanceObject inst)
             return false;
-        return inst.InstanceDefinition.Index == _runner.뵣().뵆();
+        return inst.InstanceDefinition.Index == _session.GetEditedBlock().GetDefinitionIndex();
     }
 }

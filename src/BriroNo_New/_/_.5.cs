@@ -5,41 +5,41 @@ using Rhino.Input;
 using System;
 using System.Linq;
 
-namespace 뵊;
+namespace AlnoNor;
 
-internal class 볷
+internal class OriginEditor
 {
-    private readonly global::봕.ai _runner;
-    public bool 뵊() => _matrix.IsValid && _matrix.IsIdentity == false;
+    private readonly Editing.BlockEditSession _session;
+    public bool HasTransform() => _matrix.IsValid && _matrix.IsIdentity == false;
     private Transform _matrix = Transform.Unset;
     private bool _showOffset = true;
 
-    public 볷(global::봕.ai runner)
+    public OriginEditor(Editing.BlockEditSession session)
     {
-        _runner = runner;
+        _session = session;
     }
 
     /// <summary>
     /// Creates an object at the new matrix to allow the user to move them the origin point
     /// </summary>
-    public Guid 뵊(Transform trans)
+    public Guid AddOriginMarker(Transform trans)
     {
         var pt = Point3d.Origin;
         pt.Transform(trans);
-        var guid = ((뵝)_runner).봁().Objects.AddPoint(pt);
-        _runner.뵀().뵊(guid, out var obj);
-        _runner.봕().봕(obj, 볳.볽 | 볳.봴, true, true);
+        var guid = ((EditSession)_session).GetDocument().Objects.AddPoint(pt);
+        _session.GetObjectModeController().TryFind(guid, out var obj);
+        _session.GetStateTracker().AddState(obj, EditFlags.Locked | EditFlags.Temporary, true, true);
         return guid;
     }
 
-    public void 봕()
+    public void EditOrigin()
     {
-        using (new 봚.b())
+        using (new InstanceEditDC.ConduitPause())
         {
-            if (_runner.볽() is not 봷 jig)
+            if (_session.GetEditMode() is not InstanceEditMode instanceMode)
                 return;
 
-            if (this.GetOriginInput(_runner.뵣().봕(),
+            if (this.GetOriginInput(_session.GetEditedBlock().GetInverseTransform(),
                         out var inputResult,
                         out var objectGuid) == false)
                 return;
@@ -47,39 +47,39 @@ internal class 볷
             if (inputResult.IsValid == false || inputResult.IsIdentity == true)
                 return;
 
-            using (new 봺.ae($"{a.bl.볽봭()}{((뵝)_runner).볪()}{a.bl.뵆봆()}",
-                            ((뵝)_runner).봁()))
+            using (new UndoRecords.Record($"{Strings.ChangeBasePointUndoPrefix()}{((EditSession)_session).GetDisplayName()}{Strings.ClosingParenthesis()}",
+                            ((EditSession)_session).GetDocument()))
             {
-                ((뵝)_runner).봁().AddCustomUndoEvent($"{a.bl.볽봭()}{((뵝)_runner).볪()}{a.bl.뵆봆()}",
-                    OnUndoHandleAdditionalItems,
+                ((EditSession)_session).GetDocument().AddCustomUndoEvent($"{Strings.ChangeBasePointUndoPrefix()}{((EditSession)_session).GetDisplayName()}{Strings.ClosingParenthesis()}",
+                    OnUndoOriginEdit,
                     new UndoStruct(_matrix,
                                     objectGuid));
             }
 
             _matrix = inputResult;
-            jig.뵊(_runner.뵣().뵊()* _matrix);
+            instanceMode.SetPendingTransform(_session.GetEditedBlock().GetInstanceTransform()* _matrix);
         }
     }
 
-    private void OnUndoHandleAdditionalItems(object? sender, Rhino.Commands.CustomUndoEventArgs args)
+    private void OnUndoOriginEdit(object? sender, Rhino.Commands.CustomUndoEventArgs args)
     {
         if (args.Tag is not UndoStruct undoStruct)
             return;
-        if (_runner.볽() is not 봷 jig)
+        if (_session.GetEditMode() is not InstanceEditMode instanceMode)
             return;
         _matrix = undoStruct.Matrix;
-        _runner.뵀().뵊(undoStruct.ObjectGuid);
-        if (뵊() && _matrix.IsValid)
+        _session.GetObjectModeController().Delete(undoStruct.ObjectGuid);
+        if (HasTransform() && _matrix.IsValid)
         {
-            jig.뵊(_runner.뵣().뵊()* _matrix);
+            instanceMode.SetPendingTransform(_session.GetEditedBlock().GetInstanceTransform()* _matrix);
         }
         else
         {
-            jig.뵊(Transform.Unset);
+            instanceMode.SetPendingTransform(Transform.Unset);
         }
 
-        global::뵊.봚.뵊().봕().봗().뵆();
-        ((뵝)_runner).봁().ClearRedoRecords();
+        InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+        ((EditSession)_session).GetDocument().ClearRedoRecords();
     }
 
     private bool GetOriginInput(Transform originXform,
@@ -89,48 +89,48 @@ internal class 볷
         inputTransform = Transform.Unset;
         selectedObjGuid = Guid.Empty;
 
-        bool shouldFindBC = true;
+        bool useBasePoint = true;
         _showOffset = true;
 
-        var label = 볱.봱();
-        var gp = new 봎(((뵝)_runner).봁(), label, null, true, true);
-        var basePointOption = 볱.봕뵈();
-        var offsetOption = 볱.볯();
+        var label = Messages.ChangeOriginPrompt();
+        var gp = new 봎(((EditSession)_session).GetDocument(), label, null, true, true);
+        var basePointOption = Messages.PickOption();
+        var offsetOption = Messages.KeepInstancesOption();
 
-        gp.뵊(basePointOption, shouldFindBC, 볱.봕봱(), 볱.봕뵉());
+        gp.뵊(basePointOption, useBasePoint, Messages.PickOptionPlane(), Messages.PickOptionPoint());
 
-        gp.뵊(offsetOption, _showOffset, 볱.봽(), 볱.봕봎());
+        gp.뵊(offsetOption, _showOffset, Messages.No(), Messages.Yes());
 
         if (gp.뵊() == GetResult.Cancel)
             return false;
 
-        shouldFindBC = gp.뵊(basePointOption);
+        useBasePoint = gp.뵊(basePointOption);
         _showOffset = gp.뵊(offsetOption);
 
-        var get = Result.Success;
+        var getResult = Result.Success;
         var basePoint = Point3d.Unset;
         var selectionPlane = Plane.Unset;
 
-        if (shouldFindBC)
+        if (useBasePoint)
         {
-            get = Rhino.Input.RhinoGet.GetPoint(볱.봕봫(), false, out basePoint);
+            getResult = Rhino.Input.RhinoGet.GetPoint(Messages.PickNewOriginPrompt(), false, out basePoint);
         }
         else
         {
-            selectionPlane = AlnoNor.补助命令.设定工作平面();
+            selectionPlane = 补助命令.设定工作平面();
         }
 
 
-        if (get == Result.Success)
+        if (getResult == Result.Success)
         {
             if (basePoint.IsValid || selectionPlane.IsValid)
             {
-                Vector3d ofs;
+                Vector3d offset;
 
-                if (shouldFindBC)
+                if (useBasePoint)
                 {
                     var origin = Point3d.Origin;
-                    ofs = basePoint - origin;
+                    offset = basePoint - origin;
                     basePoint.Transform(originXform);
 
                     if (origin.DistanceToSquared(basePoint) > 0.0)
@@ -145,12 +145,12 @@ internal class 볷
                 }
                 else
                 {
-                    ofs = selectionPlane.Origin - Point3d.Origin;
+                    offset = selectionPlane.Origin - Point3d.Origin;
                     selectionPlane.Transform(originXform);
                     inputTransform = Transform.PlaneToPlane(Plane.WorldXY, selectionPlane);
                 }
 
-                selectedObjGuid = 뵊(Transform.Translation(ofs));
+                selectedObjGuid = AddOriginMarker(Transform.Translation(offset));
 
                 return true;
             }
@@ -158,13 +158,13 @@ internal class 볷
         return false;
     }
 
-    public void 봚()
+    public void ApplyTransform()
     {
-        int currIndex = _runner.뵣().뵆();
-        if (뵊() && _matrix.TryGetInverse(out var inverse))
+        int currIndex = _session.GetEditedBlock().GetDefinitionIndex();
+        if (HasTransform() && _matrix.TryGetInverse(out var inverse))
         {
-            var idef = ((뵝)_runner).봁().InstanceDefinitions;
-            var def = idef[currIndex];
+            var definitions = ((EditSession)_session).GetDocument().InstanceDefinitions;
+            var def = definitions[currIndex];
             if (def == null || def.IsDeleted == true)
             {
                 _matrix = Transform.Unset;
@@ -182,7 +182,7 @@ internal class 볷
                 attribs.Add(obj.Attributes.Duplicate());
             }
 
-            if (idef.ModifyGeometry(currIndex, geos, attribs))
+            if (definitions.ModifyGeometry(currIndex, geos, attribs))
             {
                 if(_showOffset==false)
                 {
@@ -192,21 +192,21 @@ internal class 볷
 
                 // Transform any instance of BlockDefinition
                 var instanceIndex = def.Index;
-                var instances = ((뵝)_runner).봁().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings).ToList();
+                var instances = ((EditSession)_session).GetDocument().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings).ToList();
                 foreach (InstanceObject instance in instances)
                 {
                     if (instance.InstanceDefinition.Index == instanceIndex)
                     {
                         var xf = instance.InstanceXform;
                         var ats = instance.Attributes.Duplicate();
-                        _runner.뵀().뵊(instance);
-                        ((뵝)_runner).봁().Objects.AddInstanceObject(instanceIndex, xf * _matrix, ats);
+                        _session.GetObjectModeController().Delete(instance);
+                        ((EditSession)_session).GetDocument().Objects.AddInstanceObject(instanceIndex, xf * _matrix, ats);
                     }
                 }
 
                 // Transform any BlockDefinition that itself contains an instance of BlockDefinition
                 System.Collections.Generic.IEnumerable<InstanceDefinition> idefs =
-                    idef.Where(x => x.Index != instanceIndex && ContainsInstanceOf(x, instanceIndex));
+                    definitions.Where(x => x.Index != instanceIndex && ContainsInstanceOf(x, instanceIndex));
 
                 foreach (var item in idefs)
                 {
@@ -230,13 +230,13 @@ internal class 볷
                         newAttributes.Add(obj.Attributes.Duplicate());
                     }
 
-                    _ = idef.ModifyGeometry(item.Index, newGeometry, newAttributes);
+                    _ = definitions.ModifyGeometry(item.Index, newGeometry, newAttributes);
                 }
             }
             else
             {
-                Rhino.UI.Dialogs.ShowMessage(볱.봍(),
-                                        볱.봻());
+                Rhino.UI.Dialogs.ShowMessage(Messages.DefinitionModifyFailed(),
+                                        Messages.DialogTitle());
             }
         }
 
@@ -262,13 +262,13 @@ internal class 볷
     {
         get
         {
-            var e = new ObjectEnumeratorSettings();
-            e.IncludeGrips = false;
-            e.HiddenObjects = true;
-            e.IncludeLights = true;
-            e.LockedObjects = true;
-            e.DeletedObjects = false;
-            return e;
+            var settings = new ObjectEnumeratorSettings();
+            settings.IncludeGrips = false;
+            settings.HiddenObjects = true;
+            settings.IncludeLights = true;
+            settings.LockedObjects = true;
+            settings.DeletedObjects = false;
+            return settings;
         }
     }
 

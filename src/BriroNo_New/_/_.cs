@@ -3,14 +3,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace 뵊;
+namespace AlnoNor;
 
-internal class 뵚
+internal class SourceArchiveEditor
 {
     /// <summary>
-    /// Checking of block definition is originally from a external block definition file
+    /// Checking of block definition is originally from AlnoNor external block definition file
     /// </summary>
-    public static bool 뵊(
+    public static bool TryOpenSourceArchive(
         InstanceDefinition? idef, out bool shouldStop, out string reason)
     {
         shouldStop = false;
@@ -19,7 +19,7 @@ internal class 뵚
         //no source file path
         if (IsBlockFile(path) == false)
         {
-            reason = 볱.뵅();
+            reason = Messages.BlockNotLinked();
             return false;
         }
 
@@ -27,68 +27,68 @@ internal class 뵚
         var fileInfo = new FileInfo(path);
         if (fileInfo.Exists == false || fileInfo.IsReadOnly == true)
         {
-            reason = 볱.뵁();
+            reason = Messages.LinkedFileMissingOrReadOnly();
             return false;
         }
 
         //file path has been updated
         var currModified = File.GetLastWriteTime(path);
-        var suc = OpenInNewRhino(path, out reason);
+        var opened = OpenInNewRhino(path, out reason);
         var finalModified = File.GetLastWriteTime(path);
         if (finalModified.Ticks > currModified.Ticks)
             shouldStop = true;
 
-        return suc;
+        return opened;
     }
 
     private static bool IsBlockFile(string? path)
     {
         if(string.IsNullOrEmpty(path))
             return false;
-        return Path.GetExtension(path).Equals(a.bl.볽봐(), StringComparison.OrdinalIgnoreCase);
+        return Path.GetExtension(path).Equals(Strings.BlockFileExtension(), StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
-    /// starts and opens a new rhino window of the input file paths
+    /// starts and opens AlnoNor new rhino window of the input file paths
     /// </summary>
     private static bool OpenInNewRhino(string filepath, out string reason)
     {
-        var cmd_args = Environment.GetCommandLineArgs();
-        if (cmd_args.Length < 1)
+        var commandLineArgs = Environment.GetCommandLineArgs();
+        if (commandLineArgs.Length < 1)
         {
-            reason = 볱.봑() + a.bl.볽뵒();
+            reason = Messages.LinkedFileRhinoStartFailed() + Strings.RhinoPathUnknownSuffix();
             return false;
         }
         var psi = new ProcessStartInfo()
         {
-            FileName = cmd_args[0],
+            FileName = commandLineArgs[0],
             UseShellExecute = true,
-            Arguments = a.bl.볽뵁(),
-            Verb = a.bl.볽봺(),
+            Arguments = Strings.NewRhinoArguments(),
+            Verb = Strings.ProcessOpenVerb(),
             WorkingDirectory = Path.GetDirectoryName(filepath)
                                ?? Directory.GetCurrentDirectory()
         };
 
-        for (int i = 1; i < cmd_args.Length; i++)
+        for (int i = 1; i < commandLineArgs.Length; i++)
         {
-            string item = cmd_args[i];
-            if (item.StartsWith(a.bl.볽뵎(), StringComparison.Ordinal)
-                && !item.Equals(a.bl.볽볬(), StringComparison.OrdinalIgnoreCase))
+            string item = commandLineArgs[i];
+            if (item.StartsWith(Strings.CommandLineSwitchPrefix(), StringComparison.Ordinal)
+                && !item.Equals(Strings.NoSplashSwitch(), StringComparison.OrdinalIgnoreCase))
             {
-                psi.Arguments += a.bl.볭() + item;
+                psi.Arguments += Strings.Space() + item;
             }
         }
-        psi.Arguments += a.bl.볽볳() + filepath.Trim('\"') + a.bl.뵆뵌();
-        var p = Process.Start(psi);
-        if (p == null || p.HasExited)
+        psi.Arguments += Strings.PathArgumentOpeningQuote() + filepath.Trim('\"') + Strings.Quote();
+        var process = Process.Start(psi);
+        if (process == null || process.HasExited)
         {
-            p?.Dispose();
-            reason = 볱.봑();
+            process?.Dispose();
+            reason = Messages.LinkedFileRhinoStartFailed();
             return false;
         }
-        reason = a.bl.뵊();
-        ProcessWaitDialog.ShowWhileRunning(p);
-        p.Dispose();
+        reason = Strings.Empty();
+        ProcessWaitDialog.ShowWhileRunning(process);
+        process.Dispose();
 
         return true;
     }

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlnoNor.Helpers;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -60,7 +60,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             var result = RhinoGet.GetMultipleObjects(Briritix_Util.BlockSelectObjectsPrompt(), true, GeometryFilter, out ObjRef[] objRefs);
             if (result == Result.Success && objRefs.Length > 0)
             {
-                뵡.뵊(볺.BlockInCPlane);
+                UsageReporter.Record(UsageId.BlockInCPlane);
                 Plane plane = Plane3Point.GetPlane();
                 if (!plane.IsValid)
                     return Result.Cancel;

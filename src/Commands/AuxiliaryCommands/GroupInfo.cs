@@ -4,7 +4,7 @@ using Rhino.Geometry;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -100,7 +100,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 name = doc.InstanceDefinitions.GetUnusedInstanceDefinitionName(name);
             int idefIndex = doc.InstanceDefinitions.Add(
                 name,
-                a.bl.봴볯(),
+                Strings.GroupToBlockDefinitionDescription(),
                 Point3d.Origin,
                 toRootPlaneDuplicates,
                 toRootPlaneAttributes);
@@ -120,7 +120,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             }
             foreach (var memberId in memberIds)
                 doc.Objects.Transform(memberId, Transform.PlaneToPlane(Plane.WorldXY, plane), true);
-            RhinoApp.WriteLine(볱.뵕() + name);
+            RhinoApp.WriteLine(Messages.GroupBlockCreateFailed() + name);
         }
     }
 }

@@ -8,7 +8,7 @@ using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Input.Custom;
 using Rhino.UI;
-using 뵊;
+using AlnoNor;
 
 
 
@@ -23,7 +23,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             Instance = this;
         }
         ///<summary>The only instance of this command.</summary>
-        public override Guid Id => new Guid(a.bl.봴볥());
+        public override Guid Id => new Guid(Strings.GroupToBlockId());
 
         public static GroupToBlockCommand Instance
         {
@@ -31,12 +31,12 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             private set { _instance = value; }
         }
 
-        public override string EnglishName => a.bl.봴볼();
+        public override string EnglishName => Strings.GroupToBlockName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.GroupToBlock);
-            뵂.뵊(doc);
+            UsageReporter.Record(UsageId.GroupToBlock);
+            GroupEditUtility.CleanUpGroups(doc);
             var go = new GetObject()
             {
                 GroupSelect = true,
@@ -44,7 +44,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 ReferenceObjectSelect = false
             };
             go.EnablePreSelect(true, true);
-            go.SetCommandPrompt(a.bl.봴봃());
+            go.SetCommandPrompt(Strings.SelectGroupsToConvertPrompt());
             go.SetCustomGeometryFilter(GeometryFilter);
             if (go.GetMultiple(1, -1) != Rhino.Input.GetResult.Object)
                 return Result.Failure;
@@ -82,9 +82,9 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                         doc.Objects.Select(info.MemberIds);
                 }
 
-                var msg = 볱.봶();
+                var msg = Messages.GroupsPartlyOverlap();
                 doc.Views.RedrawEnabled = true;
-                Dialogs.ShowMessage(msg, 볱.봻());
+                Dialogs.ShowMessage(msg, Messages.DialogTitle());
                 return Result.Cancel;
             }
 
@@ -94,7 +94,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 item.UnionTest(doc, infosDictionary);
             }
 
-            RhinoApp.WriteLine(string.Format(a.bl.봴봩(), infos.Length));
+            RhinoApp.WriteLine(string.Format(Strings.GroupsConvertedFormat(), infos.Length));
             doc.Views.RedrawEnabled = true;
             return Result.Success;
         }

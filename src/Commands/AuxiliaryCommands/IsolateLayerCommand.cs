@@ -1,6 +1,6 @@
 using Rhino;
 using Rhino.Commands;
-using 뵊;
+using AlnoNor;
 using Utils;
 
 
@@ -16,7 +16,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             Instance = this;
         }
 
-        public override System.Guid Id => new System.Guid(a.bl.봴봷());
+        public override System.Guid Id => new System.Guid(Strings.IsolateLayerId());
 
         public static IsolateLayerCommand Instance
         {
@@ -24,11 +24,11 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             private set { _instance = value; }
         }
 
-        public override string EnglishName => a.bl.봴봾();
+        public override string EnglishName => Strings.IsolateLayerName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.IsolateLayer);
+            UsageReporter.Record(UsageId.IsolateLayer);
             IsolateLayerUtil.Isolate(doc);
 
             return Result.Success;

@@ -1,6 +1,6 @@
 using Rhino;
 using Rhino.Commands;
-using 뵊;
+using AlnoNor;
 using Utils;
 
 
@@ -14,7 +14,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             Instance = this;
         }
 
-        public override System.Guid Id => new System.Guid(a.bl.봴뵃());
+        public override System.Guid Id => new System.Guid(Strings.UnIsolateLayerId());
 
         public static UnIsolateLayerCommand Instance
         {
@@ -22,11 +22,11 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             private set { _instance = value; }
         }
 
-        public override string EnglishName => a.bl.봴봅();
+        public override string EnglishName => Strings.UnIsolateLayerName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.UnIsolateLayer);
+            UsageReporter.Record(UsageId.UnIsolateLayer);
 
             IsolateLayerUtil.Restore(doc);
             return Result.Success;

@@ -21,7 +21,7 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө妵殭办永伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.ExportNamedViewsId));
 
         public static ExportNamedViews Instance
         {
@@ -29,7 +29,7 @@ namespace AlnoNor.Commands.BelvoRix
             private set => _instance = value;
         }
 
-        public override string EnglishName => LanguageManager.n(Commands.kө妱张伹);
+        public override string EnglishName => LanguageManager.Get(Commands.ExportNamedViewsName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
@@ -37,11 +37,11 @@ namespace AlnoNor.Commands.BelvoRix
 
             if (0 == doc.NamedViews.Count)
             {
-                RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妵殴张伹));
+                RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsNoNamedViews));
                 return Result.Failure;
             }
 
-            WatermarkManager.CheckCommand(Commands.BelvoRix_ExportNamedViews);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_ExportNamedViews);
 
             RhinoApp.EscapeKeyPressed -=RhinoApp_EscapeKeyPressedd;
             RhinoApp.EscapeKeyPressed += RhinoApp_EscapeKeyPressedd;
@@ -49,32 +49,32 @@ namespace AlnoNor.Commands.BelvoRix
             try
             {
                 var desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
-                desktopPath = Path.Combine(desktopPath, LanguageManager.n(Commands.kө妱张伹));
-                var parentPath = Settings.GetString(LanguageManager.n(Commands.kө妳殤伹), desktopPath);
-                var scaleMult = Settings.GetDouble(LanguageManager.n(Commands.kө殧殤伹), 2.0);
-                var exportEach = Settings.GetBool(LanguageManager.n(Commands.kө张殤伹), true);
+                desktopPath = Path.Combine(desktopPath, LanguageManager.Get(Commands.ExportNamedViewsName));
+                var parentPath = Settings.GetString(LanguageManager.Get(Commands.ExportNamedViewsFolderSetting), desktopPath);
+                var scaleMult = Settings.GetDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), 2.0);
+                var exportEach = Settings.GetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), true);
 
                 doc.Views.Redraw();
 
                 var scaleMultOption = new OptionDouble(scaleMult, 0.2, 10);
-                var exportEachOption = new OptionToggle(false, LanguageManager.n(Commands.kө妶張伹), LanguageManager.n(Commands.kө妵殘永伹));
-                var seperateLayerOption = new OptionToggle(exportEach, LanguageManager.n(Commands.kө霈殤伹), LanguageManager.n(Commands.kө殿殤伹));
+                var exportEachOption = new OptionToggle(false, LanguageManager.Get(Commands.ExportNamedViewsFolderCurrent), LanguageManager.Get(Commands.ExportNamedViewsFolderBrowse));
+                var seperateLayerOption = new OptionToggle(exportEach, LanguageManager.Get(Commands.ExportNamedViewsNo), LanguageManager.Get(Commands.ExportNamedViewsYes));
                 var go = new GetOption();
 
-                go.SetCommandPrompt(LanguageManager.n(Commands.kө永殫伹));
+                go.SetCommandPrompt(LanguageManager.Get(Commands.ExportNamedViewsPrompt));
                 go.AcceptNothing(true);
                 while (true)
                 {
                     go.ClearCommandOptions();
 
-                    var scaleMultOptionIndex = go.AddOptionDouble(LanguageManager.n(Commands.kө殧殤伹), ref scaleMultOption);
-                    var seperateLayersOptioIndex = go.AddOptionToggle(LanguageManager.n(Commands.kө殺张伹), ref seperateLayerOption);
-                    var getDirOptionIndex = go.AddOptionToggle(LanguageManager.n(Commands.kө霈永伹), ref exportEachOption);
+                    var scaleMultOptionIndex = go.AddOptionDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), ref scaleMultOption);
+                    var seperateLayersOptioIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsOverwriteOption), ref seperateLayerOption);
+                    var getDirOptionIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsFolderOption), ref exportEachOption);
 
-                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妳殤永伹) + parentPath);
+                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsFolderLabel) + parentPath);
 
                     var size = doc.Views.ActiveView.Size;
-                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾殤废永伹), 
+                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsImageSizeFormat), 
                         (int) (size.Width*scaleMult), (int) (size.Height*scaleMult));
 
                     var res = go.Get();
@@ -95,14 +95,14 @@ namespace AlnoNor.Commands.BelvoRix
                         {
                             if (exportEachOption.CurrentValue)
                             {
-                                var dialog = new SelectFolderDialog { Title = LanguageManager.n(Commands.kө永殺伹)};
+                                var dialog = new SelectFolderDialog { Title = LanguageManager.Get(Commands.ExportNamedViewsSelectFolderTitle)};
                                 if (dialog.ShowDialog(Rhino.UI.RhinoEtoApp.MainWindow) == DialogResult.Ok)
                                 {
-                                    parentPath = Path.Combine(dialog.Directory, LanguageManager.n(Commands.kө妱张伹));
+                                    parentPath = Path.Combine(dialog.Directory, LanguageManager.Get(Commands.ExportNamedViewsName));
                                 }
                                 else
                                 {
-                                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妶殧伹));
+                                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsFolderUnchanged));
                                 }
                             }
 
@@ -113,9 +113,9 @@ namespace AlnoNor.Commands.BelvoRix
                     }
                     else
                     {
-                        Settings.SetString(LanguageManager.n(Commands.kө妳殤伹), parentPath);
-                        Settings.SetDouble(LanguageManager.n(Commands.kө殧殤伹), scaleMult);
-                        Settings.SetBool(LanguageManager.n(Commands.kө张殤伹), exportEach);
+                        Settings.SetString(LanguageManager.Get(Commands.ExportNamedViewsFolderSetting), parentPath);
+                        Settings.SetDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), scaleMult);
+                        Settings.SetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), exportEach);
 
                         exportEachOption.Dispose();
                         scaleMultOption.Dispose();
@@ -125,13 +125,13 @@ namespace AlnoNor.Commands.BelvoRix
                         if (false == Directory.Exists(parentPath))
                             Directory.CreateDirectory(parentPath);
 
-                        var now = DateTime.Now.ToString(LanguageManager.n(Commands.kө标伹));
+                        var now = DateTime.Now.ToString(LanguageManager.Get(Commands.ExportNamedViewsTimestampFormat));
                         ExportNamedViewsCore(doc, parentPath, scaleMult, exportEach, now);
 
                         if (_abortFlag)
-                            RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妵废张伹));
+                            RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsStopped));
                         else
-                            RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾殫张伹));
+                            RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsFinished));
                         break;
                     }
                 }
@@ -174,15 +174,15 @@ namespace AlnoNor.Commands.BelvoRix
 
                 if (exportEach)
                 {
-                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.n(Commands.kө霉殿伹));
+                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.Get(Commands.ExportNamedViewsJpgExtension));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾废伹) + filePath);
+                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsSaved) + filePath);
                 }
                 else
                 {
-                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.n(Commands.kө妱霈永伹) + now + LanguageManager.n(Commands.kө霉殿伹));
+                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.Get(Commands.ExportNamedViewsTimestampSeparator) + now + LanguageManager.Get(Commands.ExportNamedViewsJpgExtension));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
-                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.n(Commands.kө妾废伹) + filePath);
+                    RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsSaved) + filePath);
                 }
                 image.Dispose();
 

@@ -19,7 +19,7 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө妾废永伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.ExportPerLayerId));
 
         public static ExportPerLayer Instance
         {
@@ -27,18 +27,18 @@ namespace AlnoNor.Commands.BelvoRix
             private set => _instance = value;
         }
 
-        public override string EnglishName => LanguageManager.n(Commands.kө标废伹);
+        public override string EnglishName => LanguageManager.Get(Commands.ExportPerLayerName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            WatermarkManager.CheckCommand(Commands.BelvoRix_ExportPerLayer);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_ExportPerLayer);
 
             var layers = doc.Layers;
             var objects = doc.Objects;
             List<int> selectedLayers;
             if (layers.GetSelected(out selectedLayers) && 0 < selectedLayers.Count)
             {
-                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), LanguageManager.n(Commands.kө髂珸殫伹));
+                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), LanguageManager.Get(Commands.ExportPerLayerFolder));
                 if (!Directory.Exists(folder))
                     Directory.CreateDirectory(folder);
 
@@ -52,7 +52,7 @@ namespace AlnoNor.Commands.BelvoRix
                         objects.UnselectAll();
                         foreach (var rhObj in rhObjs)
                             objects.Select(new ObjRef(rhObj), true, true);
-                        var file = Path.Combine(folder, layer.FullPath.Replace(LanguageManager.n(Commands.kө永杀殶伹), LanguageManager.n(Commands.kө霉殶伹)) + LanguageManager.n(Commands.kө珸杀伹));
+                        var file = Path.Combine(folder, layer.FullPath.Replace(LanguageManager.Get(Commands.ExportPerLayerPathDelimiter), LanguageManager.Get(Commands.ExportPerLayerPathReplacement)) + LanguageManager.Get(Commands.ExportPerLayer3dmExtension));
 
                         try
                         {
@@ -67,13 +67,13 @@ namespace AlnoNor.Commands.BelvoRix
                             };
 
                             if (doc.Write3dmFile(file, writingOption))
-                                RhinoApp.WriteLine(LanguageManager.n(Commands.kө髂模霈伹) + layer.FullPath + LanguageManager.n(Commands.kө髂珸显伹) + file);
+                                RhinoApp.WriteLine(LanguageManager.Get(Commands.ExportPerLayerLayerPrefix) + layer.FullPath + LanguageManager.Get(Commands.ExportPerLayerExportedTo) + file);
                             else
-                                RhinoApp.WriteLine(LanguageManager.n(Commands.kө珸模张伹) + layer.FullPath + LanguageManager.n(Commands.kө珸杀废伹));
+                                RhinoApp.WriteLine(LanguageManager.Get(Commands.ExportPerLayerFailedPrefix) + layer.FullPath + LanguageManager.Get(Commands.ExportPerLayerFailedEnd));
                         }
                         catch
                         {
-                            RhinoApp.WriteLine(LanguageManager.n(Commands.kө珸模张伹) + layer.FullPath + LanguageManager.n(Commands.kө髂珸殶伹));
+                            RhinoApp.WriteLine(LanguageManager.Get(Commands.ExportPerLayerFailedPrefix) + layer.FullPath + LanguageManager.Get(Commands.ExportPerLayerWriteFailedEnd));
                         }
                     }
                 }
@@ -83,7 +83,7 @@ namespace AlnoNor.Commands.BelvoRix
             }
             else
             {
-                RhinoApp.WriteLine(LanguageManager.n(Commands.kө髂珸永伹));
+                RhinoApp.WriteLine(LanguageManager.Get(Commands.ExportPerLayerNoLayersSelected));
                 return Result.Nothing;
             }
 

@@ -18,19 +18,19 @@ namespace AlnoNor.Commands.BelvoRix
             _instance = this;
         }
 
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө杀废永伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.ExtractBlockMemberId));
 
         public static ExtractBlockMember Instance => _instance;
 
-        public override string EnglishName => LanguageManager.n(Commands.kө杀标伹);
+        public override string EnglishName => LanguageManager.Get(Commands.ExtractBlockMemberName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            WatermarkManager.CheckCommand(Commands.BelvoRix_ExtractBlockMember);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_ExtractBlockMember);
 
             ObjRef[] objRefs;
 
-            var res = RhinoGet.GetMultipleObjects(LanguageManager.n(Commands.kө永杀杀伹),
+            var res = RhinoGet.GetMultipleObjects(LanguageManager.Get(Commands.ExtractBlockMemberPrompt),
                 false, ObjectType.AnyObject, out objRefs);
             if (res == Result.Success)
             {

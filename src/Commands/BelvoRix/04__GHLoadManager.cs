@@ -20,7 +20,7 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө标殺永伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.GHLoadManagerId));
 
         public static GHLoadManager Instance
         {
@@ -28,11 +28,11 @@ namespace AlnoNor.Commands.BelvoRix
             private set => _instance = value;
         }
 
-        public override string EnglishName => LanguageManager.n(Commands.kө霉霈永伹);
+        public override string EnglishName => LanguageManager.Get(Commands.GHLoadManagerName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            WatermarkManager.CheckCommand(Commands.BelvoRix_GHLoadManager);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_GHLoadManager);
             var form = new OP_GHPlugInManager();
             form.Show();
             return Result.Success;
@@ -104,11 +104,11 @@ namespace AlnoNor.Commands.BelvoRix
 
             if (0 < submit)
             {
-                var item = submit > 1 ? LanguageManager.n(Commands.kө妵霉废伹) : LanguageManager.n(Commands.kө妾霉废伹);
+                var item = submit > 1 ? LanguageManager.Get(Commands.GHLoadManagerPlugIns) : LanguageManager.Get(Commands.GHLoadManagerPlugIn);
                 if (Instances.ActiveCanvas != null)
                 {
-                    if (MessageBox.Show(string.Format(LanguageManager.n(Commands.kө标霈废伹), submit, item)
-                                        + LanguageManager.n(Commands.kө霉标废杀伹), LanguageManager.n(Commands.kө永永废伹),
+                    if (MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), submit, item)
+                                        + LanguageManager.Get(Commands.GHLoadManagerUnloadQuestion), LanguageManager.Get(Commands.GHLoadManagerGrasshopper),
                                         MessageBoxButtons.OKCancel, MessageBoxType.Information, MessageBoxDefaultButton.Default) == DialogResult.Ok)
                     {
                         Grasshopper.Plugin.Commands.Run_GrasshopperUnloadPlugin();
@@ -116,7 +116,7 @@ namespace AlnoNor.Commands.BelvoRix
                 }
                 else
                 {
-                    MessageBox.Show(string.Format(LanguageManager.n(Commands.kө标霈废伹), submit, item));
+                    MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), submit, item));
                 }
             }
             this.Close();
@@ -124,7 +124,7 @@ namespace AlnoNor.Commands.BelvoRix
 
         void InitializeComponenet()
         {
-            this.Title = LanguageManager.n(Commands.kө殧殫废伹);
+            this.Title = LanguageManager.Get(Commands.GHLoadManagerTitle);
             this.Size = new Size(400, 800);
 
             this.itemList = new CheckBoxList
@@ -144,9 +144,9 @@ namespace AlnoNor.Commands.BelvoRix
                                                 .Select(item => item.DllPath);
             var scrollView = new Scrollable { Content = this.itemList };
 
-            var commitButton = new Button { Text = LanguageManager.n(Commands.kө标め废伹) };
+            var commitButton = new Button { Text = LanguageManager.Get(Commands.GHLoadManagerOk) };
             commitButton.Click += DoCommit;
-            var cancelButton = new Button { Text = LanguageManager.n(Commands.kө癷废伹) };
+            var cancelButton = new Button { Text = LanguageManager.Get(Commands.GHLoadManagerCancel) };
             cancelButton.Click += DoCancel;
             var buttonHolder = new StackLayout(new StackLayoutItem(commitButton, true), new StackLayoutItem(cancelButton, true))
             {
@@ -183,8 +183,8 @@ namespace AlnoNor.Commands.BelvoRix
         public string DllPath { get; private set; }
         public bool IsLoadedStartup { get; private set; }
 
-        string GetLoader1Path() => LanguageManager.n(Commands.kө殫霉废伹) + this.Key + LanguageManager.n(Commands.kө殫霈废伹);
-        string GetLoader4Path() => LanguageManager.n(Commands.kө殫霉废伹) + this.Key + LanguageManager.n(Commands.kө殫标废伹);
+        string GetLoader1Path() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.Key + LanguageManager.Get(Commands.GHLoadManagerRhino6Suffix);
+        string GetLoader4Path() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.Key + LanguageManager.Get(Commands.GHLoadManagerRhino8Suffix);
 
         public bool SetAutoLoading(bool on)
         {
@@ -227,7 +227,7 @@ namespace AlnoNor.Commands.BelvoRix
             }
             catch (Exception e)
             {
-                RhinoApp.WriteLine(String.Format(LanguageManager.n(Commands.kө癷霉废伹), this.Key, on ? LanguageManager.n(Commands.kө癷废杀伹) : LanguageManager.n(Commands.kө霉霉废伹), e));
+                RhinoApp.WriteLine(String.Format(LanguageManager.Get(Commands.GHLoadManagerChangeFailedFormat), this.Key, on ? LanguageManager.Get(Commands.GHLoadManagerEnable) : LanguageManager.Get(Commands.GHLoadManagerDisable), e));
                 return false;
             }
         }
@@ -249,9 +249,9 @@ namespace AlnoNor.Commands.BelvoRix
             foreach (var fi in Folders.AssemblyFolders)
             {
                 gha.Remove(fi.Folder);
-                if (fi.Folder.StartsWith(LanguageManager.n(Commands.kө髂珸废伹)))
+                if (fi.Folder.StartsWith(LanguageManager.Get(Commands.GHLoadManagerProgramFiles)))
                     continue;
-                foreach (var file in System.IO.Directory.GetFiles(fi.Folder, LanguageManager.n(Commands.kө杀标杀伹), fi.SearchOption).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.n(Commands.kө标废霈伹)))
+                foreach (var file in System.IO.Directory.GetFiles(fi.Folder, LanguageManager.Get(Commands.GHLoadManagerGhaPattern), fi.SearchOption).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.Get(Commands.GHLoadManagerGhaExtension)))
                 {
                     if (ExistsIn(loadedItems, file))
                         continue;
@@ -260,9 +260,9 @@ namespace AlnoNor.Commands.BelvoRix
                     var loader4 = System.IO.Path.ChangeExtension(file, loader4Ext);
                     var hit4Loader = System.IO.File.Exists(loader1) || System.IO.File.Exists(loader4);
 
-                    var endWith = LanguageManager.n(Commands.kө霉伹);
+                    var endWith = LanguageManager.Get(Commands.GHLoadManagerLoadedSuffix);
                     if (hit4Loader)
-                        endWith = LanguageManager.n(Commands.kө永霉废伹);
+                        endWith = LanguageManager.Get(Commands.GHLoadManagerNotLoadedSuffix);
                     loadedItems.Add(new OP_GHLoadItem()
                     {
                         Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
@@ -277,16 +277,16 @@ namespace AlnoNor.Commands.BelvoRix
                 if (!System.IO.Directory.Exists(dir))
                     continue;
                 foreach (var file
-                         in System.IO.Directory.GetFiles(dir, LanguageManager.n(Commands.kө杀标杀伹), System.IO.SearchOption.AllDirectories).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.n(Commands.kө标废霈伹)))
+                         in System.IO.Directory.GetFiles(dir, LanguageManager.Get(Commands.GHLoadManagerGhaPattern), System.IO.SearchOption.AllDirectories).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.Get(Commands.GHLoadManagerGhaExtension)))
                 {
                     if (ExistsIn(loadedItems, file))
                         continue;
 
                     var hit4Loader = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader1Ext)) || System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader4Ext));
 
-                    var endWith = LanguageManager.n(Commands.kө霉伹);
+                    var endWith = LanguageManager.Get(Commands.GHLoadManagerLoadedSuffix);
                     if (hit4Loader)
-                        endWith = LanguageManager.n(Commands.kө永霉废伹);
+                        endWith = LanguageManager.Get(Commands.GHLoadManagerNotLoadedSuffix);
                     loadedItems.Add(new OP_GHLoadItem()
                     {
                         Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,

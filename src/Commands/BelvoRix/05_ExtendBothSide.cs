@@ -11,24 +11,24 @@ namespace AlnoNor.Commands.BelvoRix
     {
         private static ExtendBothSide _instance;
         public ExtendBothSide() { Instance = this; }
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө永殺永伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.ExtendBothSideId));
         public static ExtendBothSide Instance { get => _instance; private set => _instance = value; }
-        public override string EnglishName => LanguageManager.n(Commands.kө永殹珹伹);
+        public override string EnglishName => LanguageManager.Get(Commands.ExtendBothSideName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            WatermarkManager.CheckCommand(Commands.BelvoRix_ExtendBothSide);
-            var go = new 뵊.봎(doc, LanguageManager.n(Commands.kө永殿张伹), this, true, true);
-            go.AddDouble(LanguageManager.n(Commands.kө永殿永伹), 1, 0, double.NaN);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_ExtendBothSide);
+            var go = new 봎(doc, LanguageManager.Get(Commands.ExtendBothSidePrompt), this, true, true);
+            go.AddDouble(LanguageManager.Get(Commands.ExtendBothSideLengthOption), 1, 0, double.NaN);
             go.뵊();
 
-            var extLength = go.GetDouble(LanguageManager.n(Commands.kө永殿永伹));
+            var extLength = go.GetDouble(LanguageManager.Get(Commands.ExtendBothSideLengthOption));
             go.Dispose();
 
             ObjRef[] manyCrvRefs;
 
             if (0 < extLength &&
-                Result.Success == RhinoGet.GetMultipleObjects(LanguageManager.n(Commands.kө永殿霈伹), true, ObjectType.Curve, out manyCrvRefs))
+                Result.Success == RhinoGet.GetMultipleObjects(LanguageManager.Get(Commands.ExtendBothSideSelectCurvesPrompt), true, ObjectType.Curve, out manyCrvRefs))
             {
                 foreach (var objRef in manyCrvRefs)
                 {

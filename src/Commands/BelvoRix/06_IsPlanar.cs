@@ -16,25 +16,25 @@ namespace AlnoNor.Commands.BelvoRix
             _instance = this;
         }
 
-        public override Guid Id => new Guid(LanguageManager.n(Commands.kө永永殺伹));
+        public override Guid Id => new Guid(LanguageManager.Get(Commands.IsPlanarId));
 
         public static IsPlanar Instance => _instance;
 
-        public override string EnglishName => LanguageManager.n(Commands.kө永廖殺伹);
+        public override string EnglishName => LanguageManager.Get(Commands.IsPlanarName);
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            WatermarkManager.CheckCommand(Commands.BelvoRix_IsPlanar);
-            var go = new 뵊.봎(doc, LanguageManager.n(Commands.kө永廖张伹), this, true, true);
-            go.AddDouble(LanguageManager.n(Commands.kө永废张伹), 0, 0, double.NaN);
+            WatermarkManager.ReportUsage(Commands.BelvoRix_IsPlanar);
+            var go = new 봎(doc, LanguageManager.Get(Commands.IsPlanarPrompt), this, true, true);
+            go.AddDouble(LanguageManager.Get(Commands.IsPlanarToleranceOption), 0, 0, double.NaN);
             go.뵊();
 
-            var scaleOrigin = go.GetDouble(LanguageManager.n(Commands.kө永废张伹));
+            var scaleOrigin = go.GetDouble(LanguageManager.Get(Commands.IsPlanarToleranceOption));
             go.Dispose();
 
             ObjRef manyCrvRef;
 
-            if (Result.Success == RhinoGet.GetOneObject(LanguageManager.n(Commands.kө永廖霈伹), false, ObjectType.Curve, out manyCrvRef))
+            if (Result.Success == RhinoGet.GetOneObject(LanguageManager.Get(Commands.IsPlanarSelectCurvePrompt), false, ObjectType.Curve, out manyCrvRef))
             {
                 var crv = manyCrvRef.Curve();
                 bool isPlanar;
@@ -46,7 +46,7 @@ namespace AlnoNor.Commands.BelvoRix
                 {
                     isPlanar = crv.IsPlanar(scaleOrigin);
                 }
-                RhinoApp.WriteLine(string.Format(LanguageManager.n(Commands.kө殶霈永伹), isPlanar));
+                RhinoApp.WriteLine(string.Format(LanguageManager.Get(Commands.IsPlanarResultFormat), isPlanar));
 
                 if (!isPlanar)
                 {

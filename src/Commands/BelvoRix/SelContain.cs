@@ -6,8 +6,8 @@ using Rhino.Geometry.Intersect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using 뵊;
-using a;
+using AlnoNor;
+using AlnoNor;
 
 namespace AlnoNor.Commands.BelvoRix
 {
@@ -18,13 +18,13 @@ namespace AlnoNor.Commands.BelvoRix
 
         private readonly List<ContainerRegion> regions = new List<ContainerRegion>();
 
-        public override Guid Id { get => new Guid(bl.본뵇()); }
+        public override Guid Id { get => new Guid(Strings.SelContainId()); }
         public static SelContain Instance
         {
             get => instance;
             private set => instance = value;
         }
-        public override string EnglishName => bl.본봈();
+        public override string EnglishName => Strings.SelContainName();
 
         public SelContain()
         {
@@ -33,7 +33,7 @@ namespace AlnoNor.Commands.BelvoRix
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊((볺)220);
+            UsageReporter.Record((UsageId)220);
             regions.Clear();
 
             foreach (RhinoObject rhObj in doc.Objects.GetSelectedObjects(false, false).Where(IsSupported))

@@ -8,7 +8,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
 using AlnoNor.Common;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.BelvoRix {
 	public class SelectEveryNth : Command {
@@ -32,7 +32,7 @@ namespace AlnoNor.Commands.BelvoRix {
 			Localization.CommandOrangeSelectEveryNth;
 
 		protected override Result RunCommand(RhinoDoc doc, RunMode mode) {
-			뵡.뵊( 볺.SelectEveryNth );
+			UsageReporter.Record( UsageId.SelectEveryNth );
 
 			Result getMultipleObjectsResult = RhinoGet.GetMultipleObjects(Localization.CommandOrangeSelectEveryNthObjects, false, ObjectType.AnyObject, out var inputObjects);
 

@@ -9,7 +9,7 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using AlnoNor.Common;
-using 뵊;
+using AlnoNor;
 using Polyline = Rhino.Geometry.Polyline;
 
 namespace AlnoNor.Commands.BelvoRix {
@@ -233,7 +233,7 @@ namespace AlnoNor.Commands.BelvoRix {
 			Localization.CommandOrangeObjectInfo;
 
 		protected override Result RunCommand(RhinoDoc doc, RunMode mode) {
-			뵡.뵊( 볺.ShowObjectInfoOnScreen );
+			UsageReporter.Record( UsageId.ShowObjectInfoOnScreen );
 
 			this._reporter.Enabled = !this._reporter.Enabled;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using a;
-using 뵊;
+using AlnoNor;
+using AlnoNor;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -16,23 +16,23 @@ namespace AlnoNor.Commands.BelvoRix
     public class Scatter : Command
     {
         private static Scatter instance;
-        readonly 봜 preview;
+        readonly PreviewConduit preview;
         public Scatter()
         {
             instance = this;
-            preview = new 봜();
+            preview = new PreviewConduit();
         }
-        public override Guid Id { get => new Guid(bl.본봄()); }
+        public override Guid Id { get => new Guid(Strings.ScatterId()); }
         public static Scatter Instance => instance;
-        public override string EnglishName => bl.본봙();
+        public override string EnglishName => Strings.ScatterName();
         public const double angleTolerange = 0.01;
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            Result getOneObject = RhinoGet.GetOneObject(bl.본봖(), false, ObjectType.AnyObject, out ObjRef geometry);
+            Result getOneObject = RhinoGet.GetOneObject(Strings.SelectObjectToScatterPrompt(), false, ObjectType.AnyObject, out ObjRef geometry);
             if (getOneObject != Result.Success) return getOneObject;
             doc.Objects.Select(geometry, false);
             doc.Views.Redraw();
-            getOneObject = RhinoGet.GetOneObject(bl.본봶(), false, ObjectType.AnyObject, out ObjRef objRefTo);
+            getOneObject = RhinoGet.GetOneObject(Strings.SelectScatterTargetPrompt(), false, ObjectType.AnyObject, out ObjRef objRefTo);
             if (getOneObject != Result.Success) return getOneObject;
             doc.Objects.Select(objRefTo, false);
             GeometryBase fromObj = objRefTo.Geometry();
@@ -51,7 +51,7 @@ namespace AlnoNor.Commands.BelvoRix
                     mesh = Mesh.CreateFromClosedPolyline(CastCurveToPolyline(c));
                     if (mesh == null)
                     {
-                        RhinoApp.WriteLine(bl.본볾());
+                        RhinoApp.WriteLine(Strings.ScatterCurveMeshFailed());
                         return Result.Failure;
                     }
                     break;
@@ -69,10 +69,10 @@ namespace AlnoNor.Commands.BelvoRix
                     break;
 
                 default:
-                    RhinoApp.WriteLine(bl.본뵐() + fromObj.ObjectType.ToString());
+                    RhinoApp.WriteLine(Strings.ScatterUnsupportedTargetPrefix() + fromObj.ObjectType.ToString());
                     return Result.Failure;
             }
-            preview.뵊();
+            preview.Clear();
             preview.Enabled = true;
             // get main object first
             List<GeometryBase> geoms = new List<GeometryBase>();
@@ -106,17 +106,17 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Views.Redraw();
 
             Random random = new Random();
-            int count = Settings.GetInteger(bl.본볥(), 10);
+            int count = Settings.GetInteger(Strings.ScatterCountSettingKey(), 10);
             int seed = random.Next(100);
-            bool rotate = Settings.GetBool(bl.본볼(), true);
-            bool keepZ = Settings.GetBool(bl.본봃(),true);
+            bool rotate = Settings.GetBool(Strings.ScatterRotateSettingKey(), true);
+            bool keepZ = Settings.GetBool(Strings.ScatterKeepZSettingKey(),true);
             OptionInteger optCount = new OptionInteger(count, 1, 100000);
             OptionInteger optSeed = new OptionInteger(seed, 0, 100000);
-            OptionToggle optRot = new OptionToggle(rotate, bl.본봩(), bl.본볯());
-            OptionToggle keepZOpt = new OptionToggle(keepZ, bl.본봷(), bl.본봾());
+            OptionToggle optRot = new OptionToggle(rotate, Strings.ScatterRotateNo(), Strings.ScatterRotateYes());
+            OptionToggle keepZOpt = new OptionToggle(keepZ, Strings.ScatterOrientationNormal(), Strings.ScatterOrientationWorldZ());
 
             GetOption go = new GetOption();
-            go.SetCommandPrompt(bl.본뵃());
+            go.SetCommandPrompt(Strings.ScatterOptionsPrompt());
             go.AcceptNothing(true);
 
             if (!UpdatePreview(doc ,rotate,keepZ, count, boundingBox,geoms, surface, mesh, seed, ref transforms))
@@ -126,17 +126,17 @@ namespace AlnoNor.Commands.BelvoRix
                 keepZOpt.Dispose();
                 optSeed.Dispose();
                 go.Dispose();
-                preview.뵊();
+                preview.Clear();
                 preview.Enabled = false;
                 return Result.Failure;
             }
             while (true)
             {
                 go.ClearCommandOptions();
-                int counti = go.AddOptionInteger(bl.본봅(), ref optCount);
-                int seedi = go.AddOptionInteger(bl.본봮(), ref optSeed);
-                int keepZInd = go.AddOptionToggle(bl.본봷(), ref keepZOpt);
-                int rotInd = go.AddOptionToggle(bl.본봦(), ref optRot);
+                int counti = go.AddOptionInteger(Strings.ScatterCountOption(), ref optCount);
+                int seedi = go.AddOptionInteger(Strings.ScatterSeedOption(), ref optSeed);
+                int keepZInd = go.AddOptionToggle(Strings.ScatterOrientationNormal(), ref keepZOpt);
+                int rotInd = go.AddOptionToggle(Strings.ScatterRotateOption(), ref optRot);
                 GetResult res = go.Get();
                 switch (res)
                 {
@@ -167,23 +167,23 @@ namespace AlnoNor.Commands.BelvoRix
                         keepZOpt.Dispose();
                         optSeed.Dispose();
                         go.Dispose();
-                        preview.뵊();
+                        preview.Clear();
                         preview.Enabled = false;
                         return Result.Cancel;
                 }
 
                 if (res != GetResult.Option) break;
             }
-            Settings.SetInteger(bl.본볥(), count);
-            Settings.SetBool(bl.본볼(), rotate);
-            Settings.SetBool(bl.본봃(), keepZ);
+            Settings.SetInteger(Strings.ScatterCountSettingKey(), count);
+            Settings.SetBool(Strings.ScatterRotateSettingKey(), rotate);
+            Settings.SetBool(Strings.ScatterKeepZSettingKey(), keepZ);
             AddTransformedCopies(doc,transforms, oas);
             optCount.Dispose();
             optRot.Dispose();
             keepZOpt.Dispose();
             optSeed.Dispose();
             go.Dispose();
-            preview.뵊();
+            preview.Clear();
             preview.Enabled = false;
             return Result.Success;
         }
@@ -210,13 +210,13 @@ namespace AlnoNor.Commands.BelvoRix
         }
         bool PreviewGeometry(GeometryBase geometry, List<Transform> transforms)
         {
-            if (preview.뵊(geometry))
+            if (preview.Add(geometry))
             {
                 foreach (Transform transform in transforms)
                 {
                     GeometryBase geom = geometry.Duplicate();
                     _ = geom.Transform(transform);
-                    preview.뵊(geom);
+                    preview.Add(geom);
                 }
                 return true;
             }
@@ -224,7 +224,7 @@ namespace AlnoNor.Commands.BelvoRix
         }
         bool UpdatePreview(RhinoDoc doc, bool rotate, bool keepZAxis, int count, BoundingBox boundingBox, List<GeometryBase> geoms, Brep surface, Mesh mesh, int seed, ref List<Transform> transforms)
         {
-            preview.뵊();
+            preview.Clear();
             bool anySolution = false;
             if (surface != null) transforms = GetTransforms(rotate, keepZAxis, count, boundingBox.PointAt(0.5, 0.5, 0), surface, seed);
             else transforms = GetTransforms(rotate, keepZAxis, count, boundingBox.PointAt(0.5, 0.5, 0), mesh, seed);
@@ -248,7 +248,7 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Views.Redraw();
             if (!anySolution)
             {
-                RhinoApp.WriteLine(bl.본봇());
+                RhinoApp.WriteLine(Strings.ScatterNoPlacementFound());
                 return false;
             }
             return true;

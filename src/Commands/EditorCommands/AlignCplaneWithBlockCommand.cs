@@ -21,15 +21,15 @@ namespace AlnoNor.Commands.EditorCommands {
 			Localization.CommandAlignCplaneWithBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			뵊.뵝 bew = 뵊.볶.뵊();
-			if( bew is 봕.ai ) {
-				뵊.뵡.뵊( 뵊.볺.AlignCPlaneWithBlock );
-				bool alignCplane = 뵊.봉.뵊( 뵊.봁.봿 );
-				뵊.봉.뵊( 뵊.봁.봿, !alignCplane, true );
-				뵊.봚.뵊().봪();
+			EditSession session = StateStack.Current();
+			if( session is Editing.BlockEditSession ) {
+				UsageReporter.Record( UsageId.AlignCPlaneWithBlock );
+				bool alignCplane = 봉.뵊( Preference.AlignCPlaneWithBlock );
+				봉.뵊( Preference.AlignCPlaneWithBlock, !alignCplane, true );
+				InstanceEditDC.Instance().RequestUpdate();
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( 뵊.볱.볩() );
+			RhinoApp.WriteLine( Messages.NotInEditSession() );
 			return Result.Nothing;
 		}
 

@@ -21,13 +21,13 @@ namespace AlnoNor.Commands.EditorCommands {
 			Localization.CommandAddBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			뵊.뵝 bew = 뵊.볶.뵊();
-			if( bew != null ) {
-				뵊.뵡.뵊( 뵊.볺.AddBlock );
-				bew.봪().봕();
+			EditSession session = StateStack.Current();
+			if( session != null ) {
+				UsageReporter.Record( UsageId.AddBlock );
+				session.GetAddObjectsStep().Run();
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( 뵊.볱.볩() );
+			RhinoApp.WriteLine( Messages.NotInEditSession() );
 			return Result.Nothing;
 		}
 

@@ -20,15 +20,15 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandCancelBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			뵊.뵝 bew = 뵊.볶.뵊();
-			if( bew != null ) {
-				뵊.뵡.뵊( 뵊.볺.CloseBlock );
-				if( bew.봏() ) {
+			EditSession session = StateStack.Current();
+			if( session != null ) {
+				UsageReporter.Record( UsageId.CloseBlock );
+				if( session.CancelAndExit() ) {
 					return Result.Success;
 				}
 				return Result.Failure;
 			}
-			RhinoApp.WriteLine( 뵊.볱.볩() );
+			RhinoApp.WriteLine( Messages.NotInEditSession() );
 			return Result.Nothing;
 		}
 

@@ -20,13 +20,13 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandChangeBlockNameName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			뵊.뵝 bew = 뵊.볶.뵊();
-			if( bew != null ) {
-				뵊.뵡.뵊( 뵊.볺.ChangeBlockName );
-				bew.봚().뵆();
+			EditSession session = StateStack.Current();
+			if( session != null ) {
+				UsageReporter.Record( UsageId.ChangeBlockName );
+				session.GetNameHandler().PromptForName();
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( 뵊.볱.볩() );
+			RhinoApp.WriteLine( Messages.NotInEditSession() );
 			return Result.Nothing;
 		}
 

@@ -20,14 +20,14 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandChangeOriginBlockName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			봕.ai bew = 뵊.볶.뵊() as 봕.ai;
-			if( bew != null ) {
-				뵊.뵡.뵊( 뵊.볺.ChangeBlockOrigin );
-				bew.볪().봕();
+			Editing.BlockEditSession blockSession = StateStack.Current() as Editing.BlockEditSession;
+			if( blockSession != null ) {
+				UsageReporter.Record( UsageId.ChangeBlockOrigin );
+				blockSession.GetOriginEditor().EditOrigin();
 				RhinoApp.WriteLine(Localization.CommandChangeOriginBlockOri);
 				return Result.Success;
 			}
-			RhinoApp.WriteLine( 뵊.볱.볩() );
+			RhinoApp.WriteLine( Messages.NotInEditSession() );
 			return Result.Nothing;
 		}
 

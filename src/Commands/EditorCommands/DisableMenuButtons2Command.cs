@@ -6,7 +6,7 @@ using AlnoNor.Common;
 namespace AlnoNor.Commands.EditorCommands {
 	[CommandStyle( Style.NotUndoable )]
 	public class BlockDisableMenuButtonsCommand : Command {
-		static BlockDisableMenuButtonsCommand _preTransCageScaleShearInstance;
+		static BlockDisableMenuButtonsCommand _instance;
 
 		public BlockDisableMenuButtonsCommand() {
 			Instance = this;
@@ -15,18 +15,18 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override Guid Id => new Guid("{ED2441D9-72FD-4094-93F1-9A4BA486D0E4}");
 
 		public static BlockDisableMenuButtonsCommand Instance {
-			get => _preTransCageScaleShearInstance;
-			private set => _preTransCageScaleShearInstance = value;
+			get => _instance;
+			private set => _instance = value;
 		}
 
 		public override string EnglishName => Localization.CommandBlockDisableMenuButtonsName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			bool disable = 뵊.봉.뵊( 뵊.봁.뵊 ) || 뵊.봉.뵊( 뵊.봁.봚 );
-			뵊.봉.뵊( 뵊.봁.뵊, !disable, false );
-			뵊.봉.뵊( 뵊.봁.봚, !disable, true );
-			뵊.뵡.뵊( 뵊.볺.HideToobarButtons );
-			뵊.봚.뵊().봕().봗().뵆();
+			bool disable = 봉.뵊( Preference.ShowAddCancelLabels ) || 봉.뵊( Preference.ShowRemoveRenameLabels );
+			봉.뵊( Preference.ShowAddCancelLabels, !disable, false );
+			봉.뵊( Preference.ShowRemoveRenameLabels, !disable, true );
+			UsageReporter.Record( UsageId.HideToobarButtons );
+			InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
 
 			doc.Views.Redraw();
 

@@ -2,17 +2,17 @@ using Rhino;
 using System;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 볩 : 봹
+    internal class GroupObjectOperations : ObjectOperations
     {
-        public 볩(봟 owner) : base(owner)
+        public GroupObjectOperations(GroupEditSession owner) : base(owner)
         {
         }
 
-        public override 볲 뵊(Guid id)
+        public override EditRecord NewRecord(Guid id)
         {
-            return this.뵊(id, 볳.봚, true);
+            return this.NewRecord(id, EditFlags.Created, true);
         }
     }
 }

@@ -18,46 +18,46 @@ namespace AlnoNor.Editor.EditInfo
 
         public static string UserStringKey = "BriroNoUserDataKey";
 
-        public override string Description => Loc.볽蜝;
+        public override string Description => Loc.EditDataDescription;
 
-        public UInt32[] Ints_Info
+        public UInt32[] Masks
         {
-            get => ints_Info;
-            set => ints_Info = value;
+            get => masks;
+            set => masks = value;
         }
-        public int[] Ints_Hash
+        public int[] PackedEntries
         {
-            get => ints_Hash;
-            set => ints_Hash = value;
+            get => packedEntries;
+            set => packedEntries = value;
         }
-        public Guid Obj_ID
+        public Guid ObjectId
         {
-            get => obj_ID;
-            set => obj_ID = value;
+            get => objectId;
+            set => objectId = value;
         }
 
-        private UInt32[] ints_Info = Array.Empty<UInt32>();
-        private int[] ints_Hash = Array.Empty<int>();
-        private Guid obj_ID;
+        private UInt32[] masks = Array.Empty<UInt32>();
+        private int[] packedEntries = Array.Empty<int>();
+        private Guid objectId;
 
         #region Use Method
         public BriroNoUserData() { }
 
         protected override void OnDuplicate(UserData source)
         {
-            Set_Duplication(source as BriroNoUserData);
+            CopyFrom(source as BriroNoUserData);
         }
         public override bool ShouldWrite => true;
 
-        private void Set_Duplication(BriroNoUserData source)
+        private void CopyFrom(BriroNoUserData source)
         {
             if (source is null)
                 return;
 
-            obj_ID = source.Obj_ID;
+            objectId = source.ObjectId;
 
-            ints_Info = source.Ints_Info.ToArray();
-            ints_Hash = source.Ints_Hash.ToArray();
+            masks = source.Masks.ToArray();
+            packedEntries = source.PackedEntries.ToArray();
         }
         #endregion
 
@@ -67,13 +67,13 @@ namespace AlnoNor.Editor.EditInfo
             bool success = archive.BeginWrite3dmChunk(ChunkVersion1, MajorVersion, MinorVersion);
             if (success)
             {
-                archive.WriteGuid(Obj_ID);
-                archive.WriteInt(Ints_Info.Length);
+                archive.WriteGuid(ObjectId);
+                archive.WriteInt(Masks.Length);
 
-                foreach (var info in Ints_Info)
+                foreach (var info in Masks)
                     archive.WriteUInt(info);
 
-                archive.WriteIntArray(Ints_Hash);
+                archive.WriteIntArray(PackedEntries);
 
                 if (!archive.EndWrite3dmChunk())
                     success = false;
@@ -89,13 +89,13 @@ namespace AlnoNor.Editor.EditInfo
             {
                 if (checkminor == 1)
                 {
-                    obj_ID = archive.ReadGuid();
+                    objectId = archive.ReadGuid();
                     int count = archive.ReadInt();
-                    ints_Info = new UInt32[count];
+                    masks = new UInt32[count];
                     for (int i = 0; i < count; i++)
-                        ints_Info[i] = archive.ReadUInt();
+                        masks[i] = archive.ReadUInt();
 
-                    ints_Hash = archive.ReadIntArray();
+                    packedEntries = archive.ReadIntArray();
                 }
             }
             if (!archive.EndRead3dmChunk(true))

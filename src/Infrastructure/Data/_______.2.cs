@@ -4,8 +4,8 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
 using System.Linq;
-namespace 뵊 {
-  internal class 볭 {
+namespace AlnoNor {
+  internal class EditedBlock {
     private readonly Transform transform;
     private readonly Transform inverseTransform;
     private readonly Guid instanceId;
@@ -16,19 +16,19 @@ namespace 뵊 {
     private readonly String definitionName;
     private readonly BoundingBox instanceBounds;
     private readonly Int32[] definitionIndices;
-    public Transform 뵊() {
+    public Transform GetInstanceTransform() {
       return this.transform;
     }
 
-    public Transform 봕() {
+    public Transform GetInverseTransform() {
       return this.inverseTransform;
     }
 
-    public Guid 봚() {
+    public Guid GetInstanceId() {
       return this.instanceId;
     }
 
-    public Int32 뵆() {
+    public Int32 GetDefinitionIndex() {
       return this.definitionIndex;
     }
 
@@ -36,75 +36,75 @@ namespace 뵊 {
       this.definitionIndex = index;
     }
 
-    public InstanceObject 봪() {
+    public InstanceObject GetInstance() {
       return this.instance;
     }
 
-    public Boolean 뵈() {
+    public Boolean IsMirrored() {
       return this.isMirrored;
     }
 
-    public BoundingBox 볽() {
+    public BoundingBox GetDefinitionBounds() {
       return this.definitionBounds;
     }
 
-    public String 본() {
+    public String GetDefinitionName() {
       return this.definitionName;
     }
 
-    public BoundingBox 봴() {
+    public BoundingBox GetInstanceBounds() {
       return this.instanceBounds;
     }
 
-    public Int32[] 볺() {
+    public Int32[] GetEditedDefinitionIndices() {
       return this.definitionIndices;
     }
 
-    public 볭(InstanceObject e)
+    public EditedBlock(InstanceObject instance)
     {
-      this.instance = e;
-      if(e.InstanceXform.TryGetInverse(out Transform inverse)) {
+      this.instance = instance;
+      if(instance.InstanceXform.TryGetInverse(out Transform inverse)) {
         this.inverseTransform = inverse;
       } else {
         this.inverseTransform = Transform.Unset;
       }
 
-      this.instanceId = e.Id;
-      this.transform = e.InstanceXform;
-      this.SetDefinitionIndex(e.InstanceDefinition.Index);
-      this.definitionName = e.InstanceDefinition.Name;
+      this.instanceId = instance.Id;
+      this.transform = instance.InstanceXform;
+      this.SetDefinitionIndex(instance.InstanceDefinition.Index);
+      this.definitionName = instance.InstanceDefinition.Name;
 
-      this.isMirrored = this.봕().Determinant < 0.0;
+      this.isMirrored = this.GetInverseTransform().Determinant < 0.0;
 
       BoundingBox bounds = BoundingBox.Empty;
-      foreach(RhinoObject s in e.InstanceDefinition.GetObjects()) {
+      foreach(RhinoObject s in instance.InstanceDefinition.GetObjects()) {
         bounds.Union(s.Geometry.GetBoundingBox(true));
       }
       this.definitionBounds = bounds;
 
       var geometryBounds = BoundingBox.Empty;
-      foreach(RhinoObject s in ((RhinoObject) e).GetSubObjects()) {
+      foreach(RhinoObject s in ((RhinoObject) instance).GetSubObjects()) {
         var bbox = s.Geometry.GetBoundingBox(true);
         geometryBounds.Union(bbox);
       }
       this.instanceBounds = geometryBounds;
 
-      var indices = 볶.볽();
-      indices.Add(this.뵆());
+      var indices = StateStack.GetEditedDefinitionIndices();
+      indices.Add(this.GetDefinitionIndex());
       this.definitionIndices = indices.ToArray();
     }
 
-    public Boolean 뵊(RhinoObject e)
+    public Boolean IsEditedDefinitionInstance(RhinoObject obj)
     {
-      return e is InstanceObject nested && this.볺().Contains(nested.InstanceDefinition.Index);
+      return obj is InstanceObject nested && this.GetEditedDefinitionIndices().Contains(nested.InstanceDefinition.Index);
     }
 
-    public RhinoObject[] 뵔() {
-      return this.봪().InstanceDefinition.GetObjects();
+    public RhinoObject[] GetDefinitionObjects() {
+      return this.GetInstance().InstanceDefinition.GetObjects();
     }
 
-    public void 봕(Int32 e) {
-      this.SetDefinitionIndex(e);
+    public void UpdateDefinitionIndex(Int32 index) {
+      this.SetDefinitionIndex(index);
     }
   }
 }

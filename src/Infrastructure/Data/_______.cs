@@ -4,23 +4,23 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace 뵊 {
-  internal class 봠 {
-    private readonly 뵝 session;
-    public 봠(뵝 owner) {
+namespace AlnoNor {
+  internal class BlockMemberPlacer {
+    private readonly EditSession session;
+    public BlockMemberPlacer(EditSession owner) {
       this.session = owner;
     }
 
-    public void 뵊(볭 instance)
+    public void PlaceMembers(EditedBlock block)
     {
-      RhinoObject[] np = instance.뵔();
-      var list = new List<Guid>();
-      foreach(RhinoObject r in np) {
-        RhinoObject obj = this.PlaceTransformed(r, instance.뵊());
+      RhinoObject[] members = block.GetDefinitionObjects();
+      var failedIds = new List<Guid>();
+      foreach(RhinoObject r in members) {
+        RhinoObject obj = this.PlaceTransformed(r, block.GetInstanceTransform());
         if(obj != null) {
-          this.session.봕().봕(obj, 볳.봕, true, true);
+          this.session.GetStateTracker().AddState(obj, EditFlags.BlockMember, true, true);
         } else {
-          list.Add(r.Id);
+          failedIds.Add(r.Id);
         }
       }
     }
@@ -33,15 +33,15 @@ namespace 뵊 {
       Guid id;
       if(source is InstanceObject nested) {
         InstanceDefinition instanceDefinition = nested.InstanceDefinition;
-        id = this.session.봁().Objects.AddInstanceObject(instanceDefinition.Index, xform * nested.InstanceXform, nested.Attributes);
+        id = this.session.GetDocument().Objects.AddInstanceObject(instanceDefinition.Index, xform * nested.InstanceXform, nested.Attributes);
       } else {
         try {
-          id = this.session.봁().Objects.Transform(source.Id, xform, false);
+          id = this.session.GetDocument().Objects.Transform(source.Id, xform, false);
         } catch(Exception) {
           return null;
         }
       }
-      RhinoObject r = this.session.봁().Objects.Find(id);
+      RhinoObject r = this.session.GetDocument().Objects.Find(id);
       if(r == null) {
         return null;
       }

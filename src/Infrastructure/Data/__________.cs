@@ -5,18 +5,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace 뵊 {
-  internal class 복 {
+namespace AlnoNor {
+  internal class CPlaneAligner {
     private readonly Plane instancePlane;
     private readonly Dictionary<Guid, Plane> savedPlanes = new Dictionary<Guid, Plane>();
-    public 복(global::봕.ai owner) {
+    public CPlaneAligner(Editing.BlockEditSession owner) {
       this.instancePlane = Plane.WorldXY;
-      this.instancePlane.Transform(owner.뵣().뵊());
+      this.instancePlane.Transform(owner.GetEditedBlock().GetInstanceTransform());
     }
 
-    public void 뵊(RhinoDoc doc)
+    public void AlignCPlanes(RhinoDoc doc)
     {
-      if(봉.뵊(봁.봿)) {
+      if(봉.뵊(Preference.AlignCPlaneWithBlock)) {
         foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
           Plane plane = rhinoView.ActiveViewport.ConstructionPlane();
           if(rhinoView.ActiveViewport.IsPlanView) {
@@ -33,7 +33,7 @@ namespace 뵊 {
       }
     }
 
-    public void 봕(RhinoDoc doc)
+    public void RestoreCPlanes(RhinoDoc doc)
     {
       foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
         if(this.savedPlanes.TryGetValue(rhinoView.ActiveViewportID, out Plane plane)) {

@@ -6,14 +6,14 @@ using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace 봕 {
-  internal class 뵣 : 뵊.봂 {
-    private readonly ai session;
-    public 뵣(ai owner) : base(owner) {
+namespace AlnoNor.Editing {
+  internal class AddObjectsStep : AddObjectsStepBase {
+    private readonly BlockEditSession session;
+    public AddObjectsStep(BlockEditSession owner) : base(owner) {
       this.session = owner;
     }
 
-    protected override void 뵊(Boolean keepOriginals, RhinoObject[] objects, out Boolean handled)
+    protected override void ApplyPicked(Boolean move, RhinoObject[] objects, out Boolean handled)
     {
       handled = false;
       if(objects.Length == 0) {
@@ -23,27 +23,27 @@ namespace 봕 {
       var duplicates = new List<Guid>();
       var originals = new List<Guid>();
       if(objects.Any(i => i.Attributes.GroupCount > 0)) {
-        Rhino.UI.Dialogs.ShowMessage(global::뵊.볱.봎(), global::뵊.볱.봕봐());
+        Rhino.UI.Dialogs.ShowMessage(Messages.GroupedObjectsUngroupedOnAdd(), Messages.DialogTitleNotice());
       }
 
       foreach(RhinoObject o in objects) {
-        Guid id = ((global::뵊.뵝) this.session).봁().Objects.Duplicate(o);
+        Guid id = ((EditSession) this.session).GetDocument().Objects.Duplicate(o);
         duplicates.Add(id);
-        if(this.session.뵀().뵊(id, out RhinoObject r)) {
+        if(this.session.GetObjectModeController().TryFind(id, out RhinoObject r)) {
           r.Attributes.RemoveFromAllGroups();
           r.CommitChanges();
-          this.session.봕().봕(r, global::뵊.볳.봚 | global::뵊.볳.볪, false, true);
+          this.session.GetStateTracker().AddState(r, EditFlags.Created | EditFlags.Added, false, true);
 
-          if(keepOriginals) {
+          if(move) {
             originals.Add(o.Id);
-            this.session.봕().봕(o, global::뵊.볳.뵈 | global::뵊.볳.뵔, true, true);
+            this.session.GetStateTracker().AddState(o, EditFlags.Hidden | EditFlags.MovedOriginal, true, true);
           }
         }
       }
 
       var record = new DuplicateRecord(duplicates, originals);
-      using(new global::뵊.봺.ae(a.bl.뵔볽() + ((global::뵊.뵝) this.session).볪() + a.bl.뵆봆(), ((global::뵊.뵝) this.session).봁())) {
-        ((global::뵊.뵝) this.session).봁().AddCustomUndoEvent(a.bl.뵔볽() + ((global::뵊.뵝) this.session).볪() + a.bl.뵆봆(), new EventHandler<CustomUndoEventArgs>(this.OnDuplicateUndo), record);
+      using(new UndoRecords.Record(Strings.BlockAddObjectsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), ((EditSession) this.session).GetDocument())) {
+        ((EditSession) this.session).GetDocument().AddCustomUndoEvent(Strings.BlockAddObjectsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnDuplicateUndo), record);
       }
     }
 
@@ -52,33 +52,33 @@ namespace 봕 {
       Object tag = e.Tag;
       if(tag is DuplicateRecord) {
         var record = (DuplicateRecord) tag;
-        if(this.session.뵀().뵊((IEnumerable<Guid>) record.Duplicates(), out RhinoObject[] duplicates)) {
-          this.session.뵀().뵊((IEnumerable<RhinoObject>) duplicates);
+        if(this.session.GetObjectModeController().TryFind((IEnumerable<Guid>) record.Duplicates(), out RhinoObject[] duplicates)) {
+          this.session.GetObjectModeController().Delete((IEnumerable<RhinoObject>) duplicates);
           foreach(RhinoObject r in duplicates) {
-            this.session.봕().뵊(r);
+            this.session.GetStateTracker().ClearStates(r);
           }
         }
 
-        if(this.session.뵀().뵊((IEnumerable<Guid>) record.Originals(), out RhinoObject[] originals)) {
-          global::뵊.뵑 mode = (global::뵊.뵑) ((int) this.session.봗().뵊() == 0 ? 0 : 2);
+        if(this.session.GetObjectModeController().TryFind((IEnumerable<Guid>) record.Originals(), out RhinoObject[] originals)) {
+          ObjectVisibility mode = (ObjectVisibility) ((int) this.session.GetInstanceModeSwitch().CurrentMode() == 0 ? 0 : 2);
           foreach(RhinoObject r in originals) {
-            this.session.봕().뵊(r, global::뵊.볳.뵈 | global::뵊.볳.뵔, false, false);
-            this.session.뵀().뵊(mode, r.Id);
+            this.session.GetStateTracker().RemoveState(r, EditFlags.Hidden | EditFlags.MovedOriginal, false, false);
+            this.session.GetObjectModeController().SetVisibility(mode, r.Id);
           }
         }
 
-        ((global::뵊.뵝) this.session).봁().ClearRedoRecords();
+        ((EditSession) this.session).GetDocument().ClearRedoRecords();
       }
     }
 
-    protected override HashSet<RhinoObject> 뵊(out HashSet<RhinoObject> e)
+    protected override HashSet<RhinoObject> CollectCandidates(out HashSet<RhinoObject> excluded)
     {
       HashSet<RhinoObject> editable = new HashSet<RhinoObject>();
-      e = new HashSet<RhinoObject>();
-      foreach(Guid id in this.session.봕().볺().Keys) {
-        if(this.session.뵀().뵊(id, out RhinoObject obj) && !obj.IsDeleted) {
-          if(this.session.뵣().뵊(obj) || obj.ObjectType == ObjectType.Light) {
-            e.Add(obj);
+      excluded = new HashSet<RhinoObject>();
+      foreach(Guid id in this.session.GetStateTracker().OutsideObjects().Keys) {
+        if(this.session.GetObjectModeController().TryFind(id, out RhinoObject obj) && !obj.IsDeleted) {
+          if(this.session.GetEditedBlock().IsEditedDefinitionInstance(obj) || obj.ObjectType == ObjectType.Light) {
+            excluded.Add(obj);
           } else {
             editable.Add(obj);
           }
@@ -87,51 +87,51 @@ namespace 봕 {
       return editable;
     }
 
-    protected override Rhino.Input.Custom.GetObjectGeometryFilter 뵊()
+    protected override Rhino.Input.Custom.GetObjectGeometryFilter GetGeometryFilter()
     {
       return new Rhino.Input.Custom.GetObjectGeometryFilter(this.FilterEditable);
     }
 
-    private Boolean FilterEditable(RhinoObject e, Rhino.Geometry.GeometryBase geometry, ComponentIndex componentIndex)
+    private Boolean FilterEditable(RhinoObject obj, Rhino.Geometry.GeometryBase geometry, ComponentIndex componentIndex)
     {
-      return this.session.뵣().뵊(e) == false && this.session.봕().볺().ContainsKey(e.Id);
+      return this.session.GetEditedBlock().IsEditedDefinitionInstance(obj) == false && this.session.GetStateTracker().OutsideObjects().ContainsKey(obj.Id);
     }
 
     private void OnRestoreUndo(Object sender, CustomUndoEventArgs e)
     {
       RestoreRecord[] records = e.Tag as RestoreRecord[];
       if(records != null && 0 != records.Length) {
-        using(new global::뵊.볤.ag()) {
-          global::뵊.봽.뵊<RestoreRecord>(records, i => i.Restore());
+        using(new ObjectEventWatcher.IgnoreScope()) {
+          봽.뵊(records, i => i.Restore());
         }
       }
     }
 
-    public void 봕()
+    public void RestoreMovedOriginals()
     {
-      foreach(Guid id in this.session.봕().뵊()) {
-        if(this.session.뵀().뵊(id, out RhinoObject obj) && this.session.봕().볺().TryGetValue(id, out global::뵊.뵑 mode)) {
-          this.session.뵀().뵊(mode, id);
+      foreach(Guid id in this.session.GetStateTracker().MarkedIds()) {
+        if(this.session.GetObjectModeController().TryFind(id, out RhinoObject obj) && this.session.GetStateTracker().OutsideObjects().TryGetValue(id, out ObjectVisibility mode)) {
+          this.session.GetObjectModeController().SetVisibility(mode, id);
         }
       }
     }
 
     #region 언두 추가
-    public void 봚()
+    public void DeleteMovedOriginals()
     {
-      if(this.session.봕().뵊().Count == 0) {
+      if(this.session.GetStateTracker().MarkedIds().Count == 0) {
         return;
       }
-      var list = new List<RestoreRecord>();
-      foreach(Guid id in this.session.봕().뵊()) {
-        if(this.session.뵀().뵊(id, out RhinoObject parentObject)) {
-          var childs = new RestoreRecord(parentObject);
-          list.Add(childs);
-          this.session.뵀().뵊(parentObject);
+      var records = new List<RestoreRecord>();
+      foreach(Guid id in this.session.GetStateTracker().MarkedIds()) {
+        if(this.session.GetObjectModeController().TryFind(id, out RhinoObject original)) {
+          var record = new RestoreRecord(original);
+          records.Add(record);
+          this.session.GetObjectModeController().Delete(original);
         }
       }
-      if(list.Count > 0) {
-        ((global::뵊.뵝) this.session).봁().AddCustomUndoEvent(a.bl.뵔본() + ((global::뵊.뵝) this.session).볪() + a.bl.뵆봆(), new EventHandler<CustomUndoEventArgs>(this.OnRestoreUndo), list.ToArray());
+      if(records.Count > 0) {
+        ((EditSession) this.session).GetDocument().AddCustomUndoEvent(Strings.DeleteMovedOriginalsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnRestoreUndo), records.ToArray());
       }
     }
     #endregion
@@ -160,36 +160,36 @@ namespace 봕 {
     {
       private readonly RhinoDoc doc;
       private readonly RhinoObject target;
-      private readonly 뵊.볲 state;
+      private readonly EditRecord editRecord;
 
-      public RestoreRecord(RhinoObject e)
+      public RestoreRecord(RhinoObject original)
       {
-        this.doc = e.Document;
-        this.target = e;
-        if(global::뵊.볬.뵊(e, out global::뵊.볲 stored) && stored.뵊() == e.Id) {
-          this.state = stored;
+        this.doc = original.Document;
+        this.target = original;
+        if(ObjectDataExtensions.TryGetEditRecord(original, out EditRecord stored) && stored.GetObjectId() == original.Id) {
+          this.editRecord = stored;
         } else {
-          this.state = default(global::뵊.볲);
+          this.editRecord = default(EditRecord);
         }
       }
 
       public void Restore()
       {
-        var num = global::뵊.볶.봕() + 1;
-        if(this.state.봚()) {
-          if(num < this.state.봕().Length) {
+        var depth = StateStack.TopIndex() + 1;
+        if(this.editRecord.IsValid()) {
+          if(depth < this.editRecord.GetEntries().Length) {
             this.doc.Objects.Undelete(this.target.RuntimeSerialNumber);
             RhinoObject rhinoObject = this.doc.Objects.FindId(this.target.Id);
             if(rhinoObject != null) {
-              global::뵊.뵝 editSession = global::뵊.볶.뵊();
+              EditSession editSession = StateStack.Current();
               if(editSession == null) {
-                global::뵊.볬.뵊(rhinoObject);
+                ObjectDataExtensions.ClearEditData(rhinoObject);
               } else {
-                editSession.뵊().봚(rhinoObject);
+                editSession.GetObjectOperations().RemoveDeeperEntries(rhinoObject);
               }
-              global::뵊.볳 flags = this.state.봕()[num].뵊();
-              Boolean hasFlag = flags.HasFlag(global::뵊.볳.뵣);
-              if(hasFlag && rhinoObject.IsHidden == false) {
+              EditFlags flags = this.editRecord.GetEntries()[depth].GetMask();
+              Boolean wasHidden = flags.HasFlag(EditFlags.OutsideHidden);
+              if(wasHidden && rhinoObject.IsHidden == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Unlock(objRef, true);
                 this.doc.Objects.Hide(objRef, true);
@@ -197,8 +197,8 @@ namespace 봕 {
                 return;
               }
 
-              Boolean flag2 = flags.HasFlag(global::뵊.볳.볨);
-              if(flag2 && rhinoObject.IsLocked == false) {
+              Boolean wasLocked = flags.HasFlag(EditFlags.OutsideLocked);
+              if(wasLocked && rhinoObject.IsLocked == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Show(objRef, true);
                 this.doc.Objects.Lock(objRef, true);
@@ -206,8 +206,8 @@ namespace 봕 {
                 return;
               }
 
-              Boolean flag3 = flags.HasFlag(global::뵊.볳.뵜);
-              if(flag3 && rhinoObject.IsNormal == false) {
+              Boolean wasNormal = flags.HasFlag(EditFlags.OutsideNormal);
+              if(wasNormal && rhinoObject.IsNormal == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Unlock(objRef, true);
                 this.doc.Objects.Show(objRef, true);

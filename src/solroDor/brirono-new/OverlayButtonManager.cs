@@ -7,79 +7,79 @@ using Rhino.UI;
 using Properties = AlnoNor.Properties;
 using Resources = AlnoNor.Resources;
 
-namespace 뵊
+namespace AlnoNor
 {
-    class 봪
+    class OverlayButtonManager
     {
         public delegate void PanelCloser(out bool closed);
 
-        public ArrowWidget 뵊()
+        public ArrowWidget GetMenuButton()
         {
             return _menuButton;
         }
-        public 봅 봕()
+        public LabelWidget GetHintsButton()
         {
             return _hintsButton;
         }
-        public 봅 봚()
+        public LabelWidget GetSaveButton()
         {
             return _saveButton;
         }
-        public 봅 뵆()
+        public LabelWidget GetLockHideOutsideButton()
         {
             return _lockHideOutsideButton;
         }
-        public 봅 cz()
+        public LabelWidget GetOriginButton()
         {
             return _originButton;
         }
-        public 봅 뵈()
+        public LabelWidget GetUniqueButton()
         {
-            return _resetButton;
+            return _uniqueButton;
         }
-        public 봅 볽()
+        public LabelWidget GetRemoveButton()
         {
             return _removeButton;
         }
-        public 봅 본()
+        public LabelWidget GetRenameButton()
         {
             return _renameButton;
         }
-        public 봅 봴()
+        public LabelWidget GetCancelButton()
         {
             return _cancelButton;
         }
-        public 봅 볺()
+        public LabelWidget GetAddButton()
         {
             return _addButton;
         }
-        public 봅 뵔()
+        public LabelWidget GetCPlaneButton()
         {
             return _cPlaneButton;
         }
-        public 봅 뵜()
+        public LabelWidget GetHelpButton()
         {
-            return _resizeButton;
+            return _helpButton;
         }
-        public 봅 뵣()
+        public LabelWidget GetSettingsButton()
         {
             return _settingsButton;
         }
-        public 봅 볨()
+        public LabelWidget GetSaveHintButton()
         {
             return _saveHintButton;
         }
-        public 봅 볪()
+        public LabelWidget GetNoticeButton()
         {
             return _noticeButton;
         }
-        public Action<RhinoView> GetOnResizeClicked()
+        public Action<RhinoView> GetOnHelpClicked()
         {
-            return _onResizeClicked;
+            return _onHelpClicked;
         }
-        public void SetOnResizeClicked(Action<RhinoView> onResizeClicked)
+        public void SetOnHelpClicked(Action<RhinoView> onHelpClicked)
         {
-            _onResizeClicked = onResizeClicked;
+            _onHelpClicked = onHelpClicked;
         }
         public PanelCloser GetPanelCloser()
         {
@@ -89,88 +89,88 @@ namespace 뵊
         {
             _panelCloser = panelCloser;
         }
-        public Action GetOnOptionalClicked()
+        public Action GetOnMenuClicked()
         {
-            return _onOptionalClicked;
+            return _onMenuClicked;
         }
-        public void 뵊(Action onOptionalClicked)
+        public void SetOnMenuClicked(Action onMenuClicked)
         {
-            _onOptionalClicked = onOptionalClicked;
-        }
-
-        public IEnumerable<본> 봽()
-        {
-            yield return 봕();
-            yield return 봚();
-            yield return cz();
-            yield return 뵔();
-            yield return 본();
-            yield return 뵣();
-            yield return 봴();
-            yield return 볺();
-            yield return 볽();
-            yield return 뵈();
-            yield return 뵊();
-            yield return 뵆();
-            yield return 뵜();
-            yield return 볨();
-            yield return 볪();
+            _onMenuClicked = onMenuClicked;
         }
 
-        public 뵈 봗()
+        public IEnumerable<Widget> GetButtons()
         {
-            return _drawer;
+            yield return GetHintsButton();
+            yield return GetSaveButton();
+            yield return GetOriginButton();
+            yield return GetCPlaneButton();
+            yield return GetRenameButton();
+            yield return GetSettingsButton();
+            yield return GetCancelButton();
+            yield return GetAddButton();
+            yield return GetRemoveButton();
+            yield return GetUniqueButton();
+            yield return GetMenuButton();
+            yield return GetLockHideOutsideButton();
+            yield return GetHelpButton();
+            yield return GetSaveHintButton();
+            yield return GetNoticeButton();
+        }
+
+        public OverlayPanel GetPanel()
+        {
+            return _panel;
         }
 
         private static readonly float ButtonWidth = 11f;
 
         private readonly ArrowWidget _menuButton;
-        private readonly 봅 _hintsButton;
-        private readonly 봅 _saveButton;
-        private readonly 봅 _cancelButton;
-        private readonly 봅 _addButton;
-        private readonly 봅 _removeButton;
-        private readonly 봅 _renameButton;
-        private readonly 봅 _settingsButton;
-        private readonly 봅 _cPlaneButton;
-        private readonly 봅 _originButton;
-        private readonly 봅 _resetButton;
-        private readonly 봅 _lockHideOutsideButton;
-        private readonly 봅 _saveHintButton;
-        private readonly 봅 _resizeButton;
-        private readonly 봅 _noticeButton;
-        private Action<RhinoView> _onResizeClicked;
+        private readonly LabelWidget _hintsButton;
+        private readonly LabelWidget _saveButton;
+        private readonly LabelWidget _cancelButton;
+        private readonly LabelWidget _addButton;
+        private readonly LabelWidget _removeButton;
+        private readonly LabelWidget _renameButton;
+        private readonly LabelWidget _settingsButton;
+        private readonly LabelWidget _cPlaneButton;
+        private readonly LabelWidget _originButton;
+        private readonly LabelWidget _uniqueButton;
+        private readonly LabelWidget _lockHideOutsideButton;
+        private readonly LabelWidget _saveHintButton;
+        private readonly LabelWidget _helpButton;
+        private readonly LabelWidget _noticeButton;
+        private Action<RhinoView> _onHelpClicked;
         private PanelCloser _panelCloser;
-        private Action _onOptionalClicked;
-        private readonly 뵈 _drawer;
-        private readonly 봚 _dc;
-        private 본 _pressedButton;
+        private Action _onMenuClicked;
+        private readonly OverlayPanel _panel;
+        private readonly InstanceEditDC _dc;
+        private Widget _pressedButton;
         
-        public 봪(봚 dc)
+        public OverlayButtonManager(InstanceEditDC dc)
         {
             _menuButton = new ArrowWidget(20f, 1.5f);
-            _hintsButton = new 봅(global::뵊.볺.Hints, ButtonWidth * 0.9f, 1, true, -2f, true);
-            _saveButton = new 봅(global::뵊.볺.Save, ButtonWidth, 2, false, 0f, false);
-            _cancelButton = new 봅(global::뵊.볺.Cancel, ButtonWidth, 3, false, 0f, false);
-            _addButton = new 봅(global::뵊.볺.Add, ButtonWidth, 4, false, 0f, false);
-            _removeButton = new 봅(global::뵊.볺.Remove, ButtonWidth, 5, false, 0f, false);
-            _renameButton = new 봅(global::뵊.볺.Rename, ButtonWidth, 6, false, 0f, false);
-            var settingsButton = new 봅(global::뵊.볺.Settings, ButtonWidth, 7, false, 0f, false);
-            settingsButton.SetPlacement(global::뵊.봴.뵆);
+            _hintsButton = new LabelWidget(UsageId.Hints, ButtonWidth * 0.9f, 1, true, -2f, true);
+            _saveButton = new LabelWidget(UsageId.Save, ButtonWidth, 2, false, 0f, false);
+            _cancelButton = new LabelWidget(UsageId.Cancel, ButtonWidth, 3, false, 0f, false);
+            _addButton = new LabelWidget(UsageId.Add, ButtonWidth, 4, false, 0f, false);
+            _removeButton = new LabelWidget(UsageId.Remove, ButtonWidth, 5, false, 0f, false);
+            _renameButton = new LabelWidget(UsageId.Rename, ButtonWidth, 6, false, 0f, false);
+            var settingsButton = new LabelWidget(UsageId.Settings, ButtonWidth, 7, false, 0f, false);
+            settingsButton.SetPlacement(Placement.Side);
             _settingsButton = settingsButton;
-            _cPlaneButton = new 봅(global::뵊.볺.CPlane, ButtonWidth, 8, false, 0f, false);
-            _originButton = new 봅(global::뵊.볺.Origin, ButtonWidth, 9, false, 0f, false);
-            _resetButton = new 봅(global::뵊.볺.Reset, ButtonWidth, 10, false, 0f, false);
-            _lockHideOutsideButton = new 봅(global::뵊.볺.LockHideOutside, ButtonWidth, 11, false, 0f, false);
-            _saveHintButton = new 봅(global::뵊.볺.Hints, ButtonWidth, 12, false, 0f, false);
-            var resizeButton = new 봅(global::뵊.볺.Resize, ButtonWidth, 13, false, 0f, false);
-            resizeButton.SetPlacement(global::뵊.봴.뵆);
-            _resizeButton = resizeButton;
-            var noticeButton = new 봅(global::뵊.볺.Notice, ButtonWidth, -1, true, 0f, false);
+            _cPlaneButton = new LabelWidget(UsageId.CPlane, ButtonWidth, 8, false, 0f, false);
+            _originButton = new LabelWidget(UsageId.Origin, ButtonWidth, 9, false, 0f, false);
+            _uniqueButton = new LabelWidget(UsageId.Unique, ButtonWidth, 10, false, 0f, false);
+            _lockHideOutsideButton = new LabelWidget(UsageId.LockHideOutside, ButtonWidth, 11, false, 0f, false);
+            _saveHintButton = new LabelWidget(UsageId.Hints, ButtonWidth, 12, false, 0f, false);
+            var helpButton = new LabelWidget(UsageId.Help, ButtonWidth, 13, false, 0f, false);
+            helpButton.SetPlacement(Placement.Side);
+            _helpButton = helpButton;
+            var noticeButton = new LabelWidget(UsageId.Notice, ButtonWidth, -1, true, 0f, false);
             noticeButton.SetShown(false);
             _noticeButton = noticeButton;
             _dc = dc;
-            _drawer = new 뵈(this);
+            _panel = new OverlayPanel(this);
         }
 
         /// <summary>
@@ -178,8 +178,8 @@ namespace 뵊
         /// </summary>
         public void Reset()
         {
-            봗().뵆();
-            봗().SetExpanded(false);
+            GetPanel().Invalidate();
+            GetPanel().SetExpanded(false);
             GetPanelCloser()?.Invoke(out bool _);
         }
 
@@ -196,7 +196,7 @@ namespace 뵊
                 if (closed)
                     return true;
             }
-            foreach (var button in 봽())
+            foreach (var button in GetButtons())
             {
                 if (button.IsHit(location))
                 {
@@ -234,67 +234,67 @@ namespace 뵊
 
         private void ReleaseAll()
         {
-            foreach (var button in 봽())
+            foreach (var button in GetButtons())
                 button.SetPressed(false);
         }
 
         /**
-         * Decides what to do when a button is pressed.
+         * Decides what to do when AlnoNor button is pressed.
          */
-        private void ButtonClick(볺 id, RhinoView view)
+        private void ButtonClick(UsageId id, RhinoView view)
         {
-            뵡.뵊(id);
-            봗().뵆();
+            UsageReporter.Record(id);
+            GetPanel().Invalidate();
             switch (id)
             {
-                case global::뵊.볺.Cancel:
+                case UsageId.Cancel:
                     _dc.RunCommand(view.Document, BlockCancelCommand.Instance);
                     break;
-                case global::뵊.볺.Add:
+                case UsageId.Add:
                     _dc.RunCommand(view.Document, BlockAddCommand.Instance);
                     break;
-                case global::뵊.볺.Save:
+                case UsageId.Save:
                     _dc.RunCommand(view.Document, BlockSaveCommand.Instance);
                     break;
-                case global::뵊.볺.Remove:
+                case UsageId.Remove:
                     _dc.RunCommand(view.Document, BlockRemoveCommand.Instance);
                     break;
-                case global::뵊.볺.Rename:
+                case UsageId.Rename:
                     _dc.RunCommand(view.Document, BlockChangeNameCommand.Instance);
                     break;
-                case global::뵊.볺.Hints:
+                case UsageId.Hints:
                     ShowHints();
                     break;
-                case global::뵊.볺.LockHideOutside:
+                case UsageId.LockHideOutside:
                     _dc.RunCommand(view.Document, BlockLockHideOutsideCommand.Instance);
                     break;
-                case global::뵊.볺.Reset:
+                case UsageId.Unique:
                     _dc.RunCommand(view.Document, BlockUniqueCommand.Instance);
                     break;
-                case global::뵊.볺.CPlane:
+                case UsageId.CPlane:
                     _dc.RunCommand(view.Document, AlignCPlaneWithBlockCommand.Instance);
                     break;
-                case global::뵊.볺.Origin:
+                case UsageId.Origin:
                     _dc.RunCommand(view.Document, BlockChangeOriginCommand.Instance);
                     break;
-                case global::뵊.볺.Resize:
-                    GetOnResizeClicked()?.Invoke(view);
+                case UsageId.Help:
+                    GetOnHelpClicked()?.Invoke(view);
                     break;
-                case global::뵊.볺.Settings:
+                case UsageId.Settings:
                     _dc.RunCommand(view.Document, BriroNoSettingsCommand.Instance);
                     break;
-                case global::뵊.볺.볽:
-                    GetOnOptionalClicked()?.Invoke();
+                case UsageId.Expand:
+                    GetOnMenuClicked()?.Invoke();
                     break;
-                case global::뵊.볺.Notice:
-                    global::뵊.봗.Show();
+                case UsageId.Notice:
+                    봗.Show();
                     break;
             }
-            _dc.뵈();
+            _dc.Redraw();
         }
 
         /**
-         * Displays a dialog with editing hints and offers a link to a tutorial.
+         * Displays AlnoNor dialog with editing hints and offers AlnoNor link to AlnoNor tutorial.
          */
         private static void ShowHints()
         {
@@ -307,7 +307,7 @@ namespace 뵊
             }
             else
             {
-                title = ProductInfo.IsLicensed ? Properties.Resources.InstanceEditingHintsLicensed : Properties.Resources.InstanceEditingHints;
+                title = ProductInfo.IsLicensed ? Properties.Resources.InstanceEditingHintsLicensed : Properties.Resources.InstanceEditingHintsUnlicensed;
                 msg = string.Format(Properties.Resources.InstanceHintsDialog, ProductInfo.GetVersion());
             }
             if (Dialogs.ShowEditBox(title, msg, defaultText, true, out string _))

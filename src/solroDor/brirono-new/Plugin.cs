@@ -5,7 +5,7 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.PlugIns;
 using Rhino.UI;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor
 {
@@ -18,7 +18,7 @@ namespace AlnoNor
     {
         private static AlnoNor_Plugin _instance;
 
-        private const uint BRIRONO_GUID = 0x3DA894A3;
+        private const uint BRIRONO_CHUNK_TYPECODE = 0x3DA894A3;
         private const int BRIRONO_DATA = 1, BRIRONO_START_SESSION = 0;
 
         public AlnoNor_Plugin()
@@ -45,25 +45,25 @@ namespace AlnoNor
         {
             if (doc == null || options.WriteSelectedObjectsOnly)
                 return;
-            //write active session or cache objects
-            if (볶.뵆())
+            //write pressed session or cache objectModeController
+            if (StateStack.HasAny())
             {
-                bool success = archive.BeginWrite3dmChunk(BRIRONO_GUID, BRIRONO_DATA, BRIRONO_START_SESSION);
+                bool success = archive.BeginWrite3dmChunk(BRIRONO_CHUNK_TYPECODE, BRIRONO_DATA, BRIRONO_START_SESSION);
                 if (success)
                 {
-                    archive.WriteInt(볶.봚());
+                    archive.WriteInt(StateStack.Count());
                     if (!archive.EndWrite3dmChunk())
                         success = false;
                 }
                 if (!success)
                 {
-                    RhinoApp.WriteLine(global::AlnoNor.Properties.Resources.ERROR_WritingPluginData);
+                    RhinoApp.WriteLine(Properties.Resources.ERROR_WritingPluginData);
                     return;
                 }
             }
             else
             {
-                볬.뵊(doc.Objects.GetObjectList(new ObjectEnumeratorSettings
+                ObjectDataExtensions.ClearEditData(doc.Objects.GetObjectList(new ObjectEnumeratorSettings
                 {
                     HiddenObjects = true,
                     LockedObjects = true,
@@ -78,28 +78,28 @@ namespace AlnoNor
             if (!options.OpenMode || doc == null)
                 return;
 
-            bool success = archive.BeginRead3dmChunk(BRIRONO_GUID, out int dataVersion, out int saveVersion);
+            bool success = archive.BeginRead3dmChunk(BRIRONO_CHUNK_TYPECODE, out int dataVersion, out int saveVersion);
             if (!success)
             {
-                RhinoApp.WriteLine(global::AlnoNor.Properties.Resources.ERROR_ReadingPluginData);
+                RhinoApp.WriteLine(Properties.Resources.ERROR_ReadingPluginData);
                 return;
             }
 
             if (dataVersion == BRIRONO_DATA && saveVersion == BRIRONO_START_SESSION)
             {
-                int id = archive.ReadInt();
-                if (id != 0)
-                    new 뵙(doc).뵊(id);
+                int sessionCount = archive.ReadInt();
+                if (sessionCount != 0)
+                    new SessionRestorer(doc).Restore(sessionCount);
             }
 
             if (!archive.EndRead3dmChunk(true))
                 success = false;
 
             if (!success)
-                RhinoApp.WriteLine(global::AlnoNor.Properties.Resources.ERROR_ReadingPluginData);
+                RhinoApp.WriteLine(Properties.Resources.ERROR_ReadingPluginData);
         }
 
         protected override bool ShouldCallWriteDocument(FileWriteOptions options) =>
-            볶.뵆();
+            StateStack.HasAny();
     }
 }

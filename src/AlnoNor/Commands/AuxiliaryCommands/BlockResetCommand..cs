@@ -6,7 +6,7 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -32,12 +32,12 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.BlockReset);
-            var go = new 봎(doc, Briritix_Util.BlockPositionPrompt(), this, true, true);
-            string optSameroT = Briritix_Util.SameRotation();
-            string optBothPosition = Briritix_Util.BothPosition();
-            go.뵊(optSameroT, false, Briritix_Util.SameRotationOff(), Briritix_Util.SameRotationOn());
-            go.뵊(optBothPosition, false, Briritix_Util.BothPositionOff(), Briritix_Util.BothPositionOn());
+            UsageReporter.Record(UsageId.BlockReset);
+            var go = new 봎(doc, Briritix_Util.BlockResetPrompt(), this, true, true);
+            string optSameroT = Briritix_Util.UniformScaleOption();
+            string optBothPosition = Briritix_Util.RotationOption();
+            go.뵊(optSameroT, false, Briritix_Util.UniformScaleKeep(), Briritix_Util.UniformScaleReset());
+            go.뵊(optBothPosition, false, Briritix_Util.RotationKeep(), Briritix_Util.RotationReset());
 
             if (go.뵊() == GetResult.Cancel)
             {
@@ -97,9 +97,9 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 return Result.Success;
             }
             if (sameroT)
-                RhinoApp.WriteLine(Briritix_Util.NoRigidBlocksMessage());
+                RhinoApp.WriteLine(Briritix_Util.NoScaledBlocksMessage());
             else
-                RhinoApp.WriteLine(Briritix_Util.NoSimilarBlocksMessage());
+                RhinoApp.WriteLine(Briritix_Util.NoNonUniformBlocksMessage());
 
             return Result.Nothing;
         }

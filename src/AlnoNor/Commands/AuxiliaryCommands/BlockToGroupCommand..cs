@@ -7,7 +7,7 @@ using Rhino.Geometry;
 using Rhino.Input.Custom;
 using Rhino.Input;
 using AlnoNor.Helpers;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -34,7 +34,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.BlockToGroup);
+            UsageReporter.Record(UsageId.BlockToGroup);
             GetObject go = new GetObject();
             go.GeometryFilter = ObjectType.InstanceReference;
             go.EnablePreSelect(true, true);

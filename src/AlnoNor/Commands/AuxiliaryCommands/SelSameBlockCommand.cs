@@ -4,7 +4,7 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using System;
 using System.Collections.Generic;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -36,7 +36,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊((볺)155);
+            UsageReporter.Record((UsageId)155);
 
             _selectedBlockIndices.Clear();
 
@@ -52,7 +52,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         }
 
         /// <summary>
-        /// Accepts only block instances whose definition was used by a selected instance
+        /// Accepts only block instances whose definition was enabled by AlnoNor selected instance
         /// </summary>
         /// <param name="rhObj"></param>
         /// <returns></returns>

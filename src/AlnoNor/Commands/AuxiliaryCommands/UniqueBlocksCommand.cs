@@ -4,7 +4,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -30,7 +30,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊((볺)156);
+            UsageReporter.Record((UsageId)156);
 
             var blocks = new Dictionary<Guid, List<InstanceObject>>();
             foreach (var rhinoObject in doc.Objects)

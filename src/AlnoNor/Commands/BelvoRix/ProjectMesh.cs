@@ -17,11 +17,11 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본봠());
+        public override Guid Id => new Guid(Strings.ProjectMeshId());
 
         public static ProjectMesh Instance { get; private set; }
 
-        public override string EnglishName => a.bl.본볭();
+        public override string EnglishName => Strings.ProjectMeshName();
 
         private bool Filter(RhinoObject rhinoObject, GeometryBase geometryBase, ComponentIndex componentIndex)
         {
@@ -35,10 +35,10 @@ namespace AlnoNor.Commands.BelvoRix
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)212);
+            UsageReporter.Record((UsageId)212);
 
             ObjRef[] meshToMovePts;
-            if (RhinoGet.GetMultipleObjects(a.bl.볽봆(), false, ObjectType.Mesh, out meshToMovePts) != Result.Success)
+            if (RhinoGet.GetMultipleObjects(Strings.SelectMeshesToProjectPrompt(), false, ObjectType.Mesh, out meshToMovePts) != Result.Success)
             {
                 return Result.Cancel;
             }
@@ -47,7 +47,7 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Views.Redraw();
 
             ObjRef[] surfacesToMoveTo;
-            if (RhinoGet.GetMultipleObjects(a.bl.본뵚(), false, new GetObjectGeometryFilter(Filter), out surfacesToMoveTo) != Result.Success)
+            if (RhinoGet.GetMultipleObjects(Strings.SelectProjectionTargetsPrompt(), false, new GetObjectGeometryFilter(Filter), out surfacesToMoveTo) != Result.Success)
             {
                 return Result.Cancel;
             }

@@ -16,7 +16,7 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본뵌());
+        public override Guid Id => new Guid(Strings.RandomLayerColorId());
 
         ///<summary>The only instance of the RandomLayerColor command.</summary>
         public static RandomLayerColor Instance
@@ -25,12 +25,12 @@ namespace AlnoNor.Commands.BelvoRix
             private set { _instance = value; }
         }
 
-        public override string EnglishName => a.bl.본볷();
+        public override string EnglishName => Strings.RandomLayerColorName();
 
         ///<returns>command result</returns>
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)213);
+            UsageReporter.Record((UsageId)213);
 
             List<int> layers;
             doc.Layers.GetSelected(out layers);

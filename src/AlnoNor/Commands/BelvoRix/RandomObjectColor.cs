@@ -15,7 +15,7 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본뵟());
+        public override Guid Id => new Guid(Strings.RandomObjectColorId());
 
         ///<summary>The only instance of the RandomObjectColor command.</summary>
         public static RandomObjectColor Instance
@@ -24,15 +24,15 @@ namespace AlnoNor.Commands.BelvoRix
             private set { _instance = value; }
         }
 
-        public override string EnglishName => a.bl.본봤();
+        public override string EnglishName => Strings.RandomObjectColorName();
 
         ///<returns>command result</returns>
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)214);
+            UsageReporter.Record((UsageId)214);
 
             ObjRef[] objRefs;
-            Result getResult = RhinoGet.GetMultipleObjects(a.bl.본봆(), false, ObjectType.AnyObject, out objRefs);
+            Result getResult = RhinoGet.GetMultipleObjects(Strings.SelectObjectsPrompt(), false, ObjectType.AnyObject, out objRefs);
             int colorized = 0;
             if (getResult == Result.Success)
             {

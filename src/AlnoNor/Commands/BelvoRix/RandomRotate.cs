@@ -14,19 +14,19 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본볿());
+        public override Guid Id => new Guid(Strings.RandomRotateId());
 
         public static RandomRotate Instance { get; private set; }
 
-        public override string EnglishName => a.bl.본뵗();
+        public override string EnglishName => Strings.RandomRotateName();
 
         ///<returns>command result</returns>
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)215);
+            UsageReporter.Record((UsageId)215);
 
             ObjRef[] objRefs;
-            Result getResult = RhinoGet.GetMultipleObjects(a.bl.본봆(), false, ObjectType.AnyObject, out objRefs);
+            Result getResult = RhinoGet.GetMultipleObjects(Strings.SelectObjectsPrompt(), false, ObjectType.AnyObject, out objRefs);
             int changeingPositions = 0;
             if (getResult == Result.Success)
             {

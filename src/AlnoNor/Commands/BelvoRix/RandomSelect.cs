@@ -16,29 +16,29 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본봜());
+        public override Guid Id => new Guid(Strings.RandomSelectId());
         
         public static RandomSelect Instance { get; private set; }
 
-        public override string EnglishName => a.bl.본뵛();
+        public override string EnglishName => Strings.RandomSelectName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)216);
+            UsageReporter.Record((UsageId)216);
 
-            double percentageToSelect = Settings.GetDouble(a.bl.본봻(), 0.5);
+            double percentageToSelect = Settings.GetDouble(Strings.RandomSelectFractionSettingKey(), 0.5);
             doc.Views.Redraw();
             OptionDouble percentageToSelectOption = new OptionDouble(percentageToSelect, 0, 1);
 
             Rhino.Input.Custom.GetOption getPercentageToSelect = new Rhino.Input.Custom.GetOption();
-            getPercentageToSelect.SetCommandPrompt(a.bl.본봑());
+            getPercentageToSelect.SetCommandPrompt(Strings.RandomSelectFractionPrompt());
             getPercentageToSelect.AcceptNothing(true);
 
             GetResult getPercentageToSelectResult;
             while (true)
             {
                 getPercentageToSelect.ClearCommandOptions();
-                int amountFieldOption = getPercentageToSelect.AddOptionDouble(a.bl.볽봷(), ref percentageToSelectOption);
+                int amountFieldOption = getPercentageToSelect.AddOptionDouble(Strings.RandomSelectFractionOption(), ref percentageToSelectOption);
                 getPercentageToSelectResult = getPercentageToSelect.Get();
                 if (getPercentageToSelectResult != GetResult.Option)
                 {
@@ -61,7 +61,7 @@ namespace AlnoNor.Commands.BelvoRix
                 return Result.Cancel;
             }
 
-            Settings.SetDouble(a.bl.본봻(), percentageToSelect);
+            Settings.SetDouble(Strings.RandomSelectFractionSettingKey(), percentageToSelect);
             percentageToSelectOption.Dispose();
             
             RhinoObject[] rhinoObjects = doc.Objects.GetSelectedObjects(true, true).ToArray();
@@ -69,7 +69,7 @@ namespace AlnoNor.Commands.BelvoRix
             
             if (amountObjects == 0)
             {
-                RhinoApp.WriteLine(a.bl.본봥());
+                RhinoApp.WriteLine(Strings.RandomSelectNothingSelected());
                 return Result.Nothing;
             }
             

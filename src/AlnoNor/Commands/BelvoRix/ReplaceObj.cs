@@ -13,18 +13,18 @@ namespace AlnoNor.Commands.BelvoRix
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.본봛());
+        public override Guid Id => new Guid(Strings.ReplaceObjectId());
         
         public static ReplaceObj Instance { get; private set; }
 
-        public override string EnglishName => a.bl.본뵢();
+        public override string EnglishName => Strings.ReplaceObjectName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            global::뵊.뵡.뵊((global::뵊.볺)217);
+            UsageReporter.Record((UsageId)217);
 
             ObjRef source;
-            if (RhinoGet.GetOneObject(a.bl.본봡(), false, ObjectType.AnyObject, out source) != Result.Success)
+            if (RhinoGet.GetOneObject(Strings.SelectObjectToReplacePrompt(), false, ObjectType.AnyObject, out source) != Result.Success)
             {
                 return Result.Cancel;
             }
@@ -33,7 +33,7 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Views.Redraw();
 
             ObjRef target;
-            if (RhinoGet.GetOneObject(a.bl.본볫(), false, ObjectType.AnyObject, out target) != Result.Success)
+            if (RhinoGet.GetOneObject(Strings.SelectReplacementObjectPrompt(), false, ObjectType.AnyObject, out target) != Result.Success)
             {
                 return Result.Cancel;
             }

@@ -7,7 +7,7 @@ using Rhino.DocObjects;
 using Rhino.Input;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using 뵊;
+using AlnoNor;
 using Utils;
 
 
@@ -22,20 +22,20 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         {
             _instance = this;
         }
-        public override Guid Id => new Guid(a.bl.봴볾());
+        public override Guid Id => new Guid(Strings.GroundObjectsId());
 
         public static GroundObjectsCommand Instance => _instance;
-        public override string EnglishName => a.bl.봴뵐();
+        public override string EnglishName => Strings.GroundObjectsName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.GroundObjects);
-            if (RhinoGet.GetMultipleObjects(볱.봕볻(), false, ObjectType.AnyObject, out var gumballs) != Result.Success)
+            UsageReporter.Record(UsageId.GroundObjects);
+            if (RhinoGet.GetMultipleObjects(Messages.SelectObjectsToGroundPrompt(), false, ObjectType.AnyObject, out var gumballs) != Result.Success)
                 return Result.Cancel;
             doc.Objects.Select(gumballs, false);
             doc.Views.Redraw();
 
-            if (RhinoGet.GetMultipleObjects(볱.봕봍(), false, ObjectType.AnyObject, out var ground_geometry) != Result.Success)
+            if (RhinoGet.GetMultipleObjects(Messages.SelectGroundObjectsPrompt(), false, ObjectType.AnyObject, out var ground_geometry) != Result.Success)
                 return Result.Cancel;
             doc.Objects.Select(ground_geometry, false);
             doc.Views.Redraw();
@@ -70,7 +70,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
             if (breps.Count + meshes.Count == 0)
             {
-                RhinoApp.WriteLine(볱.봃());
+                RhinoApp.WriteLine(Messages.NoGroundGeometry());
                 return Result.Failure;
             }
 

@@ -1,24 +1,24 @@
 using AlnoNor.Editor.EditInfo;
 using Rhino.Geometry;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal readonly struct 볰 
+    internal readonly struct EditEntry 
     {
-        private readonly 볳 마스크;
-        private readonly ushort 해쉬넘버;
-        private readonly 봒 모드;
-        public 볳 뵊() => 마스크;
-        public ushort 봕() => 해쉬넘버;
-        public 봒 봚() => 모드;
-        public bool IsEmpty() => 봕() == 0 && 봚() == 봒.뵊 && 뵊() == 볳.뵊;
-        public 볰(볳 mask, ushort hashnum, 봒 mode)
+        private readonly EditFlags _mask;
+        private readonly ushort _hashNumber;
+        private readonly EditKind _kind;
+        public EditFlags GetMask() => _mask;
+        public ushort GetHashNumber() => _hashNumber;
+        public EditKind GetKind() => _kind;
+        public bool IsEmpty() => GetHashNumber() == 0 && GetKind() == EditKind.None && GetMask() == EditFlags.None;
+        public EditEntry(EditFlags mask, ushort hashNumber, EditKind kind)
         {
-            마스크 = mask;
-            해쉬넘버 = hashnum;
-            모드 = mode;
+            _mask = mask;
+            _hashNumber = hashNumber;
+            _kind = kind;
         }
-        public static 볰 Empty() => default(볰);
-        public 볰 WithMask(볳 mask) => new 볰(mask, 봕(), 봚());
+        public static EditEntry Empty() => default(EditEntry);
+        public EditEntry WithMask(EditFlags mask) => new EditEntry(mask, GetHashNumber(), GetKind());
     }
 }

@@ -3,47 +3,47 @@ using System.Collections.Generic;
 using Rhino.DocObjects;
 using AlnoNor.Editor.EditInfo;
 
-namespace 뵊
+namespace AlnoNor
 {
     internal static class UserDataAccess
     {
         #region 객체 변환
-        public static BriroNoUserData GetOrCreateUserData(this RhinoObject 객체)
+        public static BriroNoUserData GetOrCreateUserData(this RhinoObject obj)
         {
-            if (객체 is null)
-                throw new Exception(Loc.뵐蜝);
+            if (obj is null)
+                throw new Exception(Loc.NullObjectOnGetEditData);
 
-            if (객체.TryGetUserData(out var data))
+            if (obj.TryGetUserData(out var data))
                 return data;
 
-            var 새로운데이터 = new BriroNoUserData()
+            var newData = new BriroNoUserData()
             {
-                Obj_ID = 객체.Id,
+                ObjectId = obj.Id,
             };
-            객체.Attributes.SetUserString(BriroNoUserData.UserStringKey, 객체.Id.ToString());
-            객체.Attributes.UserData.Add(새로운데이터);
-            return 새로운데이터;
+            obj.Attributes.SetUserString(BriroNoUserData.UserStringKey, obj.Id.ToString());
+            obj.Attributes.UserData.Add(newData);
+            return newData;
         }
-        public static BriroNoUserData CreateUserData(this RhinoObject 객체)
+        public static BriroNoUserData CreateUserData(this RhinoObject obj)
         {
-            if (객체 is null)
-                throw new Exception(Loc.볾蜝);
+            if (obj is null)
+                throw new Exception(Loc.NullObjectOnCreateEditData);
 
-            var 새로운데이터 = new BriroNoUserData()
+            var newData = new BriroNoUserData()
             {
-                Obj_ID = 객체.Id,
+                ObjectId = obj.Id,
             };
-            객체.Attributes.SetUserString(BriroNoUserData.UserStringKey, 객체.Id.ToString());
-            객체.Attributes.UserData.Add(새로운데이터);
-            return 새로운데이터;
+            obj.Attributes.SetUserString(BriroNoUserData.UserStringKey, obj.Id.ToString());
+            obj.Attributes.UserData.Add(newData);
+            return newData;
         }
 
-        public static bool TryGetUserData(this RhinoObject 객체, out BriroNoUserData data)
+        public static bool TryGetUserData(this RhinoObject obj, out BriroNoUserData data)
         {
-            var 저장된_데이터 = 객체.Attributes.UserData.Find(typeof(BriroNoUserData)) as BriroNoUserData;
-            if (저장된_데이터 != null)
+            var storedData = obj.Attributes.UserData.Find(typeof(BriroNoUserData)) as BriroNoUserData;
+            if (storedData != null)
             {
-                data = 저장된_데이터;
+                data = storedData;
                 return true;
             }
 
@@ -51,12 +51,12 @@ namespace 뵊
             return false;
         }
 
-        public static void RemoveUserData(ObjectAttributes 애트리뷰트, BriroNoUserData 데이터)
+        public static void RemoveUserData(ObjectAttributes attributes, BriroNoUserData data)
         {
-            if (애트리뷰트.UserData.Remove(데이터))
+            if (attributes.UserData.Remove(data))
             {
-                애트리뷰트.DeleteUserString(BriroNoUserData.UserStringKey);
-                데이터.Dispose();
+                attributes.DeleteUserString(BriroNoUserData.UserStringKey);
+                data.Dispose();
             }
         }
         #endregion

@@ -4,22 +4,22 @@ using System.Collections.Generic;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 뵎
+    internal class ObjectModeController
     {
-        private readonly 뵝 palette;
-        private ObjectTable Objects => palette.봁().Objects;
+        private readonly EditSession _session;
+        private ObjectTable Objects => _session.GetDocument().Objects;
 
-        public 뵎(뵝 okok)
+        public ObjectModeController(EditSession session)
         {
-            palette = okok;
+            _session = session;
         }
 
         #region Delete
-        public void 뵊(IEnumerable<RhinoObject> 객체리스트)
+        public void Delete(IEnumerable<RhinoObject> objects)
         {
-            foreach (var item in 객체리스트)
+            foreach (var item in objects)
             {
                 if (item == null)
                     continue;
@@ -29,76 +29,76 @@ namespace 뵊
                 objRef.Dispose();
             }
         }
-        public void 뵊(IEnumerable<Guid> 객체리스트)
+        public void Delete(IEnumerable<Guid> ids)
         {
-            foreach (var item in 객체리스트)
+            foreach (var item in ids)
             {
                 var objRef = new ObjRef(item);
                 Objects.Delete(objRef, true, true);
                 objRef.Dispose();
             }
         }
-        public void 뵊(Guid 객체)
+        public void Delete(Guid id)
         {
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(id);
             Objects.Delete(objRef, true, true);
             objRef.Dispose();
         }
-        public void 뵊(RhinoObject 객체)
+        public void Delete(RhinoObject obj)
         {
-            if (객체 == null)
+            if (obj == null)
                 return;
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(obj);
             Objects.Delete(objRef, true, true);
             objRef.Dispose();
         }
         #endregion
 
         #region Show/Hide/Lock
-        public 뵑 봕(RhinoObject 객체)
+        public ObjectVisibility GetVisibility(RhinoObject obj)
         {
-            if (객체.IsLocked)
-                return 뵑.뵊;
-            else if (객체.IsHidden)
-                return 뵑.봚;
+            if (obj.IsLocked)
+                return ObjectVisibility.Locked;
+            else if (obj.IsHidden)
+                return ObjectVisibility.Hidden;
             else
-                return 뵑.봕;
+                return ObjectVisibility.Normal;
         }
-        public void 뵊(뵑 모드, RhinoObject 객체)
+        public void SetVisibility(ObjectVisibility visibility, RhinoObject obj)
         {
-            if (모드 == 뵑.뵊)
-                볽(객체);
-            else if (모드 == 뵑.봚)
-                봚(객체);
-            else if (모드 == 뵑.봕)
-                뵈(객체);
+            if (visibility == ObjectVisibility.Locked)
+                Lock(obj);
+            else if (visibility == ObjectVisibility.Hidden)
+                Hide(obj);
+            else if (visibility == ObjectVisibility.Normal)
+                Show(obj);
         }
-        public void 뵊(뵑 모드, Guid 객체)
+        public void SetVisibility(ObjectVisibility visibility, Guid id)
         {
-            if (모드 == 뵑.뵊)
-                뵆(객체);
-            else if (모드 == 뵑.봚)
-                봕(객체);
-            else if (모드 == 뵑.봕)
-                봚(객체);
+            if (visibility == ObjectVisibility.Locked)
+                Lock(id);
+            else if (visibility == ObjectVisibility.Hidden)
+                Hide(id);
+            else if (visibility == ObjectVisibility.Normal)
+                Show(id);
         }
 
-        public void 봚(RhinoObject 객체)
+        public void Hide(RhinoObject obj)
         {
-            if (객체.IsHidden)
+            if (obj.IsHidden)
                 return;
 
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(obj);
 
-            if (객체.IsLocked)
+            if (obj.IsLocked)
                 Objects.Unlock(objRef, true);
 
             Objects.Hide(objRef, true);
             objRef.Dispose();
         }
-        public void 봕(IEnumerable<Guid> 객체리스트)
+        public void Hide(IEnumerable<Guid> ids)
         {
-            foreach (var item in 객체리스트)
+            foreach (var item in ids)
             {
                 var objRef = new ObjRef(item);
                 Objects.Unlock(objRef, true);
@@ -106,99 +106,99 @@ namespace 뵊
                 objRef.Dispose();
             }
         }
-        public void 봕(Guid 객체)
+        public void Hide(Guid id)
         {
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(id);
             Objects.Unlock(objRef, true);
             Objects.Hide(objRef, true);
             objRef.Dispose();
         }
 
-        public bool 뵊(Guid GUID, out RhinoObject 객체)
+        public bool TryFind(Guid id, out RhinoObject obj)
         {
-            객체 = Objects.FindId(GUID);
-            return 객체 != null;
+            obj = Objects.FindId(id);
+            return obj != null;
         }
-        public bool 뵊(IEnumerable<Guid> GUIDs, out RhinoObject[] 객체리스트)
+        public bool TryFind(IEnumerable<Guid> ids, out RhinoObject[] objects)
         {
-            객체리스트 = GUIDs
+            objects = ids
                 .Select(item => Find(item))
                 .Where(item => item != null)
                 .ToArray();
-            return 객체리스트.Length != 0;
+            return objects.Length != 0;
         }
-        public void 뵆(RhinoObject 객체)
+        public void Unhide(RhinoObject obj)
         {
-            if (객체.IsNormal)
+            if (obj.IsNormal)
                 return;
 
-            var objRef = new ObjRef(객체);
-            if (!객체.IsLocked)
+            var objRef = new ObjRef(obj);
+            if (!obj.IsLocked)
                 Objects.Show(objRef, true);
             objRef.Dispose();
         }
-        public void 봪(RhinoObject 객체)
+        public void Unlock(RhinoObject obj)
         {
-            if (객체.IsNormal)
+            if (obj.IsNormal)
                 return;
 
-            var objRef = new ObjRef(객체);
-            if (객체.IsLocked)
+            var objRef = new ObjRef(obj);
+            if (obj.IsLocked)
                 Objects.Unlock(objRef, true);
             objRef.Dispose();
         }
-        public void 뵈(RhinoObject 객체)
+        public void Show(RhinoObject obj)
         {
-            if (객체.IsNormal)
+            if (obj.IsNormal)
                 return;
 
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(obj);
 
-            if (객체.IsLocked)
+            if (obj.IsLocked)
                 Objects.Unlock(objRef, true);
 
             Objects.Show(objRef, true);
             objRef.Dispose();
         }
-        public void 봚(Guid 객체)
+        public void Show(Guid id)
         {
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(id);
             Objects.Unlock(objRef, true);
             Objects.Show(objRef, true);
             objRef.Dispose();
         }
 
-        public void 볽(RhinoObject 객체)
+        public void Lock(RhinoObject obj)
         {
-            if (객체.IsLocked)
+            if (obj.IsLocked)
                 return;
 
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(obj);
 
-            if (객체.IsHidden)
+            if (obj.IsHidden)
                 Objects.Show(objRef, true);
 
             Objects.Lock(objRef, true);
 
             objRef.Dispose();
         }
-        public void 뵆(Guid 객체)
+        public void Lock(Guid id)
         {
-            var objRef = new ObjRef(객체);
+            var objRef = new ObjRef(id);
             Objects.Show(objRef, true);
             Objects.Lock(objRef, true);
             objRef.Dispose();
         }
-        public void 봚(IEnumerable<Guid> 객체리스트)
+        public void Lock(IEnumerable<Guid> ids)
         {
-            foreach (var item in 객체리스트)
+            foreach (var item in ids)
             {
                 var objRef = new ObjRef(item);
                 Objects.Lock(objRef, true);
                 objRef.Dispose();
             }
         }
-        private RhinoObject Find(Guid GUID) => Objects.FindId(GUID);
+        private RhinoObject Find(Guid id) => Objects.FindId(id);
         #endregion
 
     }

@@ -8,105 +8,105 @@ using Rhino.DocObjects.Tables;
 using Rhino.Geometry;
 using Rhino.UI;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal static class 볬
+    internal static class ObjectDataExtensions
     {
         #region 객체관련
         /// <summary>깊이를 조정합니다. 음수인 경우 데이터를 삭제합니다.</summary>
-        public static void 뵊(this RhinoObject 객체, int 깊이)
+        public static void SetDepth(this RhinoObject obj, int depth)
         {
-            if (객체 is null || !객체.TryGetUserData(out var data))
+            if (obj is null || !obj.TryGetUserData(out var data))
                 return;
 
-            if (깊이 < 0)
+            if (depth < 0)
             {
-                UserDataAccess.RemoveUserData(객체.Attributes, data);
+                UserDataAccess.RemoveUserData(obj.Attributes, data);
                 return;
             }
 
-            var data2 = data.ToEditRecord();
-            if (data2.KeepUpTo(깊이))
+            var record = data.ToEditRecord();
+            if (record.KeepUpTo(depth))
             {
-                data2.WriteTo(data);
+                record.WriteTo(data);
             }
         }
 
         /// <summary>모든 데이터가 제거됩니다.</summary>
-        public static void 뵊(this RhinoObject 객체)
+        public static void ClearEditData(this RhinoObject obj)
         {
-            if (객체 is null || !객체.TryGetUserData(out var data))
+            if (obj is null || !obj.TryGetUserData(out var data))
                 return;
 
-            UserDataAccess.RemoveUserData(객체.Attributes, data);
+            UserDataAccess.RemoveUserData(obj.Attributes, data);
         }
 
         /// <summary>모든 데이터가 제거됩니다.</summary>
-        public static void 뵊(IEnumerable<RhinoObject> 객체들)
+        public static void ClearEditData(IEnumerable<RhinoObject> objects)
         {
-            foreach (var 객체 in 객체들)
+            foreach (var obj in objects)
             {
-                if (!객체.TryGetUserData(out BriroNoUserData data))
+                if (!obj.TryGetUserData(out BriroNoUserData data))
                     continue;
 
-                UserDataAccess.RemoveUserData(객체.Attributes, data);
+                UserDataAccess.RemoveUserData(obj.Attributes, data);
             }
         }
 
         /// <summary>해당 범위가 객체의 데이터와 일치하는지 확인합니다.</summary>
-        public static bool 뵊(this RhinoObject 객체, 볳 확인할_범위)
+        public static bool HasEditFlag(this RhinoObject obj, EditFlags flag)
         {
-            if (객체 is null || 확인할_범위 == 볳.뵊)
+            if (obj is null || flag == EditFlags.None)
                 return false;
 
-            if (!객체.TryGetUserData(out var info))
+            if (!obj.TryGetUserData(out var info))
                 return false;
 
-            foreach (var 검사하는_정보 in info.Ints_Info)
+            foreach (var mask in info.Masks)
             {
-                if (((볳)검사하는_정보).HasFlag(확인할_범위))
+                if (((EditFlags)mask).HasFlag(flag))
                     return true;
             }
 
             return false;
         }
-        public static bool 뵊(this RhinoObject 객체, out 볲 data)
+        public static bool TryGetEditRecord(this RhinoObject obj, out EditRecord data)
         {
-            if (!객체.TryGetUserData(out var info))
+            if (!obj.TryGetUserData(out var info))
             {
-                data = default(볲);
+                data = default(EditRecord);
                 return false;
             }
             data = info.ToEditRecord();
-            return data.봚();
+            return data.IsValid();
         }
 
-        public static void RemoveEditData(this ObjectAttributes 애트리뷰트)
+        public static void RemoveEditData(this ObjectAttributes attributes)
         {
-            var cus2 = 애트리뷰트.UserData.Find(typeof(BriroNoUserData));
-            if (cus2 is BriroNoUserData udata)
+            var found = attributes.UserData.Find(typeof(BriroNoUserData));
+            if (found is BriroNoUserData udata)
             {
-                UserDataAccess.RemoveUserData(애트리뷰트, udata);
+                UserDataAccess.RemoveUserData(attributes, udata);
             }
         }
         #endregion
     }
 
-    internal class 볤
+    internal class ObjectEventWatcher
     {
-        private static 볤 _i;
-        public static 볤 뵊() => _i ??= new 볤();
-        private bool used;
-        private bool ignorecount;
+        private static ObjectEventWatcher _instance;
+        public static ObjectEventWatcher Instance() => _instance ??= new ObjectEventWatcher();
+        private bool enabled;
+        private bool ignoring;
 
-        private 볤() { }
+        private ObjectEventWatcher() { }
 
-        public bool IsEnabled() => used;
-        public void 뵊(bool value)
+        public bool IsEnabled() => enabled;
+        public void SetEnabled(bool value)
         {
             if (value)
             {
-                if (used == value)
+                if (enabled == value)
                     return;
 
                 RhinoDoc.AddRhinoObject += OnAddObject;
@@ -125,94 +125,94 @@ namespace 뵊
                 RhinoDoc.ReplaceRhinoObject -= OnReplaceObject;
                 RhinoDoc.LightTableEvent -= OnLightTableEvent;
             }
-            used = value;
+            enabled = value;
         }
 
         #region RhinObject Events
         private void OnLightTableEvent(object sender, LightTableEventArgs args)
         {
-            var pallette = 볶.뵊();
-            var ob = args.NewState;
+            var session = StateStack.Current();
+            var obj = args.NewState;
 
-            if (ignorecount || ob is null || pallette is null || ob.Attributes.Space != pallette.볧())
+            if (ignoring || obj is null || session is null || obj.Attributes.Space != session.GetSpace())
                 return;
 
-            if (pallette.볨() != 봒.봚)
+            if (session.GetKind() != EditKind.Group)
                 Rhino.RhinoApp.Idle += OnIdleWarnMode;
 
             if (args.EventType == LightTableEventType.Added)
             {
-                if (pallette.뵊().뵊(ob))
-                    pallette.봕().뵊(ob.Id);
+                if (session.GetObjectOperations().EnsureRecord(obj))
+                    session.GetStateTracker().AddEditable(obj.Id);
             }
             else
             {
-                var zz = pallette.뵊().뵊(ob, 볳.뵆);
-                if (zz.HasFlag(볳.봪))
+                var flags = session.GetObjectOperations().AddMask(obj, EditFlags.Modified);
+                if (flags.HasFlag(EditFlags.Outside))
                 {
                     Rhino.RhinoApp.Idle += OnIdleWarnProtected;
                 }
-                else if (zz != 볳.뵊)
+                else if (flags != EditFlags.None)
                 {
-                    pallette.봕().뵊(ob.Id);
+                    session.GetStateTracker().AddEditable(obj.Id);
                 }
             }
         }
         private void OnReplaceObject(object sender, RhinoReplaceObjectEventArgs args)
         {
-            var pallette = 볶.뵊();
-            if (ignorecount || pallette is null || args.Document.RuntimeSerialNumber != pallette.봁().RuntimeSerialNumber ||
-                args.NewRhinoObject.Attributes.Space != pallette.볧())
+            var session = StateStack.Current();
+            if (ignoring || session is null || args.Document.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber ||
+                args.NewRhinoObject.Attributes.Space != session.GetSpace())
                 return;
 
-            var zz = pallette.뵊().뵊(args.NewRhinoObject, 볳.뵆);
-            if (zz.HasFlag(볳.봪))
+            var flags = session.GetObjectOperations().AddMask(args.NewRhinoObject, EditFlags.Modified);
+            if (flags.HasFlag(EditFlags.Outside))
             {
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
-            else if (zz != 볳.뵊)
+            else if (flags != EditFlags.None)
             {
-                pallette.봕().뵊(args.ObjectId);
+                session.GetStateTracker().AddEditable(args.ObjectId);
             }
         }
         private void OnAddObject(object sender, RhinoObjectEventArgs args)
         {
-            var pallette = 볶.뵊();
-            if (ignorecount || pallette is null || args.TheObject.Document.RuntimeSerialNumber != pallette.봁().RuntimeSerialNumber ||
-                args.TheObject.Attributes.Space != pallette.볧())
+            var session = StateStack.Current();
+            if (ignoring || session is null || args.TheObject.Document.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber ||
+                args.TheObject.Attributes.Space != session.GetSpace())
                 return;
 
-            if (pallette.뵊().뵊(args.TheObject))
+            if (session.GetObjectOperations().EnsureRecord(args.TheObject))
             {
-                pallette.봕().뵊(args.ObjectId);
+                session.GetStateTracker().AddEditable(args.ObjectId);
             }
         }
         private void OnUndeleteObject(object sender, RhinoObjectEventArgs args)
         {
-            var pallette = 볶.뵊();
-            if (ignorecount || pallette is null || args.TheObject.Document.RuntimeSerialNumber != pallette.봁().RuntimeSerialNumber ||
-                args.TheObject.Attributes.Space != pallette.볧())
+            var session = StateStack.Current();
+            if (ignoring || session is null || args.TheObject.Document.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber ||
+                args.TheObject.Attributes.Space != session.GetSpace())
                 return;
 
-            var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
-            if (zz.HasFlag(볳.봪))
+            var flags = session.GetObjectOperations().AddMask(args.TheObject, EditFlags.Modified);
+            if (flags.HasFlag(EditFlags.Outside))
             {
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
-            else if (zz != 볳.뵊)
+            else if (flags != EditFlags.None)
             {
-                pallette.봕().뵊(args.ObjectId);
+                session.GetStateTracker().AddEditable(args.ObjectId);
             }
         }
         private void OnDeleteObject(object sender, RhinoObjectEventArgs args)
         {
-            var pallette = 볶.뵊();
-            if (ignorecount || pallette is null || args.TheObject.Document.RuntimeSerialNumber != pallette.봁().RuntimeSerialNumber || 
-                args.TheObject.Attributes.Space != pallette.볧())
+            var session = StateStack.Current();
+            if (ignoring || session is null || args.TheObject.Document.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber || 
+                args.TheObject.Attributes.Space != session.GetSpace())
                 return;
 
-            var zz = pallette.뵊().뵊(args.TheObject, 볳.뵆);
-            if (zz.HasFlag(볳.봪))
+            var flags = session.GetObjectOperations().AddMask(args.TheObject, EditFlags.Modified);
+            if (flags.HasFlag(EditFlags.Outside))
             {
                 Rhino.RhinoApp.Idle += OnIdleWarnProtected;
             }
@@ -223,21 +223,21 @@ namespace 뵊
         private void OnIdleWarnProtected(object sender, EventArgs args)
         {
             Rhino.RhinoApp.Idle -= OnIdleWarnProtected;
-            Dialogs.ShowMessage(볱.봘(), 볱.봕봐());
+            Dialogs.ShowMessage(Messages.OutsideObjectsProtected(), Messages.DialogTitleNotice());
         }
 
         private void OnModifyAttributes(object sender, RhinoModifyObjectAttributesEventArgs args)
         {
-            if (!ignorecount && 볶.뵆())
+            if (!ignoring && StateStack.HasAny())
             {
-                if (args.NewAttributes.Mode != ObjectMode.Hidden && 볬.뵊(args.RhinoObject, 볳.뵈))
+                if (args.NewAttributes.Mode != ObjectMode.Hidden && ObjectDataExtensions.HasEditFlag(args.RhinoObject, EditFlags.Hidden))
                 {
                     args.RhinoObject.CommitChanges();
                     args.Document.Objects.Hide(args.RhinoObject, true);
                     return;
                 }
 
-                if (args.NewAttributes.Mode != ObjectMode.Locked && 볬.뵊(args.RhinoObject, 볳.볽))
+                if (args.NewAttributes.Mode != ObjectMode.Locked && ObjectDataExtensions.HasEditFlag(args.RhinoObject, EditFlags.Locked))
                 {
                     args.RhinoObject.CommitChanges();
                     args.Document.Objects.Lock(args.RhinoObject, true);
@@ -248,20 +248,20 @@ namespace 뵊
         internal static void OnIdleWarnMode(object sender, EventArgs e)
         {
             Rhino.RhinoApp.Idle -= OnIdleWarnMode;
-            Dialogs.ShowMessage(볱.봉(), 볱.봕봐());
+            Dialogs.ShowMessage(Messages.LightsNotSavedInBlock(), Messages.DialogTitleNotice());
         }
         #endregion
 
         #region Recount Helper
-        public class ag : IDisposable
+        public class IgnoreScope : IDisposable
         {
-            public ag()
+            public IgnoreScope()
             {
-                볤.뵊().ignorecount = true;
+                ObjectEventWatcher.Instance().ignoring = true;
             }
             public void Dispose()
             {
-                볤.뵊().ignorecount = false;
+                ObjectEventWatcher.Instance().ignoring = false;
             }
         }
         #endregion

@@ -2,111 +2,111 @@ using System;
 using System.Linq;
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
     #region Structs
     /// <summary>객체에 저장된 편집 데이터(객체 Guid와 깊이별 기록)를 다루는 구조체입니다.</summary>
-    internal struct 볲
+    internal struct EditRecord
     {
-        private readonly Guid obj_guid;
-        private 볰[] logs;
+        private readonly Guid _objectId;
+        private EditEntry[] _entries;
 
-        public Guid 뵊() => obj_guid;
-        public 볰[] 봕() => logs;
-        public void SetEntries(볰[] entries) => logs = entries;
-        public bool 봚() => 뵊() != Guid.Empty && 봕() != null;
-        public 볳 뵆()
+        public Guid GetObjectId() => _objectId;
+        public EditEntry[] GetEntries() => _entries;
+        public void SetEntries(EditEntry[] entries) => _entries = entries;
+        public bool IsValid() => GetObjectId() != Guid.Empty && GetEntries() != null;
+        public EditFlags GetLastMask()
         {
-            if (봕() != null && 봕().Length != 0)
-                return 봕()[봕().Length - 1].뵊();
+            if (GetEntries() != null && GetEntries().Length != 0)
+                return GetEntries()[GetEntries().Length - 1].GetMask();
             else
-                return 볳.뵊;
+                return EditFlags.None;
         }
-        public bool AllMasksEmpty() => 봕() != null && 봕().Length != 0 ? 봕().All(item => item.뵊() == 볳.뵊) : true;
-        public 볲(Guid obj, 볰[] logs2)
+        public bool AllMasksEmpty() => GetEntries() != null && GetEntries().Length != 0 ? GetEntries().All(item => item.GetMask() == EditFlags.None) : true;
+        public EditRecord(Guid objectId, EditEntry[] entries)
         {
-            obj_guid = obj;
-            logs = logs2;
+            _objectId = objectId;
+            _entries = entries;
         }
-        public bool IsSameObject(RhinoObject ob) => ob != null && ob.Id == 뵊();
-        public bool MatchesPalette(뵝 pallette, out bool efe)
+        public bool IsSameObject(RhinoObject ob) => ob != null && ob.Id == GetObjectId();
+        public bool MatchesSession(EditSession session, out bool matches)
         {
-            efe = false;
-            if (pallette == null || 봕() == null)
+            matches = false;
+            if (session == null || GetEntries() == null)
                 return false;
 
-            var mark = pallette.봉();
-            var hash = pallette.뵣();
+            var depth = session.GetDepth();
+            var hash = session.GetSessionId();
 
-            if (mark > -1 && mark < 봕().Length)
+            if (depth > -1 && depth < GetEntries().Length)
             {
-                efe = 봕()[mark].봕() == hash;
-                return efe;
+                matches = GetEntries()[depth].GetHashNumber() == hash;
+                return matches;
             }
 
             return false;
         }
 
-        public bool KeepUpTo(int 깊이)
+        public bool KeepUpTo(int depth)
         {
-            if (봕() == null || 봕().Length < 깊이 + 2 || 깊이 < 0)
+            if (GetEntries() == null || GetEntries().Length < depth + 2 || depth < 0)
                 return false;
 
-            var par = new 볰[깊이 + 1];
-            for (var i = 0; i < par.Length; i++)
+            var kept = new EditEntry[depth + 1];
+            for (var i = 0; i < kept.Length; i++)
             {
-                par[i] = 봕()[i];
+                kept[i] = GetEntries()[i];
             }
 
-            SetEntries(par);
+            SetEntries(kept);
             return true;
         }
 
-        public bool KeepBelow(int 깊이)
+        public bool KeepBelow(int depth)
         {
-            if (봕() == null || 봕().Length < 깊이 + 1 || 깊이 < 0)
+            if (GetEntries() == null || GetEntries().Length < depth + 1 || depth < 0)
                 return false;
 
-            var par = new 볰[깊이];
-            for (var i = 0; i < par.Length; i++)
+            var kept = new EditEntry[depth];
+            for (var i = 0; i < kept.Length; i++)
             {
-                par[i] = 봕()[i];
+                kept[i] = GetEntries()[i];
             }
 
-            SetEntries(par);
+            SetEntries(kept);
             return true;
         }
 
-        public bool SetMask(int 깊이, 볳 설정할것)
+        public bool SetMask(int depth, EditFlags mask)
         {
-            if (깊이 > -1 && 깊이 < 봕().Length)
+            if (depth > -1 && depth < GetEntries().Length)
             {
-                봕()[깊이] = 봕()[깊이].WithMask(설정할것);
+                GetEntries()[depth] = GetEntries()[depth].WithMask(mask);
                 return true;
             }
 
             return false;
         }
-        public bool AddMask(int 깊이, 볳 설정할것, out 볳 결과)
+        public bool AddMask(int depth, EditFlags mask, out EditFlags result)
         {
-            if (깊이 > -1 && 깊이 < 봕().Length)
+            if (depth > -1 && depth < GetEntries().Length)
             {
-                var old = 봕()[깊이].뵊();
-                봕()[깊이] = 봕()[깊이].WithMask(설정할것 | old);
+                var old = GetEntries()[depth].GetMask();
+                GetEntries()[depth] = GetEntries()[depth].WithMask(mask | old);
 
-                결과 = 봕()[깊이].뵊();
+                result = GetEntries()[depth].GetMask();
                 return true;
             }
-            결과 = 볳.뵊;
+            result = EditFlags.None;
             return false;
         }
-        public bool RemoveMask(int 깊이, 볳 설정할것)
+        public bool RemoveMask(int depth, EditFlags mask)
         {
-            if (깊이 > -1 && 깊이 < 봕().Length)
+            if (depth > -1 && depth < GetEntries().Length)
             {
-                var old = 봕()[깊이].뵊();
+                var old = GetEntries()[depth].GetMask();
 
-                봕()[깊이] = 봕()[깊이].WithMask(old & ~설정할것);
+                GetEntries()[depth] = GetEntries()[depth].WithMask(old & ~mask);
 
                 return true;
             }
@@ -116,83 +116,83 @@ namespace 뵊
 
         public override string ToString()
         {
-            if (!봚())
-                return Loc.볽;
+            if (!IsValid())
+                return Loc.InvalidEditRecord;
 
-            string ss = Loc.봑;
-            for (int i = 0; i < 봕().Length; i++)
+            string text = Loc.EditRecordHeader;
+            for (int i = 0; i < GetEntries().Length; i++)
             {
-                var part = 봕()[i].뵊().ToString();
-                var lazy = string.Join(Loc.봎, Enumerable.Repeat('●', i + 1));
+                var maskText = GetEntries()[i].GetMask().ToString();
+                var depthMarker = string.Join(Loc.DepthMarkerSeparator, Enumerable.Repeat('●', i + 1));
 
-                ss += string.Format(Loc.볾, lazy, 봕()[i].봚(), part.Replace(Loc.봕, Loc.볼));
+                text += string.Format(Loc.EditEntryLineFormat, depthMarker, GetEntries()[i].GetKind(), maskText.Replace(Loc.FlagListSeparator, Loc.FlagDisplaySeparator));
             }
 
-            return ss;
+            return text;
         }
     }
     #endregion
 
-    internal static class 봭
+    internal static class EditDataConverter
     {
         #region Helpers
         /// <summary>은근 조작하기 번거로운 데이터입니다. 이를 바꿔줍니다</summary>
-        public static 볲 ToEditRecord(this AlnoNor.Editor.EditInfo.BriroNoUserData 유저데이터)
+        public static EditRecord ToEditRecord(this Editor.EditInfo.BriroNoUserData userData)
         {
-            if (유저데이터 == null || 유저데이터.Ints_Info == null || 유저데이터.Ints_Hash == null || 유저데이터.Ints_Info.Length != 유저데이터.Ints_Hash.Length)
-                return default(볲);
+            if (userData == null || userData.Masks == null || userData.PackedEntries == null || userData.Masks.Length != userData.PackedEntries.Length)
+                return default(EditRecord);
 
-            var par = new 볰[유저데이터.Ints_Info.Length];
-            for (int i = 0; i < par.Length; i++)
+            var entries = new EditEntry[userData.Masks.Length];
+            for (int i = 0; i < entries.Length; i++)
             {
-                볳 v1 = (볳)유저데이터.Ints_Info[i];
-                봒 v2;
-                ushort v3;
-                Decode(유저데이터.Ints_Hash[i], out v2, out v3);
+                EditFlags mask = (EditFlags)userData.Masks[i];
+                EditKind kind;
+                ushort hashNumber;
+                Decode(userData.PackedEntries[i], out kind, out hashNumber);
 
-                par[i] = new 볰(v1, v3, v2);
+                entries[i] = new EditEntry(mask, hashNumber, kind);
             }
-            return new 볲(유저데이터.Obj_ID, par);
+            return new EditRecord(userData.ObjectId, entries);
         }
         /// <summary>은근 조작하기 번거로운 데이터입니다. 이를 바꿔줍니다</summary>
-        public static bool WriteTo(this 볲 틈새로터널을, AlnoNor.Editor.EditInfo.BriroNoUserData 유저데이터)
+        public static bool WriteTo(this EditRecord record, Editor.EditInfo.BriroNoUserData userData)
         {
-            if (유저데이터 is null || !틈새로터널을.봚())
+            if (userData is null || !record.IsValid())
                 return false;
 
-            var par = 틈새로터널을.봕();
-            if (par.Length == 0) return false;
+            var entries = record.GetEntries();
+            if (entries.Length == 0) return false;
 
-            var v1 = new uint[par.Length];
-            var v2 = new int[par.Length];
+            var masks = new uint[entries.Length];
+            var packedEntries = new int[entries.Length];
 
-            for (int i = 0; i < par.Length; i++)
+            for (int i = 0; i < entries.Length; i++)
             {
-                v1[i] = (uint)par[i].뵊();
-                v2[i] = Encode(par[i].봚(), par[i].봕());
+                masks[i] = (uint)entries[i].GetMask();
+                packedEntries[i] = Encode(entries[i].GetKind(), entries[i].GetHashNumber());
             }
-            유저데이터.Obj_ID = 틈새로터널을.뵊();
-            유저데이터.Ints_Info = v1;
-            유저데이터.Ints_Hash = v2;
+            userData.ObjectId = record.GetObjectId();
+            userData.Masks = masks;
+            userData.PackedEntries = packedEntries;
 
             return true;
         }
 
         /// <summary>하위 2비트에 모드를, 나머지 비트에 해쉬넘버를 저장합니다.</summary>
-        private static int Encode(봒 mode, ushort hashnum)
+        private static int Encode(EditKind kind, ushort hashNumber)
         {
-            return hashnum << 2 | (int)mode;
+            return hashNumber << 2 | (int)kind;
         }
-        private static void Decode(int 해쉬넘버, out 봒 mode, out ushort hashnum)
+        private static void Decode(int packed, out EditKind kind, out ushort hashNumber)
         {
-            mode = (봒)(해쉬넘버 & 0b_11);
-            hashnum = (ushort)(해쉬넘버 >> 2);
+            kind = (EditKind)(packed & 0b_11);
+            hashNumber = (ushort)(packed >> 2);
         }
         #endregion
         #region 해쉬넘버 생성
 
         /// <summary>새 GUID의 해시코드 하위 16비트로 0~65535 사이 값을 만듭니다.</summary>
-        public static ushort 뵊() => (ushort)(Guid.NewGuid().GetHashCode() & 0xffff);
+        public static ushort NewHashNumber() => (ushort)(Guid.NewGuid().GetHashCode() & 0xffff);
         #endregion
     }
 }

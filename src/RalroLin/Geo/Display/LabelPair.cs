@@ -1,65 +1,65 @@
 using System;
 using System.Drawing;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal readonly struct 봦 : 뵔
+    internal readonly struct LabelPair : ILayoutItem
     {
-        private readonly 봅 right;
+        private readonly LabelWidget right;
 
-        private readonly 봅 left;
+        private readonly LabelWidget left;
 
-        public int 뵊() => left.ff();
+        public int GetOrder() => left.GetOrder();
 
-        public PointF 뵆() => left.뵜();
+        public PointF GetOffset() => left.GetOffset();
 
-        public float 봕() => ((본)right).봚() + ((본)left).봚() + 뵈.dj;
+        public float GetWidth() => ((Widget)right).GetWidth() + ((Widget)left).GetWidth() + OverlayPanel.Spacing;
 
-        public float 봚() => Math.Max(right.뵆(), left.뵆());
+        public float GetHeight() => Math.Max(right.GetHeight(), left.GetHeight());
 
-        public 봦(봅 right, 봅 left)
+        public LabelPair(LabelWidget right, LabelWidget left)
         {
             this.right = right;
             this.left = left;
         }
 
-        public void 뵊(float width)
+        public void SetWidth(float width)
         {
-            float height = 봚();
-            float extra = width - 봕();
+            float height = GetHeight();
+            float extra = width - GetWidth();
             if (extra > 0f)
             {
-                float difference = ((본)left).봚() - ((본)right).봚();
+                float difference = ((Widget)left).GetWidth() - ((Widget)right).GetWidth();
                 if (difference > 0f)
                 {
                     if (extra <= difference)
                     {
-                        right.뵊(((본)right).봚() + extra, height);
+                        right.Resize(((Widget)right).GetWidth() + extra, height);
                         return;
                     }
                     float leftGrowth = (extra - difference) / 2f;
                     float rightGrowth = (extra + difference) / 2f;
-                    left.뵊(((본)left).봚() + leftGrowth, height);
-                    right.뵊(((본)right).봚() + rightGrowth, height);
+                    left.Resize(((Widget)left).GetWidth() + leftGrowth, height);
+                    right.Resize(((Widget)right).GetWidth() + rightGrowth, height);
                     return;
                 }
                 difference = -difference;
                 if (extra <= difference)
                 {
-                    left.뵊(((본)left).봚() + extra, height);
+                    left.Resize(((Widget)left).GetWidth() + extra, height);
                     return;
                 }
                 float rightShare = (extra - difference) / 2f;
                 float leftShare = (extra + difference) / 2f;
-                right.뵊(((본)right).봚() + rightShare, height);
-                left.뵊(((본)left).봚() + leftShare, height);
+                right.Resize(((Widget)right).GetWidth() + rightShare, height);
+                left.Resize(((Widget)left).GetWidth() + leftShare, height);
             }
         }
 
-        public void 뵊(float x, float y)
+        public void SetOffset(float x, float y)
         {
-            left.봕(new PointF(x, y));
-            right.봕(new PointF(x + ((본)left).봚() + 뵈.dj, y));
+            left.SetOffset(new PointF(x, y));
+            right.SetOffset(new PointF(x + ((Widget)left).GetWidth() + OverlayPanel.Spacing, y));
         }
     }
 }

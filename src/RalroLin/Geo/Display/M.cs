@@ -4,11 +4,11 @@ using Rhino.Geometry;
 using System;
 using System.Drawing;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 볪
+    internal class InstanceNameTag
     {
-        private static readonly string fontFace = a.bl.봴();
+        private static readonly string fontFace = Strings.LabelFont();
         #region Field
         private static readonly Color backgroundColor = Color.FromArgb(150, 70, 70, 90);
 
@@ -27,18 +27,18 @@ namespace 뵊
 
         private static string GetFontFace() => fontFace;
 
-        public 볪(InstanceObject instanceObject)
+        public InstanceNameTag(InstanceObject instanceObject)
         {
             name = instanceObject.InstanceDefinition.Name;
             int index = instanceObject.InstanceDefinition.Index;
             BoundingBox boundingBox = instanceObject.Geometry.GetBoundingBox(accurate: true);
             location = boundingBox.PointAt(GetOffset(index), GetOffset(index + 1), GetOffset(index + 2));
-            SizeF sizeF = 본.뵊(name, fontSize, GetFontFace());
+            SizeF sizeF = Widget.MeasureText(name, fontSize, GetFontFace());
             width = 2f + sizeF.Width;
             height = 2f + sizeF.Height;
         }
 
-        public void 뵊(DrawEventArgs drawEventArgs)
+        public void Draw(DrawEventArgs drawEventArgs)
         {
             Point2d point2d = drawEventArgs.Viewport.WorldToClient(location);
             drawEventArgs.Display.DrawRoundedRectangle(new PointF((float)point2d.X, (float)point2d.Y), width * drawEventArgs.Display.DpiScale, height * drawEventArgs.Display.DpiScale, 3f * drawEventArgs.Display.DpiScale, Color.Black, 0f, backgroundColor);

@@ -3,9 +3,9 @@ using Rhino.Geometry;
 using System;
 using System.Drawing;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 뵜 : IDisposable
+    internal class TransformGizmo : IDisposable
     {
         private Line xAxisLine;
 
@@ -29,7 +29,7 @@ namespace 뵊
 
         private readonly DisplayMaterial inactiveMaterial = new DisplayMaterial(Color.Gray, 0.5);
 
-        public 뵜(Transform transform, bool inactive = false)
+        public TransformGizmo(Transform transform, bool inactive = false)
         {
             this.inactive = inactive;
             plane = Plane.WorldXY;
@@ -98,12 +98,12 @@ namespace 뵊
         {
             if (value < 0.001 || value > 1000.0)
             {
-                return string.Format(a.bl.볽(), value);
+                return string.Format(Strings.ScaleFormat(), value);
             }
             return Math.Round(value, 2).ToString();
         }
 
-        public void 뵊(DrawEventArgs e)
+        public void Draw(DrawEventArgs e)
         {
             double size = 40f * e.Display.DpiScale;
             if (e.Display.Viewport.GetWorldToScreenScale(plane.Origin, out double pixelsPerUnit))
@@ -121,7 +121,7 @@ namespace 뵊
                 if (xScale != 1.0)
                 {
                     Plane textPlane = new Plane(arrow.To, xAxisLine.Direction, yAxisLine.Direction);
-                    e.Display.Draw3dText(FormatScale(xScale), Color.White, textPlane, size / 4.0, a.bl.본());
+                    e.Display.Draw3dText(FormatScale(xScale), Color.White, textPlane, size / 4.0, Strings.ScaleTextFont());
                 }
                 e.Display.DrawArrow(arrow, inactive ? Color.Gray : Color.Red, 12.0, 0.0);
             }
@@ -131,7 +131,7 @@ namespace 뵊
                 if (yScale != 1.0)
                 {
                     Plane textPlane = new Plane(arrow.To, yAxisLine.Direction, zAxisLine.Direction);
-                    e.Display.Draw3dText(FormatScale(yScale), Color.White, textPlane, size / 4.0, a.bl.본());
+                    e.Display.Draw3dText(FormatScale(yScale), Color.White, textPlane, size / 4.0, Strings.ScaleTextFont());
                 }
                 e.Display.DrawArrow(arrow, inactive ? Color.Gray : Color.Green, 12.0, 0.0);
             }
@@ -141,7 +141,7 @@ namespace 뵊
                 if (zScale != 1.0)
                 {
                     Plane textPlane = new Plane(arrow.To, zAxisLine.Direction, yAxisLine.Direction);
-                    e.Display.Draw3dText(FormatScale(zScale), Color.White, textPlane, size / 4.0, a.bl.본());
+                    e.Display.Draw3dText(FormatScale(zScale), Color.White, textPlane, size / 4.0, Strings.ScaleTextFont());
                 }
                 e.Display.DrawArrow(arrow, inactive ? Color.Gray : Color.Blue, 12.0, 0.0);
             }

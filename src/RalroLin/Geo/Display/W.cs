@@ -5,9 +5,9 @@ using System;
 using System.Drawing;
 using System.Linq;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 뵣
+    internal class BoundingBoxDisplay
     {
         private Line[] boxLines;
 
@@ -17,7 +17,7 @@ namespace 뵊
 
         private Point3d[] selectedCorners;
 
-        private readonly 뵝 owner;
+        private readonly EditSession owner;
         #region tags
         private BoundingBox bounds = BoundingBox.Empty;
 
@@ -25,34 +25,34 @@ namespace 뵊
 
         private bool hidden = false;
         #endregion
-        public 뵣(뵝 tagging) => owner = tagging;
+        public BoundingBoxDisplay(EditSession session) => owner = session;
 
-        public PointF 뵊(RhinoViewport viewport)
+        public PointF GetLabelAnchor(RhinoViewport viewport)
         {
             if (selectedCorners == null)
             {
                 return viewport.Bounds.Location;
             }
-            float num = float.MaxValue;
-            float num2 = float.MinValue;
-            float num3 = 0f;
-            Point3d[] array = selectedCorners;
-            for (int i = 0; i < array.Length; i++)
+            float minY = float.MaxValue;
+            float maxY = float.MinValue;
+            float centerX = 0f;
+            Point3d[] corners = selectedCorners;
+            for (int i = 0; i < corners.Length; i++)
             {
-                Point2d point2d = viewport.WorldToClient(array[i]);
-                float num4 = (float)point2d.Y;
-                num3 += (float)point2d.X;
-                if (num > num4)
+                Point2d point2d = viewport.WorldToClient(corners[i]);
+                float y = (float)point2d.Y;
+                centerX += (float)point2d.X;
+                if (minY > y)
                 {
-                    num = num4;
+                    minY = y;
                 }
-                if (num2 < num4)
+                if (maxY < y)
                 {
-                    num2 = num4;
+                    maxY = y;
                 }
             }
-            num3 *= 0.125f;
-            return new PointF(num3, num + (num - num2) / 4f);
+            centerX *= 0.125f;
+            return new PointF(centerX, minY + (minY - maxY) / 4f);
         }
 
         public BoundingBox GetBounds()
@@ -65,17 +65,17 @@ namespace 뵊
             bounds = box;
         }
 
-        public void 뵊(BoundingBox box, BoundingBox selectedBox, Transform transform)
+        public void SetTransformedBox(BoundingBox box, BoundingBox selectedBox, Transform transform)
         {
             SetSelectedCorners(selectedBox);
             box.Transform(Transform.Scale(box.Center, 1.1));
             bounds.Union(box);
-            Line[] array = CreateCornerLines(box);
+            Line[] cornerLines = CreateCornerLines(box);
             boxCorners = box.GetCorners();
-            if (array != null)
+            if (cornerLines != null)
             {
                 var list = new System.Collections.Generic.List<Line>();
-                foreach (Line line in array.Where(p => p.IsValid && p.Length > 0))
+                foreach (Line line in cornerLines.Where(p => p.IsValid && p.Length > 0))
                 {
                     Line transformed = line;
                     transformed.Transform(transform);
@@ -96,46 +96,46 @@ namespace 뵊
         /// <summary>
         /// Select된 Brep들의 GeometryBoundingBox.
         /// </summary>
-        public void 뵊(RhinoObject[] selectedBreps)
+        public void SetSelection(RhinoObject[] selectedObjects)
         {
-            if (selectedBreps.Length == 0)
+            if (selectedObjects.Length == 0)
             {
                 return;
             }
             BoundingBox boundingBox = BoundingBox.Empty;
-            foreach (var selectedBrep in selectedBreps.Select(p => p.Geometry.GetBoundingBox(true)))
+            foreach (var objectBox in selectedObjects.Select(p => p.Geometry.GetBoundingBox(true)))
             {
-                boundingBox.Union(selectedBrep);
+                boundingBox.Union(objectBox);
             }
             SetSelectedCorners(boundingBox);
             boundingBox.Transform(Transform.Scale(boundingBox.Center, 1.1));
             bounds.Union(boundingBox);
-            SetLineThickness((봉.뵊(봁.봗)) ? 4 : 2);
-            SetHidden(봉.뵊(봁.봣));
+            SetLineThickness((봉.뵊(Preference.ThickBoundingBoxLines)) ? 4 : 2);
+            SetHidden(봉.뵊(Preference.HideBoundingBox));
         }
 
-        public void 뵊(BoundingBox[] instanceBoxes)
+        public void SetInstanceBoxes(BoundingBox[] instanceBoxes)
         {
             var list = new System.Collections.Generic.List<Line>();
-            var array = instanceBoxes;
-            foreach (var instanceBox in array)
+            var boxes = instanceBoxes;
+            foreach (var instanceBox in boxes)
             {
                 list.AddRange(CreateCornerLines(instanceBox));
                 bounds.Union(instanceBox);
             }
             instanceLines = list.ToArray();
-            SetHidden(봉.뵊(봁.봣));
+            SetHidden(봉.뵊(Preference.HideBoundingBox));
         }
 
-        public void 뵊(RhinoViewport activeViewport, RhinoObject[] selectedBreps)
+        public void SetSelectionInPlane(RhinoViewport activeViewport, RhinoObject[] selectedObjects)
         {
             Plane constructionPlane = activeViewport.ConstructionPlane();
-            if (selectedBreps.Length != 0 && IsRotatedPlane(constructionPlane))
+            if (selectedObjects.Length != 0 && IsRotatedPlane(constructionPlane))
             {
-                selectedBreps[0].Geometry.GetBoundingBox(constructionPlane, out Box selectedBox);
-                for (int i = 1; i < selectedBreps.Length; i++)
+                selectedObjects[0].Geometry.GetBoundingBox(constructionPlane, out Box selectedBox);
+                for (int i = 1; i < selectedObjects.Length; i++)
                 {
-                    selectedBreps[i].Geometry.GetBoundingBox(constructionPlane, out Box box);
+                    selectedObjects[i].Geometry.GetBoundingBox(constructionPlane, out Box box);
                     if (box.IsValid)
                     {
                         selectedBox.Union(box.PointAt(0.0, 0.0, 0.0));
@@ -148,13 +148,13 @@ namespace 뵊
             }
             else
             {
-                BoundingBox empty = BoundingBox.Empty;
-                foreach (RhinoObject rhinoObject in selectedBreps)
+                BoundingBox selectionBox = BoundingBox.Empty;
+                foreach (RhinoObject rhinoObject in selectedObjects)
                 {
-                    empty.Union(rhinoObject.Geometry.GetBoundingBox(accurate: false));
+                    selectionBox.Union(rhinoObject.Geometry.GetBoundingBox(accurate: false));
                 }
-                empty.Transform(Transform.Scale(empty.Center, 1.1));
-                SetBounds(empty);
+                selectionBox.Transform(Transform.Scale(selectionBox.Center, 1.1));
+                SetBounds(selectionBox);
                 boxCorners = GetBounds().GetCorners();
                 boxLines = CreateCornerLines(GetBounds());
             }
@@ -172,31 +172,31 @@ namespace 뵊
         /// Bounding Box 그리기.
         /// (Tag 포함).
         /// </summary>
-        public void Draw(DrawEventArgs drawEvent, bool bb_점)
+        public void Draw(DrawEventArgs drawEvent, bool drawCorners)
         {
             if (boxLines != null && !IsHidden())
             {
-                봒 dragType = owner.볨();
-                봰 casePart = owner.봗().뵊();
+                EditKind editKind = owner.GetKind();
+                OutsideMode outsideMode = owner.GetInstanceModeSwitch().CurrentMode();
 
                 // Bounding Box 그리기.
-                Line[] array = boxLines;
-                for (int m = 0; m < array.Length; m++)
+                Line[] drawnBoxLines = boxLines;
+                for (int m = 0; m < drawnBoxLines.Length; m++)
                 {
-                    drawEvent.Display.DrawLine(array[m], Color.Silver, GetLineThickness());
+                    drawEvent.Display.DrawLine(drawnBoxLines[m], Color.Silver, GetLineThickness());
                 }
 
-                if (bb_점)
+                if (drawCorners)
                 {
-                    Color color = ((dragType == 봒.봕) ? Color.RoyalBlue : Color.Teal);
+                    Color color = ((editKind == EditKind.Block) ? Color.RoyalBlue : Color.Teal);
                     drawEvent.Display.DrawPoints(boxCorners, PointStyle.X, color, color, 4f, 0f, 0f, 0f, true, true);
                 }
-                if (dragType == 봒.봕 && instanceLines != null && casePart == 봰.봚)
+                if (editKind == EditKind.Block && instanceLines != null && outsideMode == OutsideMode.Shown)
                 {
-                    Line[] array2 = instanceLines;
-                    for (int m = 0; m < array2.Length; m++)
+                    Line[] drawnInstanceLines = instanceLines;
+                    for (int m = 0; m < drawnInstanceLines.Length; m++)
                     {
-                        drawEvent.Display.DrawLine(array2[m], Color.LightGray, 1);
+                        drawEvent.Display.DrawLine(drawnInstanceLines[m], Color.LightGray, 1);
                     }
                 }
             }
@@ -219,10 +219,10 @@ namespace 뵊
             selectedCorners = box.GetCorners();
         }
 
-        private static Line[] CreateCornerLines(BoundingBox p0)
+        private static Line[] CreateCornerLines(BoundingBox box)
         {
             return (from p in new[] {
-                    new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.1, 0.0, 0.0)), new Line(p0.PointAt(0.9, 0.0, 0.0), p0.PointAt(1.0, 0.0, 0.0)), new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.0, 0.1, 0.0)), new Line(p0.PointAt(0.0, 0.9, 0.0), p0.PointAt(0.0, 1.0, 0.0)), new Line(p0.PointAt(1.0, 0.1, 0.0), p0.PointAt(1.0, 0.0, 0.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(1.0, 0.9, 0.0)), new Line(p0.PointAt(0.1, 1.0, 0.0), p0.PointAt(0.0, 1.0, 0.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(0.9, 1.0, 0.0)), new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.0, 0.0, 0.1)), new Line(p0.PointAt(0.0, 0.0, 0.9), p0.PointAt(0.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 0.0, 0.0), p0.PointAt(1.0, 0.0, 0.1)), new Line(p0.PointAt(1.0, 0.0, 0.9), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(1.0, 1.0, 0.1)), new Line(p0.PointAt(1.0, 1.0, 0.9), p0.PointAt(1.0, 1.0, 1.0)), new Line(p0.PointAt(0.0, 1.0, 0.0), p0.PointAt(0.0, 1.0, 0.1)), new Line(p0.PointAt(0.0, 1.0, 0.9), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(0.0, 0.0, 1.0), p0.PointAt(0.1, 0.0, 1.0)), new Line(p0.PointAt(0.9, 0.0, 1.0), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(0.0, 0.0, 1.0), p0.PointAt(0.0, 0.1, 1.0)), new Line(p0.PointAt(0.0, 0.9, 1.0), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(1.0, 0.1, 1.0), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 1.0), p0.PointAt(1.0, 0.9, 1.0)), new Line(p0.PointAt(0.1, 1.0, 1.0), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 1.0), p0.PointAt(0.9, 1.0, 1.0)) }
+                    new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.1, 0.0, 0.0)), new Line(box.PointAt(0.9, 0.0, 0.0), box.PointAt(1.0, 0.0, 0.0)), new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.0, 0.1, 0.0)), new Line(box.PointAt(0.0, 0.9, 0.0), box.PointAt(0.0, 1.0, 0.0)), new Line(box.PointAt(1.0, 0.1, 0.0), box.PointAt(1.0, 0.0, 0.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(1.0, 0.9, 0.0)), new Line(box.PointAt(0.1, 1.0, 0.0), box.PointAt(0.0, 1.0, 0.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(0.9, 1.0, 0.0)), new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.0, 0.0, 0.1)), new Line(box.PointAt(0.0, 0.0, 0.9), box.PointAt(0.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 0.0, 0.0), box.PointAt(1.0, 0.0, 0.1)), new Line(box.PointAt(1.0, 0.0, 0.9), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(1.0, 1.0, 0.1)), new Line(box.PointAt(1.0, 1.0, 0.9), box.PointAt(1.0, 1.0, 1.0)), new Line(box.PointAt(0.0, 1.0, 0.0), box.PointAt(0.0, 1.0, 0.1)), new Line(box.PointAt(0.0, 1.0, 0.9), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(0.0, 0.0, 1.0), box.PointAt(0.1, 0.0, 1.0)), new Line(box.PointAt(0.9, 0.0, 1.0), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(0.0, 0.0, 1.0), box.PointAt(0.0, 0.1, 1.0)), new Line(box.PointAt(0.0, 0.9, 1.0), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(1.0, 0.1, 1.0), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 1.0), box.PointAt(1.0, 0.9, 1.0)), new Line(box.PointAt(0.1, 1.0, 1.0), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 1.0), box.PointAt(0.9, 1.0, 1.0)) }
                      where p.Length > 0.00001
                      select p
                     ).ToArray();
@@ -237,10 +237,10 @@ namespace 뵊
             return true;
         }
 
-        private static Line[] CreateCornerLines(Box p0)
+        private static Line[] CreateCornerLines(Box box)
         {
             return (from p in new[] {
-                    new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.1, 0.0, 0.0)), new Line(p0.PointAt(0.9, 0.0, 0.0), p0.PointAt(1.0, 0.0, 0.0)), new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.0, 0.1, 0.0)), new Line(p0.PointAt(0.0, 0.9, 0.0), p0.PointAt(0.0, 1.0, 0.0)), new Line(p0.PointAt(1.0, 0.1, 0.0), p0.PointAt(1.0, 0.0, 0.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(1.0, 0.9, 0.0)), new Line(p0.PointAt(0.1, 1.0, 0.0), p0.PointAt(0.0, 1.0, 0.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(0.9, 1.0, 0.0)), new Line(p0.PointAt(0.0, 0.0, 0.0), p0.PointAt(0.0, 0.0, 0.1)), new Line(p0.PointAt(0.0, 0.0, 0.9), p0.PointAt(0.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 0.0, 0.0), p0.PointAt(1.0, 0.0, 0.1)), new Line(p0.PointAt(1.0, 0.0, 0.9), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 0.0), p0.PointAt(1.0, 1.0, 0.1)), new Line(p0.PointAt(1.0, 1.0, 0.9), p0.PointAt(1.0, 1.0, 1.0)), new Line(p0.PointAt(0.0, 1.0, 0.0), p0.PointAt(0.0, 1.0, 0.1)), new Line(p0.PointAt(0.0, 1.0, 0.9), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(0.0, 0.0, 1.0), p0.PointAt(0.1, 0.0, 1.0)), new Line(p0.PointAt(0.9, 0.0, 1.0), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(0.0, 0.0, 1.0), p0.PointAt(0.0, 0.1, 1.0)), new Line(p0.PointAt(0.0, 0.9, 1.0), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(1.0, 0.1, 1.0), p0.PointAt(1.0, 0.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 1.0), p0.PointAt(1.0, 0.9, 1.0)), new Line(p0.PointAt(0.1, 1.0, 1.0), p0.PointAt(0.0, 1.0, 1.0)), new Line(p0.PointAt(1.0, 1.0, 1.0), p0.PointAt(0.9, 1.0, 1.0)) }
+                    new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.1, 0.0, 0.0)), new Line(box.PointAt(0.9, 0.0, 0.0), box.PointAt(1.0, 0.0, 0.0)), new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.0, 0.1, 0.0)), new Line(box.PointAt(0.0, 0.9, 0.0), box.PointAt(0.0, 1.0, 0.0)), new Line(box.PointAt(1.0, 0.1, 0.0), box.PointAt(1.0, 0.0, 0.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(1.0, 0.9, 0.0)), new Line(box.PointAt(0.1, 1.0, 0.0), box.PointAt(0.0, 1.0, 0.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(0.9, 1.0, 0.0)), new Line(box.PointAt(0.0, 0.0, 0.0), box.PointAt(0.0, 0.0, 0.1)), new Line(box.PointAt(0.0, 0.0, 0.9), box.PointAt(0.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 0.0, 0.0), box.PointAt(1.0, 0.0, 0.1)), new Line(box.PointAt(1.0, 0.0, 0.9), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 0.0), box.PointAt(1.0, 1.0, 0.1)), new Line(box.PointAt(1.0, 1.0, 0.9), box.PointAt(1.0, 1.0, 1.0)), new Line(box.PointAt(0.0, 1.0, 0.0), box.PointAt(0.0, 1.0, 0.1)), new Line(box.PointAt(0.0, 1.0, 0.9), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(0.0, 0.0, 1.0), box.PointAt(0.1, 0.0, 1.0)), new Line(box.PointAt(0.9, 0.0, 1.0), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(0.0, 0.0, 1.0), box.PointAt(0.0, 0.1, 1.0)), new Line(box.PointAt(0.0, 0.9, 1.0), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(1.0, 0.1, 1.0), box.PointAt(1.0, 0.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 1.0), box.PointAt(1.0, 0.9, 1.0)), new Line(box.PointAt(0.1, 1.0, 1.0), box.PointAt(0.0, 1.0, 1.0)), new Line(box.PointAt(1.0, 1.0, 1.0), box.PointAt(0.9, 1.0, 1.0)) }
                      where p.Length > 0.00001
                      select p
                     ).ToArray();

@@ -1,23 +1,23 @@
 using Rhino.Display;
 using Rhino.Geometry;
 using System.Drawing;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor
 {
-    internal class ResizePanel
+    internal class GuideImageOverlay
     {
         private DisplayBitmap bitmapImage;
 
         private void LoadBitmap(RhinoView rhinoView)
         {
-            Bitmap bitmap = (볱.뵊() ? 볦.뵆() : 볦.봚());
-            float num = (float)((double)rhinoView.Bounds.Height - 100.0) / 831f;
-            if (num < 1f)
+            Bitmap bitmap = (Messages.IsKorean() ? 볦.뵆() : 볦.봚());
+            float scale = (float)((double)rhinoView.Bounds.Height - 100.0) / 831f;
+            if (scale < 1f)
             {
-                Bitmap bitmap2 = new Bitmap(bitmap, new Size((int)(626f * num), (int)(831f * num)));
+                Bitmap scaledBitmap = new Bitmap(bitmap, new Size((int)(626f * scale), (int)(831f * scale)));
                 bitmap.Dispose();
-                bitmap = bitmap2;
+                bitmap = scaledBitmap;
             }
             bitmapImage = new DisplayBitmap(bitmap);
             bitmap.Dispose();
@@ -31,10 +31,10 @@ namespace AlnoNor
             }
         }
 
-        public void TryClose(out bool state)
+        public void TryClose(out bool closed)
         {
-            state = bitmapImage != null;
-            if (state)
+            closed = bitmapImage != null;
+            if (closed)
             {
                 bitmapImage.Dispose();
                 bitmapImage = null;

@@ -73,7 +73,7 @@ namespace AlnoNor
         public static string 뵊() => key;
         public static Int32 봕() => tail;
 
-        private static readonly string key = MD5.GetResult();
+        private static readonly string key = UsageHost.Get();
         private static readonly Int32 tail = 8999;
     }
 }

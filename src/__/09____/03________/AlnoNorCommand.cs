@@ -24,36 +24,36 @@ namespace AlnoNor.Commands.EditorCommands
         }
 
         public override string EnglishName =>
-          뵊.봢.뵊() ? a.bl.봴볶() : a.bl.봁();
+          봢.뵊() ? Strings.AlnoNorAlternativeName() : Strings.AlnoNorName();
 
         protected override Result RunCommand(
           RhinoDoc doc,
           RunMode mode)
         {
-            Result result = 뵊.뵏.뵊(doc, out var rhinoObject);
+            Result result = 뵏.뵊(doc, out var rhinoObject);
 
             if (result == Result.Success &&
-                !new 봕.ai(doc, rhinoObject).봣())
+                !new Editing.BlockEditSession(doc, rhinoObject).Enter())
                 result = Result.Failure;
 
             return result;
         }
 
-        public override Guid Id => new Guid(a.bl.봴뵝());
+        public override Guid Id => new Guid(Strings.AlnoNorId());
     }
 
     [CommandStyle(Style.Hidden | Style.DoNotRepeat | Style.NotUndoable)]
     public class AlnoNorCommand_Override : Command
     {
-        public override Guid Id => new Guid(a.bl.봴뵂());
-        public override string EnglishName => a.bl.봴봸();
+        public override Guid Id => new Guid(Strings.AlnoNorHiddenAliasId());
+        public override string EnglishName => Strings.AlnoNorHiddenAliasName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            var result = 뵊.뵏.뵊(doc, out var rhinoObject);
+            var result = 뵏.뵊(doc, out var rhinoObject);
 
             if (result == Result.Success &&
-                !new 봕.ai(doc, rhinoObject).봣())
+                !new Editing.BlockEditSession(doc, rhinoObject).Enter())
                 result = Result.Failure;
 
             return result;

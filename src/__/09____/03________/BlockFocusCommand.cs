@@ -10,31 +10,31 @@ namespace AlnoNor.Commands.EditorCommands
     [CommandStyle(Style.NotUndoable)]
     public class BlockFocusCommand : Command
     {
-        private readonly Dictionary<Guid, 뵊.뵑> _undoCash = new Dictionary<Guid, 뵊.뵑>();
+        private readonly Dictionary<Guid, ObjectVisibility> _savedVisibility = new Dictionary<Guid, ObjectVisibility>();
 
         public BlockFocusCommand()
         {
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.봴봂());
+        public override Guid Id => new Guid(Strings.BlockFocusId());
 
         /// <summary>
         /// The only instance of the BlockFocusCommand command.
         /// </summary>
         public static BlockFocusCommand Instance { get; private set; }
 
-        public override string EnglishName => a.bl.봴봹();
+        public override string EnglishName => Strings.BlockFocusName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵡.뵊(뵊.볺.객체포커스);
-            var selectedIObjects = doc.Objects.GetSelectedObjects(true, false).Select(e => e.Id).ToHashSet();
-            뵊.뵝 editor = 뵊.볶.뵊();
+            UsageReporter.Record(UsageId.BlockFocus);
+            var selectedIds = doc.Objects.GetSelectedObjects(true, false).Select(e => e.Id).ToHashSet();
+            EditSession session = StateStack.Current();
 
-            if (editor != null)
+            if (session != null)
             {
-                editor.봢().뵊(selectedIObjects);
+                session.GetSelectionFocus().Focus(selectedIds);
             }
             else
             {
@@ -51,45 +51,45 @@ namespace AlnoNor.Commands.EditorCommands
 
                 var objects = doc.Objects.GetObjectList(objectEnumeratorSettings);
 
-                if (selectedIObjects != null && selectedIObjects.Count > 0)
+                if (selectedIds != null && selectedIds.Count > 0)
                 {
-                    using (var commandGroup = new 뵊.봺.ae(a.bl.봴봌(), doc))
+                    using (var undoRecord = new UndoRecords.Record(Strings.FocusObjectsUndoName(), doc))
                     {
-                        var tag = new UndoState(this._undoCash);
-                        doc.AddCustomUndoEvent(a.bl.봴봌(), Undo, tag);
+                        var tag = new UndoState(this._savedVisibility);
+                        doc.AddCustomUndoEvent(Strings.FocusObjectsUndoName(), Undo, tag);
 
                         foreach (var obj in objects)
                         {
-                            if (!this._undoCash.ContainsKey(obj.Id))
+                            if (!this._savedVisibility.ContainsKey(obj.Id))
                             {
-                                this._undoCash[obj.Id] = GetState(obj);
+                                this._savedVisibility[obj.Id] = GetState(obj);
                             }
 
-                            if (selectedIObjects.Contains(obj.Id))
+                            if (selectedIds.Contains(obj.Id))
                             {
-                                ApplyState(doc, 뵊.뵑.봕, obj);
+                                ApplyState(doc, ObjectVisibility.Normal, obj);
                             }
                             else
                             {
-                                ApplyState(doc, 뵊.뵑.봚, obj);
+                                ApplyState(doc, ObjectVisibility.Hidden, obj);
                             }
                         }
                     }
 
-                    RhinoApp.WriteLine($"객체포커스: {selectedIObjects.Count}개 제외 객체, {this._undoCash.Count}개 객체 숨김");
+                    RhinoApp.WriteLine($"객체포커스: {selectedIds.Count}개 제외 객체, {this._savedVisibility.Count}개 객체 숨김");
                 }
-                else if (this._undoCash.Count > 0)
+                else if (this._savedVisibility.Count > 0)
                 {
-                    using (var commandGroup = new 뵊.봺.ae(a.bl.봴봧(), doc))
+                    using (var undoRecord = new UndoRecords.Record(Strings.RestoreFocusUndoName(), doc))
                     {
-                        var tag = new UndoState(this._undoCash);
-                        doc.AddCustomUndoEvent(a.bl.봴봧(), Undo, tag);
+                        var tag = new UndoState(this._savedVisibility);
+                        doc.AddCustomUndoEvent(Strings.RestoreFocusUndoName(), Undo, tag);
 
                         foreach (var obj in objects)
                         {
-                            if (!this._undoCash.TryGetValue(obj.Id, out var state))
+                            if (!this._savedVisibility.TryGetValue(obj.Id, out var state))
                             {
-                                ApplyState(doc, 뵊.뵑.봕, obj);
+                                ApplyState(doc, ObjectVisibility.Normal, obj);
                                 continue;
                             }
                             else if (obj.IsNormal)
@@ -101,8 +101,8 @@ namespace AlnoNor.Commands.EditorCommands
                         }
                     }
 
-                    RhinoApp.WriteLine($"객체포커스: {this._undoCash.Count}개 객체 복구");
-                    this._undoCash.Clear();
+                    RhinoApp.WriteLine($"객체포커스: {this._savedVisibility.Count}개 객체 복구");
+                    this._savedVisibility.Clear();
                 }
                 else
                 {
@@ -114,35 +114,35 @@ namespace AlnoNor.Commands.EditorCommands
             return Result.Success;
         }
 
-        public void Undo(object obj, CustomUndoEventArgs args)
+        public void Undo(object sender, CustomUndoEventArgs args)
         {
             if (args.Tag is UndoState tag)
             {
-                this._undoCash.Clear();
+                this._savedVisibility.Clear();
 
                 foreach (var entry in tag.Entries)
                 {
-                    this._undoCash[entry.Key] = entry.Value;
+                    this._savedVisibility[entry.Key] = entry.Value;
                 }
 
                 args.Document.ClearRedoRecords();
             }
         }
 
-        private static 뵊.뵑 GetState(Rhino.DocObjects.RhinoObject rhinoObject)
+        private static ObjectVisibility GetState(Rhino.DocObjects.RhinoObject rhinoObject)
         {
             if (rhinoObject.IsLocked)
-                return 뵊.뵑.뵊;
+                return ObjectVisibility.Locked;
             if (rhinoObject.IsHidden)
-                return 뵊.뵑.봚;
-            return 뵊.뵑.봕;
+                return ObjectVisibility.Hidden;
+            return ObjectVisibility.Normal;
         }
 
-        private static void ApplyState(RhinoDoc doc, 뵊.뵑 state, Rhino.DocObjects.RhinoObject rhinoObject)
+        private static void ApplyState(RhinoDoc doc, ObjectVisibility state, Rhino.DocObjects.RhinoObject rhinoObject)
         {
             switch (state)
             {
-                case 뵊.뵑.뵊:
+                case ObjectVisibility.Locked:
                     if (rhinoObject.IsLocked)
                     {
                         return;
@@ -159,7 +159,7 @@ namespace AlnoNor.Commands.EditorCommands
                     objRef1.Dispose();
                     break;
 
-                case 뵊.뵑.봚:
+                case ObjectVisibility.Hidden:
                     if (rhinoObject.IsHidden)
                     {
                         return;
@@ -176,7 +176,7 @@ namespace AlnoNor.Commands.EditorCommands
                     objRef2.Dispose();
                     break;
 
-                case 뵊.뵑.봕:
+                case ObjectVisibility.Normal:
                     if (rhinoObject.IsNormal)
                     {
                         return;
@@ -197,12 +197,12 @@ namespace AlnoNor.Commands.EditorCommands
 
         private readonly struct UndoState
         {
-            private readonly KeyValuePair<Guid, 뵊.뵑>[] _entries;
+            private readonly KeyValuePair<Guid, ObjectVisibility>[] _entries;
 
-            public KeyValuePair<Guid, 뵊.뵑>[] Entries => this._entries;
+            public KeyValuePair<Guid, ObjectVisibility>[] Entries => this._entries;
 
-            public UndoState(Dictionary<Guid, 뵊.뵑> dic) =>
-                this._entries = dic.ToArray();
+            public UndoState(Dictionary<Guid, ObjectVisibility> visibility) =>
+                this._entries = visibility.ToArray();
         }
     }
 }

@@ -26,25 +26,25 @@ namespace AlnoNor.Commands.EditorCommands
             private set => _instance = value;
         }
 
-        public override string EnglishName => a.bl.봴뵙();
+        public override string EnglishName => Strings.BlockLockHideOutsideName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵝 editor = 뵊.볶.뵊();
+            EditSession session = StateStack.Current();
 
-            if (editor == null)
+            if (session == null)
             {
-                RhinoApp.WriteLine(뵊.볱.볩());
+                RhinoApp.WriteLine(Messages.NotInEditSession());
                 return Result.Nothing;
             }
             else
             {
-                뵊.뵡.뵊(뵊.볺.바깥객체잠금);
-                editor.봗().봚();
+                UsageReporter.Record(UsageId.BlockLockHideOutside);
+                session.GetInstanceModeSwitch().CycleMode();
                 return Result.Success;
             }
         }
 
-        public override Guid Id => new Guid(a.bl.봴봐());
+        public override Guid Id => new Guid(Strings.BlockLockHideOutsideId());
     }
 }

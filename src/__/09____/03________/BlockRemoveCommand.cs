@@ -23,25 +23,25 @@ namespace AlnoNor.Commands.EditorCommands
             private set => _instance = value;
         }
 
-        public override string EnglishName => a.bl.봴뵒();
+        public override string EnglishName => Strings.BlockRemoveName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵝 editor = 뵊.볶.뵊();
+            EditSession session = StateStack.Current();
 
-            if (editor == null)
+            if (session == null)
             {
-                RhinoApp.WriteLine(뵊.볱.볩());
+                RhinoApp.WriteLine(Messages.NotInEditSession());
                 return Result.Nothing;
             }
             else
             {
-                뵊.뵡.뵊(뵊.볺.블록제거);
-                editor.뵈().봕();
+                UsageReporter.Record(UsageId.BlockRemove);
+                session.GetRemoveObjectsStep().Run();
                 return Result.Success;
             }
         }
 
-        public override Guid Id => new Guid(a.bl.봴뵁());
+        public override Guid Id => new Guid(Strings.BlockRemoveId());
     }
 }

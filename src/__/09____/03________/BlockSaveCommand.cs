@@ -26,26 +26,26 @@ namespace AlnoNor.Commands.EditorCommands
             private set => _instance = value;
         }
 
-        public override string EnglishName => a.bl.봴봺();
+        public override string EnglishName => Strings.BlockSaveName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵝 editor = 뵊.볶.뵊();
+            EditSession session = StateStack.Current();
 
-            if (editor == null)
+            if (session == null)
             {
-                RhinoApp.WriteLine(뵊.볱.볩());
+                RhinoApp.WriteLine(Messages.NotInEditSession());
                 return Result.Nothing;
             }
             else
             {
-                뵊.뵡.뵊(뵊.볺.블록저장);
+                UsageReporter.Record(UsageId.BlockSave);
 
-                if (editor.볱()) return Result.Success;
+                if (session.SaveAndExit()) return Result.Success;
                 return Result.Failure;
             }
         }
 
-        public override Guid Id => new Guid(a.bl.봴뵎());
+        public override Guid Id => new Guid(Strings.BlockSaveId());
     }
 }

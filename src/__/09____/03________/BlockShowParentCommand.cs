@@ -11,25 +11,25 @@ namespace AlnoNor.Commands.EditorCommands
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.봴볬());
+        public override Guid Id => new Guid(Strings.BlockShowParentId());
 
         /// <summary>
         /// The only instance of the BlockShowParentCommand command.
         /// </summary>
         public static BlockShowParentCommand Instance { get; private set; }
 
-        public override string EnglishName => a.bl.봴볳();
+        public override string EnglishName => Strings.BlockShowParentName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵡.뵊(뵊.볺.빠른상위표시);
-            var editor = 뵊.볶.뵊();
+            UsageReporter.Record(UsageId.BlockShowParent);
+            var session = StateStack.Current();
 
-            if (editor != null)
+            if (session != null)
             {
-                foreach (var entry in editor.봕().볺())
+                foreach (var entry in session.GetStateTracker().OutsideObjects())
                 {
-                    if (entry.Value == 뵊.뵑.봕)
+                    if (entry.Value == ObjectVisibility.Normal)
                     {
                         doc.Objects.Show(entry.Key, true);
                         doc.Objects.Lock(entry.Key, true);

@@ -17,39 +17,39 @@ namespace AlnoNor.Commands.EditorCommands
         /// </summary>
         public static BlockUniqueCommand Instance { get; private set; }
 
-        public override string EnglishName => a.bl.봴볤();
+        public override string EnglishName => Strings.BlockUniqueName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            if (뵊.볶.뵊() is 봕.ai editor)
+            if (StateStack.Current() is Editing.BlockEditSession session)
             {
-                뵊.뵡.뵊(뵊.볺.블록고유화);
-                editor.뵊(true);
-                뵊.봚.뵊().봪();
-                using (var group = new 뵊.봺.ae(a.bl.봴볲(), doc))
+                UsageReporter.Record(UsageId.BlockUnique);
+                session.SetCreatesNewDefinition(true);
+                InstanceEditDC.Instance().RequestUpdate();
+                using (var undoRecord = new UndoRecords.Record(Strings.MakeBlockUniqueUndoName(), doc))
                 {
-                    doc.AddCustomUndoEvent(a.bl.봴볲(), this.OnUndo, editor);
+                    doc.AddCustomUndoEvent(Strings.MakeBlockUniqueUndoName(), this.OnUndo, session);
                 }
 
-                RhinoApp.WriteLine(뵊.볱.봕볹());
+                RhinoApp.WriteLine(Messages.BlockWillBeUnique());
                 return Result.Success;
             }
             else
             {
-                RhinoApp.WriteLine(뵊.볱.볩());
+                RhinoApp.WriteLine(Messages.NotInEditSession());
                 return Result.Nothing;
             }
         }
 
-        public override Guid Id => new Guid(a.bl.봴봭());
+        public override Guid Id => new Guid(Strings.BlockUniqueId());
 
         private void OnUndo(object sender, CustomUndoEventArgs args)
         {
-            if (args.Tag is 봕.ai editor)
+            if (args.Tag is Editing.BlockEditSession session)
             {
-                editor.뵊(false);
-                뵊.봚.뵊().봕().봗().뵆();
-                ((뵊.뵝)editor).봁().ClearRedoRecords();
+                session.SetCreatesNewDefinition(false);
+                InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+                ((EditSession)session).GetDocument().ClearRedoRecords();
             }
         }
     }

@@ -27,30 +27,30 @@ namespace AlnoNor.Commands.EditorCommands
             private set => _instance = value;
         }
 
-        public override string EnglishName => a.bl.봴뵠();
+        public override string EnglishName => Strings.BriroNoSettingsName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.봉.뵊(뵊.볱.뵊());
+            봉.뵊(Messages.IsKorean());
 
             while (true)
             {
                 bool firstConflict =
-                    뵊.봉.뵊(뵊.봁.뵔) &&
-                    뵊.봉.뵊(뵊.봁.뵜);
+                    봉.뵊(Preference.DimOutside) &&
+                    봉.뵊(Preference.HideOutside);
                 bool secondConflict =
-                    뵊.봉.뵊(뵊.봁.봁) &&
-                    뵊.봉.뵊(뵊.봁.봉);
+                    봉.뵊(Preference.PinPanelTopLeft) &&
+                    봉.뵊(Preference.PinPanelTopRight);
 
                 if (firstConflict)
                 {
-                    Dialogs.ShowMessage(뵊.볱.볧(), 뵊.볱.봻());
-                    뵊.봉.뵊(뵊.볱.뵊());
+                    Dialogs.ShowMessage(Messages.DimAndHideOutsideExclusive(), Messages.DialogTitle());
+                    봉.뵊(Messages.IsKorean());
                 }
                 else if (secondConflict)
                 {
-                    Dialogs.ShowMessage(뵊.볱.봢(), 뵊.볱.봻());
-                    뵊.봉.뵊(뵊.볱.뵊());
+                    Dialogs.ShowMessage(Messages.PinCornersExclusive(), Messages.DialogTitle());
+                    봉.뵊(Messages.IsKorean());
                 }
                 else
                 {
@@ -58,13 +58,13 @@ namespace AlnoNor.Commands.EditorCommands
                 }
             }
 
-            뵊.뵡.뵊(뵊.볺.블록편집설정);
-            뵊.봚.뵊().봕().봗().뵆();
-            뵊.봚.뵊().봪(); // the session's box and labels read the settings again on the next idle
+            UsageReporter.Record(UsageId.BriroNoSettings);
+            InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
+            InstanceEditDC.Instance().RequestUpdate(); // the session's box and labels read the settings again on the next idle
             doc.Views.Redraw();
             return Result.Success;
         }
 
-        public override Guid Id => new Guid(a.bl.봴볮());
+        public override Guid Id => new Guid(Strings.BriroNoSettingsId());
     }
 }

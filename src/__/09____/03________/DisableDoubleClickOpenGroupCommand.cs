@@ -7,23 +7,23 @@ namespace AlnoNor.Commands.EditorCommands
     [CommandStyle(Style.NotUndoable)]
     public class DisableDoubleClickOpenGroupCommand : Command
     {
-        public override Guid Id => new Guid(a.bl.봴볰());
+        public override Guid Id => new Guid(Strings.DisableDoubleClickOpenGroupId());
 
-        public override string EnglishName => a.bl.봴뵍();
+        public override string EnglishName => Strings.DisableDoubleClickOpenGroupName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵡.뵊(뵊.볺.더블클릭그룹편집);
-            var state = 뵊.봉.뵊(뵊.봁.뵈);
-            뵊.봉.뵊(뵊.봁.뵈, !state, true);
+            UsageReporter.Record(UsageId.DisableDoubleClickOpenGroup);
+            var wasDisabled = 봉.뵊(Preference.DisableDoubleClickGroupEdit);
+            봉.뵊(Preference.DisableDoubleClickGroupEdit, !wasDisabled, true);
 
-            if (!state)
+            if (!wasDisabled)
             {
-                RhinoApp.WriteLine(뵊.볱.봜());
+                RhinoApp.WriteLine(Messages.DoubleClickGroupEditDisabled());
             }
             else
             {
-                RhinoApp.WriteLine(뵊.볱.볷());
+                RhinoApp.WriteLine(Messages.DoubleClickGroupEditEnabled());
             }
 
             return Result.Success;

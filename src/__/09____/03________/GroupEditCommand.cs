@@ -18,7 +18,7 @@ namespace AlnoNor.Commands.EditorCommands
         ///<summary>The only instance of this command.</summary>
         public static GroupEditCommand Instance { get; private set; }
 
-        public override Guid Id => new Guid(a.bl.봴복());
+        public override Guid Id => new Guid(Strings.GroupEditId());
 
         public static void StartGroupEdit(RhinoDoc doc, RhinoObject[] selectedObjects)
         {
@@ -33,7 +33,7 @@ namespace AlnoNor.Commands.EditorCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            var newGroupIndex = 뵊.뵂.뵊(doc, this._objects, true);
+            var newGroupIndex = GroupEditUtility.FindCommonGroupIndex(doc, this._objects, true);
             this._objects = null;
 
             if (newGroupIndex == -1)
@@ -42,12 +42,12 @@ namespace AlnoNor.Commands.EditorCommands
             }
 
             var objects = doc.Groups.GroupMembers(newGroupIndex);
-            var editor = new 뵊.봟(doc, newGroupIndex, objects, objects[0].Attributes.Space);
-            editor.봣();
+            var session = new GroupEditSession(doc, newGroupIndex, objects, objects[0].Attributes.Space);
+            session.Enter();
 
             return Result.Success;
         }
 
-        public override string EnglishName => a.bl.봴뵏();
+        public override string EnglishName => Strings.GroupEditName();
     }
 }

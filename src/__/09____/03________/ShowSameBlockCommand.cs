@@ -12,21 +12,21 @@ namespace AlnoNor.Commands.EditorCommands
             Instance = this;
         }
 
-        public override Guid Id => new Guid(a.bl.봴봠());
+        public override Guid Id => new Guid(Strings.ShowSameBlockId());
 
         /// <summary>
         /// The only instance of the ShowSameBlockCommand command.
         /// </summary>
         public static ShowSameBlockCommand Instance { get; private set; }
 
-        public override string EnglishName => a.bl.봴볭();
+        public override string EnglishName => Strings.ShowSameBlockName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵊.뵡.뵊(뵊.볺.동일블록표시);
-            var focus = 뵊.볶.뵊();
+            UsageReporter.Record(UsageId.ShowSameBlock);
+            var session = StateStack.Current();
 
-            if (focus?.봗().뵈() != true)
+            if (session?.GetInstanceModeSwitch().ToggleOtherInstances() != true)
             {
                 return Result.Nothing;
             }

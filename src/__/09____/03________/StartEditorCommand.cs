@@ -2,26 +2,26 @@ using System;
 using Rhino;
 using Rhino.Commands;
 
-namespace 뵊
+namespace AlnoNor
 {
     public class StartEditorCommand : Command
     {
-        public override Guid Id => new Guid(a.bl.봴봫());
+        public override Guid Id => new Guid(Strings.StartEditorId());
 
-        public override string EnglishName => a.bl.봴뵑();
+        public override string EnglishName => Strings.StartEditorName();
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.편집기시작);
+            UsageReporter.Record(UsageId.StartEditor);
 
-            if (볶.뵆())
+            if (StateStack.HasAny())
             {
-                RhinoApp.WriteLine(a.bl.봴봰());
+                RhinoApp.WriteLine(Strings.EditSessionAlreadyOpen());
                 return Result.Nothing;
             }
 
-            var editor = new 뵙(doc);
-            editor.뵊(-1);
+            var restorer = new SessionRestorer(doc);
+            restorer.Restore(-1);
             return Result.Success;
         }
     }

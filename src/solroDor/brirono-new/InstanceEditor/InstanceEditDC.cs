@@ -9,45 +9,45 @@ using AlnoNor;
 using Properties = AlnoNor.Properties;
 using Resources = AlnoNor.Resources;
 
-namespace 뵊
+namespace AlnoNor
 {
-    class 봚 : DisplayConduit
+    class InstanceEditDC : DisplayConduit
     {
-        private static 봚 _instance;
-        private 뵝 _manager;
-        private readonly 봪 _overlay;
-        private bool _displaySelectedBlockInstanceOnly = false;
+        private static InstanceEditDC _instance;
+        private EditSession _session;
+        private readonly OverlayButtonManager _overlay;
+        private bool _compactMode = false;
         private static bool _pauseConduit;
-        private ResizePanel _resizePanel = new ResizePanel();
-        public static 봚 뵊()
+        private GuideImageOverlay _guideImage = new GuideImageOverlay();
+        public static InstanceEditDC Instance()
         {
             if (_instance == null)
-                _instance = new 봚();
+                _instance = new InstanceEditDC();
             return _instance;
         }
 
-        private 봚()
+        private InstanceEditDC()
         {
-            var overlay = new 봪(this);
-            overlay.SetOnResizeClicked(GetResizePanel().Open);
-            overlay.SetPanelCloser(GetResizePanel().TryClose);
+            var overlay = new OverlayButtonManager(this);
+            overlay.SetOnHelpClicked(GetGuideImage().Open);
+            overlay.SetPanelCloser(GetGuideImage().TryClose);
             _overlay = overlay;
         }
 
         //adding public accessors for better code safety
-        public 봪 봕() => _overlay;
-        public ResizePanel GetResizePanel() => _resizePanel;
-        public void SetResizePanel(ResizePanel resizePanel) => _resizePanel = resizePanel;
+        public OverlayButtonManager GetOverlay() => _overlay;
+        public GuideImageOverlay GetGuideImage() => _guideImage;
+        public void SetGuideImage(GuideImageOverlay guideImage) => _guideImage = guideImage;
 
-        public bool GetDisplaySelectedBlockInstanceOnly() => _displaySelectedBlockInstanceOnly;
-        public void SetDisplaySelectedBlockInstanceOnly(bool inOnly) => _displaySelectedBlockInstanceOnly = inOnly;
+        public bool IsCompactMode() => _compactMode;
+        public void SetCompactMode(bool compact) => _compactMode = compact;
 
         /**
-         * Requests an update of the active manager on the next idle event.
+         * Requests an update of the pressed manager on the next idle event.
          */
-        public void 봪()
+        public void RequestUpdate()
         {
-            if (_manager == null || _pauseConduit)
+            if (_session == null || _pauseConduit)
                 return;
             RhinoApp.Idle -= OnIdle;
             RhinoApp.Idle += OnIdle;
@@ -56,32 +56,32 @@ namespace 뵊
         private void OnIdle(object sender, EventArgs e)
         {
             RhinoApp.Idle -= OnIdle;
-            _manager?.볽().Refresh();
-            봕().봗().뵆();
-            뵈();
+            _session?.GetEditMode().Refresh();
+            GetOverlay().GetPanel().Invalidate();
+            Redraw();
         }
 
-        public void 뵈()
+        public void Redraw()
         {
-            _manager?.봁().Views.Redraw();
+            _session?.GetDocument().Views.Redraw();
         }
 
         /**
-         * Runs an editor command in the document of the active session.
+         * Runs an nameHandler command in the document of the pressed session.
          */
         public bool RunCommand(RhinoDoc doc, Command command)
         {
-            if (_manager == null || _pauseConduit)
+            if (_session == null || _pauseConduit)
                 return false;
             if (Command.InCommand())
             {
                 RhinoApp.WriteLine(Properties.Resources.ERROR_CommandRunning);
                 return false;
             }
-            var session = _manager;
-            if (doc.RuntimeSerialNumber != session.봁().RuntimeSerialNumber)
+            var session = _session;
+            if (doc.RuntimeSerialNumber != session.GetDocument().RuntimeSerialNumber)
             {
-                Dialogs.ShowMessage(Resources.Resources.OtherDocumentStart + session.볪() + Resources.Resources.OtherDocumentEnd, Properties.Resources.Attention);
+                Dialogs.ShowMessage(Resources.Resources.OtherDocumentStart + session.GetDisplayName() + Resources.Resources.OtherDocumentEnd, Properties.Resources.Attention);
                 RhinoApp.ExecuteCommand(doc, command.EnglishName);
                 return false;
             }
@@ -91,48 +91,48 @@ namespace 뵊
 
         public bool MouseDown(PointF point)
         {
-            if (_manager == null || _pauseConduit || GetDisplaySelectedBlockInstanceOnly())
+            if (_session == null || _pauseConduit || IsCompactMode())
                 return false;
-            return 봕().Click(point);
+            return GetOverlay().Click(point);
         }
 
         public bool MouseUp(PointF point, RhinoView view)
         {
-            if (_manager == null || _pauseConduit || GetDisplaySelectedBlockInstanceOnly())
+            if (_session == null || _pauseConduit || IsCompactMode())
                 return false;
-            bool clicked = 봕().EndClick(point, view);
-            봪();
+            bool clicked = GetOverlay().EndClick(point, view);
+            RequestUpdate();
             return clicked;
         }
 
-        public void 뵊(뵝 session)
+        public void SetSession(EditSession session)
         {
             if (session == null)
             {
-                _manager = null;
+                _session = null;
                 return;
             }
-            봕().Reset();
-            _manager = session;
-            _manager.볽().Reload();
-            _manager.볽().Refresh();
-            SetDisplaySelectedBlockInstanceOnly(봉.뵊(봁.볽));
-            if (GetDisplaySelectedBlockInstanceOnly())
-                뵡.뵊(볺.CompactMode);
+            GetOverlay().Reset();
+            _session = session;
+            _session.GetEditMode().Reload();
+            _session.GetEditMode().Refresh();
+            SetCompactMode(봉.뵊(Preference.CompactMode));
+            if (IsCompactMode())
+                UsageReporter.Record(UsageId.CompactMode);
         }
 
         protected override void CalculateBoundingBox(CalculateBoundingBoxEventArgs e)
         {
             if (DisplayConduitIsActive(e))
-                e.IncludeBoundingBox(_manager.볽().GetAnchor().GetBounds());
+                e.IncludeBoundingBox(_session.GetEditMode().GetAnchor().GetBounds());
         }
 
         protected override void PostDrawObjects(DrawEventArgs e)
         {
             if (DisplayConduitIsActive(e))
             {
-                _manager.볽().GetAnchor().Draw(e, !GetDisplaySelectedBlockInstanceOnly());
-                _manager.볽().Draw(e);   
+                _session.GetEditMode().GetAnchor().Draw(e, !IsCompactMode());
+                _session.GetEditMode().Draw(e);   
             }
             
         }
@@ -147,55 +147,55 @@ namespace 뵊
             if (!DisplayConduitIsActive(e) || e.Display.Viewport.Id != e.RhinoDoc.Views.ActiveView.ActiveViewportID) 
                 return;
 
-            GetResizePanel().Draw(e.Display);
+            GetGuideImage().Draw(e.Display);
             
-            if (!GetDisplaySelectedBlockInstanceOnly())
-                봕().봗().Draw(_manager.볽(), e);
-            else if (_manager.볨() == 봒.봕)
+            if (!IsCompactMode())
+                GetOverlay().GetPanel().Draw(_session.GetEditMode(), e);
+            else if (_session.GetKind() == EditKind.Block)
             {
                 float width = 15f * e.Display.DpiScale;
                 
                 PointF center = new PointF(e.Display.Viewport.Bounds.Width - width * 0.7f, e.Display.Viewport.Bounds.Top + width * 0.7f);
-                var color = _manager.봗().뵊() == 봰.뵊 ? System.Drawing.Color.FromArgb(50, 50, 180) : System.Drawing.Color.FromArgb(50, 100, 100);
+                var color = _session.GetInstanceModeSwitch().CurrentMode() == OutsideMode.Locked ? System.Drawing.Color.FromArgb(50, 50, 180) : System.Drawing.Color.FromArgb(50, 100, 100);
                 e.Display.DrawRoundedRectangle(center, width, width, width * 0.4f, System.Drawing.Color.White, 2 * e.Display.DpiScale, color);
             }
         }
         /// Checks whether all following conditions hold for DisplayConduit Draw Events
         private bool DisplayConduitIsActive(DrawEventArgs e)
         {
-            return e.RhinoDoc != null && e.Viewport != null && _manager != null && !_pauseConduit && 
-                   IsViewportActive(e.Viewport.ViewportType, _manager.볧());
+            return e.RhinoDoc != null && e.Viewport != null && _session != null && !_pauseConduit && 
+                   IsViewportActive(e.Viewport.ViewportType, _session.GetSpace());
         }
 
-        /// Checks whether the viewport type matches the active space of the session
-        private bool IsViewportActive(ViewportType vp, ActiveSpace activeSpace)
+        /// Checks whether the viewport type matches the pressed space of the session
+        private bool IsViewportActive(ViewportType viewportType, ActiveSpace activeSpace)
         {
             if (activeSpace == ActiveSpace.ModelSpace)
-                return vp == ViewportType.StandardModelingViewport || vp == ViewportType.DetailViewport;
-            return activeSpace == ActiveSpace.PageSpace && vp == ViewportType.PageViewMainViewport;
+                return viewportType == ViewportType.StandardModelingViewport || viewportType == ViewportType.DetailViewport;
+            return activeSpace == ActiveSpace.PageSpace && viewportType == ViewportType.PageViewMainViewport;
         }
 
-        public void 볽()
+        public void Close()
         {
-            _manager?.볽().Dispose();
-            GetResizePanel().Close();
+            _session?.GetEditMode().Dispose();
+            GetGuideImage().Close();
         }
         
         /// <summary>
         /// Pauses the conduit's draw events while in use and requests an update when disposed.
         /// </summary>
-        public class b : IDisposable
+        public class ConduitPause : IDisposable
         {
-            public b()
+            public ConduitPause()
             {
-                봚._pauseConduit = true;
-                봚.뵊().뵈();
+                InstanceEditDC._pauseConduit = true;
+                InstanceEditDC.Instance().Redraw();
             }
 
             public void Dispose()
             {
-                봚._pauseConduit = false;
-                봚.뵊().봪();
+                InstanceEditDC._pauseConduit = false;
+                InstanceEditDC.Instance().RequestUpdate();
             }
         }
     }

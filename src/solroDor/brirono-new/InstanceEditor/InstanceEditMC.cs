@@ -5,7 +5,7 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.Display;
 using Rhino.UI;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor
 {
@@ -26,7 +26,7 @@ namespace AlnoNor
         protected override void OnMouseDown(MouseCallbackEventArgs e)
         {
             _clickAccepted = true;
-            if (e.MouseButton == MouseButton.Left && 볶.뵆() && 봚.뵊().MouseDown(e.ViewportPoint))
+            if (e.MouseButton == MouseButton.Left && StateStack.HasAny() && InstanceEditDC.Instance().MouseDown(e.ViewportPoint))
             {
                 _clickAccepted = false;
                 e.Cancel = true;
@@ -35,8 +35,8 @@ namespace AlnoNor
 
         protected override void OnEndMouseUp(MouseCallbackEventArgs e)
         {
-            if (!볶.뵆()) return;
-            봚.뵊().MouseUp(e.ViewportPoint, e.View);
+            if (!StateStack.HasAny()) return;
+            InstanceEditDC.Instance().MouseUp(e.ViewportPoint, e.View);
         }
         
 
@@ -44,49 +44,49 @@ namespace AlnoNor
         {
             if (e.MouseButton == MouseButton.Left && !e.CtrlKeyDown && !e.ShiftKeyDown && _clickAccepted)
             {
-                var closeOnDoubleClick = 봉.뵊(봁.본);
+                var closeOnDoubleClick = 봉.뵊(Preference.DoubleClickCloses);
                 if (closeOnDoubleClick) 
-                    뵡.뵊(볺.DoubleClickClose);
-                var selection = 볶.뵆() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings
+                    UsageReporter.Record(UsageId.DoubleClickClose);
+                var saveOnDoubleClick = StateStack.HasAny() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings
                 {
                     VisibleFilter = true,
                     NormalObjects = true,
                     ViewportFilter = e.View.ActiveViewport
                 }));
                 
-                if (selection)
+                if (saveOnDoubleClick)
                 {
                     if (IsPageView(e.View))
                     {
-                        RhinoApp.WriteLine(Properties.Resources.OverlaySwitched);
+                        RhinoApp.WriteLine(Properties.Resources.DoubleClickSaveNotInPageView);
                         return;
                     }
                     e.Cancel = true;
 
-                    if (볶.뵊().볧() == ActiveSpace.ModelSpace)
+                    if (StateStack.Current().GetSpace() == ActiveSpace.ModelSpace)
                     {
                         if (e.View.ActiveViewport.ViewportType == ViewportType.PageViewMainViewport)
                         {
-                            RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
-                            Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                            RhinoApp.WriteLine(Properties.Resources.ERROR_DoubleClickSaveWrongSpace);
+                            Dialogs.ShowMessage(Properties.Resources.ERROR_DoubleClickSaveWrongSpace, Properties.Resources.Attention);
                             return;
                         }
-                    } else if (볶.뵊().볧() == ActiveSpace.PageSpace)
+                    } else if (StateStack.Current().GetSpace() == ActiveSpace.PageSpace)
                     {
                         if (e.View.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport || e.View.ActiveViewport.ViewportType == ViewportType.DetailViewport)
                         {
-                            RhinoApp.WriteLine(Properties.Resources.ERROR_MouseFunctionality);
-                            Dialogs.ShowMessage(Properties.Resources.ERROR_MouseFunctionality, Properties.Resources.Attention);
+                            RhinoApp.WriteLine(Properties.Resources.ERROR_DoubleClickSaveWrongSpace);
+                            Dialogs.ShowMessage(Properties.Resources.ERROR_DoubleClickSaveWrongSpace, Properties.Resources.Attention);
                             return;
                         }
                     } 
                     
-                    뵡.뵊(볺.DoubleClickSave);
-                    e.Cancel = 봚.뵊().RunCommand(e.View.Document, BlockSaveCommand.Instance);
+                    UsageReporter.Record(UsageId.DoubleClickSave);
+                    e.Cancel = InstanceEditDC.Instance().RunCommand(e.View.Document, BlockSaveCommand.Instance);
                 }
                 else
                 {
-                    뵂.뵊(e.View.Document, out bool accepted);
+                    GroupEditUtility.StartFromDoubleClick(e.View.Document, out bool accepted);
                     e.Cancel = accepted;
                 }
             }

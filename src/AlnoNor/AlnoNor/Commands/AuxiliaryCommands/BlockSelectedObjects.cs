@@ -9,7 +9,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -58,7 +58,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊(볺.BlockSelectedObjects);
+            UsageReporter.Record(UsageId.BlockSelectedObjects);
             var result = RhinoGet.GetMultipleObjects(CommandStatement.BlockSelectedObjectsPrompt(), true, GeometryFilter, out var objRefs);
             doc.Objects.UnselectAll();
             if (result == Result.Success && objRefs != null)

@@ -6,7 +6,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI;
 using AlnoNor.Helpers;
-using 뵊;
+using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -43,7 +43,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     return Result.Cancel;
             }
 
-            뵡.뵊(볺.DeleteLayerEnhance);
+            UsageReporter.Record(UsageId.DeleteLayerEnhance);
             int modifiedCount = 0;
             int deletedCount = 0;
             int deletedBlockCount = 0;

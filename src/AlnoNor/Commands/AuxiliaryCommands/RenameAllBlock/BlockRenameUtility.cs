@@ -64,7 +64,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
         public bool GetNewName(InstanceName instanceName, bool displayError, out string result, out string error)
         {
             error = null;
-            result = Statics.vault;
+            result = Statics.EmptyText;
             foreach (var item in _nameItems)
             {
                 if (item.Type == BlockRenameTemplateItemType.Static)
@@ -107,7 +107,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
             if (_items.Length == 0)
             {
-                error = displayError ? $"You broke it..." : $"{Statics.vault}";
+                error = displayError ? $"You broke it..." : $"{Statics.EmptyText}";
                 return false;
             }
 

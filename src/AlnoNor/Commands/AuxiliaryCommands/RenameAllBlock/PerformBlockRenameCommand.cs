@@ -1,7 +1,7 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
@@ -39,7 +39,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                 RhinoApp.WriteLine(PerformBatchRenameCommandNoTranslations);
                 return Result.Nothing;
             }
-            뵡.뵊((볺)158);
+            UsageReporter.Record((UsageId)158);
 
             var count = 0;
             foreach (var translation in translations)

@@ -2,7 +2,7 @@ using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
 using System;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
@@ -18,7 +18,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
         {
             if (form == null || form.IsDisposed)
             {
-                뵡.뵊((볺)157);
+                UsageReporter.Record((UsageId)157);
                 form = new BlockRenameForm(doc);
                 form.Show();
             }

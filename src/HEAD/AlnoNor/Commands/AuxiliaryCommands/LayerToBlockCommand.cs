@@ -5,7 +5,7 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System;
 using System.Collections.Generic;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -36,13 +36,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊((볺)153);
+            UsageReporter.Record((UsageId)153);
 
             var go = new 봎(doc, LayerToBlockCommandPrompt, this, true, true);
-            var suppressErrors = SuppressErrorsOptionName;
-            var suppressWarnings = SuppressWarningsOptionName;
-            go.뵊(suppressErrors, false, SuppressErrorsCommandPrompt, suppressErrors);
-            go.뵊(suppressWarnings, false, SuppressWarningsCommandPrompt, suppressWarnings);
+            var suppressErrors = AllLayersOption;
+            var suppressWarnings = AllObjectsOption;
+            go.뵊(suppressErrors, false, VisibleLayersOnlyValue, suppressErrors);
+            go.뵊(suppressWarnings, false, VisibleObjectsOnlyValue, suppressWarnings);
             if (go.뵊() == GetResult.Cancel)
                 return Result.Cancel;
 
@@ -93,7 +93,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 var bb = BoundingBox.Empty;
 
 
-                var name = LayerToBlockCommandBlockPrefix + l.FullPath.Replace(LayerToBlockCommandDelimiters, LayerToBlockCommandName);
+                var name = LayerToBlockCommandBlockPrefix + l.FullPath.Replace(LayerToBlockCommandDelimiters, LayerToBlockNameSeparator);
                 var geometries = new List<GeometryBase>();
                 var attributes = new List<ObjectAttributes>();
                 foreach (var obj in doc.Objects.GetObjectList(oes))

@@ -1,7 +1,7 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using 뵊;
+using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
@@ -33,7 +33,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            뵡.뵊((볺)154);
+            UsageReporter.Record((UsageId)154);
 
             doc.Views.RedrawEnabled = false;
             foreach (var layer in doc.Layers)

@@ -1,40 +1,40 @@
 using Rhino.DocObjects;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 볮
+    internal class GroupMembershipStep
     {
-        private readonly 봟 editor;
-        public 볮(봟 e)
+        private readonly GroupEditSession _groupSession;
+        public GroupMembershipStep(GroupEditSession session)
         {
-            editor = e;
+            _groupSession = session;
         }
-        public void 뵊()
+        public void DetachObjects()
         {
-            if (editor.뵀().뵊(editor.뵣().봚(), out RhinoObject[] array))
+            if (_groupSession.GetObjectModeController().TryFind(_groupSession.GetEditedGroup().GetObjectIds(), out RhinoObject[] members))
             {
-                봽.뵊(array, RemoveFromGroup);
+                봽.뵊(members, RemoveFromGroup);
             }
         }
-        public void 봕()
+        public void RegroupObjects()
         {
-            RhinoObject[] array = editor.봕().뵣();
-            if (array.Length < 2)
+            RhinoObject[] objects = _groupSession.GetStateTracker().EditableObjects();
+            if (objects.Length < 2)
             {
                 return;
             }
-            봽.뵊(array, AddToGroup);
+            봽.뵊(objects, AddToGroup);
         }
-        private void RemoveFromGroup(RhinoObject e)
+        private void RemoveFromGroup(RhinoObject obj)
         {
-            e.Attributes.RemoveFromGroup(editor.뵣().뵊());
-            e.CommitChanges();
-            editor.봕().봕(e, 볳.봁, true, true);
+            obj.Attributes.RemoveFromGroup(_groupSession.GetEditedGroup().GetGroupIndex());
+            obj.CommitChanges();
+            _groupSession.GetStateTracker().AddState(obj, EditFlags.GroupMember, true, true);
         }
-        private void AddToGroup(RhinoObject e)
+        private void AddToGroup(RhinoObject obj)
         {
-            e.Attributes.AddToGroup(editor.뵣().뵊());
-            e.CommitChanges();
+            obj.Attributes.AddToGroup(_groupSession.GetEditedGroup().GetGroupIndex());
+            obj.CommitChanges();
         }
     }
 }

@@ -2,43 +2,43 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.UI;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봬 : 봧
+    internal class GroupNameHandler : NameHandler
     {
-        private readonly 봟 editor;
-        public override string 뵊()
+        private readonly GroupEditSession _groupSession;
+        public override string CurrentName()
         {
-            return editor.뵣().봕();
+            return _groupSession.GetEditedGroup().GetGroupName();
         }
-        public 봬(봟 e) : base(e)
+        public GroupNameHandler(GroupEditSession session) : base(session)
         {
-            editor = e;
+            _groupSession = session;
         }
-        protected override bool 뵊(out string e)
+        protected override bool TryAskNewName(out string name)
         {
-            e = null;
-            if (!Dialogs.ShowEditBox(볱.볼(), 볱.뵉(), 뵊(), false, out string newName))
+            name = null;
+            if (!Dialogs.ShowEditBox(Messages.RenameTitle(), Messages.NewGroupNamePrompt(), CurrentName(), false, out string newName))
             {
                 return false;
             }
-            if (newName == 뵊())
+            if (newName == CurrentName())
             {
-                e = null;
+                name = null;
                 return true;
             }
-            if (editor.봁().Groups.FindName(newName) != null)
+            if (_groupSession.GetDocument().Groups.FindName(newName) != null)
             {
-                Dialogs.ShowMessage(볱.봌(), 볱.봻());
+                Dialogs.ShowMessage(Messages.GroupNameExists(), Messages.DialogTitle());
                 return false;
             }
-            e = newName;
-            RhinoApp.WriteLine(볱.뵉());
+            name = newName;
+            RhinoApp.WriteLine(Messages.NewGroupNamePrompt());
             return true;
         }
-        protected override bool 뵊(string e)
+        protected override bool ApplyName(string name)
         {
-            return editor.봁().Groups.ChangeGroupName(editor.뵣().뵊(), e);
+            return _groupSession.GetDocument().Groups.ChangeGroupName(_groupSession.GetEditedGroup().GetGroupIndex(), name);
         }
     }
 }

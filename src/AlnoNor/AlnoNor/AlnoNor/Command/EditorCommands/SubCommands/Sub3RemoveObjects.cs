@@ -6,92 +6,92 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input.Custom;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 뵅 : 봐
+    internal class GroupRemoveObjectsStep : RemoveObjectsStepBase
     {
-        private readonly 봟 editor;
-        public 뵅(봟 e) : base(e)
+        private readonly GroupEditSession _groupSession;
+        public GroupRemoveObjectsStep(GroupEditSession session) : base(session)
         {
-            editor = e;
+            _groupSession = session;
         }
-        protected override void 뵊(RhinoObject[] e)
+        protected override void ProcessObjects(RhinoObject[] objects)
         {
-            if (e.Length == 0)
+            if (objects.Length == 0)
             {
                 return;
             }
             List<RemovedObject> undoItems = new List<RemovedObject>();
-            foreach (RhinoObject i in e)
+            foreach (RhinoObject obj in objects)
             {
-                볳 state;
-                볲 kind;
-                editor.뵊().뵊(i, out state, out kind);
+                EditFlags state;
+                EditRecord record;
+                _groupSession.GetObjectOperations().Classify(obj, out state, out record);
                 if (state != 0)
                 {
-                    undoItems.Add(new RemovedObject(i.Id, state, editor));
-                    editor.봕().뵊(i, 볳.봁, false, true);
-                    editor.봕().봕(i, 볳.봪 | 볳.뵜, false, true);
+                    undoItems.Add(new RemovedObject(obj.Id, state, _groupSession));
+                    _groupSession.GetStateTracker().RemoveState(obj, EditFlags.GroupMember, false, true);
+                    _groupSession.GetStateTracker().AddState(obj, EditFlags.Outside | EditFlags.OutsideNormal, false, true);
                 }
             }
-            editor.봎().뵊(true);
-            using (new 봺.ae(a.bl.뵔뵆() + ((뵝)editor).볪() + a.bl.뵆봆(), editor.봁()))
+            _groupSession.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
+            using (new UndoRecords.Record(Strings.RemoveObjectsUndoPrefix() + ((EditSession)_groupSession).GetDisplayName() + Strings.ClosingParenthesis(), _groupSession.GetDocument()))
             {
-                editor.봁().AddCustomUndoEvent(a.bl.뵔뵆() + ((뵝)editor).볪() + a.bl.뵆봆(), OnUndoRemove, undoItems.ToArray());
+                _groupSession.GetDocument().AddCustomUndoEvent(Strings.RemoveObjectsUndoPrefix() + ((EditSession)_groupSession).GetDisplayName() + Strings.ClosingParenthesis(), OnUndoRemove, undoItems.ToArray());
             }
         }
-        protected override GetObjectGeometryFilter 뵊()
+        protected override GetObjectGeometryFilter GetGeometryFilter()
         {
             return IsRemovable;
         }
-        private bool IsRemovable(RhinoObject e, GeometryBase geometry, ComponentIndex componentIndex)
+        private bool IsRemovable(RhinoObject obj, GeometryBase geometry, ComponentIndex componentIndex)
         {
-            볳 state;
-            볲 kind;
-            editor.뵊().뵊(e, out state, out kind);
+            EditFlags state;
+            EditRecord record;
+            _groupSession.GetObjectOperations().Classify(obj, out state, out record);
             return state != 0;
         }
-        private void OnUndoRemove(object e, CustomUndoEventArgs args)
+        private void OnUndoRemove(object sender, CustomUndoEventArgs args)
         {
             RemovedObject[] removed = args.Tag as RemovedObject[];
             if (removed != null)
             {
-                int level = 볶.봕();
+                int level = StateStack.TopIndex();
                 봽.뵊(removed, item => item.Restore(args.Document, level));
             }
         }
         private readonly struct RemovedObject
         {
             private readonly System.Guid id;
-            private readonly 볳 state;
-            private readonly 봟 owner;
+            private readonly EditFlags state;
+            private readonly GroupEditSession owner;
             private readonly int groupIndex;
-            public RemovedObject(System.Guid e, 볳 objectState, 봟 objectOwner)
+            public RemovedObject(System.Guid objectId, EditFlags objectState, GroupEditSession objectOwner)
             {
-                id = e;
+                id = objectId;
                 state = objectState;
                 owner = objectOwner;
-                groupIndex = objectOwner.뵣().뵊();
+                groupIndex = objectOwner.GetEditedGroup().GetGroupIndex();
             }
-            public void Restore(RhinoDoc e, int level)
+            public void Restore(RhinoDoc doc, int level)
             {
-                RhinoObject obj = e.Objects.FindId(id);
+                RhinoObject obj = doc.Objects.FindId(id);
                 if (obj == null || obj.IsDeleted)
                 {
                     return;
                 }
-                if (level == owner.봉())
+                if (level == owner.GetDepth())
                 {
-                    owner.봕().뵊(obj, 
-                        볳.봪 | 볳.뵈 | 볳.볽 | 볳.뵜, true, true);
+                    owner.GetStateTracker().RemoveState(obj, 
+                        EditFlags.Outside | EditFlags.Hidden | EditFlags.Locked | EditFlags.OutsideNormal, true, true);
 
-                    owner.봕().봕(obj, state, true, true);
+                    owner.GetStateTracker().AddState(obj, state, true, true);
                     return;
                 }
                 if (!obj.IsInstanceDefinitionGeometry)
                 {
                     obj.Attributes.AddToGroup(groupIndex);
-                    볬.뵊(obj, level);
+                    ObjectDataExtensions.SetDepth(obj, level);
                     obj.CommitChanges();
                 }
             }

@@ -4,21 +4,21 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input.Custom;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal class 봯 : 뵉
+    internal class GroupStateTracker : EditStateTracker
     {
-        private readonly 봟 editor;
-        public 봯(봟 e) : base(e)
+        private readonly GroupEditSession _groupSession;
+        public GroupStateTracker(GroupEditSession session) : base(session)
         {
-            editor = e;
+            _groupSession = session;
         }
-        public override void 뵊(System.Guid e)
+        public override void AddEditable(System.Guid id)
         {
-            base.뵊(e);
-            if (editor.봽())
+            base.AddEditable(id);
+            if (_groupSession.IsNestedInSameKind())
             {
-                editor.볦().봕().뵊(e);
+                _groupSession.GetPrevious().GetStateTracker().AddEditable(id);
             }
         }
     }

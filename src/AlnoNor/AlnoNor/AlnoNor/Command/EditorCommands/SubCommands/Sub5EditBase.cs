@@ -7,100 +7,100 @@ using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
 
-namespace 뵊
+namespace AlnoNor
 {
-    internal abstract class 봂
+    internal abstract class AddObjectsStepBase
     {
-        private readonly 뵝 mj;
-        protected abstract void 뵊(bool option, RhinoObject[] picked, out bool applied);
-        protected abstract HashSet<Rhino.DocObjects.RhinoObject> 뵊(out HashSet<Rhino.DocObjects.RhinoObject> others);
-        public 봂(뵝 paramsEditor)
+        private readonly EditSession _session;
+        protected abstract void ApplyPicked(bool move, RhinoObject[] picked, out bool applied);
+        protected abstract HashSet<Rhino.DocObjects.RhinoObject> CollectCandidates(out HashSet<Rhino.DocObjects.RhinoObject> others);
+        public AddObjectsStepBase(EditSession session)
         {
-            mj = paramsEditor;
+            _session = session;
         }
-        protected virtual GetObjectGeometryFilter 뵊()
+        protected virtual GetObjectGeometryFilter GetGeometryFilter()
         {
-            return ContainsObject;
+            return IsOutsideObject;
         }
-        public void 봕()
+        public void Run()
         {
-            RhinoApp.WriteLine(볱.뵆());
-            HashSet<RhinoObject> candidates = 뵊(out HashSet<RhinoObject> others);
-            if (mj.봗().뵊() == 0)
+            RhinoApp.WriteLine(Messages.AddObjectsCaption());
+            HashSet<RhinoObject> candidates = CollectCandidates(out HashSet<RhinoObject> others);
+            if (_session.GetInstanceModeSwitch().CurrentMode() == 0)
             {
                 candidates.RemoveWhere((RhinoObject i) => i.IsHidden);
             }
             if (candidates.Count == 0)
             {
-                Rhino.UI.Dialogs.ShowMessage(볱.봟(), 볱.봏());
+                Rhino.UI.Dialogs.ShowMessage(Messages.NoObjectsToAdd(), Messages.CancelLabel());
                 return;
             }
-            Dictionary<RhinoObject, 뵑> dictionary = new Dictionary<RhinoObject, 뵑>();
-            if (mj.봗().뵊() != 0)
+            Dictionary<RhinoObject, ObjectVisibility> savedVisibility = new Dictionary<RhinoObject, ObjectVisibility>();
+            if (_session.GetInstanceModeSwitch().CurrentMode() != 0)
             {
-                foreach (RhinoObject i in mj.봕().뵣())
+                foreach (RhinoObject i in _session.GetStateTracker().EditableObjects())
                 {
-                    dictionary[i] = mj.뵀().봕(i);
-                    mj.뵀().봚(i);
+                    savedVisibility[i] = _session.GetObjectModeController().GetVisibility(i);
+                    _session.GetObjectModeController().Hide(i);
                 }
             }
             else
             {
-                foreach (RhinoObject i in mj.봕().뵣())
+                foreach (RhinoObject i in _session.GetStateTracker().EditableObjects())
                 {
-                    dictionary[i] = mj.뵀().봕(i);
-                    mj.뵀().볽(i);
+                    savedVisibility[i] = _session.GetObjectModeController().GetVisibility(i);
+                    _session.GetObjectModeController().Lock(i);
                 }
             }
-            if (mj.봗().뵊() != 0)
+            if (_session.GetInstanceModeSwitch().CurrentMode() != 0)
             {
-                bool flag = !봉.뵊(봁.뵀);
-                foreach (RhinoObject value in others)
+                bool offerOnlyNormal = !봉.뵊(Preference.OfferHiddenOutsideOnAdd);
+                foreach (RhinoObject other in others)
                 {
-                    if (value.IsLocked == false)
+                    if (other.IsLocked == false)
                     {
-                        mj.뵀().봚(value);
+                        _session.GetObjectModeController().Hide(other);
                     }
                 }
                 foreach (RhinoObject item in candidates)
                 {
-                    if (flag && mj.봕().볺().ContainsKey(item.Id))
+                    if (offerOnlyNormal && _session.GetStateTracker().OutsideObjects().ContainsKey(item.Id))
                     {
-                        if (mj.봕().볺()[item.Id] == 뵑.봕)
+                        if (_session.GetStateTracker().OutsideObjects()[item.Id] == ObjectVisibility.Normal)
                         {
-                            mj.뵀().뵆(item);
+                            _session.GetObjectModeController().Unhide(item);
                         }
                         continue;
                     }
-                    mj.뵀().뵆(item);
+                    _session.GetObjectModeController().Unhide(item);
                 }
             }
             else
             {
-                foreach (RhinoObject value2 in others)
+                foreach (RhinoObject other in others)
                 {
-                    mj.뵀().볽(value2);
+                    _session.GetObjectModeController().Lock(other);
                 }
                 foreach (RhinoObject item2 in candidates)
                 {
-                    mj.뵀().봪(item2);
+                    _session.GetObjectModeController().Unlock(item2);
                 }
             }
-            using (new 봚.b())
+            using (new InstanceEditDC.ConduitPause())
             {
-                Result result = PickObjects(out RhinoObject[] picked, out bool option);
+                Result result = PickObjects(out RhinoObject[] picked, out bool move);
                 bool applied = false;
                 if (result == Result.Success)
                 {
-                    뵊(option, picked, out applied);
+                    ApplyPicked(move, picked, out applied);
                 }
-                if (mj.봗().뵊() == 0)
+                if (_session.GetInstanceModeSwitch().CurrentMode() == 0)
                 {
                     foreach (RhinoObject candidate in candidates)
                     {
                         if (!applied || !picked.Any((RhinoObject i) => i.Id == candidate.Id))
                         {
-                            mj.뵀().볽(candidate);
+                            _session.GetObjectModeController().Lock(candidate);
                         }
                     }
                 }
@@ -110,28 +110,28 @@ namespace 뵊
                     {
                         if (!applied || !picked.Any((RhinoObject i) => i.Id == candidate.Id))
                         {
-                            mj.뵀().봚(candidate);
+                            _session.GetObjectModeController().Hide(candidate);
                         }
                     }
                 }
-                foreach (KeyValuePair<RhinoObject, 뵑> item3 in dictionary)
+                foreach (KeyValuePair<RhinoObject, ObjectVisibility> entry in savedVisibility)
                 {
-                    mj.뵀().뵊(item3.Value, item3.Key);
+                    _session.GetObjectModeController().SetVisibility(entry.Value, entry.Key);
                 }
             }
         }
-        private Result PickObjects(out RhinoObject[] picked, out bool option)
+        private Result PickObjects(out RhinoObject[] picked, out bool move)
         {
-            string prompt = 볱.봕뵕();
+            string prompt = Messages.SelectObjectsToAddPrompt();
             GetObject getObject = new GetObject();
             getObject.SetCommandPrompt(prompt);
-            option = 봉.뵊(봁.볪);
-            OptionToggle toggle = new OptionToggle(option, 볱.봴(), 볱.볺());
-            getObject.AddOptionToggle(볱.뵈(), ref toggle);
+            move = 봉.뵊(Preference.AddObjectsMove);
+            OptionToggle toggle = new OptionToggle(move, Messages.AddModeCopy(), Messages.AddModeMove());
+            getObject.AddOptionToggle(Messages.AddModeOption(), ref toggle);
             getObject.SubObjectSelect = false;
             getObject.GroupSelect = true;
             getObject.ReferenceObjectSelect = false;
-            GetObjectGeometryFilter filter = 뵊();
+            GetObjectGeometryFilter filter = GetGeometryFilter();
             if (filter != null)
             {
                 getObject.SetCustomGeometryFilter(filter);
@@ -147,8 +147,8 @@ namespace 뵊
                 picked = list.ToArray();
                 return Result.Failure;
             }
-            option = toggle.CurrentValue;
-            봉.뵊(봁.볪, option, true);
+            move = toggle.CurrentValue;
+            봉.뵊(Preference.AddObjectsMove, move, true);
             for (int i = 0; i < getObject.ObjectCount; i++)
             {
                 ObjRef objRef = getObject.Object(i);
@@ -160,9 +160,9 @@ namespace 뵊
             picked = list.ToArray();
             return Result.Success;
         }
-        private bool ContainsObject(RhinoObject e, GeometryBase geometry, ComponentIndex componentIndex)
+        private bool IsOutsideObject(RhinoObject obj, GeometryBase geometry, ComponentIndex componentIndex)
         {
-            return mj.봕().볺().ContainsKey(e.Id);
+            return _session.GetStateTracker().OutsideObjects().ContainsKey(obj.Id);
         }
     }
 }
