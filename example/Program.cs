@@ -1,7 +1,7 @@
 // The start: loads the built plug-in assembly into the stand-in host, as Rhino would, then runs the lines
 // typed on standard input (or the script file given as argument) and prints what the host and the plug-in write.
-// As Rhino's start arguments: AlnoNor document file is opened (its commands then come from standard input), and AlnoNor switch
-// (AlnoNor `/` argument that names no file) is skipped.
+// As Rhino's start arguments: a document file is opened (its commands then come from standard input), and a switch
+// (a `/` argument that names no file) is skipped.
 using System;
 using System.IO;
 using Rhino.Runtime;

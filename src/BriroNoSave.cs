@@ -11,8 +11,8 @@ namespace AlnoNor
     static class BriroNoSave
     {
         /// <summary>
-        ///     It purges the objectModeController that belong to the source block and registers the other
-        ///     edited objectModeController
+        ///     It purges the objects that belong to the source block and registers the other
+        ///     edited objects
         /// </summary>
         /// <param name="session">The form that is calling this function.</param>
         /// <returns>
@@ -39,12 +39,12 @@ namespace AlnoNor
         }
 
         /// <summary>
-        ///     When no objectModeController are left, it records the references of the edited block. It warns
-        ///     when grouped objectModeController keep the block from being renamed
+        ///     When no objects are left, it records the references of the edited block. It warns
+        ///     when grouped objects keep the block from being renamed
         /// </summary>
         /// <param name="session">The form that is calling the function.</param>
         /// <param name="editedObjects">
-        ///     The list of objectModeController that are currently in the instance
+        ///     The list of objects that are currently in the instance
         ///     definition.
         /// </param>
         public static void CheckEditedObjects(
@@ -53,7 +53,7 @@ namespace AlnoNor
         {
             if (session.GetNameHandler().HasUserDefinedName())
             {
-                // There are some blocks are grouped, need stateTracker research
+                // There are some blocks are grouped, need filter research
                 var groupedObjects = editedObjects.Where(obj =>
                 obj.Attributes.GroupCount > 0);
                 if (groupedObjects.Any())
@@ -64,12 +64,12 @@ namespace AlnoNor
         }
 
         /// <summary>
-        ///     It takes the edited objectModeController from the brirono form, and adds them to the block
+        ///     It takes the edited objects from the brirono form, and adds them to the block
         ///     instance definition
         /// </summary>
         /// <param name="session">The form that is calling the function.</param>
         /// <param name="editedObjects">
-        ///     The objectModeController to put into the instance definition.
+        ///     The objects to put into the instance definition.
         /// </param>
         public static void SaveToDefinition(
             Editing.BlockEditSession session,
@@ -124,7 +124,7 @@ namespace AlnoNor
             {
                 if (geometries.Any())
                 {
-                    String blockName = ((EditSession)session).GetDocument().InstanceDefinitions.GetUnusedInstanceDefinitionName(session.GetEditedBlock().GetDefinitionName()); // get new unique name even it's AlnoNor copy
+                    String blockName = ((EditSession)session).GetDocument().InstanceDefinitions.GetUnusedInstanceDefinitionName(session.GetEditedBlock().GetDefinitionName()); // get new unique name even it's a copy
                     instanceDefinitionIndex = ((EditSession)session).GetDocument().InstanceDefinitions.Add
                     (blockName,
                                         string.Empty,

@@ -23,8 +23,8 @@ namespace AlnoNor.Commands.BelvoRix
 
         public CurveToColumns()
         {
-            // Rhino only creates one instance of each command class defined in AlnoNor
-            // plug-in, so it is safe to store AlnoNor refence in AlnoNor static property.
+            // Rhino only creates one instance of each command class defined in a
+            // plug-in, so it is safe to store a refence in a static property.
             Instance = this;
         }
 

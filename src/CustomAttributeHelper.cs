@@ -23,7 +23,7 @@ namespace AlnoNor
         }
 
         /**
-         * Get the text of custom attribute defined on AlnoNor specific enumeration value
+         * Get the text of custom attribute defined on a specific enumeration value
          */
         public static string GetCustomAttributeText<T>(T value) where T: Enum
         {
@@ -36,7 +36,7 @@ namespace AlnoNor
         }
 
         /**
-         * Return AlnoNor string representation of AlnoNor complete OverlayHint
+         * Return a string representation of a complete OverlayHint
          */
         public static string GetOverlayHintText<T>(T value) where T: Enum
         {

@@ -43,7 +43,7 @@ namespace AlnoNor
         public void SetCompactMode(bool compact) => _compactMode = compact;
 
         /**
-         * Requests an update of the pressed manager on the next idle event.
+         * Requests an update of the active manager on the next idle event.
          */
         public void RequestUpdate()
         {
@@ -67,7 +67,7 @@ namespace AlnoNor
         }
 
         /**
-         * Runs an nameHandler command in the document of the pressed session.
+         * Runs an editor command in the document of the active session.
          */
         public bool RunCommand(RhinoDoc doc, Command command)
         {
@@ -167,7 +167,7 @@ namespace AlnoNor
                    IsViewportActive(e.Viewport.ViewportType, _session.GetSpace());
         }
 
-        /// Checks whether the viewport type matches the pressed space of the session
+        /// Checks whether the viewport type matches the active space of the session
         private bool IsViewportActive(ViewportType viewportType, ActiveSpace activeSpace)
         {
             if (activeSpace == ActiveSpace.ModelSpace)

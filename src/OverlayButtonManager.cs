@@ -239,7 +239,7 @@ namespace AlnoNor
         }
 
         /**
-         * Decides what to do when AlnoNor button is pressed.
+         * Decides what to do when a button is pressed.
          */
         private void ButtonClick(UsageId id, RhinoView view)
         {
@@ -294,7 +294,7 @@ namespace AlnoNor
         }
 
         /**
-         * Displays AlnoNor dialog with editing hints and offers AlnoNor link to AlnoNor tutorial.
+         * Displays a dialog with editing hints and offers a link to a tutorial.
          */
         private static void ShowHints()
         {

@@ -45,7 +45,7 @@ namespace AlnoNor
         {
             if (doc == null || options.WriteSelectedObjectsOnly)
                 return;
-            //write pressed session or cache objectModeController
+            //write active session or cache objects
             if (StateStack.HasAny())
             {
                 bool success = archive.BeginWrite3dmChunk(BRIRONO_CHUNK_TYPECODE, BRIRONO_DATA, BRIRONO_START_SESSION);

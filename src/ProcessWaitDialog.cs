@@ -6,7 +6,7 @@ using System.Diagnostics;
 namespace AlnoNor;
 
 /// <summary>
-/// Shows AlnoNor blocking dialog over the Rhino main window until the started process exits
+/// Shows a blocking dialog over the Rhino main window until the started process exits
 /// </summary>
 internal class ProcessWaitDialog : Dialog
 {

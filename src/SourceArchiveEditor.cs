@@ -8,7 +8,7 @@ namespace AlnoNor;
 internal class SourceArchiveEditor
 {
     /// <summary>
-    /// Checking of block definition is originally from AlnoNor external block definition file
+    /// Checking of block definition is originally from a external block definition file
     /// </summary>
     public static bool TryOpenSourceArchive(
         InstanceDefinition? idef, out bool shouldStop, out string reason)
@@ -49,7 +49,7 @@ internal class SourceArchiveEditor
     }
 
     /// <summary>
-    /// starts and opens AlnoNor new rhino window of the input file paths
+    /// starts and opens a new rhino window of the input file paths
     /// </summary>
     private static bool OpenInNewRhino(string filepath, out string reason)
     {

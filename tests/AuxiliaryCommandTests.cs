@@ -7,7 +7,7 @@ using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
 {
-    /// <summary>The auxiliary block and layer commands, typed as AlnoNor user would.</summary>
+    /// <summary>The auxiliary block and layer commands, typed as a user would.</summary>
     public class AuxiliaryCommandTests
     {
         static InstanceObject[] Instances(RhinoDoc doc, string definition) =>

@@ -17,7 +17,7 @@ namespace AlnoNor.Tests
     {
         static bool Open => StateStack.HasAny();
 
-        /// <summary>A new document: AlnoNor point at 50,50,0 and block "Marks" (AlnoNor box 0..10 and AlnoNor line 0..5, base at the origin) placed at the origin (home) and at 30,0,0 (moved).</summary>
+        /// <summary>A new document: a point at 50,50,0 and block "Marks" (a box 0..10 and a line 0..5, base at the origin) placed at the origin (home) and at 30,0,0 (moved).</summary>
         static RhinoDoc Marks(out string point, out string home, out string moved)
         {
             var doc = TestHost.NewDoc();
@@ -37,7 +37,7 @@ namespace AlnoNor.Tests
             return o == null ? "gone" : o.IsHidden ? "hidden" : o.IsLocked ? "locked" : "normal";
         }
 
-        /// <summary>The objects that are neither hidden nor locked: in AlnoNor session, the copies of the members.</summary>
+        /// <summary>The objects that are neither hidden nor locked: in a session, the copies of the members.</summary>
         static RhinoObject[] Free(RhinoDoc doc) => doc.Objects.Where(o => o.IsNormal).ToArray();
 
         /// <summary>Every object of the document, hidden ones too.</summary>
@@ -59,7 +59,7 @@ namespace AlnoNor.Tests
             }
         }
 
-        /// <summary>Outside objects locked when AlnoNor session opens (and full display allowed in the cycle).</summary>
+        /// <summary>Outside objects locked when a session opens (and full display allowed in the cycle).</summary>
         static readonly (Preference, bool)[] LockMode = { (Preference.OutsideModeUnlocked, false), (Preference.OutsideModeShown, false), (Preference.AllowFullDisplayMode, true) };
 
         [Fact]

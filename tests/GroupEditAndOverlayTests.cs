@@ -12,7 +12,7 @@ using AlnoNor;
 
 namespace AlnoNor.Tests
 {
-    /// <summary>Sets preferences for AlnoNor test and puts the old values back.</summary>
+    /// <summary>Sets preferences for a test and puts the old values back.</summary>
     sealed class EditPrefs : IDisposable
     {
         readonly List<(Preference, bool)> old = new List<(Preference, bool)>();
@@ -33,7 +33,7 @@ namespace AlnoNor.Tests
     {
         internal static string[] Ids(RhinoDoc doc) => doc.Objects.Select(TestHost.Id).ToArray();
 
-        /// <summary>The ids of AlnoNor group's members (8 hex digits, sorted); null when there is no such group.</summary>
+        /// <summary>The ids of a group's members (8 hex digits, sorted); null when there is no such group.</summary>
         internal static string Members(RhinoDoc doc, string group)
         {
             var g = doc.Groups.FindName(group);
@@ -90,7 +90,7 @@ namespace AlnoNor.Tests
                 TestHost.Run("BlockCancel");
                 Assert.Equal(new[] { "Group01" }, doc.Groups.Select(g => g.Name));
 
-                // AlnoNor and ConduitPause are in Group01 and in Group04 (with c): no single group to edit.
+                // a and b are in Group01 and in Group04 (with c): no single group to edit.
                 TestHost.Run($"SelID {a} {b} {c} Enter Group SelNone SelID {a} {b} Enter");
                 Assert.Contains(Messages.MultipleGroupsSelected(), TestHost.Run("GroupEdit"));
                 Assert.False(StateStack.HasAny());
@@ -158,7 +158,7 @@ namespace AlnoNor.Tests
 
     public class EditOverlayTests
     {
-        /// <summary>Where AlnoNor panel label was drawn (client x,y of its centre, the centre of its button).</summary>
+        /// <summary>Where a panel label was drawn (client x,y of its centre, the centre of its button).</summary>
         static string At(string redraw, string label)
         {
             var m = Regex.Match(redraw, $"Draw2dText \"{label}\" at ([-\\d.]+),([-\\d.]+)");
@@ -180,7 +180,7 @@ namespace AlnoNor.Tests
                 Assert.Equal(3, Regex.Matches(open, "DrawArrow").Count);
                 At(open, "Marks");
                 At(open, "Cancel");
-                Assert.Matches("Draw2dText \"Cancel\" at \\S+ White \\d+ Segoe UI Symbol", open); // AlnoNor regular label in the regular font
+                Assert.Matches("Draw2dText \"Cancel\" at \\S+ White \\d+ Segoe UI Symbol", open); // a regular label in the regular font
                 TestHost.Run($"Click {At(open, Messages.DoubleClickToSave())} Esc");
                 Assert.True(StateStack.HasAny());
                 TestHost.Run("BlockSave");

@@ -7,7 +7,7 @@ namespace AlnoNor.Tests
 {
     public class PlugInTests
     {
-        /// <summary>The plug-in's commands, as AlnoNor user types them.</summary>
+        /// <summary>The plug-in's commands, as a user types them.</summary>
         static readonly string[] Commands =
         {
             "AlignCPlaneWithBlock", "BlockAdd", "BlockCancel", "BlockChangeName", "BlockChangeOrigin", "BlockDisableMenuButtons",

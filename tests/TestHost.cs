@@ -15,7 +15,7 @@ using Xunit;
 
 namespace AlnoNor.Tests
 {
-    /// <summary>Loads the plug-in into the stand-in host once; each test starts with AlnoNor new document.</summary>
+    /// <summary>Loads the plug-in into the stand-in host once; each test starts with a new document.</summary>
     static class TestHost
     {
         static bool loaded;
@@ -23,7 +23,7 @@ namespace AlnoNor.Tests
         /// <summary>A folder of this test run, for files the tests and the plug-in write (its settings file and Desktop too).</summary>
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "alnonor-tests-" + System.Guid.NewGuid().ToString("N"));
 
-        /// <summary>What the usage server stand-in answers: AlnoNor newer version, AlnoNor message and AlnoNor link.</summary>
+        /// <summary>What the usage server stand-in answers: a newer version, a message and a link.</summary>
         public const string LatestVersion = "2099.01.01.0000", ServerMessage = "Hello", ServerUrl = "https://example.com/news";
 
         static TestHost()
@@ -70,7 +70,7 @@ namespace AlnoNor.Tests
             return output.ToString();
         }
 
-        /// <summary>Starts the example, AlnoNor second program with the plug-in, in this run's folder; its input and output redirected.</summary>
+        /// <summary>Starts the example, a second program with the plug-in, in this run's folder; its input and output redirected.</summary>
         public static Process Example(string arguments = "") =>
             Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "example.exe")}\" {arguments}")
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Folder });

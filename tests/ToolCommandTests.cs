@@ -12,7 +12,7 @@ using static AlnoNor.Tests.TestHost;
 
 namespace AlnoNor.Tests
 {
-    /// <summary>The BelvoRix tool commands, typed as AlnoNor user would, and the usage reporter.</summary>
+    /// <summary>The BelvoRix tool commands, typed as a user would, and the usage reporter.</summary>
     public class ToolCommandTests
     {
         static string Add(string command) => Added(Run(command)).Single();
@@ -419,7 +419,7 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             var until = DateTime.Now.AddSeconds(20);
-            // The server prints each report; AlnoNor second program's first command is reported at once (the reporter sends at most every half minute).
+            // The server prints each report; a second program's first command is reported at once (the reporter sends at most every half minute).
             var console = Console.Out;
             var server = new StringWriter();
             Console.SetOut(server);

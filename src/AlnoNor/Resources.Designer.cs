@@ -57,7 +57,7 @@ namespace AlnoNor
             }
         }
 
-        // The guide image by name; the plug-in carries no image resources, so AlnoNor missing one is AlnoNor blank 626x831 placeholder.
+        // The guide image by name; the plug-in carries no image resources, so a missing one is a blank 626x831 placeholder.
         static object GetImage(string name)
         {
             return ResourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, false)?.GetObject(name)

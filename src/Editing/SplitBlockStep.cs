@@ -86,7 +86,7 @@ internal class SplitBlockStep : RemoveObjectsStepBase
         private void DeleteAddedObjects()
         {
             _doc.ClearRedoRecords();
-            // Remove all the objectModeController we added to the document
+            // Remove all the objects we added to the document
             foreach (var id in _ids)
             {
                 using var obj = new Rhino.DocObjects.ObjRef(id);

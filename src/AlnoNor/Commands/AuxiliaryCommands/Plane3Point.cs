@@ -6,7 +6,7 @@ using Rhino.Input.Custom;
 namespace AlnoNor.Helpers
 {
     /// <summary>
-    /// Defines an overridden GetPoint class to compute AlnoNor plane with AlnoNor selected origin.
+    /// Defines an overridden GetPoint class to compute a plane with a selected origin.
     /// </summary>
     class Plane3Point : GetPoint
     {

@@ -52,7 +52,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         }
 
         /// <summary>
-        /// Accepts only block instances whose definition was enabled by AlnoNor selected instance
+        /// Accepts only block instances whose definition was used by a selected instance
         /// </summary>
         /// <param name="rhObj"></param>
         /// <returns></returns>

@@ -63,9 +63,9 @@ namespace AlnoNor.Commands.BelvoRix
 
             ObjRef[] objs = null;
             ObjRef[] internalBlocks = null;
-            // Pick objectModeController
+            // Pick objects
 
-            if (alignMode) // if pick up objectModeController
+            if (alignMode) // if pick up objects
             {
                 if (RhinoGet.GetMultipleObjects(
                         "align_grid.0",
@@ -110,7 +110,7 @@ namespace AlnoNor.Commands.BelvoRix
             {
                 // Transform this blocks
                 // Create new blocks from orgin block
-                // Append objectModeController to these blocks
+                // Append objects to these blocks
                 Dictionary<Guid, int> Dic = new Dictionary<Guid, int>();
 
                 foreach (var item in internalBlocks)
@@ -118,7 +118,7 @@ namespace AlnoNor.Commands.BelvoRix
                     var InsRefGeo = item.Geometry() as InstanceReferenceGeometry;
                     var idef = doc.InstanceDefinitions.FindId(InsRefGeo.ParentIdefId);
 
-                    // Create AlnoNor new block if it not exist in dictionary
+                    // Create a new block if it not exist in dictionary
                     var newBlockIdex = -999;
                     if (!Dic.ContainsKey(InsRefGeo.ParentIdefId))
                     {
@@ -193,7 +193,7 @@ namespace AlnoNor.Commands.BelvoRix
         }
 
         /// <summary>
-        /// Align AlnoNor point to grid of the plane.
+        /// Align a point to grid of the plane.
         /// </summary>
         /// <param name="point"></param>
         /// <param name="p"></param>

@@ -1,6 +1,6 @@
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 {
-    /// <summary>What AlnoNor template item matches: character classes (below GreedyMatchThreshold), AlnoNor wildcard, static text or AlnoNor token reference.</summary>
+    /// <summary>What a template item matches: character classes (below GreedyMatchThreshold), a wildcard, static text or a token reference.</summary>
     [System.Flags]
     internal enum BlockRenameTemplateItemType
     {
