@@ -26,7 +26,7 @@ namespace AlnoNor
         {
             RhinoApp.WriteLine(Messages.AddObjectsCaption());
             HashSet<RhinoObject> candidates = CollectCandidates(out HashSet<RhinoObject> others);
-            if (_session.GetInstanceModeSwitch().CurrentMode() == 0)
+            if (_session.GetInstanceModeSwitch().CurrentMode() == OutsideMode.Locked)
             {
                 candidates.RemoveWhere((RhinoObject i) => i.IsHidden);
             }
@@ -36,7 +36,7 @@ namespace AlnoNor
                 return;
             }
             Dictionary<RhinoObject, ObjectVisibility> savedVisibility = new Dictionary<RhinoObject, ObjectVisibility>();
-            if (_session.GetInstanceModeSwitch().CurrentMode() != 0)
+            if (_session.GetInstanceModeSwitch().CurrentMode() != OutsideMode.Locked)
             {
                 foreach (RhinoObject i in _session.GetStateTracker().EditableObjects())
                 {
@@ -52,7 +52,7 @@ namespace AlnoNor
                     _session.GetObjectModeController().Lock(i);
                 }
             }
-            if (_session.GetInstanceModeSwitch().CurrentMode() != 0)
+            if (_session.GetInstanceModeSwitch().CurrentMode() != OutsideMode.Locked)
             {
                 bool offerOnlyNormal = !봉.뵊(Preference.OfferHiddenOutsideOnAdd);
                 foreach (RhinoObject other in others)
@@ -94,7 +94,7 @@ namespace AlnoNor
                 {
                     ApplyPicked(move, picked, out applied);
                 }
-                if (_session.GetInstanceModeSwitch().CurrentMode() == 0)
+                if (_session.GetInstanceModeSwitch().CurrentMode() == OutsideMode.Locked)
                 {
                     foreach (RhinoObject candidate in candidates)
                     {

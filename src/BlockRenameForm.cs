@@ -9,16 +9,12 @@ using Rhino.DocObjects;
 
 namespace AlnoNor
 {
-    using LanguageHelper = Messages;
-    using RenamePair = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplateTranslation;
-    using RenameToken = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.BlockRenameTemplate;
-    using MatchedName = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.InstanceName;
-    using PerformBlockRenameCommand = AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock.PerformBlockRenameCommand;
+    using AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock;
 
     internal class BlockRenameForm : Form
     {
         private readonly RhinoDoc doc;
-        private readonly bool useLocalizedText = LanguageHelper.IsKorean();
+        private readonly bool useLocalizedText = Messages.IsKorean();
         private TextBox arrowTextBox, oldNamesTextBox, newNamesTextBox;
         private CheckBox selectedOnlyCheckBox, tokenModeCheckBox;
         private TextBox findTextBox, replaceTextBox;
@@ -46,7 +42,7 @@ namespace AlnoNor
         {
             try
             {
-                RenamePair[] pairs;
+                BlockRenameTemplateTranslation[] pairs;
                 this.BuildRenamePairs(out pairs);
                 if (pairs.Length == 0) return;
 
@@ -68,7 +64,7 @@ namespace AlnoNor
         {
             try
             {
-                RenamePair[] pairs;
+                BlockRenameTemplateTranslation[] pairs;
                 this.BuildRenamePairs(out pairs);
             }
             catch (Exception ex)
@@ -77,16 +73,16 @@ namespace AlnoNor
             }
         }
 
-        private void BuildRenamePairs(out RenamePair[] pairs)
+        private void BuildRenamePairs(out BlockRenameTemplateTranslation[] pairs)
         {
-            pairs = Array.Empty<RenamePair>();
+            pairs = Array.Empty<BlockRenameTemplateTranslation>();
             if (!this.ValidateFindText()) return;
 
             string find = findTextBox.Text;
             string replace = replaceTextBox.Text;
             bool tokenMode = tokenModeCheckBox.Checked ?? false;
-            RenameToken token = null;
-            if (tokenMode && !RenameToken.Create(find, replace, useLocalizedText, out token, out string tokenError))
+            BlockRenameTemplate token = null;
+            if (tokenMode && !BlockRenameTemplate.Create(find, replace, useLocalizedText, out token, out string tokenError))
             {
                 MessageBox.Show(tokenError);
                 return;
@@ -112,10 +108,10 @@ namespace AlnoNor
                 string replaced = newNames[i].Replace(find, replace);
                 newNames[i] = replaced;
             }
-            List<RenamePair> changed = new List<RenamePair>();
+            List<BlockRenameTemplateTranslation> changed = new List<BlockRenameTemplateTranslation>();
             for (int i = 0; i < oldNames.Length; i++)
             {
-                if (oldNames[i] != newNames[i]) changed.Add(new RenamePair(oldNames[i], newNames[i]));
+                if (oldNames[i] != newNames[i]) changed.Add(new BlockRenameTemplateTranslation(oldNames[i], newNames[i]));
             }
             pairs = changed.ToArray();
             if (pairs.Length == 0)
@@ -136,9 +132,9 @@ namespace AlnoNor
             arrowTextBox.Text = NewLine + NewLine + string.Join(NewLine, changed.Select(pair => Strings.RenameArrow()));
         }
 
-        private bool TryApplyToken(RenameToken token, string[] names, int index, out string message)
+        private bool TryApplyToken(BlockRenameTemplate token, string[] names, int index, out string message)
         {
-            if (!token.Match(names[index], useLocalizedText, out message, out MatchedName matchedName))
+            if (!token.Match(names[index], useLocalizedText, out message, out InstanceName matchedName))
                 return true;
 
             if (!token.GetNewName(matchedName, useLocalizedText, out string newName, out message))

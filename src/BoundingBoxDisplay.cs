@@ -36,10 +36,9 @@ namespace AlnoNor
             float minY = float.MaxValue;
             float maxY = float.MinValue;
             float centerX = 0f;
-            Point3d[] corners = selectedCorners;
-            for (int i = 0; i < corners.Length; i++)
+            for (int i = 0; i < selectedCorners.Length; i++)
             {
-                Point2d point2d = viewport.WorldToClient(corners[i]);
+                Point2d point2d = viewport.WorldToClient(selectedCorners[i]);
                 float y = (float)point2d.Y;
                 centerX += (float)point2d.X;
                 if (minY > y)
@@ -117,8 +116,7 @@ namespace AlnoNor
         public void SetInstanceBoxes(BoundingBox[] instanceBoxes)
         {
             var list = new System.Collections.Generic.List<Line>();
-            var boxes = instanceBoxes;
-            foreach (var instanceBox in boxes)
+            foreach (var instanceBox in instanceBoxes)
             {
                 list.AddRange(CreateCornerLines(instanceBox));
                 bounds.Union(instanceBox);
@@ -180,10 +178,9 @@ namespace AlnoNor
                 OutsideMode outsideMode = owner.GetInstanceModeSwitch().CurrentMode();
 
                 // Bounding Box 그리기.
-                Line[] drawnBoxLines = boxLines;
-                for (int m = 0; m < drawnBoxLines.Length; m++)
+                for (int m = 0; m < boxLines.Length; m++)
                 {
-                    drawEvent.Display.DrawLine(drawnBoxLines[m], Color.Silver, GetLineThickness());
+                    drawEvent.Display.DrawLine(boxLines[m], Color.Silver, GetLineThickness());
                 }
 
                 if (drawCorners)
@@ -193,10 +190,9 @@ namespace AlnoNor
                 }
                 if (editKind == EditKind.Block && instanceLines != null && outsideMode == OutsideMode.Shown)
                 {
-                    Line[] drawnInstanceLines = instanceLines;
-                    for (int m = 0; m < drawnInstanceLines.Length; m++)
+                    for (int m = 0; m < instanceLines.Length; m++)
                     {
-                        drawEvent.Display.DrawLine(drawnInstanceLines[m], Color.LightGray, 1);
+                        drawEvent.Display.DrawLine(instanceLines[m], Color.LightGray, 1);
                     }
                 }
             }

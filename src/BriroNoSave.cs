@@ -14,7 +14,7 @@ namespace AlnoNor
         ///     It purges the objects that belong to the source block and registers the other
         ///     edited objects
         /// </summary>
-        /// <param name="session">The form that is calling this function.</param>
+        /// <param name="session">The session that is calling this function.</param>
         /// <returns>
         ///     A list of RhinoObjects
         /// </returns>
@@ -42,7 +42,7 @@ namespace AlnoNor
         ///     When no objects are left, it records the references of the edited block. It warns
         ///     when grouped objects keep the block from being renamed
         /// </summary>
-        /// <param name="session">The form that is calling the function.</param>
+        /// <param name="session">The session that is calling the function.</param>
         /// <param name="editedObjects">
         ///     The list of objects that are currently in the instance
         ///     definition.
@@ -64,10 +64,10 @@ namespace AlnoNor
         }
 
         /// <summary>
-        ///     It takes the edited objects from the brirono form, and adds them to the block
+        ///     It takes the edited objects from the session, and adds them to the block
         ///     instance definition
         /// </summary>
-        /// <param name="session">The form that is calling the function.</param>
+        /// <param name="session">The session that is calling the function.</param>
         /// <param name="editedObjects">
         ///     The objects to put into the instance definition.
         /// </param>
@@ -90,7 +90,7 @@ namespace AlnoNor
                             h.Transform(xform);
                             break;
                         case TextEntity t:
-                            var ds = ((EditSession)session).GetDocument().DimStyles.Find(t.DimensionStyleId, true);
+                            var ds = session.GetDocument().DimStyles.Find(t.DimensionStyleId, true);
                             if (ds != null)
                             {
                                 t.Transform(xform, ds);
@@ -124,15 +124,15 @@ namespace AlnoNor
             {
                 if (geometries.Any())
                 {
-                    String blockName = ((EditSession)session).GetDocument().InstanceDefinitions.GetUnusedInstanceDefinitionName(session.GetEditedBlock().GetDefinitionName()); // get new unique name even it's a copy
-                    instanceDefinitionIndex = ((EditSession)session).GetDocument().InstanceDefinitions.Add
+                    string blockName = session.GetDocument().InstanceDefinitions.GetUnusedInstanceDefinitionName(session.GetEditedBlock().GetDefinitionName()); // get new unique name even it's a copy
+                    instanceDefinitionIndex = session.GetDocument().InstanceDefinitions.Add
                     (blockName,
                                         string.Empty,
                                         Point3d.Origin,
                                         geometries,
                                         attributesList);
                     session.GetEditedBlock().UpdateDefinitionIndex(instanceDefinitionIndex);
-                    if (!((EditSession)session).GetDocument().Objects.ReplaceInstanceObject(session.GetEditedBlock().GetInstanceId(), instanceDefinitionIndex))
+                    if (!session.GetDocument().Objects.ReplaceInstanceObject(session.GetEditedBlock().GetInstanceId(), instanceDefinitionIndex))
                     {
                         Rhino.RhinoApp.WriteLine("{0}", instanceId);
                         return;
@@ -141,7 +141,7 @@ namespace AlnoNor
             }
             else if (geometries.Any())
             {
-                bool replaced = ((EditSession)session).GetDocument().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, geometries, attributesList);
+                bool replaced = session.GetDocument().InstanceDefinitions.ModifyGeometry(instanceDefinitionIndex, geometries, attributesList);
                 if (!replaced)
                 {
                     RhinoApp.WriteLine("{0}", instanceId);
@@ -150,7 +150,7 @@ namespace AlnoNor
             }
             else
             {
-                PurgeDefinition(((EditSession)session).GetDocument(), session.GetObjectModeController(), instanceDefinitionIndex, session.GetEditedBlock().GetDefinitionName());
+                PurgeDefinition(session.GetDocument(), session.GetObjectModeController(), instanceDefinitionIndex, session.GetEditedBlock().GetDefinitionName());
             }
         }
 

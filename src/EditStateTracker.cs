@@ -82,7 +82,7 @@ namespace AlnoNor
 				EditRecord data;
 				if (sourceIds.Contains(rhinoObject.Id))
 				{
-					EditFlags newState = (EditFlags)((_session.GetKind() == EditKind.Block) ? 64 : 16384);
+					EditFlags newState = (_session.GetKind() == EditKind.Block) ? EditFlags.EditedInstance : EditFlags.GroupMember;
 					this.AddState(rhinoObject, newState, false, !restoring);
 				}
 				else
@@ -123,7 +123,7 @@ namespace AlnoNor
 						RhinoApp.WriteLine(string.Format(Strings.UnexpectedObjectStateFormat(), new object[] { _session.GetDisplayName(), CustomAttributeHelper.GetCustomAttributeText(check), depth, rhinoObject.Id }));
 						continue;
 					}
-					if (state == 0)
+					if (state == EditFlags.None)
 					{
 						if (data.GetEntries().Length <= _session.GetDepth() + 1)
 						{

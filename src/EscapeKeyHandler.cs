@@ -73,10 +73,8 @@ namespace AlnoNor
 
         private void UndoAction(object sender, CustomUndoEventArgs e)
         {
-            object tag = e.Tag;
-            if (tag is VisibilitySnapshot)
+            if (e.Tag is VisibilitySnapshot snapshot)
             {
-                var snapshot = (VisibilitySnapshot)tag;
                 mSavedVisibility.Clear();
                 foreach (var keyValuePair in snapshot.Entries())
                 {

@@ -18,7 +18,7 @@ namespace AlnoNor
 
         #region properties
 
-        public new EditedGroup GetEditedGroup()
+        public EditedGroup GetEditedGroup()
         {
             return this.group;
         }
@@ -53,12 +53,12 @@ namespace AlnoNor
             return this.stateTracker;
         }
 
-        public new GroupMembershipStep GetGroupMembership()
+        public GroupMembershipStep GetGroupMembership()
         {
             return this.groupMembership;
         }
 
-        public new RegroupUndoWatcher GetUndoWatcher()
+        public RegroupUndoWatcher GetUndoWatcher()
         {
             return this.undoWatcher;
         }

@@ -27,7 +27,7 @@ namespace AlnoNor
                 EditFlags state;
                 EditRecord record;
                 _groupSession.GetObjectOperations().Classify(obj, out state, out record);
-                if (state != 0)
+                if (state != EditFlags.None)
                 {
                     undoItems.Add(new RemovedObject(obj.Id, state, _groupSession));
                     _groupSession.GetStateTracker().RemoveState(obj, EditFlags.GroupMember, false, true);
@@ -35,9 +35,9 @@ namespace AlnoNor
                 }
             }
             _groupSession.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
-            using (new UndoRecords.Record(Strings.RemoveObjectsUndoPrefix() + ((EditSession)_groupSession).GetDisplayName() + Strings.ClosingParenthesis(), _groupSession.GetDocument()))
+            using (new UndoRecords.Record(Strings.RemoveObjectsUndoPrefix() + _groupSession.GetDisplayName() + Strings.ClosingParenthesis(), _groupSession.GetDocument()))
             {
-                _groupSession.GetDocument().AddCustomUndoEvent(Strings.RemoveObjectsUndoPrefix() + ((EditSession)_groupSession).GetDisplayName() + Strings.ClosingParenthesis(), OnUndoRemove, undoItems.ToArray());
+                _groupSession.GetDocument().AddCustomUndoEvent(Strings.RemoveObjectsUndoPrefix() + _groupSession.GetDisplayName() + Strings.ClosingParenthesis(), OnUndoRemove, undoItems.ToArray());
             }
         }
         protected override GetObjectGeometryFilter GetGeometryFilter()
@@ -49,7 +49,7 @@ namespace AlnoNor
             EditFlags state;
             EditRecord record;
             _groupSession.GetObjectOperations().Classify(obj, out state, out record);
-            return state != 0;
+            return state != EditFlags.None;
         }
         private void OnUndoRemove(object sender, CustomUndoEventArgs args)
         {

@@ -1,7 +1,6 @@
 using Rhino.Display;
 using Rhino.Geometry;
 using System.Drawing;
-using AlnoNor;
 
 namespace AlnoNor
 {
@@ -12,7 +11,7 @@ namespace AlnoNor
         private void LoadBitmap(RhinoView rhinoView)
         {
             Bitmap bitmap = (Messages.IsKorean() ? 볦.뵆() : 볦.봚());
-            float scale = (float)((double)rhinoView.Bounds.Height - 100.0) / 831f;
+            float scale = (float)(rhinoView.Bounds.Height - 100.0) / 831f;
             if (scale < 1f)
             {
                 Bitmap scaledBitmap = new Bitmap(bitmap, new Size((int)(626f * scale), (int)(831f * scale)));

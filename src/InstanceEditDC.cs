@@ -5,9 +5,6 @@ using Rhino.Commands;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.UI;
-using AlnoNor;
-using Properties = AlnoNor.Properties;
-using Resources = AlnoNor.Resources;
 
 namespace AlnoNor
 {
@@ -43,7 +40,7 @@ namespace AlnoNor
         public void SetCompactMode(bool compact) => _compactMode = compact;
 
         /**
-         * Requests an update of the active manager on the next idle event.
+         * Requests an update of the active session on the next idle event.
          */
         public void RequestUpdate()
         {

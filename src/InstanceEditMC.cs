@@ -5,7 +5,6 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.Display;
 using Rhino.UI;
-using AlnoNor;
 
 namespace AlnoNor
 {

@@ -56,10 +56,9 @@ namespace AlnoNor
 
 		private void OnUndo(object sender, CustomUndoEventArgs e)
 		{
-			object tag = e.Tag;
-			if (tag is OutsideMode)
+			if (e.Tag is OutsideMode mode)
 			{
-				_mode = (OutsideMode)tag;
+				_mode = mode;
 				this.SaveSettings();
 				_session.GetOutsideObjectsDisplay().ApplyOutsideMode(true);
 				InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();

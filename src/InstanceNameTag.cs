@@ -42,7 +42,7 @@ namespace AlnoNor
         {
             Point2d point2d = drawEventArgs.Viewport.WorldToClient(location);
             drawEventArgs.Display.DrawRoundedRectangle(new PointF((float)point2d.X, (float)point2d.Y), width * drawEventArgs.Display.DpiScale, height * drawEventArgs.Display.DpiScale, 3f * drawEventArgs.Display.DpiScale, Color.Black, 0f, backgroundColor);
-            drawEventArgs.Display.Draw2dText(name, Color.White, location, centered: true, (int)((float)fontSize * drawEventArgs.Display.DpiScale));
+            drawEventArgs.Display.Draw2dText(name, Color.White, location, centered: true, (int)(fontSize * drawEventArgs.Display.DpiScale));
         }
 
         private static double[] CreateOffsets()

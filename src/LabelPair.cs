@@ -13,7 +13,7 @@ namespace AlnoNor
 
         public PointF GetOffset() => left.GetOffset();
 
-        public float GetWidth() => ((Widget)right).GetWidth() + ((Widget)left).GetWidth() + OverlayPanel.Spacing;
+        public float GetWidth() => right.GetWidth() + left.GetWidth() + OverlayPanel.Spacing;
 
         public float GetHeight() => Math.Max(right.GetHeight(), left.GetHeight());
 
@@ -29,37 +29,37 @@ namespace AlnoNor
             float extra = width - GetWidth();
             if (extra > 0f)
             {
-                float difference = ((Widget)left).GetWidth() - ((Widget)right).GetWidth();
+                float difference = left.GetWidth() - right.GetWidth();
                 if (difference > 0f)
                 {
                     if (extra <= difference)
                     {
-                        right.Resize(((Widget)right).GetWidth() + extra, height);
+                        right.Resize(right.GetWidth() + extra, height);
                         return;
                     }
                     float leftGrowth = (extra - difference) / 2f;
                     float rightGrowth = (extra + difference) / 2f;
-                    left.Resize(((Widget)left).GetWidth() + leftGrowth, height);
-                    right.Resize(((Widget)right).GetWidth() + rightGrowth, height);
+                    left.Resize(left.GetWidth() + leftGrowth, height);
+                    right.Resize(right.GetWidth() + rightGrowth, height);
                     return;
                 }
                 difference = -difference;
                 if (extra <= difference)
                 {
-                    left.Resize(((Widget)left).GetWidth() + extra, height);
+                    left.Resize(left.GetWidth() + extra, height);
                     return;
                 }
                 float rightShare = (extra - difference) / 2f;
                 float leftShare = (extra + difference) / 2f;
-                right.Resize(((Widget)right).GetWidth() + rightShare, height);
-                left.Resize(((Widget)left).GetWidth() + leftShare, height);
+                right.Resize(right.GetWidth() + rightShare, height);
+                left.Resize(left.GetWidth() + leftShare, height);
             }
         }
 
         public void SetOffset(float x, float y)
         {
             left.SetOffset(new PointF(x, y));
-            right.SetOffset(new PointF(x + ((Widget)left).GetWidth() + OverlayPanel.Spacing, y));
+            right.SetOffset(new PointF(x + left.GetWidth() + OverlayPanel.Spacing, y));
         }
     }
 }

@@ -26,7 +26,7 @@ internal class OriginEditor
     {
         var pt = Point3d.Origin;
         pt.Transform(trans);
-        var guid = ((EditSession)_session).GetDocument().Objects.AddPoint(pt);
+        var guid = _session.GetDocument().Objects.AddPoint(pt);
         _session.GetObjectModeController().TryFind(guid, out var obj);
         _session.GetStateTracker().AddState(obj, EditFlags.Locked | EditFlags.Temporary, true, true);
         return guid;
@@ -47,10 +47,10 @@ internal class OriginEditor
             if (inputResult.IsValid == false || inputResult.IsIdentity == true)
                 return;
 
-            using (new UndoRecords.Record($"{Strings.ChangeBasePointUndoPrefix()}{((EditSession)_session).GetDisplayName()}{Strings.ClosingParenthesis()}",
-                            ((EditSession)_session).GetDocument()))
+            using (new UndoRecords.Record($"{Strings.ChangeBasePointUndoPrefix()}{_session.GetDisplayName()}{Strings.ClosingParenthesis()}",
+                            _session.GetDocument()))
             {
-                ((EditSession)_session).GetDocument().AddCustomUndoEvent($"{Strings.ChangeBasePointUndoPrefix()}{((EditSession)_session).GetDisplayName()}{Strings.ClosingParenthesis()}",
+                _session.GetDocument().AddCustomUndoEvent($"{Strings.ChangeBasePointUndoPrefix()}{_session.GetDisplayName()}{Strings.ClosingParenthesis()}",
                     OnUndoOriginEdit,
                     new UndoStruct(_matrix,
                                     objectGuid));
@@ -79,7 +79,7 @@ internal class OriginEditor
         }
 
         InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
-        ((EditSession)_session).GetDocument().ClearRedoRecords();
+        _session.GetDocument().ClearRedoRecords();
     }
 
     private bool GetOriginInput(Transform originXform,
@@ -93,7 +93,7 @@ internal class OriginEditor
         _showOffset = true;
 
         var label = Messages.ChangeOriginPrompt();
-        var gp = new 봎(((EditSession)_session).GetDocument(), label, null, true, true);
+        var gp = new 봎(_session.GetDocument(), label, null, true, true);
         var basePointOption = Messages.PickOption();
         var offsetOption = Messages.KeepInstancesOption();
 
@@ -163,7 +163,7 @@ internal class OriginEditor
         int currIndex = _session.GetEditedBlock().GetDefinitionIndex();
         if (HasTransform() && _matrix.TryGetInverse(out var inverse))
         {
-            var definitions = ((EditSession)_session).GetDocument().InstanceDefinitions;
+            var definitions = _session.GetDocument().InstanceDefinitions;
             var def = definitions[currIndex];
             if (def == null || def.IsDeleted == true)
             {
@@ -192,7 +192,7 @@ internal class OriginEditor
 
                 // Transform any instance of BlockDefinition
                 var instanceIndex = def.Index;
-                var instances = ((EditSession)_session).GetDocument().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings).ToList();
+                var instances = _session.GetDocument().Objects.GetObjectsByType<InstanceObject>(EnumeratorSettings).ToList();
                 foreach (InstanceObject instance in instances)
                 {
                     if (instance.InstanceDefinition.Index == instanceIndex)
@@ -200,7 +200,7 @@ internal class OriginEditor
                         var xf = instance.InstanceXform;
                         var ats = instance.Attributes.Duplicate();
                         _session.GetObjectModeController().Delete(instance);
-                        ((EditSession)_session).GetDocument().Objects.AddInstanceObject(instanceIndex, xf * _matrix, ats);
+                        _session.GetDocument().Objects.AddInstanceObject(instanceIndex, xf * _matrix, ats);
                     }
                 }
 

@@ -4,8 +4,6 @@ using System.Drawing;
 using AlnoNor.Commands.EditorCommands;
 using Rhino.Display;
 using Rhino.UI;
-using Properties = AlnoNor.Properties;
-using Resources = AlnoNor.Resources;
 
 namespace AlnoNor
 {

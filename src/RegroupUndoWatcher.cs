@@ -25,7 +25,7 @@ namespace AlnoNor
             if (args.IsBeginRecording && StateStack.TopIndex() == _groupSession.GetDepth() && !ignoredCommandIds.Contains(args.CommandId))
             {
                 RegroupUndo undo = new RegroupUndo(StateStack.GetGroupSessions(), _groupSession.GetDocument());
-                _groupSession.GetDocument().AddCustomUndoEvent(Strings.RegroupUndoPrefix() + ((EditSession)_groupSession).GetDisplayName(), undo.OnUndo, undo);
+                _groupSession.GetDocument().AddCustomUndoEvent(Strings.RegroupUndoPrefix() + _groupSession.GetDisplayName(), undo.OnUndo, undo);
             }
         }
         private static readonly HashSet<Guid> ignoredCommandIds = new HashSet<Guid>
@@ -363,10 +363,8 @@ namespace AlnoNor
             }
             public void OnUndo(object sender, CustomUndoEventArgs args)
             {
-                object tag = args.Tag;
-                if (tag is RegroupUndo)
+                if (args.Tag is RegroupUndo undo)
                 {
-                    RegroupUndo undo = (RegroupUndo)tag;
                     int level = StateStack.TopIndex();
                     foreach (GroupEditSession item in System.Linq.Enumerable.Reverse(undo._sessions))
                     {

@@ -63,7 +63,7 @@ namespace AlnoNor
 				objects = list.ToArray();
 				return Result.Failure;
 			}
-			for (int i = 0; i < getObject.ObjectCount; i = checked(i + 1))
+			for (int i = 0; i < getObject.ObjectCount; i++)
 			{
 				ObjRef objRef = getObject.Object(i);
 				if (objRef != null)

@@ -4,7 +4,6 @@ using System.Linq;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.UI;
-using BlockRestorer = AlnoNor.SessionRestorer;
 namespace AlnoNor
 {
 	internal class SessionRestorer
@@ -18,8 +17,8 @@ namespace AlnoNor
 
 		public void Restore(int expectedCount)
 		{
-			BlockRestorer.BlockData[] array;
-			if ((array = this.CollectBlocks()) == null || array.Length == 0)
+			BlockData[] array = this.CollectBlocks();
+			if (array == null || array.Length == 0)
 			{
 				this.Report(Strings.NoInterruptedSessionFound());
 				return;
@@ -34,13 +33,13 @@ namespace AlnoNor
 				this.Report(Strings.ClosingSessionsBeforeRestore());
 				StateStack.Reset();
 			}
-			for (int i = 0; i < array.Length; i = checked(i + 1))
+			for (int i = 0; i < array.Length; i++)
 			{
-				BlockRestorer.BlockData blockData = array[i];
+				BlockData blockData = array[i];
 				EditSession session;
 				if (blockData.Kind() == EditKind.Block)
 				{
-					BlockRestorer.MarkedObject[] originals = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(EditFlags.EditedInstance)).ToArray<BlockRestorer.MarkedObject>();
+					MarkedObject[] originals = blockData.Members().Where((MarkedObject m) => m.State().HasFlag(EditFlags.EditedInstance)).ToArray();
 					if (originals.Length > 1)
 					{
 						this.Report(Strings.RestoreFailedSeveralOriginalInstances());
@@ -61,14 +60,14 @@ namespace AlnoNor
 				}
 				else
 				{
-					BlockRestorer.MarkedObject[] members = blockData.Members().Where((BlockRestorer.MarkedObject m) => m.State().HasFlag(EditFlags.GroupMember)).ToArray<BlockRestorer.MarkedObject>();
+					MarkedObject[] members = blockData.Members().Where((MarkedObject m) => m.State().HasFlag(EditFlags.GroupMember)).ToArray();
 					if (members.Length == 0)
 					{
 						this.Report(Strings.RestoreFailedGroupHasNoMembers());
 						return;
 					}
 					int index = _doc.Groups.Add();
-					session = new GroupEditSession(_doc, index, members.Select((BlockRestorer.MarkedObject m) => m.Target()).ToArray<RhinoObject>(), blockData.Space());
+					session = new GroupEditSession(_doc, index, members.Select((MarkedObject m) => m.Target()).ToArray(), blockData.Space());
 				}
 				if (!session.Reopen())
 				{
@@ -90,9 +89,9 @@ namespace AlnoNor
 			Dialogs.ShowMessage(message, Strings.RestoreMessageTitle());
 		}
 
-		private BlockRestorer.BlockData[] CollectBlocks()
+		private BlockData[] CollectBlocks()
 		{
-			Dictionary<int, BlockRestorer.BlockData> dictionary = new Dictionary<int, BlockRestorer.BlockData>();
+			Dictionary<int, BlockData> dictionary = new Dictionary<int, BlockData>();
 			foreach (RhinoObject rhinoObject in _doc.Objects.GetObjectList(new ObjectEnumeratorSettings
 			{
 				IncludeGrips = false,
@@ -104,32 +103,32 @@ namespace AlnoNor
 			}))
 			{
 				EditRecord record;
-				if (ObjectDataExtensions.TryGetEditRecord(rhinoObject, out record) && record.GetObjectId() == ((ModelComponent)rhinoObject).Id)
+				if (ObjectDataExtensions.TryGetEditRecord(rhinoObject, out record) && record.GetObjectId() == rhinoObject.Id)
 				{
-					for (int j = 0; j < record.GetEntries().Length; j = checked(j + 1))
+					for (int j = 0; j < record.GetEntries().Length; j++)
 					{
 						EditEntry entry = record.GetEntries()[j];
-						if (entry.GetKind() != 0)
+						if (entry.GetKind() != EditKind.None)
 						{
-							BlockRestorer.BlockData blockData;
+							BlockData blockData;
 							if (!dictionary.TryGetValue(j, out blockData))
 							{
-								blockData = new BlockRestorer.BlockData(j, entry.GetKind(), rhinoObject.Attributes.Space);
+								blockData = new BlockData(j, entry.GetKind(), rhinoObject.Attributes.Space);
 								dictionary.Add(j, blockData);
 							}
-							blockData.Members().Add(new BlockRestorer.MarkedObject(entry.GetMask(), rhinoObject));
+							blockData.Members().Add(new MarkedObject(entry.GetMask(), rhinoObject));
 						}
 					}
 				}
 			}
 			if (dictionary.Count == 0)
 			{
-				return Array.Empty<BlockRestorer.BlockData>();
+				return Array.Empty<BlockData>();
 			}
-			BlockRestorer.BlockData[] array = new BlockRestorer.BlockData[dictionary.Count];
-			for (int i = 0; i < dictionary.Count; i = checked(i + 1))
+			BlockData[] array = new BlockData[dictionary.Count];
+			for (int i = 0; i < dictionary.Count; i++)
 			{
-				BlockRestorer.BlockData block;
+				BlockData block;
 				if (!dictionary.TryGetValue(i, out block))
 				{
 					RhinoApp.WriteLine(Strings.StoredEditLevelsInconsistent());
@@ -162,7 +161,7 @@ namespace AlnoNor
 
 			public bool IsValid()
 			{
-				return ((ModelComponent)this.Target()) != null && (int)this.State() != 0;
+				return this.Target() != null && this.State() != EditFlags.None;
 			}
 		}
 
@@ -173,7 +172,7 @@ namespace AlnoNor
 				return _index;
 			}
 
-			public List<BlockRestorer.MarkedObject> Members()
+			public List<MarkedObject> Members()
 			{
 				return _members;
 			}
@@ -189,7 +188,7 @@ namespace AlnoNor
 			}
 
 			private readonly int _index;
-			private readonly List<BlockRestorer.MarkedObject> _members = new List<BlockRestorer.MarkedObject>();
+			private readonly List<MarkedObject> _members = new List<MarkedObject>();
 			private readonly EditKind _kind;
 			private readonly ActiveSpace _space;
 

@@ -8,7 +8,6 @@ using System.Text;
 using System.IO;
 using System.Threading;
 using System.Net;
-using AlnoNor;
 
 namespace AlnoNor
 {

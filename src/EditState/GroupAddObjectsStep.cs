@@ -36,8 +36,8 @@ namespace AlnoNor
                     }
                 }
 
-                using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
-                    this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.OnStatesUndone, states.ToArray());
+                using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + this.owner.GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
+                    this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + this.owner.GetDisplayName() + Strings.ClosingParenthesis(), this.OnStatesUndone, states.ToArray());
 
                 recorded = true;
             }
@@ -46,14 +46,13 @@ namespace AlnoNor
                 var guids = new List<Guid>();
                 foreach (var o in objects)
                 {
-                    var guid = this.owner.GetDocument().Objects.Duplicate(o);
-                    guids.Add(guid);
+                    guids.Add(this.owner.GetDocument().Objects.Duplicate(o));
                 }
                 {
                     var undo = new GroupAddObjectsStep.DuplicateUndo(guids.ToArray());
 
-                    using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
-                        this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + ((EditSession)this.owner).GetDisplayName() + Strings.ClosingParenthesis(), undo.OnUndo, undo);
+                    using (new UndoRecords.Record(Strings.GroupAddObjectsUndoPrefix() + this.owner.GetDisplayName() + Strings.ClosingParenthesis(), this.owner.GetDocument()))
+                        this.owner.GetDocument().AddCustomUndoEvent(Strings.GroupAddObjectsUndoPrefix() + this.owner.GetDisplayName() + Strings.ClosingParenthesis(), undo.OnUndo, undo);
                 }
             }
         }
@@ -140,7 +139,7 @@ namespace AlnoNor
                 var flags = this.data.GetEntries()[currentDepth].GetMask();
                 this.session.GetStateTracker().AddState(rhinoObject, flags, true, true);
 
-                if (this.session.GetInstanceModeSwitch().CurrentMode() == 0)
+                if (this.session.GetInstanceModeSwitch().CurrentMode() == OutsideMode.Locked)
                 {
                     this.session.GetObjectModeController().Lock(this.id);
                 }
@@ -163,10 +162,8 @@ namespace AlnoNor
             public void OnUndo(object sender, CustomUndoEventArgs args)
             {
                 // Undo
-                var isDuplicateUndo = args.Tag is GroupAddObjectsStep.DuplicateUndo;
-                if (isDuplicateUndo)
+                if (args.Tag is GroupAddObjectsStep.DuplicateUndo undo)
                 {
-                    var undo = (GroupAddObjectsStep.DuplicateUndo)args.Tag;
                     undo.DeleteObjects(args.Document);
                 }
             }

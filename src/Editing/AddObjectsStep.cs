@@ -13,7 +13,7 @@ namespace AlnoNor.Editing {
       this.session = owner;
     }
 
-    protected override void ApplyPicked(Boolean move, RhinoObject[] objects, out Boolean handled)
+    protected override void ApplyPicked(bool move, RhinoObject[] objects, out bool handled)
     {
       handled = false;
       if(objects.Length == 0) {
@@ -27,7 +27,7 @@ namespace AlnoNor.Editing {
       }
 
       foreach(RhinoObject o in objects) {
-        Guid id = ((EditSession) this.session).GetDocument().Objects.Duplicate(o);
+        Guid id = this.session.GetDocument().Objects.Duplicate(o);
         duplicates.Add(id);
         if(this.session.GetObjectModeController().TryFind(id, out RhinoObject r)) {
           r.Attributes.RemoveFromAllGroups();
@@ -42,32 +42,30 @@ namespace AlnoNor.Editing {
       }
 
       var record = new DuplicateRecord(duplicates, originals);
-      using(new UndoRecords.Record(Strings.BlockAddObjectsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), ((EditSession) this.session).GetDocument())) {
-        ((EditSession) this.session).GetDocument().AddCustomUndoEvent(Strings.BlockAddObjectsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnDuplicateUndo), record);
+      using(new UndoRecords.Record(Strings.BlockAddObjectsUndoPrefix() + this.session.GetDisplayName() + Strings.ClosingParenthesis(), this.session.GetDocument())) {
+        this.session.GetDocument().AddCustomUndoEvent(Strings.BlockAddObjectsUndoPrefix() + this.session.GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnDuplicateUndo), record);
       }
     }
 
-    private void OnDuplicateUndo(Object sender, CustomUndoEventArgs e)
+    private void OnDuplicateUndo(object sender, CustomUndoEventArgs e)
     {
-      Object tag = e.Tag;
-      if(tag is DuplicateRecord) {
-        var record = (DuplicateRecord) tag;
-        if(this.session.GetObjectModeController().TryFind((IEnumerable<Guid>) record.Duplicates(), out RhinoObject[] duplicates)) {
-          this.session.GetObjectModeController().Delete((IEnumerable<RhinoObject>) duplicates);
+      if(e.Tag is DuplicateRecord record) {
+        if(this.session.GetObjectModeController().TryFind(record.Duplicates(), out RhinoObject[] duplicates)) {
+          this.session.GetObjectModeController().Delete(duplicates);
           foreach(RhinoObject r in duplicates) {
             this.session.GetStateTracker().ClearStates(r);
           }
         }
 
-        if(this.session.GetObjectModeController().TryFind((IEnumerable<Guid>) record.Originals(), out RhinoObject[] originals)) {
-          ObjectVisibility mode = (ObjectVisibility) ((int) this.session.GetInstanceModeSwitch().CurrentMode() == 0 ? 0 : 2);
+        if(this.session.GetObjectModeController().TryFind(record.Originals(), out RhinoObject[] originals)) {
+          ObjectVisibility mode = this.session.GetInstanceModeSwitch().CurrentMode() == OutsideMode.Locked ? ObjectVisibility.Locked : ObjectVisibility.Hidden;
           foreach(RhinoObject r in originals) {
             this.session.GetStateTracker().RemoveState(r, EditFlags.Hidden | EditFlags.MovedOriginal, false, false);
             this.session.GetObjectModeController().SetVisibility(mode, r.Id);
           }
         }
 
-        ((EditSession) this.session).GetDocument().ClearRedoRecords();
+        this.session.GetDocument().ClearRedoRecords();
       }
     }
 
@@ -92,12 +90,12 @@ namespace AlnoNor.Editing {
       return new Rhino.Input.Custom.GetObjectGeometryFilter(this.FilterEditable);
     }
 
-    private Boolean FilterEditable(RhinoObject obj, Rhino.Geometry.GeometryBase geometry, ComponentIndex componentIndex)
+    private bool FilterEditable(RhinoObject obj, Rhino.Geometry.GeometryBase geometry, ComponentIndex componentIndex)
     {
       return this.session.GetEditedBlock().IsEditedDefinitionInstance(obj) == false && this.session.GetStateTracker().OutsideObjects().ContainsKey(obj.Id);
     }
 
-    private void OnRestoreUndo(Object sender, CustomUndoEventArgs e)
+    private void OnRestoreUndo(object sender, CustomUndoEventArgs e)
     {
       RestoreRecord[] records = e.Tag as RestoreRecord[];
       if(records != null && 0 != records.Length) {
@@ -125,13 +123,12 @@ namespace AlnoNor.Editing {
       var records = new List<RestoreRecord>();
       foreach(Guid id in this.session.GetStateTracker().MarkedIds()) {
         if(this.session.GetObjectModeController().TryFind(id, out RhinoObject original)) {
-          var record = new RestoreRecord(original);
-          records.Add(record);
+          records.Add(new RestoreRecord(original));
           this.session.GetObjectModeController().Delete(original);
         }
       }
       if(records.Count > 0) {
-        ((EditSession) this.session).GetDocument().AddCustomUndoEvent(Strings.DeleteMovedOriginalsUndoPrefix() + ((EditSession) this.session).GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnRestoreUndo), records.ToArray());
+        this.session.GetDocument().AddCustomUndoEvent(Strings.DeleteMovedOriginalsUndoPrefix() + this.session.GetDisplayName() + Strings.ClosingParenthesis(), new EventHandler<CustomUndoEventArgs>(this.OnRestoreUndo), records.ToArray());
       }
     }
     #endregion
@@ -188,7 +185,7 @@ namespace AlnoNor.Editing {
                 editSession.GetObjectOperations().RemoveDeeperEntries(rhinoObject);
               }
               EditFlags flags = this.editRecord.GetEntries()[depth].GetMask();
-              Boolean wasHidden = flags.HasFlag(EditFlags.OutsideHidden);
+              bool wasHidden = flags.HasFlag(EditFlags.OutsideHidden);
               if(wasHidden && rhinoObject.IsHidden == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Unlock(objRef, true);
@@ -197,7 +194,7 @@ namespace AlnoNor.Editing {
                 return;
               }
 
-              Boolean wasLocked = flags.HasFlag(EditFlags.OutsideLocked);
+              bool wasLocked = flags.HasFlag(EditFlags.OutsideLocked);
               if(wasLocked && rhinoObject.IsLocked == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Show(objRef, true);
@@ -206,7 +203,7 @@ namespace AlnoNor.Editing {
                 return;
               }
 
-              Boolean wasNormal = flags.HasFlag(EditFlags.OutsideNormal);
+              bool wasNormal = flags.HasFlag(EditFlags.OutsideNormal);
               if(wasNormal && rhinoObject.IsNormal == false) {
                 var objRef = new ObjRef(rhinoObject);
                 this.doc.Objects.Unlock(objRef, true);

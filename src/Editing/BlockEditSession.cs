@@ -12,7 +12,7 @@ namespace AlnoNor.Editing {
     private readonly EditedBlock editedBlock;
     private readonly BlockMemberPlacer placer;
     private readonly OriginEditor originEditor;
-    private Boolean createsNewDefinition;
+    private bool createsNewDefinition;
     private readonly NameHandler nameHandler;
     private readonly EditStateTracker stateTracker;
     private readonly CPlaneAligner cplaneAligner;
@@ -34,11 +34,11 @@ namespace AlnoNor.Editing {
       return this.originEditor;
     }
 
-    public Boolean CreatesNewDefinition() {
+    public bool CreatesNewDefinition() {
       return this.createsNewDefinition;
     }
 
-    public void SetCreatesNewDefinition(Boolean value) {
+    public void SetCreatesNewDefinition(bool value) {
       this.createsNewDefinition = value;
     }
 
@@ -78,7 +78,7 @@ namespace AlnoNor.Editing {
       return this.objectOperations;
     }
 
-    public BlockEditSession(RhinoDoc doc, InstanceObject instance) : base(EditKind.Block, doc, ((RhinoObject) instance).Attributes.Space) {
+    public BlockEditSession(RhinoDoc doc, InstanceObject instance) : base(EditKind.Block, doc, instance.Attributes.Space) {
       this.editedBlock = new EditedBlock(instance);
       this.objectOperations = new ObjectOperations(this);
       this.instanceBoundsCollector = new InstanceBoundsCollector(this);
@@ -87,7 +87,7 @@ namespace AlnoNor.Editing {
       this.addObjectsStep = new AddObjectsStep(this);
       this.splitBlockStep = new SplitBlockStep(this);
       this.nameHandler = new RenameDefinitionStep(this);
-      this.instanceIds = new Guid[] { ((ModelComponent) instance).Id };
+      this.instanceIds = new Guid[] { instance.Id };
       this.editMode = new InstanceEditMode(this);
       this.stateTracker = new EditStateTracker(this);
       this.cplaneAligner = new CPlaneAligner(this);
@@ -96,15 +96,15 @@ namespace AlnoNor.Editing {
 
     protected override void OnReopen() {
       this.GetInstanceBoundsCollector().Collect();
-      this.GetObjectModeController().Lock((IEnumerable<Guid>) this.GetStateTracker().LockedIds());
-      this.GetObjectModeController().Hide((IEnumerable<Guid>) this.GetStateTracker().HiddenIds());
+      this.GetObjectModeController().Lock(this.GetStateTracker().LockedIds());
+      this.GetObjectModeController().Hide(this.GetStateTracker().HiddenIds());
     }
 
     protected override void OnEnter() {
       this.GetStateTracker().DeleteTemporaryObjects();
       this.GetOutsideObjectsDisplay().ApplyOutsideMode(false);
       this.GetMemberPlacer().PlaceMembers(this.GetEditedBlock());
-      this.GetObjectModeController().Hide((IEnumerable<Guid>) this.GetStateTracker().OriginalIds());
+      this.GetObjectModeController().Hide(this.GetStateTracker().OriginalIds());
       this.GetOriginEditor().AddOriginMarker(this.GetEditedBlock().GetInstanceTransform());
       this.GetInstanceBoundsCollector().Collect();
       this.GetCPlaneAligner().AlignCPlanes(base.GetDocument());
@@ -128,21 +128,21 @@ namespace AlnoNor.Editing {
       using(new UndoRecords.SharedRecord(Strings.BlockSaveUndoPrefix() + base.GetDisplayName(), base.GetDocument())) {
         this.addObjectsStep.DeleteMovedOriginals();
         this.splitBlockStep.AddReleaseUndo();
-        BriroNoSave.SaveToDefinition(this, (IEnumerable<RhinoObject>) editedObjects);
+        BriroNoSave.SaveToDefinition(this, editedObjects);
         if(0 != editedObjects.Length) {
           this.GetOriginEditor().ApplyTransform();
           this.GetNameHandler().ApplyPendingName();
         }
       }
       UndoRecords.NextRecord();
-      this.GetObjectModeController().Delete((IEnumerable<RhinoObject>) editedObjects);
+      this.GetObjectModeController().Delete(editedObjects);
       RhinoApp.WriteLine(Messages.BlockSaved());
     }
 
     protected override void OnCancel() {
       UndoRecords.ClearRecords(base.GetDocument());
       this.addObjectsStep.RestoreMovedOriginals();
-      this.GetObjectModeController().Delete((IEnumerable<Guid>) this.GetStateTracker().PinnedIds());
+      this.GetObjectModeController().Delete(this.GetStateTracker().PinnedIds());
       RhinoApp.WriteLine(Messages.BlockEditCancelled());
     }
 
@@ -152,7 +152,7 @@ namespace AlnoNor.Editing {
       this.GetStateTracker().RemoveAllEntries();
       this.GetOutsideObjectsDisplay().RestoreOutsideObjects();
       this.GetObjectModeController().Show(this.GetEditedBlock().GetInstanceId());
-      this.GetObjectModeController().Delete((IEnumerable<Guid>) this.GetStateTracker().EditableIds());
+      this.GetObjectModeController().Delete(this.GetStateTracker().EditableIds());
     }
   }
 }

@@ -24,7 +24,7 @@ internal class RenameDefinitionStep : NameHandler
             output = null;
             return true;
         }
-        var instDef = ((EditSession)_session).GetDocument().InstanceDefinitions.Find(newName);
+        var instDef = _session.GetDocument().InstanceDefinitions.Find(newName);
         if (instDef != null)
         {
             Dialogs.ShowMessage(Messages.BlockNameExists(), Messages.DialogTitle());
@@ -39,10 +39,10 @@ internal class RenameDefinitionStep : NameHandler
     protected override bool ApplyName(string input)
     {
         int defIndex = _session.GetEditedBlock().GetDefinitionIndex();
-        return ((EditSession)_session).GetDocument().InstanceDefinitions.Modify(
+        return _session.GetDocument().InstanceDefinitions.Modify(
                            defIndex,
                            input,
-                           ((EditSession)_session).GetDocument().InstanceDefinitions[defIndex].Description,
+                           _session.GetDocument().InstanceDefinitions[defIndex].Description,
                            true);
     }
 }

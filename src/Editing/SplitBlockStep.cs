@@ -23,10 +23,10 @@ internal class SplitBlockStep : RemoveObjectsStepBase
         foreach (var obj in objs)
             _runner.GetStateTracker().AddState(obj, EditFlags.Hidden | EditFlags.Removed, true, true);
 
-        using (new UndoRecords.Record($"{Strings.RemoveObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}{Strings.ClosingParenthesis()}", ((EditSession)_runner).GetDocument()))
+        using (new UndoRecords.Record($"{Strings.RemoveObjectsUndoPrefix()}{_runner.GetDisplayName()}{Strings.ClosingParenthesis()}", _runner.GetDocument()))
         {
-            ((EditSession)_runner).GetDocument().AddCustomUndoEvent(
-            $"{Strings.RemoveObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}{Strings.ClosingParenthesis()}",
+            _runner.GetDocument().AddCustomUndoEvent(
+            $"{Strings.RemoveObjectsUndoPrefix()}{_runner.GetDisplayName()}{Strings.ClosingParenthesis()}",
             OnUndoHide,
             objs.Select(x=>x.Id).ToArray());
         }
@@ -41,7 +41,7 @@ internal class SplitBlockStep : RemoveObjectsStepBase
 
         foreach (var item in objs)
             _runner.GetStateTracker().RemoveState(item, EditFlags.Hidden | EditFlags.Removed, true, false);
-        ((EditSession)_runner).GetDocument().ClearRedoRecords();
+        _runner.GetDocument().ClearRedoRecords();
     }
 
     public void ReleaseRemovedObjects()
@@ -57,10 +57,10 @@ internal class SplitBlockStep : RemoveObjectsStepBase
     {
         if (_needUndoUpdated)
         {
-            ((EditSession)_runner).GetDocument().AddCustomUndoEvent(
-            $"{Strings.RestorePinnedObjectsUndoPrefix()}{((EditSession)_runner).GetDisplayName()}",
+            _runner.GetDocument().AddCustomUndoEvent(
+            $"{Strings.RestorePinnedObjectsUndoPrefix()}{_runner.GetDisplayName()}",
             UndoData.OnReleaseUndone,
-            new UndoData(((EditSession)_runner).GetDocument(), _runner.GetStateTracker().PinnedIds()));
+            new UndoData(_runner.GetDocument(), _runner.GetStateTracker().PinnedIds()));
         }
     }
 
@@ -69,7 +69,7 @@ internal class SplitBlockStep : RemoveObjectsStepBase
         _runner.GetObjectModeController().Show(rObj);
         _runner.GetStateTracker().EditableIds().Remove(rObj.Id);
 
-        ((EditSession)_runner).GetPrevious()?.GetStateTracker().AddState(rObj, EditFlags.Created, true, true);
+        _runner.GetPrevious()?.GetStateTracker().AddState(rObj, EditFlags.Created, true, true);
     }
 
     readonly struct UndoData

@@ -49,7 +49,7 @@ namespace AlnoNor.Commands.EditorCommands
             {
                 session.SetCreatesNewDefinition(false);
                 InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
-                ((EditSession)session).GetDocument().ClearRedoRecords();
+                session.GetDocument().ClearRedoRecords();
             }
         }
     }

@@ -12,7 +12,7 @@ namespace AlnoNor.Editor.EditInfo
     [ClassIdAttribute("9ECF7ED9-F5AA-4DE4-B4FB-9DBA2770127A")]
     public class BriroNoUserData : UserData
     {
-        private UInt32 ChunkVersion1 = 1034458275;
+        private uint ChunkVersion1 = 1034458275;
         private int MajorVersion = 1;
         private int MinorVersion = 1;
 
@@ -20,7 +20,7 @@ namespace AlnoNor.Editor.EditInfo
 
         public override string Description => Loc.EditDataDescription;
 
-        public UInt32[] Masks
+        public uint[] Masks
         {
             get => masks;
             set => masks = value;
@@ -36,7 +36,7 @@ namespace AlnoNor.Editor.EditInfo
             set => objectId = value;
         }
 
-        private UInt32[] masks = Array.Empty<UInt32>();
+        private uint[] masks = Array.Empty<uint>();
         private int[] packedEntries = Array.Empty<int>();
         private Guid objectId;
 
@@ -91,7 +91,7 @@ namespace AlnoNor.Editor.EditInfo
                 {
                     objectId = archive.ReadGuid();
                     int count = archive.ReadInt();
-                    masks = new UInt32[count];
+                    masks = new uint[count];
                     for (int i = 0; i < count; i++)
                         masks[i] = archive.ReadUInt();
 

@@ -13,9 +13,8 @@ namespace AlnoNor {
 
     public void PlaceMembers(EditedBlock block)
     {
-      RhinoObject[] members = block.GetDefinitionObjects();
       var failedIds = new List<Guid>();
-      foreach(RhinoObject r in members) {
+      foreach(RhinoObject r in block.GetDefinitionObjects()) {
         RhinoObject obj = this.PlaceTransformed(r, block.GetInstanceTransform());
         if(obj != null) {
           this.session.GetStateTracker().AddState(obj, EditFlags.BlockMember, true, true);
@@ -32,8 +31,7 @@ namespace AlnoNor {
       }
       Guid id;
       if(source is InstanceObject nested) {
-        InstanceDefinition instanceDefinition = nested.InstanceDefinition;
-        id = this.session.GetDocument().Objects.AddInstanceObject(instanceDefinition.Index, xform * nested.InstanceXform, nested.Attributes);
+        id = this.session.GetDocument().Objects.AddInstanceObject(nested.InstanceDefinition.Index, xform * nested.InstanceXform, nested.Attributes);
       } else {
         try {
           id = this.session.GetDocument().Objects.Transform(source.Id, xform, false);
@@ -48,11 +46,11 @@ namespace AlnoNor {
       if(xform.Determinant < 0.0 && Math.Abs(xform.Determinant + 1.0) > 1e-06) {
         if(r is BrepObject brepObject && brepObject.BrepGeometry.IsSolid == false) {
           brepObject.BrepGeometry.Flip();
-          ((RhinoObject) brepObject).CommitChanges();
+          brepObject.CommitChanges();
         }
         if(r is MeshObject meshObject) {
           meshObject.MeshGeometry.Flip(true, true, true);
-          ((RhinoObject) meshObject).CommitChanges();
+          meshObject.CommitChanges();
         }
       }
       return r;

@@ -20,8 +20,7 @@ namespace AlnoNor {
         foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
           Plane plane = rhinoView.ActiveViewport.ConstructionPlane();
           if(rhinoView.ActiveViewport.IsPlanView) {
-            Vector3d zAxis = plane.ZAxis;
-            if(zAxis.IsParallelTo(this.instancePlane.ZAxis) != 0) {
+            if(plane.ZAxis.IsParallelTo(this.instancePlane.ZAxis) != 0) {
               this.savedPlanes[rhinoView.ActiveViewportID] = plane;
               rhinoView.ActiveViewport.SetConstructionPlane(this.instancePlane);
             };

@@ -9,13 +9,13 @@ namespace AlnoNor {
     private readonly Transform transform;
     private readonly Transform inverseTransform;
     private readonly Guid instanceId;
-    private Int32 definitionIndex;
+    private int definitionIndex;
     private readonly InstanceObject instance;
-    private readonly Boolean isMirrored;
+    private readonly bool isMirrored;
     private readonly BoundingBox definitionBounds;
-    private readonly String definitionName;
+    private readonly string definitionName;
     private readonly BoundingBox instanceBounds;
-    private readonly Int32[] definitionIndices;
+    private readonly int[] definitionIndices;
     public Transform GetInstanceTransform() {
       return this.transform;
     }
@@ -28,11 +28,11 @@ namespace AlnoNor {
       return this.instanceId;
     }
 
-    public Int32 GetDefinitionIndex() {
+    public int GetDefinitionIndex() {
       return this.definitionIndex;
     }
 
-    private void SetDefinitionIndex(Int32 index) {
+    private void SetDefinitionIndex(int index) {
       this.definitionIndex = index;
     }
 
@@ -40,7 +40,7 @@ namespace AlnoNor {
       return this.instance;
     }
 
-    public Boolean IsMirrored() {
+    public bool IsMirrored() {
       return this.isMirrored;
     }
 
@@ -48,7 +48,7 @@ namespace AlnoNor {
       return this.definitionBounds;
     }
 
-    public String GetDefinitionName() {
+    public string GetDefinitionName() {
       return this.definitionName;
     }
 
@@ -56,7 +56,7 @@ namespace AlnoNor {
       return this.instanceBounds;
     }
 
-    public Int32[] GetEditedDefinitionIndices() {
+    public int[] GetEditedDefinitionIndices() {
       return this.definitionIndices;
     }
 
@@ -83,9 +83,8 @@ namespace AlnoNor {
       this.definitionBounds = bounds;
 
       var geometryBounds = BoundingBox.Empty;
-      foreach(RhinoObject s in ((RhinoObject) instance).GetSubObjects()) {
-        var bbox = s.Geometry.GetBoundingBox(true);
-        geometryBounds.Union(bbox);
+      foreach(RhinoObject s in instance.GetSubObjects()) {
+        geometryBounds.Union(s.Geometry.GetBoundingBox(true));
       }
       this.instanceBounds = geometryBounds;
 
@@ -94,7 +93,7 @@ namespace AlnoNor {
       this.definitionIndices = indices.ToArray();
     }
 
-    public Boolean IsEditedDefinitionInstance(RhinoObject obj)
+    public bool IsEditedDefinitionInstance(RhinoObject obj)
     {
       return obj is InstanceObject nested && this.GetEditedDefinitionIndices().Contains(nested.InstanceDefinition.Index);
     }
@@ -103,7 +102,7 @@ namespace AlnoNor {
       return this.GetInstance().InstanceDefinition.GetObjects();
     }
 
-    public void UpdateDefinitionIndex(Int32 index) {
+    public void UpdateDefinitionIndex(int index) {
       this.SetDefinitionIndex(index);
     }
   }
