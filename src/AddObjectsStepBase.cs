@@ -54,7 +54,7 @@ namespace AlnoNor
             }
             if (_session.GetInstanceModeSwitch().CurrentMode() != OutsideMode.Locked)
             {
-                bool offerOnlyNormal = !봉.뵊(Preference.OfferHiddenOutsideOnAdd);
+                bool offerOnlyNormal = !Preferences.Get(Preference.OfferHiddenOutsideOnAdd);
                 foreach (RhinoObject other in others)
                 {
                     if (other.IsLocked == false)
@@ -125,7 +125,7 @@ namespace AlnoNor
             string prompt = Messages.SelectObjectsToAddPrompt();
             GetObject getObject = new GetObject();
             getObject.SetCommandPrompt(prompt);
-            move = 봉.뵊(Preference.AddObjectsMove);
+            move = Preferences.Get(Preference.AddObjectsMove);
             OptionToggle toggle = new OptionToggle(move, Messages.AddModeCopy(), Messages.AddModeMove());
             getObject.AddOptionToggle(Messages.AddModeOption(), ref toggle);
             getObject.SubObjectSelect = false;
@@ -148,7 +148,7 @@ namespace AlnoNor
                 return Result.Failure;
             }
             move = toggle.CurrentValue;
-            봉.뵊(Preference.AddObjectsMove, move, true);
+            Preferences.Set(Preference.AddObjectsMove, move, true);
             for (int i = 0; i < getObject.ObjectCount; i++)
             {
                 ObjRef objRef = getObject.Object(i);

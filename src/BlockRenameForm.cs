@@ -51,7 +51,7 @@ namespace AlnoNor
                     MessageBox.Show(useLocalizedText ? Strings.CommandRunningMessageKorean() : Strings.CommandRunningMessage());
                     return;
                 }
-                PerformBlockRenameCommand.Instance.뵊(pairs);
+                PerformBlockRenameCommand.Instance.SetTranslations(pairs);
                 RhinoApp.ExecuteCommand(doc, PerformBlockRenameCommand.Instance.EnglishName);
             }
             catch (Exception ex)

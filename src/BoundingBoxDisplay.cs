@@ -109,8 +109,8 @@ namespace AlnoNor
             SetSelectedCorners(boundingBox);
             boundingBox.Transform(Transform.Scale(boundingBox.Center, 1.1));
             bounds.Union(boundingBox);
-            SetLineThickness((봉.뵊(Preference.ThickBoundingBoxLines)) ? 4 : 2);
-            SetHidden(봉.뵊(Preference.HideBoundingBox));
+            SetLineThickness((Preferences.Get(Preference.ThickBoundingBoxLines)) ? 4 : 2);
+            SetHidden(Preferences.Get(Preference.HideBoundingBox));
         }
 
         public void SetInstanceBoxes(BoundingBox[] instanceBoxes)
@@ -122,7 +122,7 @@ namespace AlnoNor
                 bounds.Union(instanceBox);
             }
             instanceLines = list.ToArray();
-            SetHidden(봉.뵊(Preference.HideBoundingBox));
+            SetHidden(Preferences.Get(Preference.HideBoundingBox));
         }
 
         public void SetSelectionInPlane(RhinoViewport activeViewport, RhinoObject[] selectedObjects)

@@ -43,24 +43,24 @@ namespace AlnoNor.Commands.BelvoRix
             Result result = RhinoGet.GetMultipleObjects("Select curves", false, new GetObjectGeometryFilter(curveFilter), out ObjRef[] selected);
             if (result == Result.Success)
             {
-                봎 con = new 봎(doc, "CurveToColumns", this, true,true);
-                con.뵊("ProfilePlane", true, "CurveFrame", "CPlane");
-                con.뵊("Thickness", true, "Pick", "CPlaneY");
-                con.뵊("PickWith", true, "Curve", "Line");
-                con.뵊();
+                OptionGetter options = new OptionGetter(doc, "CurveToColumns", this, true,true);
+                options.AddToggle("ProfilePlane", true, "CurveFrame", "CPlane");
+                options.AddToggle("Thickness", true, "Pick", "CPlaneY");
+                options.AddToggle("PickWith", true, "Curve", "Line");
+                options.Get();
 
-                var flgOneLine = con.뵊("ProfilePlane");
-                var fgl3dm = con.뵊("Thickness");
-                var flgInCp = con.뵊("PickWith");
+                var useCPlane = options.GetBool("ProfilePlane");
+                var thicknessAlongCPlaneY = options.GetBool("Thickness");
+                var pickWithLine = options.GetBool("PickWith");
 
-                con.Dispose();
+                options.Dispose();
 
                 Line line;
                 Curve pickcurve = null;
 
-                if (!fgl3dm)
+                if (!thicknessAlongCPlaneY)
                 {
-                    if (flgInCp)
+                    if (pickWithLine)
                     {
                         result = RhinoGet.GetLine(out line);
                         pickcurve = null;
@@ -68,12 +68,12 @@ namespace AlnoNor.Commands.BelvoRix
                     }
                     else
                     {
-                        result = RhinoGet.GetOneObject("Select Curve", false, ObjectType.Curve, out ObjRef o);
+                        result = RhinoGet.GetOneObject("Select Curve", false, ObjectType.Curve, out ObjRef pickedRef);
 
                         line = Line.Unset; 
                         if (result == Result.Success)
                         {
-                            pickcurve = o.Curve();
+                            pickcurve = pickedRef.Curve();
                         }
                         else
                         {
@@ -91,30 +91,30 @@ namespace AlnoNor.Commands.BelvoRix
                 planes.Clear();
                 foreach (ObjRef objref in selected)
                 {
-                    Curve curve2 = objref.Curve();
-                    Plane item = GetPlane(doc, curve2, pickcurve, line, flgOneLine, fgl3dm, flgInCp);
-                    curves.Add(curve2);
-                    planes.Add(item);
+                    Curve curve = objref.Curve();
+                    Plane plane = GetPlane(doc, curve, pickcurve, line, useCPlane, thicknessAlongCPlaneY, pickWithLine);
+                    curves.Add(curve);
+                    planes.Add(plane);
                 }
 
                 columnHeight = curves[0].GetLength() / 10.0;
                 
                 // columnHeight and columnThickness are the same val
                 columnThickness = columnHeight;
-                봎 con2 = new 봎(doc, "Actions", this, true, true);
-                con2.AddDouble("ColumnHeight", columnHeight, 0.0,
+                OptionGetter sizeOptions = new OptionGetter(doc, "Actions", this, true, true);
+                sizeOptions.AddDouble("ColumnHeight", columnHeight, 0.0,
                     double.NaN);
-                con2.AddDouble("ColumnThickness", columnThickness,
+                sizeOptions.AddDouble("ColumnThickness", columnThickness,
                     0.0, double.NaN);
-                con2.Changed += getOptions;
-                var con2Result = con2.뵊();
-                con2.Dispose();
-                if (con2Result == GetResult.Cancel) return Result.Cancel;
+                sizeOptions.Changed += PreviewColumns;
+                var sizeResult = sizeOptions.Get();
+                sizeOptions.Dispose();
+                if (sizeResult == GetResult.Cancel) return Result.Cancel;
 
                 List<Brep> solids = GetSolids();
-                foreach (var t in solids)
+                foreach (var solid in solids)
                 {
-                    doc.Objects.AddBrep(t);
+                    doc.Objects.AddBrep(solid);
                 }
             }
 
@@ -131,8 +131,8 @@ namespace AlnoNor.Commands.BelvoRix
                 if (columnHeight <= 0 || columnThickness <= 0) break;
 
                 var rect = new Rectangle3d(planes[i], X, Y).ToNurbsCurve();
-                Brep[] b = Brep.CreateFromSweep(curves[i], rect, false, 0.001);
-                solids.AddRange(b);
+                Brep[] sweeps = Brep.CreateFromSweep(curves[i], rect, false, 0.001);
+                solids.AddRange(sweeps);
             }
 
             // Close Brep
@@ -144,14 +144,14 @@ namespace AlnoNor.Commands.BelvoRix
             return solids;
         }
 
-        void getOptions(RhinoDoc doc, 봎 con, PreviewConduit conclass)
+        void PreviewColumns(RhinoDoc doc, OptionGetter getter, PreviewConduit preview)
         {
-            columnHeight = con.GetDouble("ColumnHeight");
-            columnThickness = con.GetDouble("ColumnThickness");
+            columnHeight = getter.GetDouble("ColumnHeight");
+            columnThickness = getter.GetDouble("ColumnThickness");
             var solids = GetSolids();
             foreach (Brep solid in solids)
             {
-                conclass.Add(solid);
+                preview.Add(solid);
             }
         }
 
@@ -174,13 +174,13 @@ namespace AlnoNor.Commands.BelvoRix
         /// Calculates the plane to use.
         /// </summary>
         /// <param name="doc"></param>
-        /// <param name="curve1">The curve to be swept</param>
-        /// <param name="curve2">
+        /// <param name="sweepCurve">The curve to be swept</param>
+        /// <param name="thicknessCurve">
         /// This describes the column thickness in rotation invariant columns
         /// </param>
         /// <param name="line">This describes the column thickness in rotation variant columns</param>
-        /// <param name="cplane">if true: uses the construction plane rotation for the columns</param>
-        /// <param name="isRotInvariantCol">
+        /// <param name="useCPlane">if true: uses the construction plane rotation for the columns</param>
+        /// <param name="thicknessAlongCPlaneY">
         /// if true: The columns are oriented according
         /// to the curve directions and curve2 describes its thickness
         /// </param>
@@ -188,33 +188,33 @@ namespace AlnoNor.Commands.BelvoRix
         /// <returns>
         /// The plane where the curve will be swept at
         /// </returns>
-        Plane GetPlane(RhinoDoc doc, Curve curve1, Curve curve2, Line line, bool cplane,
-            bool isRotInvariantCol, bool isOneLine)
+        Plane GetPlane(RhinoDoc doc, Curve sweepCurve, Curve thicknessCurve, Line line, bool useCPlane,
+            bool thicknessAlongCPlaneY, bool isOneLine)
         {
             var cplaneresult = doc.Views.ActiveView.ActiveViewport.ConstructionPlane();
             Plane frame;
 
-            if (cplane)
+            if (useCPlane)
             {
                 frame = cplaneresult;
-                frame.Origin = curve1.PointAtStart;
+                frame.Origin = sweepCurve.PointAtStart;
             }
             else
             {
-                curve1.PerpendicularFrameAt(curve1.Domain.T0, out frame);
+                sweepCurve.PerpendicularFrameAt(sweepCurve.Domain.T0, out frame);
             }
 
-            if (isRotInvariantCol)
+            if (thicknessAlongCPlaneY)
             {
-                if (!cplane)
+                if (!useCPlane)
                 {
                     var yAxis = cplaneresult.YAxis;
                     var transform = Transform.PlanarProjection(frame);
                     yAxis.Transform(transform);
                     if (!yAxis.IsTiny())
                     {
-                        var yAxis2 = Vector3d.CrossProduct(yAxis, frame.Normal);
-                        frame = new Plane(frame.Origin, yAxis2, yAxis);
+                        var xAxis = Vector3d.CrossProduct(yAxis, frame.Normal);
+                        frame = new Plane(frame.Origin, xAxis, yAxis);
                     }
                 }
             }
@@ -229,8 +229,8 @@ namespace AlnoNor.Commands.BelvoRix
                 else
                 {
                     // Use the second curve to create accurate closest point
-                    curve2.ClosestPoint(frame.Origin, out var cu);
-                    thicknDir = curve2.TangentAt(cu);
+                    thicknessCurve.ClosestPoint(frame.Origin, out var closestT);
+                    thicknDir = thicknessCurve.TangentAt(closestT);
                     thicknDir.Rotate(System.Math.PI / 2, frame.Normal);
                 }
 
@@ -238,8 +238,8 @@ namespace AlnoNor.Commands.BelvoRix
 
                 if (!thicknDir.IsTiny())
                 {
-                    Vector3d yAxis2 = Vector3d.CrossProduct(thicknDir, frame.Normal);
-                    frame = new Plane(frame.Origin, yAxis2, thicknDir);
+                    Vector3d xAxis = Vector3d.CrossProduct(thicknDir, frame.Normal);
+                    frame = new Plane(frame.Origin, xAxis, thicknDir);
                 }
             }
 

@@ -14,7 +14,7 @@ namespace AlnoNor
         {
             started = false;
 
-            if (봉.뵊(Preference.DisableDoubleClickGroupEdit))
+            if (Preferences.Get(Preference.DisableDoubleClickGroupEdit))
             {
                 UsageReporter.Record(UsageId.GroupEditBlocked);
                 return;

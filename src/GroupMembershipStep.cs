@@ -13,7 +13,7 @@ namespace AlnoNor
         {
             if (_groupSession.GetObjectModeController().TryFind(_groupSession.GetEditedGroup().GetObjectIds(), out RhinoObject[] members))
             {
-                봽.뵊(members, RemoveFromGroup);
+                EnumerableExtensions.ForEach(members, RemoveFromGroup);
             }
         }
         public void RegroupObjects()
@@ -23,7 +23,7 @@ namespace AlnoNor
             {
                 return;
             }
-            봽.뵊(objects, AddToGroup);
+            EnumerableExtensions.ForEach(objects, AddToGroup);
         }
         private void RemoveFromGroup(RhinoObject obj)
         {

@@ -57,7 +57,7 @@ namespace AlnoNor
             if (removed != null)
             {
                 int level = StateStack.TopIndex();
-                봽.뵊(removed, item => item.Restore(args.Document, level));
+                EnumerableExtensions.ForEach(removed, item => item.Restore(args.Document, level));
             }
         }
         private readonly struct RemovedObject

@@ -10,7 +10,7 @@ namespace AlnoNor
 
         private void LoadBitmap(RhinoView rhinoView)
         {
-            Bitmap bitmap = (Messages.IsKorean() ? 볦.뵆() : 볦.봚());
+            Bitmap bitmap = (Messages.IsKorean() ? ImageResources.GuideImageKorean() : ImageResources.GuideImage());
             float scale = (float)(rhinoView.Bounds.Height - 100.0) / 831f;
             if (scale < 1f)
             {

@@ -113,7 +113,7 @@ namespace AlnoNor
             _session = session;
             _session.GetEditMode().Reload();
             _session.GetEditMode().Refresh();
-            SetCompactMode(봉.뵊(Preference.CompactMode));
+            SetCompactMode(Preferences.Get(Preference.CompactMode));
             if (IsCompactMode())
                 UsageReporter.Record(UsageId.CompactMode);
         }

@@ -43,7 +43,7 @@ namespace AlnoNor
         {
             if (e.MouseButton == MouseButton.Left && !e.CtrlKeyDown && !e.ShiftKeyDown && _clickAccepted)
             {
-                var closeOnDoubleClick = 봉.뵊(Preference.DoubleClickCloses);
+                var closeOnDoubleClick = Preferences.Get(Preference.DoubleClickCloses);
                 if (closeOnDoubleClick) 
                     UsageReporter.Record(UsageId.DoubleClickClose);
                 var saveOnDoubleClick = StateStack.HasAny() && !closeOnDoubleClick && NothingSelected(e.View.Document.Objects.GetObjectList(new ObjectEnumeratorSettings

@@ -25,7 +25,7 @@ namespace AlnoNor {
       }
 
       public override void Reload() {
-         showNameTags = 봉.뵊(Preference.ShowInstanceNames);
+         showNameTags = Preferences.Get(Preference.ShowInstanceNames);
          nameTags = null;
 
          if (showNameTags) {

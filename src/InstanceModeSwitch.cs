@@ -19,10 +19,10 @@ namespace AlnoNor
 		{
 			_session = session;
 			_kind = session.GetKind();
-			if (봉.뵊(Preference.OutsideModeUnlocked))
+			if (Preferences.Get(Preference.OutsideModeUnlocked))
 			{
 				bool fullMode;
-				if (this.CanUseFullMode() && 봉.뵊(Preference.OutsideModeShown))
+				if (this.CanUseFullMode() && Preferences.Get(Preference.OutsideModeShown))
 				{
 					fullMode = true;
 				}
@@ -38,7 +38,7 @@ namespace AlnoNor
 
 		private bool CanUseFullMode()
 		{
-			return _kind == EditKind.Block && 봉.뵊(Preference.AllowFullDisplayMode);
+			return _kind == EditKind.Block && Preferences.Get(Preference.AllowFullDisplayMode);
 		}
 
 		public void CycleMode()
@@ -90,8 +90,8 @@ namespace AlnoNor
 
 		private void SaveSettings()
 		{
-			봉.뵊(Preference.OutsideModeUnlocked, (_mode != OutsideMode.Locked) ? true : false, true);
-			봉.뵊(Preference.OutsideModeShown, (_mode == OutsideMode.Shown) ? true : false, true);
+			Preferences.Set(Preference.OutsideModeUnlocked, (_mode != OutsideMode.Locked) ? true : false, true);
+			Preferences.Set(Preference.OutsideModeShown, (_mode == OutsideMode.Shown) ? true : false, true);
 		}
 
 		public bool ToggleOtherInstances()

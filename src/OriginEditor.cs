@@ -93,19 +93,19 @@ internal class OriginEditor
         _showOffset = true;
 
         var label = Messages.ChangeOriginPrompt();
-        var gp = new 봎(_session.GetDocument(), label, null, true, true);
+        var gp = new OptionGetter(_session.GetDocument(), label, null, true, true);
         var basePointOption = Messages.PickOption();
         var offsetOption = Messages.KeepInstancesOption();
 
-        gp.뵊(basePointOption, useBasePoint, Messages.PickOptionPlane(), Messages.PickOptionPoint());
+        gp.AddToggle(basePointOption, useBasePoint, Messages.PickOptionPlane(), Messages.PickOptionPoint());
 
-        gp.뵊(offsetOption, _showOffset, Messages.No(), Messages.Yes());
+        gp.AddToggle(offsetOption, _showOffset, Messages.No(), Messages.Yes());
 
-        if (gp.뵊() == GetResult.Cancel)
+        if (gp.Get() == GetResult.Cancel)
             return false;
 
-        useBasePoint = gp.뵊(basePointOption);
-        _showOffset = gp.뵊(offsetOption);
+        useBasePoint = gp.GetBool(basePointOption);
+        _showOffset = gp.GetBool(offsetOption);
 
         var getResult = Result.Success;
         var basePoint = Point3d.Unset;
@@ -117,7 +117,7 @@ internal class OriginEditor
         }
         else
         {
-            selectionPlane = 补助命令.设定工作平面();
+            selectionPlane = WorkPlanePicker.PickWorkPlane();
         }
 
 

@@ -285,7 +285,7 @@ namespace AlnoNor
                     GetOnMenuClicked()?.Invoke();
                     break;
                 case UsageId.Notice:
-                    봗.Show();
+                    Notice.Show();
                     break;
             }
             _dc.Redraw();

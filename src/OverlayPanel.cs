@@ -40,34 +40,34 @@ namespace AlnoNor {
 
       private void Layout(EditMode mode) {
          bool isGroupEditMode = mode is GroupEditMode;
-         this.Scale = 봉.뵊(Preference.LargePanel) ? 1.3f : 1f;
+         this.Scale = Preferences.Get(Preference.LargePanel) ? 1.3f : 1f;
 
-         bool addCancelShown = 봉.뵊(Preference.ShowAddCancelLabels);
+         bool addCancelShown = Preferences.Get(Preference.ShowAddCancelLabels);
          buttons.GetAddButton().SetPlacement(addCancelShown ? isGroupEditMode ? Placement.Full : Placement.Side : Placement.Hidden);
          buttons.GetCancelButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : addCancelShown ? Placement.Half : Placement.Hidden);
 
-         bool removeRenameShown = 봉.뵊(Preference.ShowRemoveRenameLabels);
+         bool removeRenameShown = Preferences.Get(Preference.ShowRemoveRenameLabels);
          buttons.GetRemoveButton().SetPlacement(removeRenameShown ? Placement.Half : Placement.Hidden);
          buttons.GetRenameButton().SetPlacement(removeRenameShown ? Placement.Side : Placement.Hidden);
 
-         bool outsideModeShown = 봉.뵊(Preference.ShowOutsideModeLabel);
+         bool outsideModeShown = Preferences.Get(Preference.ShowOutsideModeLabel);
          buttons.GetLockHideOutsideButton().SetPlacement(outsideModeShown ? Placement.Full : Placement.Hidden);
 
-         bool originShown = 봉.뵊(Preference.ShowOriginState);
+         bool originShown = Preferences.Get(Preference.ShowOriginState);
          buttons.GetOriginButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : originShown ? Placement.Full : Placement.Hidden);
 
-         bool uniqueShown = 봉.뵊(Preference.ShowUniqueState);
+         bool uniqueShown = Preferences.Get(Preference.ShowUniqueState);
          buttons.GetUniqueButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : uniqueShown ? Placement.Full : Placement.Hidden);
 
-         bool cPlaneShown = 봉.뵊(Preference.ShowCPlaneState);
+         bool cPlaneShown = Preferences.Get(Preference.ShowCPlaneState);
          buttons.GetCPlaneButton().SetPlacement(isGroupEditMode ? (Placement)(-1) : cPlaneShown ? Placement.Full : Placement.Hidden);
 
-         bool saveHintShown = 봉.뵊(Preference.ShowSaveHint);
+         bool saveHintShown = Preferences.Get(Preference.ShowSaveHint);
          buttons.GetSaveHintButton().SetPlacement(saveHintShown ? Placement.Full : Placement.Hidden);
 
-         봽.뵊(buttons.GetButtons(), w => w.SetShown(w.GetPlacement() != Placement.Side || this.IsExpanded()));
+         EnumerableExtensions.ForEach(buttons.GetButtons(), w => w.SetShown(w.GetPlacement() != Placement.Side || this.IsExpanded()));
 
-         buttons.GetNoticeButton().SetShown(봗.뵊());
+         buttons.GetNoticeButton().SetShown(Notice.IsPending());
 
          System.Drawing.Color background = Widget.GetBackgroundColor(mode.GetOwner().GetKind());
          System.Drawing.Color foreground = System.Drawing.Color.White;
@@ -78,7 +78,7 @@ namespace AlnoNor {
          buttons.GetHintsButton().SetColors(foreground, background, false);
 
          bool hasUserName = mode.GetOwner().GetNameHandler().HasUserDefinedName();
-         string nameText = mode.GetOwner().GetNameHandler().GetDisplayName(봉.뵊(Preference.ShowStatusDetails));
+         string nameText = mode.GetOwner().GetNameHandler().GetDisplayName(Preferences.Get(Preference.ShowStatusDetails));
          buttons.GetSaveButton().SetText(nameText, hasUserName ? System.Drawing.Color.GreenYellow : foreground, background);
 
          buttons.GetAddButton().SetText(Messages.AddLabel(), foreground, background);
@@ -116,12 +116,12 @@ namespace AlnoNor {
 
             buttons.GetUniqueButton().SetText(blockSession.CreatesNewDefinition() ? Messages.UniqueOn() : Messages.UniqueOff(), blockSession.CreatesNewDefinition() ? System.Drawing.Color.GreenYellow : foreground, background);
 
-            bool cPlaneAligned = 봉.뵊(Preference.AlignCPlaneWithBlock);
+            bool cPlaneAligned = Preferences.Get(Preference.AlignCPlaneWithBlock);
             buttons.GetCPlaneButton().SetText(cPlaneAligned ? Messages.CPlaneAligned() : Messages.CPlaneFree(), cPlaneAligned ? foreground : dimmed, background);
          }
 
          buttons.GetHelpButton().SetText(ProductInfo.UpdateAvailable ? Messages.UpdateAvailable() : Messages.HelpLabel(), foreground, background);
-         if (봗.뵊()) {
+         if (Notice.IsPending()) {
             buttons.GetNoticeButton().SetText(Messages.NoticeTitle(), System.Drawing.Color.Red, background);
          }
 
@@ -143,7 +143,7 @@ namespace AlnoNor {
             .Select(w => (ILayoutItem)new LabelItem(w)).OrderBy(item => item.GetOrder()).ToArray();
 
          float mainWidth = mainColumn.Max(item => item.GetWidth());
-         봽.뵊(mainColumn, item => item.SetWidth(mainWidth));
+         EnumerableExtensions.ForEach(mainColumn, item => item.SetWidth(mainWidth));
 
          float mainHeight = mainColumn.Sum(item => item.GetHeight()) + Spacing * (mainColumn.Length - 1);
 
@@ -219,10 +219,10 @@ namespace AlnoNor {
 
          System.Drawing.PointF origin;
 
-         if (봉.뵊(Preference.PinPanelTopLeft)) {
+         if (Preferences.Get(Preference.PinPanelTopLeft)) {
             origin = new System.Drawing.PointF(args.Viewport.Bounds.Left + EdgeMargin,
                args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale);
-         } else if (봉.뵊(Preference.PinPanelTopRight)) {
+         } else if (Preferences.Get(Preference.PinPanelTopRight)) {
             origin = new System.Drawing.PointF(args.Viewport.Bounds.Right - this.GetSize().Width * scale - EdgeMargin,
                   args.Viewport.Bounds.Top + TopMargin * args.Display.DpiScale);
          } else {
@@ -239,7 +239,7 @@ namespace AlnoNor {
             origin = new System.Drawing.PointF(x, y);
          }
 
-         봽.뵊(buttons.GetButtons().Where(w => w.IsVisible()), w => {
+         EnumerableExtensions.ForEach(buttons.GetButtons().Where(w => w.IsVisible()), w => {
             w.Arrange(origin, scale);
             w.Draw(args.Display, scale);
          });
@@ -249,7 +249,7 @@ namespace AlnoNor {
             buttons.GetHelpButton().DrawBadge(args.Display, scale);
          }
 
-         if (봗.뵊()) {
+         if (Notice.IsPending()) {
             buttons.GetNoticeButton().DrawBadge(args.Display, scale);
          }
       }

@@ -54,7 +54,7 @@ namespace AlnoNor
         {
             try
             {
-                var addresses = await Dns.GetHostAddressesAsync(뵖.뵊());
+                var addresses = await Dns.GetHostAddressesAsync(UsageServerAddress.GetHost());
                 return addresses.Length > 0 ? addresses[0] : null;
             }
             catch { return null; }
@@ -64,14 +64,14 @@ namespace AlnoNor
         {
             using (var client = new TcpClient())
             {
-                var connect = client.ConnectAsync(ip, 뵖.봕());
+                var connect = client.ConnectAsync(ip, UsageServerAddress.GetPort());
                 if (await Task.WhenAny(connect, Task.Delay(5000)) != connect)
                     throw new TimeoutException(Strings.UsageServerTimeout());
                 if (!client.Connected)
                     return;
                 using (var stream = client.GetStream())
                 {
-                    var data = 뵕.뵊(뵕.뵊(pairs));
+                    var data = UsageReportEncoder.AddHeaderAndTrailer(UsageReportEncoder.ToByteArray(pairs));
                     await stream.WriteAsync(data, 0, data.Length);
                     HandleResponse(await ReadResponseAsync(stream));
                 }
@@ -121,7 +121,7 @@ namespace AlnoNor
             {
                 var msg = values[1];
                 var url = values.Length > 2 ? values[2] : Strings.Empty();
-                봗.뵊(msg, url);
+                Notice.Post(msg, url);
             }
         }
     }

@@ -46,16 +46,16 @@ namespace AlnoNor.Tests
         /// <summary>Sets the preferences, runs the body, closes any session and puts the preferences back.</summary>
         static void With(Action body, params (Preference key, bool value)[] prefs)
         {
-            var old = prefs.Select(p => 봉.뵊(p.key)).ToArray();
+            var old = prefs.Select(p => Preferences.Get(p.key)).ToArray();
             try
             {
-                foreach (var p in prefs) 봉.뵊(p.key, p.value, true);
+                foreach (var p in prefs) Preferences.Set(p.key, p.value, true);
                 body();
             }
             finally
             {
                 for (int i = 0; Open && i < 5; i++) Run("BlockCancel");
-                for (int i = 0; i < prefs.Length; i++) 봉.뵊(prefs[i].key, old[i], true);
+                for (int i = 0; i < prefs.Length; i++) Preferences.Set(prefs[i].key, old[i], true);
             }
         }
 
@@ -238,7 +238,7 @@ namespace AlnoNor.Tests
             var outer = Added(Run($"Block {moved} {point} Enter 0,0,0 Outer"))[0];
             Run($"BriroNoBlock {outer}");
             Assert.Matches("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
-            봉.뵊(Preference.ShowInstanceNames, false, true);
+            Preferences.Set(Preference.ShowInstanceNames, false, true);
             Run($"BriroNoBlock {Id(Free(doc).OfType<InstanceObject>().Single())} BlockCancel");
             Assert.DoesNotMatch("Draw2dText \"Marks\" at .* \\(world", Run("Redraw"));
         }, (Preference.ShowInstanceNames, true));
@@ -304,7 +304,7 @@ namespace AlnoNor.Tests
             Run($"BriroNoBlock {moved} BlockLockHideOutside");
             Assert.Equal(new[] { "hidden", "hidden" }, new[] { point, home }.Select(id => State(doc, id)));
             Assert.Contains(Messages.OutsideHidden(), Run("Redraw"));
-            Assert.True(봉.뵊(Preference.OutsideModeUnlocked));
+            Assert.True(Preferences.Get(Preference.OutsideModeUnlocked));
             Run("BlockLockHideOutside");
             Assert.Equal(new[] { "normal", "normal" }, new[] { point, home }.Select(id => State(doc, id)));
             Run("BlockLockHideOutside");
@@ -347,7 +347,7 @@ namespace AlnoNor.Tests
             var doc = Marks(out _, out _, out var moved);
             var viewport = doc.Views.ActiveView.ActiveViewport;
             Run($"BriroNoBlock {moved} AlignCPlaneWithBlock BlockCancel");
-            Assert.True(봉.뵊(Preference.AlignCPlaneWithBlock));
+            Assert.True(Preferences.Get(Preference.AlignCPlaneWithBlock));
             Assert.Equal(Point3d.Origin, viewport.ConstructionPlane().Origin);
             Run($"BriroNoBlock {moved}");
             Assert.Equal(new Point3d(30, 0, 0), viewport.ConstructionPlane().Origin);

@@ -19,14 +19,14 @@ namespace AlnoNor.Tests
 
         public EditPrefs(params (Preference key, bool value)[] values)
         {
-            foreach (var (key, value) in values) { old.Add((key, 봉.뵊(key))); 봉.뵊(key, value, true); }
+            foreach (var (key, value) in values) { old.Add((key, Preferences.Get(key))); Preferences.Set(key, value, true); }
         }
 
         /// <summary>The panel as it comes: Add label, no Remove/Rename labels, not compact, not pinned, box shown, double-click on.</summary>
         public static EditPrefs Default() => new EditPrefs((Preference.ShowAddCancelLabels, true), (Preference.ShowRemoveRenameLabels, false), (Preference.CompactMode, false), (Preference.PinPanelTopLeft, false), (Preference.PinPanelTopRight, false),
             (Preference.HideBoundingBox, false), (Preference.LargePanel, false), (Preference.ThickBoundingBoxLines, false), (Preference.DisableDoubleClickGroupEdit, false), (Preference.DoubleClickCloses, false), (Preference.AddObjectsMove, false));
 
-        public void Dispose() { foreach (var (key, value) in old) 봉.뵊(key, value, true); }
+        public void Dispose() { foreach (var (key, value) in old) Preferences.Set(key, value, true); }
     }
 
     public class GroupEditTests
@@ -142,10 +142,10 @@ namespace AlnoNor.Tests
                 var (a, b, c) = (Ids(doc)[0], Ids(doc)[1], Ids(doc)[2]);
                 var point = Screen(doc, 5, 5, 0);
                 Assert.Contains(Messages.DoubleClickGroupEditDisabled(), TestHost.Run($"DisableDoubleClickOpenGroup SelID {a} {b} Enter Group DoubleClick {point}"));
-                Assert.True(봉.뵊(Preference.DisableDoubleClickGroupEdit));
+                Assert.True(Preferences.Get(Preference.DisableDoubleClickGroupEdit));
                 Assert.False(StateStack.HasAny());
                 Assert.Contains(Messages.DoubleClickGroupEditEnabled(), TestHost.Run($"DisableDoubleClickOpenGroup DoubleClick {point} Ctrl"));
-                Assert.False(봉.뵊(Preference.DisableDoubleClickGroupEdit));
+                Assert.False(Preferences.Get(Preference.DisableDoubleClickGroupEdit));
                 Assert.False(StateStack.HasAny());
                 // A group of one: the object is taken out of it instead.
                 TestHost.Run($"SelNone SelID {c} Enter Group DoubleClick {Screen(doc, 7, 7, 0)}");
@@ -220,14 +220,14 @@ namespace AlnoNor.Tests
                 TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter");
                 Assert.DoesNotContain($"\"{Messages.RemoveLabel()}\"", TestHost.Run("Redraw"));
                 TestHost.Run("BriroNoSettings 3=true Enter");
-                Assert.True(봉.뵊(Preference.ShowRemoveRenameLabels));
+                Assert.True(Preferences.Get(Preference.ShowRemoveRenameLabels));
                 At(TestHost.Run("Redraw"), Messages.RemoveLabel());
                 TestHost.Run("BriroNoSettings 20=true Enter");
                 Assert.DoesNotContain("DrawLine", TestHost.Run("Redraw"));
                 // Pinned to both corners: refused, the checklist comes again.
                 var output = TestHost.Run("BriroNoSettings 13=true 14=true Enter 14=false Enter");
                 Assert.Contains(Messages.PinCornersExclusive(), output);
-                Assert.True(봉.뵊(Preference.PinPanelTopLeft) && !봉.뵊(Preference.PinPanelTopRight));
+                Assert.True(Preferences.Get(Preference.PinPanelTopLeft) && !Preferences.Get(Preference.PinPanelTopRight));
                 Assert.True(double.Parse(At(TestHost.Run("Redraw"), "Group01").Split(',')[0], CultureInfo.InvariantCulture) < 100);
                 TestHost.Run("BlockCancel");
             }
@@ -242,7 +242,7 @@ namespace AlnoNor.Tests
                 TestHost.Run("Point 0,0,0 Point 5,5,0 SelAll Group SelNone");
                 TestHost.Run($"GroupEdit {GroupEditTests.Ids(doc)[0]} Enter BlockDisableMenuButtons");
                 Assert.DoesNotContain($"\"{Messages.AddLabel()}\"", TestHost.Run("Redraw"));
-                Assert.False(봉.뵊(Preference.ShowAddCancelLabels) || 봉.뵊(Preference.ShowRemoveRenameLabels));
+                Assert.False(Preferences.Get(Preference.ShowAddCancelLabels) || Preferences.Get(Preference.ShowRemoveRenameLabels));
                 TestHost.Run("BlockDisableMenuButtons");
                 var redraw = TestHost.Run("Redraw");
                 At(redraw, Messages.AddLabel());

@@ -98,14 +98,14 @@ namespace AlnoNor.Tests
         {
             TestHost.NewDoc();
             Plane plane = Plane.Unset;
-            TestHost.Answer("WorldYZ", () => plane = 补助命令.设定工作平面());
+            TestHost.Answer("WorldYZ", () => plane = WorkPlanePicker.PickWorkPlane());
             Assert.Equal(Plane.WorldYZ.ZAxis, plane.ZAxis);
-            TestHost.Answer("1,1,0 Current", () => plane = 补助命令.设定工作平面());
+            TestHost.Answer("1,1,0 Current", () => plane = WorkPlanePicker.PickWorkPlane());
             Assert.Equal(new Point3d(1, 1, 0), plane.Origin);
             Assert.Equal(Vector3d.ZAxis, plane.ZAxis);
-            TestHost.Answer("0,0,0 0,5,0 5,0,0", () => plane = 补助命令.设定工作平面());
+            TestHost.Answer("0,0,0 0,5,0 5,0,0", () => plane = WorkPlanePicker.PickWorkPlane());
             Assert.True(plane.XAxis.IsParallelTo(Vector3d.YAxis, 1e-6) == 1, plane.XAxis.ToString());
-            TestHost.Answer("0,0,0 Esc", () => plane = 补助命令.设定工作平面());
+            TestHost.Answer("0,0,0 Esc", () => plane = WorkPlanePicker.PickWorkPlane());
             Assert.False(plane.IsValid);
         }
     }

@@ -438,12 +438,12 @@ namespace AlnoNor.Tests
             while (!ProductInfo.UpdateAvailable && DateTime.Now < until) System.Threading.Thread.Sleep(100);
             Assert.True(ProductInfo.UpdateAvailable, "no answer from the usage server");
             Assert.Equal(TestHost.LatestVersion, ProductInfo.LatestVersion);
-            while (!봗.뵊() && DateTime.Now < until) System.Threading.Thread.Sleep(100);
-            Assert.True(봗.뵊(), "no notice posted");
-            var shown = TestHost.Answer("Cancel", 봗.Show);
+            while (!Notice.IsPending() && DateTime.Now < until) System.Threading.Thread.Sleep(100);
+            Assert.True(Notice.IsPending(), "no notice posted");
+            var shown = TestHost.Answer("Cancel", Notice.Show);
             Assert.Contains(TestHost.ServerMessage, shown);
             Assert.Contains(TestHost.ServerUrl, shown);
-            Assert.False(봗.뵊());
+            Assert.False(Notice.IsPending());
         }
     }
 }

@@ -7,16 +7,16 @@ namespace AlnoNor
     using Rhino.Input;
     using Rhino.Input.Custom;
 
-    class 봎 : IDisposable
+    class OptionGetter : IDisposable
     {
-        public delegate void Callback(RhinoDoc doc, 봎 getter, PreviewConduit preview);
+        public delegate void Callback(RhinoDoc doc, OptionGetter getter, PreviewConduit preview);
         readonly Command command;
         readonly GetOption getOption;
         readonly RhinoDoc doc;
         readonly List<OptionEntry> options = new List<OptionEntry>();
         readonly PreviewConduit preview = new PreviewConduit();
         readonly bool persist;
-        public 봎(RhinoDoc doc, string prompt, Command command = null, bool acceptNothing = true, bool persist = true)
+        public OptionGetter(RhinoDoc doc, string prompt, Command command = null, bool acceptNothing = true, bool persist = true)
         {
             this.doc = doc;
             this.doc.Views.Redraw();
@@ -40,7 +40,7 @@ namespace AlnoNor
             }
             options.Add(new OptionEntry { Name = name, DoubleOption = option, Kind = OptionKind.Double, Value = value });
         }
-        public void 뵊(string name, bool value, string offValue, string onValue)
+        public void AddToggle(string name, bool value, string offValue, string onValue)
         {
             if (command != null && persist) value = command.Settings.GetBool(name, value);
             options.Add(new OptionEntry { Name = name, ToggleOption = new OptionToggle(value, offValue, onValue), Kind = OptionKind.Toggle, Value = value });
@@ -50,7 +50,7 @@ namespace AlnoNor
             if (command != null && persist) value = command.Settings.GetInteger(name, value);
             options.Add(new OptionEntry { Name = name, IntegerOption = new OptionInteger(value, lower, upper), Kind = OptionKind.Integer, Value = value });
         }
-        public GetResult 뵊()
+        public GetResult Get()
         {
             if (Changed != null) { preview.Enabled = true; preview.Clear(); Changed(doc, this, preview); doc.Views.Redraw(); }
             GetResult result;
@@ -104,7 +104,7 @@ namespace AlnoNor
             if (Changed != null) { preview.Clear(); preview.Enabled = false; }
             return result;
         }
-        public bool 뵊(string name)
+        public bool GetBool(string name)
         {
             foreach (var entry in options)
                 if (name == entry.Name) return (bool)entry.Value;

@@ -5,20 +5,20 @@ namespace Utils
 {
     static class IsolateLayerUtil
     {
-        public static int IsolateLayerIndex = -1;
+        public static int SavedCurrentLayerIndex = -1;
         public static Dictionary<int, bool> layerVisibility = new Dictionary<int, bool>();
         public static void Isolate(RhinoDoc doc)
         {
-            if (GetSelected(doc, out var s))
+            if (SaveVisibilityAndGetSelected(doc, out var selectedIndices))
             {
                 doc.Views.RedrawEnabled = false;
                 foreach (var layer in doc.Layers)
                 {
-                    layer.IsVisible = s.Contains(layer.Index);
+                    layer.IsVisible = selectedIndices.Contains(layer.Index);
                 }
                 doc.Views.RedrawEnabled = true;
                 doc.Views.Redraw();
-                RhinoApp.WriteLine($"{s.Count} 개의 레이어만 보이는 상태로 전환 됨");
+                RhinoApp.WriteLine($"{selectedIndices.Count} 개의 레이어만 보이는 상태로 전환 됨");
             }
             else
             {
@@ -35,7 +35,7 @@ namespace Utils
             }
         }
 
-        private static bool GetSelected(RhinoDoc doc, out List<int> selectedLayerIndexes)
+        private static bool SaveVisibilityAndGetSelected(RhinoDoc doc, out List<int> selectedLayerIndexes)
         {
             if (layerVisibility.Count == 0 && doc.Layers.GetSelected(out selectedLayerIndexes) && selectedLayerIndexes.Count > 0)
             {
@@ -43,7 +43,7 @@ namespace Utils
                 {
                     layerVisibility[layer.Index] = layer.IsVisible;
                 }
-                IsolateLayerIndex = doc.Layers.CurrentLayerIndex;
+                SavedCurrentLayerIndex = doc.Layers.CurrentLayerIndex;
             }
             return doc.Layers.GetSelected(out selectedLayerIndexes) && selectedLayerIndexes.Count > 0;
         }
@@ -58,17 +58,17 @@ namespace Utils
             doc.Views.RedrawEnabled = false;
             foreach (KeyValuePair<int, bool> kv in layerVisibility)
             {
-                Rhino.DocObjects.Layer l = doc.Layers.FindIndex(kv.Key);
-                if (l == null) continue;
-                if (l.IsVisible != kv.Value)
+                Rhino.DocObjects.Layer layer = doc.Layers.FindIndex(kv.Key);
+                if (layer == null) continue;
+                if (layer.IsVisible != kv.Value)
                 {
-                    l.IsVisible = kv.Value;
+                    layer.IsVisible = kv.Value;
                     restoredCount++;
                 }
             }
-            if (IsolateLayerIndex > -1)
+            if (SavedCurrentLayerIndex > -1)
             {
-                doc.Layers.SetCurrentLayerIndex(IsolateLayerIndex, true);
+                doc.Layers.SetCurrentLayerIndex(SavedCurrentLayerIndex, true);
             }
             doc.Views.RedrawEnabled = true;
             doc.Views.Redraw();

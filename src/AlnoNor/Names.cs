@@ -7,7 +7,7 @@ namespace AlnoNor
     using Rhino;
     using Rhino.UI;
 
-    internal class 봉
+    internal class Preferences
     {
         static readonly Dictionary<Preference, string> labels = new Dictionary<Preference, string>
         {
@@ -61,43 +61,43 @@ namespace AlnoNor
             { Preference.ShowCPlaneState, Strings.ShowCPlaneAlignmentOption() },
             { Preference.ReservedC, Strings.ReservedOptionC() },
         };
-        const short GER = -2;
-        const short LET = -1;
-        const short TXT = 1;
-        const short TOG = 2;
-        static readonly Dictionary<Preference, short> has = new Dictionary<Preference, short>
+        const short HiddenDefaultOff = -2;
+        const short HiddenDefaultOn = -1;
+        const short ListedDefaultOn = 1;
+        const short ListedDefaultOff = 2;
+        static readonly Dictionary<Preference, short> kinds = new Dictionary<Preference, short>
         {
-            { Preference.ShowAddCancelLabels, TXT },
-            { Preference.ShowOutsideModeLabel, TXT },
-            { Preference.ShowRemoveRenameLabels, TOG },
-            { Preference.ShowOriginState, TOG },
-            { Preference.ShowUniqueState, TOG },
-            { Preference.DisableDoubleClickGroupEdit, TOG },
-            { Preference.CompactMode, TOG },
-            { Preference.DoubleClickCloses, TOG },
-            { Preference.ShowStatusDetails, TXT },
-            { Preference.ShowInstanceNames, TOG },
-            { Preference.DimOutside, TOG },
-            { Preference.HideOutside, TOG },
-            { Preference.OutsideModeUnlocked, GER },
-            { Preference.OutsideModeShown, GER },
-            { Preference.AddObjectsMove, GER },
-            { Preference.PinPanelTopLeft, TOG },
-            { Preference.PinPanelTopRight, TOG },
-            { Preference.Reserved17, LET },
-            { Preference.Reserved18, LET },
-            { Preference.ThickBoundingBoxLines, TOG },
-            { Preference.OfferHiddenOutsideOnAdd, TOG },
-            { Preference.AllowFullDisplayMode, TXT },
-            { Preference.Reserved22, LET },
-            { Preference.Reserved23, LET },
-            { Preference.LargePanel, TOG },
-            { Preference.ShowSaveHint, TXT },
-            { Preference.Reserved26, LET },
-            { Preference.HideBoundingBox, TOG },
-            { Preference.AlignCPlaneWithBlock, TOG },
-            { Preference.ShowCPlaneState, TOG },
-            { Preference.ReservedC, TXT },
+            { Preference.ShowAddCancelLabels, ListedDefaultOn },
+            { Preference.ShowOutsideModeLabel, ListedDefaultOn },
+            { Preference.ShowRemoveRenameLabels, ListedDefaultOff },
+            { Preference.ShowOriginState, ListedDefaultOff },
+            { Preference.ShowUniqueState, ListedDefaultOff },
+            { Preference.DisableDoubleClickGroupEdit, ListedDefaultOff },
+            { Preference.CompactMode, ListedDefaultOff },
+            { Preference.DoubleClickCloses, ListedDefaultOff },
+            { Preference.ShowStatusDetails, ListedDefaultOn },
+            { Preference.ShowInstanceNames, ListedDefaultOff },
+            { Preference.DimOutside, ListedDefaultOff },
+            { Preference.HideOutside, ListedDefaultOff },
+            { Preference.OutsideModeUnlocked, HiddenDefaultOff },
+            { Preference.OutsideModeShown, HiddenDefaultOff },
+            { Preference.AddObjectsMove, HiddenDefaultOff },
+            { Preference.PinPanelTopLeft, ListedDefaultOff },
+            { Preference.PinPanelTopRight, ListedDefaultOff },
+            { Preference.Reserved17, HiddenDefaultOn },
+            { Preference.Reserved18, HiddenDefaultOn },
+            { Preference.ThickBoundingBoxLines, ListedDefaultOff },
+            { Preference.OfferHiddenOutsideOnAdd, ListedDefaultOff },
+            { Preference.AllowFullDisplayMode, ListedDefaultOn },
+            { Preference.Reserved22, HiddenDefaultOn },
+            { Preference.Reserved23, HiddenDefaultOn },
+            { Preference.LargePanel, ListedDefaultOff },
+            { Preference.ShowSaveHint, ListedDefaultOn },
+            { Preference.Reserved26, HiddenDefaultOn },
+            { Preference.HideBoundingBox, ListedDefaultOff },
+            { Preference.AlignCPlaneWithBlock, ListedDefaultOff },
+            { Preference.ShowCPlaneState, ListedDefaultOff },
+            { Preference.ReservedC, ListedDefaultOn },
         };
         static string FilePath
         {
@@ -165,40 +165,40 @@ namespace AlnoNor
         }
         static bool[] CreateDefaults()
         {
-            var defaults = has.Select(entry => false).ToArray();
-            foreach (var entry in has)
+            var defaults = kinds.Select(entry => false).ToArray();
+            foreach (var entry in kinds)
             {
                 var enabled = Math.Abs(entry.Value) == 1;
                 defaults[(int)entry.Key] = enabled;
             }
             return defaults;
         }
-        public static bool 뵊(Preference option) => Get((int)option);
-        static bool IsListed(Preference option) => has[option] > LET;
+        public static bool Get(Preference option) => Get((int)option);
+        static bool IsListed(Preference option) => kinds[option] > HiddenDefaultOn;
         private static bool Get(int index)
         {
             if (reload) { reload = false; Load(values); }
             return values[index];
         }
-        public static void 뵊(Preference option, bool value, bool save = true) => Set((int)option, value, save);
+        public static void Set(Preference option, bool value, bool save = true) => Set((int)option, value, save);
         private static void Set(int index, bool value, bool save)
         {
             values[index] = value;
             if (save) { reload = true; Save(values); }
         }
-        public static void 뵊(bool primary)
+        public static void ShowDialog(bool korean)
         {
-            var title = primary ? Strings.SettingsDialogTitleKorean() : Strings.SettingsDialogTitle();
-            var message = primary ? Strings.SelectOptionsPromptKorean() : Strings.SelectOptionsPrompt();
+            var title = korean ? Strings.SettingsDialogTitleKorean() : Strings.SettingsDialogTitle();
+            var message = korean ? Strings.SelectOptionsPromptKorean() : Strings.SelectOptionsPrompt();
             var options = new List<Preference>();
             var states = new List<bool>();
             foreach (var option in Enum.GetValues(typeof(Preference)).Cast<Preference>())
-                if (IsListed(option)) { options.Add(option); states.Add(뵊(option)); }
-            var result = Dialogs.ShowCheckListBox(title, message, options.Select(item => primary ? labels[item] : alternateLabels[item]).ToArray(), states);
+                if (IsListed(option)) { options.Add(option); states.Add(Get(option)); }
+            var result = Dialogs.ShowCheckListBox(title, message, options.Select(item => korean ? labels[item] : alternateLabels[item]).ToArray(), states);
             if (result != null)
                 for (int i = 0; i < result.Length; i++)
-                    if (i == result.Length - 1) 뵊(options[i], result[i], true);
-                    else 뵊(options[i], result[i], false);
+                    if (i == result.Length - 1) Set(options[i], result[i], true);
+                    else Set(options[i], result[i], false);
         }
     }
 }

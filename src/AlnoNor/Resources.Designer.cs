@@ -3,7 +3,7 @@ namespace AlnoNor
     [System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [System.Diagnostics.DebuggerNonUserCode()]
     [System.Runtime.CompilerServices.CompilerGenerated()]
-    internal class 볦
+    internal class ImageResources
     {
 
         static System.Resources.ResourceManager resourceMan;
@@ -11,7 +11,7 @@ namespace AlnoNor
         static System.Globalization.CultureInfo resourceCulture;
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal 볦()
+        internal ImageResources()
         {
         }
 
@@ -22,7 +22,7 @@ namespace AlnoNor
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new System.Resources.ResourceManager("뵊.볦", typeof(볦).Assembly);
+                    resourceMan = new System.Resources.ResourceManager("뵊.볦", typeof(ImageResources).Assembly);
                 }
                 return resourceMan;
             }
@@ -41,7 +41,7 @@ namespace AlnoNor
             }
         }
 
-        internal static System.Drawing.Bitmap 뵆()
+        internal static System.Drawing.Bitmap GuideImageKorean()
         {
             {
                 object obj = GetImage(Strings.GuideImageNameKorean());
@@ -49,7 +49,7 @@ namespace AlnoNor
             }
         }
 
-        internal static System.Drawing.Bitmap 봚()
+        internal static System.Drawing.Bitmap GuideImage()
         {
             {
                 object obj = GetImage(Strings.GuideImageName());

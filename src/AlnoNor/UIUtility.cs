@@ -8,15 +8,15 @@ namespace AlnoNor
     using Rhino;
     using Rhino.UI;
 
-    internal static class 봽
+    internal static class EnumerableExtensions
     {
-        public static void 뵊<T>(this IEnumerable<T> items, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items) action(item);
         }
     }
 
-    internal static class 봗
+    internal static class Notice
     {
         static readonly HashSet<Guid> shown = new HashSet<Guid>();
         static bool pending = false;
@@ -34,8 +34,8 @@ namespace AlnoNor
         }
         static bool IsWebLink(string url) =>
             Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
-        public static bool 뵊() => pending;
-        public static void 뵊(string text, string url)
+        public static bool IsPending() => pending;
+        public static void Post(string text, string url)
         {
             if (string.IsNullOrWhiteSpace(text)) return;
             var key = Hash(text);

@@ -14,8 +14,8 @@ using System.IO;
 using System.Linq;
 
 namespace AlnoNor {
-  internal static class 뵏 {
-    public static Result 뵊(RhinoDoc doc, out InstanceObject instance)
+  internal static class BlockEditUtility {
+    public static Result PickInstanceToEdit(RhinoDoc doc, out InstanceObject instance)
     {
       instance = null;
       var go = new GetObject();
@@ -52,14 +52,14 @@ namespace AlnoNor {
       }
 
       if(instance.InstanceDefinition.UpdateType != InstanceDefinitionUpdateType.Static) {
-        if(!SourceArchiveEditor.TryOpenSourceArchive(instance.InstanceDefinition, out bool flag, out string errorMessage)) {
-          string str2 = instance.InstanceDefinition.SourceArchive;
-          var fileInfo = new FileInfo(str2);
+        if(!SourceArchiveEditor.TryOpenSourceArchive(instance.InstanceDefinition, out bool sourceChanged, out string errorMessage)) {
+          string sourceArchive = instance.InstanceDefinition.SourceArchive;
+          var fileInfo = new FileInfo(sourceArchive);
           if(fileInfo.Exists) {
             Process.Start(Strings.ExplorerFileName(), Strings.ExplorerSelectArgument() + fileInfo.FullName + Strings.Quote());
           }
-          Rhino.UI.Dialogs.ShowEditBox(Messages.DialogTitleNotice(), Messages.LinkedBlockNotEditable() + Strings.LinkedFileErrorNewLine() + errorMessage, str2, true, out string newSourceArchive);
-        } else if(flag) {
+          Rhino.UI.Dialogs.ShowEditBox(Messages.DialogTitleNotice(), Messages.LinkedBlockNotEditable() + Strings.LinkedFileErrorNewLine() + errorMessage, sourceArchive, true, out string newSourceArchive);
+        } else if(sourceChanged) {
           doc.InstanceDefinitions.RefreshLinkedBlock(instance.InstanceDefinition);
         }
         return Result.Cancel;

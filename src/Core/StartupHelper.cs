@@ -2,6 +2,6 @@ namespace AlnoNor
 {
     internal static class StartupHelper
     {
-        public static bool LoadAtStartup() => !봉.뵊(Preference.DisableDoubleClickGroupEdit);
+        public static bool LoadAtStartup() => !Preferences.Get(Preference.DisableDoubleClickGroupEdit);
     }
 }

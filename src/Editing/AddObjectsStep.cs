@@ -100,7 +100,7 @@ namespace AlnoNor.Editing {
       RestoreRecord[] records = e.Tag as RestoreRecord[];
       if(records != null && 0 != records.Length) {
         using(new ObjectEventWatcher.IgnoreScope()) {
-          봽.뵊(records, i => i.Restore());
+          EnumerableExtensions.ForEach(records, i => i.Restore());
         }
       }
     }

@@ -48,7 +48,7 @@ internal class SplitBlockStep : RemoveObjectsStepBase
     {
         if (_runner.GetObjectModeController().TryFind(_runner.GetStateTracker().PinnedIds(), out var objs))
         {
-            봽.뵊(objs, ReleaseObject);
+            EnumerableExtensions.ForEach(objs, ReleaseObject);
             _needUndoUpdated = true;
         }
     }

@@ -15,7 +15,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override Result RunCommand(Rhino.RhinoDoc doc, RunMode mode)
         {
             int layerIndex = 0;
-            var r = RhinoGet.GetMultipleObjects(
+            var result = RhinoGet.GetMultipleObjects(
                  Messages.SelectInstancesForLayerPrompt(),
                  true,
                  ObjectType.InstanceReference,
@@ -23,7 +23,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
             List<int> layers = null;
 
-            if (r == Result.Success)
+            if (result == Result.Success)
             {
                 UsageReporter.Record(UsageId.BlockChangeLayer);
 
@@ -46,7 +46,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 }
             }
 
-            return r;
+            return result;
         }
 
         private void ChangeLayer(RhinoDoc doc, RhinoObject rhinoObject, int layerIndex)

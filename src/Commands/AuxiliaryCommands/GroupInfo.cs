@@ -12,48 +12,48 @@ namespace AlnoNor.Commands.AuxiliaryCommands
     {
         public int GroupId;
         public HashSet<Guid> MemberIds;
-        private readonly List<int> contains;
-        private readonly List<int> containedBy;
-        private readonly List<int> conflicts;
+        private readonly List<int> containingGroupIds;
+        private readonly List<int> nestedGroupIds;
+        private readonly List<int> overlappingGroupIds;
         public bool HasConflicts;
         private Guid instanceId;
         private string name;
         [System.Runtime.CompilerServices.SpecialName]
-        public bool IsRoot() => conflicts.Count == 0;
+        public bool HasNoOverlaps() => overlappingGroupIds.Count == 0;
         [System.Runtime.CompilerServices.SpecialName]
-        public bool IsParent() => conflicts.Count > 0 && contains.Count == 0;
+        public bool IsOutermostContainer() => overlappingGroupIds.Count > 0 && containingGroupIds.Count == 0;
         private BoundingBox bbox = BoundingBox.Empty;
-        public GroupInfo(int gid, string n, RhinoObject[] members)
+        public GroupInfo(int groupId, string groupName, RhinoObject[] members)
         {
-            GroupId = gid;
-            name = n;
-            MemberIds = members.Select(e => e.Id).ToHashSet();
+            GroupId = groupId;
+            name = groupName;
+            MemberIds = members.Select(member => member.Id).ToHashSet();
             foreach (var member in members)
             {
                 bbox.Union(member.Geometry.GetBoundingBox(true));
             }
 
-            contains = new List<int>();
-            containedBy = new List<int>();
-            conflicts = new List<int>();
+            containingGroupIds = new List<int>();
+            nestedGroupIds = new List<int>();
+            overlappingGroupIds = new List<int>();
             instanceId = Guid.Empty;
         }
 
-        public bool UnionIfOverlap(GroupInfo other)
+        public bool RecordOverlap(GroupInfo other)
         {
             if (other.MemberIds.Overlaps(MemberIds))
             {
-                conflicts.Add(other.GroupId);
-                other.conflicts.Add(GroupId);
+                overlappingGroupIds.Add(other.GroupId);
+                other.overlappingGroupIds.Add(GroupId);
                 if (other.MemberIds.IsProperSubsetOf(MemberIds))
                 {
-                    other.contains.Add(GroupId);
-                    containedBy.Add(other.GroupId);
+                    other.containingGroupIds.Add(GroupId);
+                    nestedGroupIds.Add(other.GroupId);
                 }
                 else if (other.MemberIds.IsProperSupersetOf(MemberIds))
                 {
-                    contains.Add(other.GroupId);
-                    other.containedBy.Add(GroupId);
+                    containingGroupIds.Add(other.GroupId);
+                    other.nestedGroupIds.Add(GroupId);
                 }
                 else
                 {
@@ -64,7 +64,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             return HasConflicts;
         }
 
-        public void UnionTest(RhinoDoc doc, Dictionary<int, GroupInfo> driectory)
+        public void ConvertToBlock(RhinoDoc doc, Dictionary<int, GroupInfo> infosByGroupId)
         {
 
             if (instanceId != Guid.Empty)
@@ -72,10 +72,10 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
             HashSet<Guid> memberIds = MemberIds.ToHashSet();
 
-            foreach (int id in containedBy)
+            foreach (int id in nestedGroupIds)
             {
-                var info = driectory[id];
-                info.UnionTest(doc, driectory);
+                var info = infosByGroupId[id];
+                info.ConvertToBlock(doc, infosByGroupId);
                 memberIds.Add(info.instanceId);
                 memberIds.ExceptWith(info.MemberIds);
             }

@@ -57,23 +57,23 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             }
 
             var groupTable = doc.Groups;
-            groupIds.RemoveWhere(e => groupTable.GroupObjectCount(e) < 2);
+            groupIds.RemoveWhere(gid => groupTable.GroupObjectCount(gid) < 2);
             GroupInfo[] infos = groupIds.Select(gid => new GroupInfo(gid, groupTable.FindIndex(gid).Name, groupTable.GroupMembers(gid))).ToArray();
             var infosCount = infos.Length;
             var count = infosCount - 1;
-            var hasOverlaps = false;
+            var hasConflicts = false;
             for (int i = 0; i < count; i++)
             {
                 GroupInfo reference = infos[i];
                 for (int j = i + 1; j < infosCount; j++)
                 {
                     GroupInfo test = infos[j];
-                    hasOverlaps = reference.UnionIfOverlap(test) || hasOverlaps;
+                    hasConflicts = reference.RecordOverlap(test) || hasConflicts;
                 }
             }
 
             doc.Views.RedrawEnabled = false;
-            if (hasOverlaps)
+            if (hasConflicts)
             {
                 doc.Objects.UnselectAll();
                 foreach (var info in infos)
@@ -88,10 +88,10 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 return Result.Cancel;
             }
 
-            var infosDictionary = infos.ToDictionary(e => e.GroupId, e => e);
-            foreach (var item in infos.Where(e => e.IsParent() || e.IsRoot()))
+            var infosDictionary = infos.ToDictionary(info => info.GroupId, info => info);
+            foreach (var item in infos.Where(info => info.IsOutermostContainer() || info.HasNoOverlaps()))
             {
-                item.UnionTest(doc, infosDictionary);
+                item.ConvertToBlock(doc, infosDictionary);
             }
 
             RhinoApp.WriteLine(string.Format(Strings.GroupsConvertedFormat(), infos.Length));

@@ -43,8 +43,8 @@ namespace AlnoNor.Commands.BelvoRix
 
             WatermarkManager.ReportUsage(Commands.BelvoRix_ExportNamedViews);
 
-            RhinoApp.EscapeKeyPressed -=RhinoApp_EscapeKeyPressedd;
-            RhinoApp.EscapeKeyPressed += RhinoApp_EscapeKeyPressedd;
+            RhinoApp.EscapeKeyPressed -=OnEscapeKeyPressed;
+            RhinoApp.EscapeKeyPressed += OnEscapeKeyPressed;
 
             try
             {
@@ -52,13 +52,13 @@ namespace AlnoNor.Commands.BelvoRix
                 desktopPath = Path.Combine(desktopPath, LanguageManager.Get(Commands.ExportNamedViewsName));
                 var parentPath = Settings.GetString(LanguageManager.Get(Commands.ExportNamedViewsFolderSetting), desktopPath);
                 var scaleMult = Settings.GetDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), 2.0);
-                var exportEach = Settings.GetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), true);
+                var overwrite = Settings.GetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), true);
 
                 doc.Views.Redraw();
 
                 var scaleMultOption = new OptionDouble(scaleMult, 0.2, 10);
-                var exportEachOption = new OptionToggle(false, LanguageManager.Get(Commands.ExportNamedViewsFolderCurrent), LanguageManager.Get(Commands.ExportNamedViewsFolderBrowse));
-                var seperateLayerOption = new OptionToggle(exportEach, LanguageManager.Get(Commands.ExportNamedViewsNo), LanguageManager.Get(Commands.ExportNamedViewsYes));
+                var browseFolderOption = new OptionToggle(false, LanguageManager.Get(Commands.ExportNamedViewsFolderCurrent), LanguageManager.Get(Commands.ExportNamedViewsFolderBrowse));
+                var overwriteOption = new OptionToggle(overwrite, LanguageManager.Get(Commands.ExportNamedViewsNo), LanguageManager.Get(Commands.ExportNamedViewsYes));
                 var go = new GetOption();
 
                 go.SetCommandPrompt(LanguageManager.Get(Commands.ExportNamedViewsPrompt));
@@ -68,8 +68,8 @@ namespace AlnoNor.Commands.BelvoRix
                     go.ClearCommandOptions();
 
                     var scaleMultOptionIndex = go.AddOptionDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), ref scaleMultOption);
-                    var seperateLayersOptioIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsOverwriteOption), ref seperateLayerOption);
-                    var getDirOptionIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsFolderOption), ref exportEachOption);
+                    var overwriteOptionIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsOverwriteOption), ref overwriteOption);
+                    var getDirOptionIndex = go.AddOptionToggle(LanguageManager.Get(Commands.ExportNamedViewsFolderOption), ref browseFolderOption);
 
                     RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsFolderLabel) + parentPath);
 
@@ -87,13 +87,13 @@ namespace AlnoNor.Commands.BelvoRix
                         {
                             scaleMult = scaleMultOption.CurrentValue;
                         }
-                        else if (opt.Index == seperateLayersOptioIndex)
+                        else if (opt.Index == overwriteOptionIndex)
                         {
-                            exportEach = seperateLayerOption.CurrentValue;
+                            overwrite = overwriteOption.CurrentValue;
                         }
                         else if (opt.Index == getDirOptionIndex)
                         {
-                            if (exportEachOption.CurrentValue)
+                            if (browseFolderOption.CurrentValue)
                             {
                                 var dialog = new SelectFolderDialog { Title = LanguageManager.Get(Commands.ExportNamedViewsSelectFolderTitle)};
                                 if (dialog.ShowDialog(Rhino.UI.RhinoEtoApp.MainWindow) == DialogResult.Ok)
@@ -106,7 +106,7 @@ namespace AlnoNor.Commands.BelvoRix
                                 }
                             }
 
-                            exportEachOption.CurrentValue = false;
+                            browseFolderOption.CurrentValue = false;
                         }
 
                         doc.Views.Redraw();
@@ -115,18 +115,18 @@ namespace AlnoNor.Commands.BelvoRix
                     {
                         Settings.SetString(LanguageManager.Get(Commands.ExportNamedViewsFolderSetting), parentPath);
                         Settings.SetDouble(LanguageManager.Get(Commands.ExportNamedViewsScaleOption), scaleMult);
-                        Settings.SetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), exportEach);
+                        Settings.SetBool(LanguageManager.Get(Commands.ExportNamedViewsOverwriteSetting), overwrite);
 
-                        exportEachOption.Dispose();
+                        browseFolderOption.Dispose();
                         scaleMultOption.Dispose();
-                        seperateLayerOption.Dispose();
+                        overwriteOption.Dispose();
                         go.Dispose();
 
                         if (false == Directory.Exists(parentPath))
                             Directory.CreateDirectory(parentPath);
 
-                        var now = DateTime.Now.ToString(LanguageManager.Get(Commands.ExportNamedViewsTimestampFormat));
-                        ExportNamedViewsCore(doc, parentPath, scaleMult, exportEach, now);
+                        var timestamp = DateTime.Now.ToString(LanguageManager.Get(Commands.ExportNamedViewsTimestampFormat));
+                        ExportNamedViewsCore(doc, parentPath, scaleMult, overwrite, timestamp);
 
                         if (_abortFlag)
                             RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsStopped));
@@ -138,15 +138,15 @@ namespace AlnoNor.Commands.BelvoRix
             }
             finally
             {
-                RhinoApp.EscapeKeyPressed -=RhinoApp_EscapeKeyPressedd;
+                RhinoApp.EscapeKeyPressed -=OnEscapeKeyPressed;
             }
 
             return Result.Success;
         }
 
-        private void RhinoApp_EscapeKeyPressedd(object sender, EventArgs e) => _abortFlag = true;
+        private void OnEscapeKeyPressed(object sender, EventArgs e) => _abortFlag = true;
 
-        private void ExportNamedViewsCore(RhinoDoc doc, string parentPath, double scaleMult, bool exportEach, string now)
+        private void ExportNamedViewsCore(RhinoDoc doc, string parentPath, double scaleMult, bool overwrite, string timestamp)
         {
             var originalView = new ViewportInfo(doc.Views.ActiveView.ActiveViewport);
             var size = doc.Views.ActiveView.Size;
@@ -172,7 +172,7 @@ namespace AlnoNor.Commands.BelvoRix
                 var image = viewCapture.CaptureToBitmap(doc.Views.ActiveView);
                 var fileName = string.Join("_", doc.NamedViews[i].Name.Split(Path.GetInvalidFileNameChars()));
 
-                if (exportEach)
+                if (overwrite)
                 {
                     var filePath = Path.Combine(parentPath, fileName + LanguageManager.Get(Commands.ExportNamedViewsJpgExtension));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -180,7 +180,7 @@ namespace AlnoNor.Commands.BelvoRix
                 }
                 else
                 {
-                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.Get(Commands.ExportNamedViewsTimestampSeparator) + now + LanguageManager.Get(Commands.ExportNamedViewsJpgExtension));
+                    var filePath = Path.Combine(parentPath, fileName + LanguageManager.Get(Commands.ExportNamedViewsTimestampSeparator) + timestamp + LanguageManager.Get(Commands.ExportNamedViewsJpgExtension));
                         image.Save(filePath, System.Drawing.Imaging.ImageFormat.Jpeg);
                     RhinoApp.CommandLineOut.WriteLine(LanguageManager.Get(Commands.ExportNamedViewsSaved) + filePath);
                 }

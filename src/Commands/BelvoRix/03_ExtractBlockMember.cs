@@ -35,7 +35,7 @@ namespace AlnoNor.Commands.BelvoRix
             if (res == Result.Success)
             {
                 var count = 0;
-                var newCurveObjIds = new List<Guid>();
+                var extractedIds = new List<Guid>();
                 foreach (var objRef in objRefs.GroupBy(r => r.ObjectId).Select(g => g.First()))
                 {
                     var rhObj = objRef.Object();
@@ -49,7 +49,7 @@ namespace AlnoNor.Commands.BelvoRix
                             var type = index.ComponentIndexType;
                             if (type == ComponentIndexType.InstanceDefinitionPart)
                             {
-                                newCurveObjIds.Add(doc.Objects.Add(subInstances[index.Index].Geometry));
+                                extractedIds.Add(doc.Objects.Add(subInstances[index.Index].Geometry));
                                 count++;
                             }
                         }
@@ -59,7 +59,7 @@ namespace AlnoNor.Commands.BelvoRix
                 if (0 < count)
                 {
                     doc.Objects.Select(objRefs, false);
-                    doc.Objects.Select(newCurveObjIds, true);
+                    doc.Objects.Select(extractedIds, true);
                     return Result.Success;
                 }
 

@@ -49,7 +49,7 @@ namespace AlnoNor.Commands.BelvoRix
         {
             this.items = OP_GHLoadItem.GetLoadItems();
 
-            this.InitializeComponenet();
+            this.InitializeComponent();
 
             this.MouseDown += OnMouseDown;
             this.MouseUp += OnMouseUp;
@@ -93,21 +93,21 @@ namespace AlnoNor.Commands.BelvoRix
 
         void DoCommit(object sender, EventArgs e)
         {
-            var submit = 0;
+            var changedCount = 0;
             var selectedSet = new System.Collections.Generic.HashSet<string>(this.itemList.SelectedKeys);
             foreach (var item in this.items)
             {
                 var selected = selectedSet.Contains(item.DllPath);
                 if (item.SetAutoLoading(selected))
-                    submit++;
+                    changedCount++;
             }
 
-            if (0 < submit)
+            if (0 < changedCount)
             {
-                var item = submit > 1 ? LanguageManager.Get(Commands.GHLoadManagerPlugIns) : LanguageManager.Get(Commands.GHLoadManagerPlugIn);
+                var pluginNoun = changedCount > 1 ? LanguageManager.Get(Commands.GHLoadManagerPlugIns) : LanguageManager.Get(Commands.GHLoadManagerPlugIn);
                 if (Instances.ActiveCanvas != null)
                 {
-                    if (MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), submit, item)
+                    if (MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), changedCount, pluginNoun)
                                         + LanguageManager.Get(Commands.GHLoadManagerUnloadQuestion), LanguageManager.Get(Commands.GHLoadManagerGrasshopper),
                                         MessageBoxButtons.OKCancel, MessageBoxType.Information, MessageBoxDefaultButton.Default) == DialogResult.Ok)
                     {
@@ -116,13 +116,13 @@ namespace AlnoNor.Commands.BelvoRix
                 }
                 else
                 {
-                    MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), submit, item));
+                    MessageBox.Show(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangedFormat), changedCount, pluginNoun));
                 }
             }
             this.Close();
         }
 
-        void InitializeComponenet()
+        void InitializeComponent()
         {
             this.Title = LanguageManager.Get(Commands.GHLoadManagerTitle);
             this.Size = new Size(400, 800);
@@ -135,7 +135,7 @@ namespace AlnoNor.Commands.BelvoRix
             foreach (var item in this.items)
                 this.itemList.Items.Add(new ListItem
                 {
-                    Text = item.Key,
+                    Text = item.DisplayName,
                     Key = item.DllPath,
                     Tag = item
                 });
@@ -176,15 +176,15 @@ namespace AlnoNor.Commands.BelvoRix
 
     class OP_GHLoadItem
     {
-        const string loader1Ext = ".no6";
-        const string loader4Ext = ".no8";
+        const string rhino6MarkerExt = ".no6";
+        const string rhino8MarkerExt = ".no8";
 
-        public string Key { get; private set; }
+        public string DisplayName { get; private set; }
         public string DllPath { get; private set; }
         public bool IsLoadedStartup { get; private set; }
 
-        string GetLoader1Path() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.Key + LanguageManager.Get(Commands.GHLoadManagerRhino6Suffix);
-        string GetLoader4Path() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.Key + LanguageManager.Get(Commands.GHLoadManagerRhino8Suffix);
+        string GetRhino6MarkerText() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.DisplayName + LanguageManager.Get(Commands.GHLoadManagerRhino6Suffix);
+        string GetRhino8MarkerText() => LanguageManager.Get(Commands.GHLoadManagerLoaderTextStart) + this.DisplayName + LanguageManager.Get(Commands.GHLoadManagerRhino8Suffix);
 
         public bool SetAutoLoading(bool on)
         {
@@ -193,32 +193,32 @@ namespace AlnoNor.Commands.BelvoRix
                 if (!System.IO.File.Exists(this.DllPath))
                     return false;
 
-                var loader1 = System.IO.Path.ChangeExtension(this.DllPath, loader1Ext);
-                var loader4 = System.IO.Path.ChangeExtension(this.DllPath, loader4Ext);
+                var rhino6Marker = System.IO.Path.ChangeExtension(this.DllPath, rhino6MarkerExt);
+                var rhino8Marker = System.IO.Path.ChangeExtension(this.DllPath, rhino8MarkerExt);
                 var isProcessed = false;
                 if (on)
                 {
-                    if (System.IO.File.Exists(loader1))
+                    if (System.IO.File.Exists(rhino6Marker))
                     {
-                        System.IO.File.Delete(loader1);
+                        System.IO.File.Delete(rhino6Marker);
                         isProcessed = true;
                     }
-                    if (System.IO.File.Exists(loader4))
+                    if (System.IO.File.Exists(rhino8Marker))
                     {
-                        System.IO.File.Delete(loader4);
+                        System.IO.File.Delete(rhino8Marker);
                         isProcessed = true;
                     }
                 }
                 else
                 {
-                    if (!System.IO.File.Exists(loader1))
+                    if (!System.IO.File.Exists(rhino6Marker))
                     {
-                        System.IO.File.WriteAllText(loader1, this.GetLoader1Path());
+                        System.IO.File.WriteAllText(rhino6Marker, this.GetRhino6MarkerText());
                         isProcessed = true;
                     }
-                    if (!System.IO.File.Exists(loader4))
+                    if (!System.IO.File.Exists(rhino8Marker))
                     {
-                        System.IO.File.WriteAllText(loader4, this.GetLoader4Path());
+                        System.IO.File.WriteAllText(rhino8Marker, this.GetRhino8MarkerText());
                         isProcessed = true;
                     }
                 }
@@ -227,7 +227,7 @@ namespace AlnoNor.Commands.BelvoRix
             }
             catch (Exception e)
             {
-                RhinoApp.WriteLine(String.Format(LanguageManager.Get(Commands.GHLoadManagerChangeFailedFormat), this.Key, on ? LanguageManager.Get(Commands.GHLoadManagerEnable) : LanguageManager.Get(Commands.GHLoadManagerDisable), e));
+                RhinoApp.WriteLine(String.Format(LanguageManager.Get(Commands.GHLoadManagerChangeFailedFormat), this.DisplayName, on ? LanguageManager.Get(Commands.GHLoadManagerEnable) : LanguageManager.Get(Commands.GHLoadManagerDisable), e));
                 return false;
             }
         }
@@ -245,34 +245,34 @@ namespace AlnoNor.Commands.BelvoRix
         {
             var loadedItems = new List<OP_GHLoadItem>();
 
-            var gha = new System.Collections.Generic.List<string>(Folders.CustomAssemblyFolders);
-            foreach (var fi in Folders.AssemblyFolders)
+            var customFolders = new System.Collections.Generic.List<string>(Folders.CustomAssemblyFolders);
+            foreach (var assemblyFolder in Folders.AssemblyFolders)
             {
-                gha.Remove(fi.Folder);
-                if (fi.Folder.StartsWith(LanguageManager.Get(Commands.GHLoadManagerProgramFiles)))
+                customFolders.Remove(assemblyFolder.Folder);
+                if (assemblyFolder.Folder.StartsWith(LanguageManager.Get(Commands.GHLoadManagerProgramFiles)))
                     continue;
-                foreach (var file in System.IO.Directory.GetFiles(fi.Folder, LanguageManager.Get(Commands.GHLoadManagerGhaPattern), fi.SearchOption).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.Get(Commands.GHLoadManagerGhaExtension)))
+                foreach (var file in System.IO.Directory.GetFiles(assemblyFolder.Folder, LanguageManager.Get(Commands.GHLoadManagerGhaPattern), assemblyFolder.SearchOption).Where(file => System.IO.Path.GetExtension(file) == LanguageManager.Get(Commands.GHLoadManagerGhaExtension)))
                 {
                     if (ExistsIn(loadedItems, file))
                         continue;
 
-                    var loader1 = System.IO.Path.ChangeExtension(file, loader1Ext);
-                    var loader4 = System.IO.Path.ChangeExtension(file, loader4Ext);
-                    var hit4Loader = System.IO.File.Exists(loader1) || System.IO.File.Exists(loader4);
+                    var rhino6Marker = System.IO.Path.ChangeExtension(file, rhino6MarkerExt);
+                    var rhino8Marker = System.IO.Path.ChangeExtension(file, rhino8MarkerExt);
+                    var hasMarker = System.IO.File.Exists(rhino6Marker) || System.IO.File.Exists(rhino8Marker);
 
                     var endWith = LanguageManager.Get(Commands.GHLoadManagerLoadedSuffix);
-                    if (hit4Loader)
+                    if (hasMarker)
                         endWith = LanguageManager.Get(Commands.GHLoadManagerNotLoadedSuffix);
                     loadedItems.Add(new OP_GHLoadItem()
                     {
-                        Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
+                        DisplayName = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
                         DllPath = file,
-                        IsLoadedStartup = !hit4Loader,
+                        IsLoadedStartup = !hasMarker,
                     });
                 }
             }
 
-            foreach (var dir in gha)
+            foreach (var dir in customFolders)
             {
                 if (!System.IO.Directory.Exists(dir))
                     continue;
@@ -282,16 +282,16 @@ namespace AlnoNor.Commands.BelvoRix
                     if (ExistsIn(loadedItems, file))
                         continue;
 
-                    var hit4Loader = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader1Ext)) || System.IO.File.Exists(System.IO.Path.ChangeExtension(file, loader4Ext));
+                    var hasMarker = System.IO.File.Exists(System.IO.Path.ChangeExtension(file, rhino6MarkerExt)) || System.IO.File.Exists(System.IO.Path.ChangeExtension(file, rhino8MarkerExt));
 
                     var endWith = LanguageManager.Get(Commands.GHLoadManagerLoadedSuffix);
-                    if (hit4Loader)
+                    if (hasMarker)
                         endWith = LanguageManager.Get(Commands.GHLoadManagerNotLoadedSuffix);
                     loadedItems.Add(new OP_GHLoadItem()
                     {
-                        Key = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
+                        DisplayName = System.IO.Path.GetFileNameWithoutExtension(file) + endWith,
                         DllPath = file,
-                        IsLoadedStartup = !hit4Loader,
+                        IsLoadedStartup = !hasMarker,
                     });
                 }
             }

@@ -18,9 +18,9 @@ namespace AlnoNor.Commands.BelvoRix
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             WatermarkManager.ReportUsage(Commands.BelvoRix_ExtendBothSide);
-            var go = new 봎(doc, LanguageManager.Get(Commands.ExtendBothSidePrompt), this, true, true);
+            var go = new OptionGetter(doc, LanguageManager.Get(Commands.ExtendBothSidePrompt), this, true, true);
             go.AddDouble(LanguageManager.Get(Commands.ExtendBothSideLengthOption), 1, 0, double.NaN);
-            go.뵊();
+            go.Get();
 
             var extLength = go.GetDouble(LanguageManager.Get(Commands.ExtendBothSideLengthOption));
             go.Dispose();

@@ -25,26 +25,26 @@ namespace AlnoNor.Commands.BelvoRix
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             WatermarkManager.ReportUsage(Commands.BelvoRix_IsPlanar);
-            var go = new 봎(doc, LanguageManager.Get(Commands.IsPlanarPrompt), this, true, true);
+            var go = new OptionGetter(doc, LanguageManager.Get(Commands.IsPlanarPrompt), this, true, true);
             go.AddDouble(LanguageManager.Get(Commands.IsPlanarToleranceOption), 0, 0, double.NaN);
-            go.뵊();
+            go.Get();
 
-            var scaleOrigin = go.GetDouble(LanguageManager.Get(Commands.IsPlanarToleranceOption));
+            var tolerance = go.GetDouble(LanguageManager.Get(Commands.IsPlanarToleranceOption));
             go.Dispose();
 
-            ObjRef manyCrvRef;
+            ObjRef curveRef;
 
-            if (Result.Success == RhinoGet.GetOneObject(LanguageManager.Get(Commands.IsPlanarSelectCurvePrompt), false, ObjectType.Curve, out manyCrvRef))
+            if (Result.Success == RhinoGet.GetOneObject(LanguageManager.Get(Commands.IsPlanarSelectCurvePrompt), false, ObjectType.Curve, out curveRef))
             {
-                var crv = manyCrvRef.Curve();
+                var crv = curveRef.Curve();
                 bool isPlanar;
-                if (scaleOrigin <= 0)
+                if (tolerance <= 0)
                 {
                     isPlanar = crv.IsPlanar();
                 }
                 else
                 {
-                    isPlanar = crv.IsPlanar(scaleOrigin);
+                    isPlanar = crv.IsPlanar(tolerance);
                 }
                 RhinoApp.WriteLine(string.Format(LanguageManager.Get(Commands.IsPlanarResultFormat), isPlanar));
 
@@ -62,7 +62,7 @@ namespace AlnoNor.Commands.BelvoRix
                             nurbsCrv.Points.SetPoint(i, plane.ClosestPoint(controlPoint), weight);
                         }
 
-                        doc.Objects.Replace(manyCrvRef, nurbsCrv);
+                        doc.Objects.Replace(curveRef, nurbsCrv);
                     }
                     else
                     {

@@ -42,9 +42,9 @@ namespace AlnoNor.Commands.BelvoRix
             return Result.Success;
         }
 
-        private bool IsSupported(RhinoObject e)
+        private bool IsSupported(RhinoObject rhinoObject)
         {
-            switch (e.ObjectType)
+            switch (rhinoObject.ObjectType)
             {
                 case ObjectType.Curve:
                 case ObjectType.Surface:
@@ -72,7 +72,7 @@ namespace AlnoNor.Commands.BelvoRix
             readonly Brep brep;
             Curve curve;
 
-            public bool IsSame(RhinoObject e) => e.Id == id;
+            public bool IsSame(RhinoObject rhinoObject) => rhinoObject.Id == id;
 
             public bool IsValid
             {
@@ -84,21 +84,21 @@ namespace AlnoNor.Commands.BelvoRix
                 }
             }
 
-            public ContainerRegion(RhinoObject e)
+            public ContainerRegion(RhinoObject rhinoObject)
             {
-                id = e.Id;
+                id = rhinoObject.Id;
 
-                switch (e.ObjectType)
+                switch (rhinoObject.ObjectType)
                 {
                     case ObjectType.Curve:
-                        if (e.Geometry is Curve c) SetCurve(c);
+                        if (rhinoObject.Geometry is Curve c) SetCurve(c);
                         else return;
                         isSolid = false;
 
                         break;
 
                     case ObjectType.Surface:
-                        if (e.Geometry is Surface srf)
+                        if (rhinoObject.Geometry is Surface srf)
                         {
                             if (srf.IsSolid)
                             {
@@ -131,7 +131,7 @@ namespace AlnoNor.Commands.BelvoRix
                         break;
 
                     case ObjectType.Extrusion:
-                        if (e.Geometry is Extrusion ext)
+                        if (rhinoObject.Geometry is Extrusion ext)
                         {
                             if (ext.IsSolid)
                             {
@@ -144,22 +144,22 @@ namespace AlnoNor.Commands.BelvoRix
 
                     case ObjectType.Brep:
 
-                        if (e.Geometry is Brep bAdd)
+                        if (rhinoObject.Geometry is Brep brepGeometry)
                         {
-                            if (bAdd.IsSolid)
+                            if (brepGeometry.IsSolid)
                             {
-                                brep = bAdd;
+                                brep = brepGeometry;
                                 isSolid = true;
                             }
-                            else if (bAdd.Surfaces.Count == 1)
+                            else if (brepGeometry.Surfaces.Count == 1)
                             {
-                                if (bAdd.Loops.Count == 1)
+                                if (brepGeometry.Loops.Count == 1)
                                 {
-                                    SetCurve(bAdd.Loops[0].To3dCurve());
+                                    SetCurve(brepGeometry.Loops[0].To3dCurve());
                                     return;
                                 }
 
-                                Surface s = bAdd.Surfaces[0];
+                                Surface s = brepGeometry.Surfaces[0];
                                 isClosedSurface = true;
                                 Interval uDom = s.Domain(0);
                                 Interval vDom = s.Domain(1);
@@ -174,7 +174,7 @@ namespace AlnoNor.Commands.BelvoRix
                                     plane = Plane.Unset;
                                     return;
                                 }
-                                brep = bAdd;
+                                brep = brepGeometry;
                                 isSolid = false;
                             }
                         }

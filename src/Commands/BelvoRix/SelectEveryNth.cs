@@ -40,11 +40,11 @@ namespace AlnoNor.Commands.BelvoRix {
 				Point3d[] points = inputObjects.Select( r => r.Geometry().GetBoundingBox( false ).Center ).ToArray();
 				this._conduit.Update( this.SortPoints( points ) );
 
-				봎 nthInput = new 봎( doc, Localization.CommandOrangeSelectEveryNthPrompt, this, true, true );
-				nthInput.뵊( Localization.CommandOrangeSelectEveryNthAutoSort, true, Localization.CommandOrangeSelectEveryNthAutoSortOff, Localization.CommandOrangeSelectEveryNthAutoSortOn );
+				OptionGetter nthInput = new OptionGetter( doc, Localization.CommandOrangeSelectEveryNthPrompt, this, true, true );
+				nthInput.AddToggle( Localization.CommandOrangeSelectEveryNthAutoSort, true, Localization.CommandOrangeSelectEveryNthAutoSortOff, Localization.CommandOrangeSelectEveryNthAutoSortOn );
 				nthInput.AddInteger( Localization.CommandOrangeSelectEveryNthNth, 1, 1, 100000 );
-				nthInput.뵊();
-				bool useAutoSort = nthInput.뵊( Localization.CommandOrangeSelectEveryNthAutoSort );
+				nthInput.Get();
+				bool useAutoSort = nthInput.GetBool( Localization.CommandOrangeSelectEveryNthAutoSort );
 				int nth = nthInput.GetInteger( Localization.CommandOrangeSelectEveryNthNth ) + 1;
 
 				Polyline polyline = null;
@@ -89,9 +89,9 @@ namespace AlnoNor.Commands.BelvoRix {
 			}
 		}
 
-		private Polyline SortPoints( Point3d[] selectedPoints, Polyline sortingPoints ) {
+		private Polyline SortPoints( Point3d[] selectedPoints, Polyline sortingPolyline ) {
 			var orderd = from point in selectedPoints
-							orderby sortingPoints.ClosestParameter( point )
+							orderby sortingPolyline.ClosestParameter( point )
 							select point;
 
 			return new Polyline(orderd);
@@ -109,13 +109,13 @@ namespace AlnoNor.Commands.BelvoRix {
 			polyline.Add( pts[0] );
 			polyline.Add( pts[1] );
 			for( int i = 2; i < cnt; i++ ) {
-				this.FindBestParameter( polyline, pts[i] );
+				this.InsertAtBestPosition( polyline, pts[i] );
 			}
 
 			return polyline;
 		}
 
-		private void FindBestParameter( Polyline pol, Point3d pt ) {
+		private void InsertAtBestPosition( Polyline pol, Point3d pt ) {
 			//Get closest parameter...
 			double parameter = pol.ClosestParameter( pt );
 

@@ -211,10 +211,10 @@ namespace AlnoNor.Commands.BelvoRix {
 			}
 
 			if( this._showUserData ) {
-				NameValueCollection settings = obj.Attributes.GetUserStrings();
-				if( settings.Count > 0 ) {
+				NameValueCollection userStrings = obj.Attributes.GetUserStrings();
+				if( userStrings.Count > 0 ) {
 					output += Localization.CommandOrangeObjectInfoUserDataLabel;
-					output += string.Join( "", settings.AllKeys.Select( r => string.Format( Localization.CommandOrangeObjectInfoUserDataText, r, string.Join( "; ", settings.GetValues( r ) ) ) ) );
+					output += string.Join( "", userStrings.AllKeys.Select( r => string.Format( Localization.CommandOrangeObjectInfoUserDataText, r, string.Join( "; ", userStrings.GetValues( r ) ) ) ) );
 				}
 			}
 
@@ -245,26 +245,26 @@ namespace AlnoNor.Commands.BelvoRix {
 
 			RhinoApp.WriteLine( Localization.CommandOrangeObjectInfoTurningOn );
 
-			봎 getOption = new 봎( doc, Localization.CommandOrangeObjectInfoOptions, this, true, true );
+			OptionGetter getOption = new OptionGetter( doc, Localization.CommandOrangeObjectInfoOptions, this, true, true );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoFontSize, 20, 1, 1000 );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoNumberOfObjects, 1, 1, 50 );
 			getOption.AddInteger( Localization.CommandOptionObjectInfoInfoTextColor, 1, 1, 4 );
-			getOption.뵊( Localization.CommandOptionObjectInfoShowObjectLayer, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.뵊( Localization.CommandOptionObjectInfoShowMaterial, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.뵊( Localization.CommandOptionObjectInfoShowObjectType, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.뵊( Localization.CommandOptionObjectInfoShowName, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
-			getOption.뵊( Localization.CommandOptionObjectInfoShowUserData, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.AddToggle( Localization.CommandOptionObjectInfoShowObjectLayer, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.AddToggle( Localization.CommandOptionObjectInfoShowMaterial, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.AddToggle( Localization.CommandOptionObjectInfoShowObjectType, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.AddToggle( Localization.CommandOptionObjectInfoShowName, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
+			getOption.AddToggle( Localization.CommandOptionObjectInfoShowUserData, true, Localization.CommandOptionObjectInfoHide, Localization.CommandOptionObjectInfoShow );
 
-			getOption.뵊();
+			getOption.Get();
 
 			this._reporter.FontSize = getOption.GetInteger( Localization.CommandOptionObjectInfoFontSize );
 			this._numberOfObjectsToShowInfoFor = getOption.GetInteger( Localization.CommandOptionObjectInfoNumberOfObjects );
 			int infoTextColor = getOption.GetInteger( Localization.CommandOptionObjectInfoInfoTextColor );
-			this._showObjectType = getOption.뵊( Localization.CommandOptionObjectInfoShowObjectType );
-			this._showLayer = getOption.뵊( Localization.CommandOptionObjectInfoShowObjectLayer );
-			this._showMaterial = getOption.뵊( Localization.CommandOptionObjectInfoShowMaterial );
-			this._showName = getOption.뵊( Localization.CommandOptionObjectInfoShowName );
-			this._showUserData = getOption.뵊( Localization.CommandOptionObjectInfoShowUserData );
+			this._showObjectType = getOption.GetBool( Localization.CommandOptionObjectInfoShowObjectType );
+			this._showLayer = getOption.GetBool( Localization.CommandOptionObjectInfoShowObjectLayer );
+			this._showMaterial = getOption.GetBool( Localization.CommandOptionObjectInfoShowMaterial );
+			this._showName = getOption.GetBool( Localization.CommandOptionObjectInfoShowName );
+			this._showUserData = getOption.GetBool( Localization.CommandOptionObjectInfoShowUserData );
 
 			switch( infoTextColor ) {
 				case 1:

@@ -25,28 +25,28 @@ namespace AlnoNor.Commands.BelvoRix
         public override Guid Id { get => new Guid(Strings.ScatterId()); }
         public static Scatter Instance => instance;
         public override string EnglishName => Strings.ScatterName();
-        public const double angleTolerange = 0.01;
+        public const double AngleTolerance = 0.01;
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            Result getOneObject = RhinoGet.GetOneObject(Strings.SelectObjectToScatterPrompt(), false, ObjectType.AnyObject, out ObjRef geometry);
-            if (getOneObject != Result.Success) return getOneObject;
-            doc.Objects.Select(geometry, false);
+            Result result = RhinoGet.GetOneObject(Strings.SelectObjectToScatterPrompt(), false, ObjectType.AnyObject, out ObjRef objRefFrom);
+            if (result != Result.Success) return result;
+            doc.Objects.Select(objRefFrom, false);
             doc.Views.Redraw();
-            getOneObject = RhinoGet.GetOneObject(Strings.SelectScatterTargetPrompt(), false, ObjectType.AnyObject, out ObjRef objRefTo);
-            if (getOneObject != Result.Success) return getOneObject;
+            result = RhinoGet.GetOneObject(Strings.SelectScatterTargetPrompt(), false, ObjectType.AnyObject, out ObjRef objRefTo);
+            if (result != Result.Success) return result;
             doc.Objects.Select(objRefTo, false);
-            GeometryBase fromObj = objRefTo.Geometry();
-            if (fromObj == null) return Result.Failure;
+            GeometryBase targetGeometry = objRefTo.Geometry();
+            if (targetGeometry == null) return Result.Failure;
             Brep surface = null;
             Mesh mesh = null;
-            switch (fromObj.ObjectType)
+            switch (targetGeometry.ObjectType)
             {
                 case ObjectType.Brep:
-                    surface = fromObj as Brep;
+                    surface = targetGeometry as Brep;
                     break;
 
                 case ObjectType.Curve:
-                    Curve c = fromObj as Curve;
+                    Curve c = targetGeometry as Curve;
                     c.MakeClosed(0d);
                     mesh = Mesh.CreateFromClosedPolyline(CastCurveToPolyline(c));
                     if (mesh == null)
@@ -57,19 +57,19 @@ namespace AlnoNor.Commands.BelvoRix
                     break;
 
                 case ObjectType.Mesh:
-                    mesh = fromObj as Mesh;
+                    mesh = targetGeometry as Mesh;
                     break;
 
                 case ObjectType.Surface:
-                    surface = (fromObj as Surface).ToBrep();
+                    surface = (targetGeometry as Surface).ToBrep();
                     break;
 
                 case ObjectType.Extrusion:
-                    surface = (fromObj as Extrusion).ToBrep();
+                    surface = (targetGeometry as Extrusion).ToBrep();
                     break;
 
                 default:
-                    RhinoApp.WriteLine(Strings.ScatterUnsupportedTargetPrefix() + fromObj.ObjectType.ToString());
+                    RhinoApp.WriteLine(Strings.ScatterUnsupportedTargetPrefix() + targetGeometry.ObjectType.ToString());
                     return Result.Failure;
             }
             preview.Clear();
@@ -78,8 +78,8 @@ namespace AlnoNor.Commands.BelvoRix
             List<GeometryBase> geoms = new List<GeometryBase>();
             List<ObjectAttributes> oas = new List<ObjectAttributes>();
 
-            GetGroupsObj(doc,
-                geometry,
+            GetGroupMembers(doc,
+                objRefFrom,
                 out List<RhinoObject> rhObjsSelected,
                 out List<Guid> selectedGuids);
 
@@ -94,8 +94,8 @@ namespace AlnoNor.Commands.BelvoRix
             }
             else
             {
-                geoms.Add(geometry.Geometry());
-                oas.Add(geometry.Object().Attributes);
+                geoms.Add(objRefFrom.Geometry());
+                oas.Add(objRefFrom.Object().Attributes);
             }
 
             BoundingBox boundingBox = BoundingBox.Empty;
@@ -233,9 +233,9 @@ namespace AlnoNor.Commands.BelvoRix
                 if (geometry.ObjectType == ObjectType.InstanceReference)
                 {
                     InstanceReferenceGeometry geomRef = geometry as InstanceReferenceGeometry;
-                    InstanceDefinition instance = doc.InstanceDefinitions.FindId(geomRef.ParentIdefId);
+                    InstanceDefinition definition = doc.InstanceDefinitions.FindId(geomRef.ParentIdefId);
                     List<GeometryBase> geosNew = new List<GeometryBase>();
-                    GetGeosFromInstance(doc, instance, geomRef.Xform, ref geosNew);
+                    GetGeosFromInstance(doc, definition, geomRef.Xform, ref geosNew);
                     foreach (GeometryBase geo in geosNew)
                     {
                         bool res = PreviewGeometry(geo, transforms);
@@ -270,7 +270,7 @@ namespace AlnoNor.Commands.BelvoRix
                     if (distanceSqr < minLength) minLength = distanceSqr;
                 }
                 minLength = Math.Sqrt(minLength);
-                polyline = curve.ToPolyline(minLength * 0.1, angleTolerange, minLength * 0.1, 0).ToNurbsCurve().Points.ControlPolygon();
+                polyline = curve.ToPolyline(minLength * 0.1, AngleTolerance, minLength * 0.1, 0).ToNurbsCurve().Points.ControlPolygon();
                 if (curve.IsClosed && !polyline.IsClosed)
                 {
                     polyline.Last = polyline.First;
@@ -278,15 +278,15 @@ namespace AlnoNor.Commands.BelvoRix
             }
             return polyline;
         }
-        public static void GetGeosFromInstance(RhinoDoc doc, InstanceDefinition instance, Transform transform, ref List<GeometryBase> geos)
+        public static void GetGeosFromInstance(RhinoDoc doc, InstanceDefinition definition, Transform transform, ref List<GeometryBase> geos)
         {
-            foreach (RhinoObject rhObj in instance.GetObjects())
+            foreach (RhinoObject rhObj in definition.GetObjects())
             {
                 if (rhObj.ObjectType == ObjectType.InstanceReference)
                 {
                     InstanceReferenceGeometry geomRef = rhObj.Geometry as InstanceReferenceGeometry;
-                    InstanceDefinition definition = doc.InstanceDefinitions.FindId(geomRef.ParentIdefId);
-                    GetGeosFromInstance(doc, definition, transform * geomRef.Xform, ref geos);
+                    InstanceDefinition nestedDefinition = doc.InstanceDefinitions.FindId(geomRef.ParentIdefId);
+                    GetGeosFromInstance(doc, nestedDefinition, transform * geomRef.Xform, ref geos);
                     continue;
                 }
                 GeometryBase geo = rhObj.DuplicateGeometry();
@@ -316,7 +316,7 @@ namespace AlnoNor.Commands.BelvoRix
 
             List<Plane> planes = new List<Plane>();
 
-            double sum = AreaMassProperties.Compute(mesh, true, false, false, false).Area / count;
+            double areaPerInstance = AreaMassProperties.Compute(mesh, true, false, false, false).Area / count;
             double accumulate = 0;
 
             int[] facesId = Enumerable.Range(0, numFaces).ToArray();
@@ -331,7 +331,7 @@ namespace AlnoNor.Commands.BelvoRix
             }
             foreach (int faceId in facesId)
             {
-                double numInstance = Math.Floor((facesArea[faceId] + accumulate) / sum);
+                double numInstance = Math.Floor((facesArea[faceId] + accumulate) / areaPerInstance);
 
                 for (int j = 0; j < numInstance; j++)
                 {
@@ -357,7 +357,7 @@ namespace AlnoNor.Commands.BelvoRix
                     Point3d origin = mesh.PointAt(faceId, tOne, tTwo, tThree, 0d);
                     planes.Add(new Plane(origin, normal));
                 }
-                accumulate += facesArea[faceId] - (numInstance * sum);
+                accumulate += facesArea[faceId] - (numInstance * areaPerInstance);
             }
             // if planes are less than count param
             // then takes all the planes
@@ -405,16 +405,16 @@ namespace AlnoNor.Commands.BelvoRix
             }
             return transforms;
         }
-        public static void GetGroupsObj(RhinoDoc doc, ObjRef objRef,
+        public static void GetGroupMembers(RhinoDoc doc, ObjRef objRef,
         out List<RhinoObject> groupMembers,
         out List<Guid> guids)
         {
             groupMembers = new List<RhinoObject>();
             guids = new List<Guid>();
-            int[] ids = objRef.Object().GetGroupList();
+            int[] groupIndices = objRef.Object().GetGroupList();
 
-            if (ids != null)
-                foreach (int id in ids)
+            if (groupIndices != null)
+                foreach (int id in groupIndices)
                     foreach (RhinoObject rhObj in doc.Groups.GroupMembers(id))
                         if (!guids.Contains(rhObj.Id))
                         {

@@ -24,8 +24,8 @@ namespace AlnoNor.Commands.EditorCommands {
 			EditSession session = StateStack.Current();
 			if( session is Editing.BlockEditSession ) {
 				UsageReporter.Record( UsageId.AlignCPlaneWithBlock );
-				bool alignCplane = 봉.뵊( Preference.AlignCPlaneWithBlock );
-				봉.뵊( Preference.AlignCPlaneWithBlock, !alignCplane, true );
+				bool alignCplane = Preferences.Get( Preference.AlignCPlaneWithBlock );
+				Preferences.Set( Preference.AlignCPlaneWithBlock, !alignCplane, true );
 				InstanceEditDC.Instance().RequestUpdate();
 				return Result.Success;
 			}

@@ -24,13 +24,13 @@ namespace AlnoNor.Commands.EditorCommands
         }
 
         public override string EnglishName =>
-          봢.뵊() ? Strings.AlnoNorAlternativeName() : Strings.AlnoNorName();
+          RhinoVersion.IsOutdated() ? Strings.AlnoNorAlternativeName() : Strings.AlnoNorName();
 
         protected override Result RunCommand(
           RhinoDoc doc,
           RunMode mode)
         {
-            Result result = 뵏.뵊(doc, out var rhinoObject);
+            Result result = BlockEditUtility.PickInstanceToEdit(doc, out var rhinoObject);
 
             if (result == Result.Success &&
                 !new Editing.BlockEditSession(doc, rhinoObject).Enter())
@@ -50,7 +50,7 @@ namespace AlnoNor.Commands.EditorCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            var result = 뵏.뵊(doc, out var rhinoObject);
+            var result = BlockEditUtility.PickInstanceToEdit(doc, out var rhinoObject);
 
             if (result == Result.Success &&
                 !new Editing.BlockEditSession(doc, rhinoObject).Enter())

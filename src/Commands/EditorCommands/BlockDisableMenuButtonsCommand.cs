@@ -22,9 +22,9 @@ namespace AlnoNor.Commands.EditorCommands {
 		public override string EnglishName => Localization.CommandBlockDisableMenuButtonsName;
 
 		protected override Result RunCommand( RhinoDoc doc, RunMode mode ) {
-			bool disable = 봉.뵊( Preference.ShowAddCancelLabels ) || 봉.뵊( Preference.ShowRemoveRenameLabels );
-			봉.뵊( Preference.ShowAddCancelLabels, !disable, false );
-			봉.뵊( Preference.ShowRemoveRenameLabels, !disable, true );
+			bool disable = Preferences.Get( Preference.ShowAddCancelLabels ) || Preferences.Get( Preference.ShowRemoveRenameLabels );
+			Preferences.Set( Preference.ShowAddCancelLabels, !disable, false );
+			Preferences.Set( Preference.ShowRemoveRenameLabels, !disable, true );
 			UsageReporter.Record( UsageId.HideToobarButtons );
 			InstanceEditDC.Instance().GetOverlay().GetPanel().Invalidate();
 

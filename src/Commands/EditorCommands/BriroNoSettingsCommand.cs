@@ -31,26 +31,26 @@ namespace AlnoNor.Commands.EditorCommands
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            봉.뵊(Messages.IsKorean());
+            Preferences.ShowDialog(Messages.IsKorean());
 
             while (true)
             {
                 bool firstConflict =
-                    봉.뵊(Preference.DimOutside) &&
-                    봉.뵊(Preference.HideOutside);
+                    Preferences.Get(Preference.DimOutside) &&
+                    Preferences.Get(Preference.HideOutside);
                 bool secondConflict =
-                    봉.뵊(Preference.PinPanelTopLeft) &&
-                    봉.뵊(Preference.PinPanelTopRight);
+                    Preferences.Get(Preference.PinPanelTopLeft) &&
+                    Preferences.Get(Preference.PinPanelTopRight);
 
                 if (firstConflict)
                 {
                     Dialogs.ShowMessage(Messages.DimAndHideOutsideExclusive(), Messages.DialogTitle());
-                    봉.뵊(Messages.IsKorean());
+                    Preferences.ShowDialog(Messages.IsKorean());
                 }
                 else if (secondConflict)
                 {
                     Dialogs.ShowMessage(Messages.PinCornersExclusive(), Messages.DialogTitle());
-                    봉.뵊(Messages.IsKorean());
+                    Preferences.ShowDialog(Messages.IsKorean());
                 }
                 else
                 {

@@ -14,8 +14,8 @@ namespace AlnoNor.Commands.EditorCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             UsageReporter.Record(UsageId.DisableDoubleClickOpenGroup);
-            var wasDisabled = 봉.뵊(Preference.DisableDoubleClickGroupEdit);
-            봉.뵊(Preference.DisableDoubleClickGroupEdit, !wasDisabled, true);
+            var wasDisabled = Preferences.Get(Preference.DisableDoubleClickGroupEdit);
+            Preferences.Set(Preference.DisableDoubleClickGroupEdit, !wasDisabled, true);
 
             if (!wasDisabled)
             {

@@ -16,7 +16,7 @@ namespace AlnoNor {
 
     public void AlignCPlanes(RhinoDoc doc)
     {
-      if(봉.뵊(Preference.AlignCPlaneWithBlock)) {
+      if(Preferences.Get(Preference.AlignCPlaneWithBlock)) {
         foreach(RhinoView rhinoView in doc.Views.Where(i => i.ActiveViewport.ViewportType == ViewportType.StandardModelingViewport)) {
           Plane plane = rhinoView.ActiveViewport.ConstructionPlane();
           if(rhinoView.ActiveViewport.IsPlanView) {

@@ -33,24 +33,24 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             UsageReporter.Record(UsageId.BlockReset);
-            var go = new 봎(doc, Briritix_Util.BlockResetPrompt(), this, true, true);
-            string optSameroT = Briritix_Util.UniformScaleOption();
-            string optBothPosition = Briritix_Util.RotationOption();
-            go.뵊(optSameroT, false, Briritix_Util.UniformScaleKeep(), Briritix_Util.UniformScaleReset());
-            go.뵊(optBothPosition, false, Briritix_Util.RotationKeep(), Briritix_Util.RotationReset());
+            var go = new OptionGetter(doc, Briritix_Util.BlockResetPrompt(), this, true, true);
+            string uniformScaleOption = Briritix_Util.UniformScaleOption();
+            string rotationOption = Briritix_Util.RotationOption();
+            go.AddToggle(uniformScaleOption, false, Briritix_Util.UniformScaleKeep(), Briritix_Util.UniformScaleReset());
+            go.AddToggle(rotationOption, false, Briritix_Util.RotationKeep(), Briritix_Util.RotationReset());
 
-            if (go.뵊() == GetResult.Cancel)
+            if (go.Get() == GetResult.Cancel)
             {
                 go.Dispose();
                 return Result.Cancel;
             }
 
-            bool sameroT = go.뵊(optSameroT);
-            bool bothPosition = go.뵊(optBothPosition);
+            bool resetUniformScale = go.GetBool(uniformScaleOption);
+            bool resetRotation = go.GetBool(rotationOption);
             go.Dispose();
 
             List<Guid> guids = new List<Guid>();
-            List<int> definitionIndex = new List<int>();
+            List<int> definitionIndices = new List<int>();
             var transforms = new List<Transform>();
             var attributes = new List<ObjectAttributes>();
 
@@ -59,13 +59,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 if (!(rhinoObject.ObjectType == ObjectType.InstanceReference & rhinoObject.IsSelected(false) == 2)) continue;
 
                 var instance = rhinoObject.Geometry as InstanceReferenceGeometry;
-                if (sameroT && instance.Xform.RigidType != TransformRigidType.NotRigid)
+                if (resetUniformScale && instance.Xform.RigidType != TransformRigidType.NotRigid)
                     continue;
-                else if (!sameroT && instance.Xform.SimilarityType != TransformSimilarityType.NotSimilarity)
+                else if (!resetUniformScale && instance.Xform.SimilarityType != TransformSimilarityType.NotSimilarity)
                     continue;
 
                 Transform transform;
-                if (bothPosition)
+                if (resetRotation)
                 {
                     Point3d p = Point3d.Origin;
                     p.Transform(instance.Xform);
@@ -80,7 +80,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
                 guids.Add(rhinoObject.Id);
                 transforms.Add(transform);
-                definitionIndex.Add(doc.InstanceDefinitions.FindId(instance.ParentIdefId).Index);
+                definitionIndices.Add(doc.InstanceDefinitions.FindId(instance.ParentIdefId).Index);
                 attributes.Add(rhinoObject.Attributes);
             }
 
@@ -88,15 +88,15 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             {
                 doc.Objects.Delete(guids, true);
                 guids.Clear();
-                for (int i = 0; i < definitionIndex.Count; i++)
-                  guids.Add(doc.Objects.AddInstanceObject(definitionIndex[i], transforms[i], attributes[i]));
+                for (int i = 0; i < definitionIndices.Count; i++)
+                  guids.Add(doc.Objects.AddInstanceObject(definitionIndices[i], transforms[i], attributes[i]));
 
                 doc.Objects.Select(guids);
                 RhinoApp.WriteLine(string.Format(Briritix_Util.BlockCountMessage(), guids.Count));
                 
                 return Result.Success;
             }
-            if (sameroT)
+            if (resetUniformScale)
                 RhinoApp.WriteLine(Briritix_Util.NoScaledBlocksMessage());
             else
                 RhinoApp.WriteLine(Briritix_Util.NoNonUniformBlocksMessage());

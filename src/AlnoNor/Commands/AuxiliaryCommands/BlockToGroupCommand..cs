@@ -49,31 +49,31 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             doc.Views.RedrawEnabled = false;
 
             foreach (var iobj in iobjs)
-                DuplicateInstancesRecursive(doc, iobj, null);
+                ExplodeIntoGroupRecursive(doc, iobj, null);
             doc.Views.RedrawEnabled = true;
             RhinoApp.WriteLine(string.Format(CommandStatement.GroupReport(), _numberOfGroups));
             return Result.Success;
         }
 
-        private void DuplicateInstancesRecursive(RhinoDoc doc, InstanceObject iobj, int[] groups)
+        private void ExplodeIntoGroupRecursive(RhinoDoc doc, InstanceObject iobj, int[] groups)
         {
-            var result = this.DuplicateSingleInstance(iobj, out var pinnables);
+            var copiedIds = this.DuplicateSingleInstance(iobj, out var failedIds);
            
             doc.Objects.Delete(iobj, true, true);
 
-            foreach (var id in pinnables)
+            foreach (var id in failedIds)
               RhinoApp.WriteLine(Briritix_Util.CannotUnblockMessage() + id.ToString());
 
             var groupIndex = -1;
-            if (result.Length > 1)
+            if (copiedIds.Length > 1)
             {
                 groupIndex = doc.Groups.Add();
                 _numberOfGroups++;
             }
 
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < copiedIds.Length; i++)
             {
-                var unblockedObject = doc.Objects.FindId(result[i]);
+                var unblockedObject = doc.Objects.FindId(copiedIds[i]);
 
                 if (groupIndex != -1) unblockedObject.Attributes.AddToGroup(groupIndex);
                 if (groups != null)
@@ -81,21 +81,21 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                         unblockedObject.Attributes.AddToGroup(group);
                 unblockedObject.CommitChanges();
 
-                if (unblockedObject is InstanceObject iobjj)
+                if (unblockedObject is InstanceObject nestedInstance)
                 {
-                    var tmp = new List<int>();
-                    if (groupIndex != -1) tmp.Add(groupIndex);
-                    if (groups != null) tmp.AddRange(groups);
+                    var groupIndices = new List<int>();
+                    if (groupIndex != -1) groupIndices.Add(groupIndex);
+                    if (groups != null) groupIndices.AddRange(groups);
 
-                    if (tmp.Count > 0)
-                        DuplicateInstancesRecursive(doc, iobjj, tmp.ToArray());
+                    if (groupIndices.Count > 0)
+                        ExplodeIntoGroupRecursive(doc, nestedInstance, groupIndices.ToArray());
                     else
-                        DuplicateInstancesRecursive(doc, iobjj, null);
+                        ExplodeIntoGroupRecursive(doc, nestedInstance, null);
                 }
             }
         }
 
-        private Guid[] DuplicateSingleInstance(InstanceObject instance, out Guid[] pinnables)
+        private Guid[] DuplicateSingleInstance(InstanceObject instance, out Guid[] failedIds)
         {
             var innerObjects = instance.InstanceDefinition.GetObjects();
             var succeeded = new List<Guid>();
@@ -103,7 +103,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
             foreach (var innerObject in innerObjects)
             {
-                var rhinoObject = TransformInstance(innerObject, instance.InstanceXform);
+                var rhinoObject = AddTransformedCopy(innerObject, instance.InstanceXform);
                 if (rhinoObject != null)
                 {
                     succeeded.Add(rhinoObject.Id);
@@ -113,11 +113,11 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 failed.Add(innerObject.Id);
             }
 
-            pinnables = failed.ToArray();
+            failedIds = failed.ToArray();
             return succeeded.ToArray();
         }
 
-        private RhinoObject TransformInstance(RhinoObject rhinoObject, Transform xform)
+        private RhinoObject AddTransformedCopy(RhinoObject rhinoObject, Transform xform)
         {
             var doc = RhinoDoc.ActiveDoc;
             Guid guid;

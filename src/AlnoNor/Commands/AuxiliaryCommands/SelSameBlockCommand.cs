@@ -17,7 +17,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         }
 
         private static SelSameBlockCommand _instance;
-        private readonly HashSet<int> _selectedBlockIndices = new HashSet<int>();
+        private readonly HashSet<int> _selectedDefinitionIndices = new HashSet<int>();
 
         public override Guid Id
         {
@@ -38,13 +38,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         {
             UsageReporter.Record((UsageId)155);
 
-            _selectedBlockIndices.Clear();
+            _selectedDefinitionIndices.Clear();
 
             foreach (var obj in doc.Objects.GetSelectedObjects(false, false))
             {
                 if (obj is InstanceObject instance)
                 {
-                    _selectedBlockIndices.Add(instance.InstanceDefinition.Index);
+                    _selectedDefinitionIndices.Add(instance.InstanceDefinition.Index);
                 }
             }
 
@@ -59,7 +59,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override bool SelFilter(RhinoObject rhObj)
         {
             return rhObj is InstanceObject instance 
-                && _selectedBlockIndices.Contains(instance.InstanceDefinition.Index);
+                && _selectedDefinitionIndices.Contains(instance.InstanceDefinition.Index);
         }
     }
 

@@ -32,45 +32,45 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         {
             UsageReporter.Record((UsageId)156);
 
-            var blocks = new Dictionary<Guid, List<InstanceObject>>();
+            var instancesByDefinition = new Dictionary<Guid, List<InstanceObject>>();
             foreach (var rhinoObject in doc.Objects)
             {
                 if (rhinoObject is InstanceObject instance && rhinoObject.IsSelected(false) == 2)
                 {
-                    if (blocks.ContainsKey(instance.InstanceDefinition.Id))
+                    if (instancesByDefinition.ContainsKey(instance.InstanceDefinition.Id))
                     {
-                        blocks[instance.InstanceDefinition.Id].Add(instance);
+                        instancesByDefinition[instance.InstanceDefinition.Id].Add(instance);
                     }
                     else
                     {
-                        blocks[instance.InstanceDefinition.Id] = new List<InstanceObject> { instance };
+                        instancesByDefinition[instance.InstanceDefinition.Id] = new List<InstanceObject> { instance };
                     }
                 }
             }
 
-            if (blocks.Count == 0)
+            if (instancesByDefinition.Count == 0)
             {
                 RhinoApp.WriteLine(UniqueBlocksNoneSelected);
                 return Result.Nothing;
             }
 
             doc.Objects.UnselectAll();
-            foreach (var list in blocks.Values)
+            foreach (var instances in instancesByDefinition.Values)
             {
-                UniqueInstance(doc, list);
+                MakeUnique(doc, instances);
             }
             return Result.Success;
         }
 
-        private void UniqueInstance(RhinoDoc doc, List<InstanceObject> list)
+        private void MakeUnique(RhinoDoc doc, List<InstanceObject> instances)
         {
-            if (list.Count > 0)
+            if (instances.Count > 0)
             {
-                var instanceDefinition = list[0].InstanceDefinition;
+                var instanceDefinition = instances[0].InstanceDefinition;
 
                 if (instanceDefinition.ArchiveFileStatus != InstanceDefinitionArchiveFileStatus.NotALinkedInstanceDefinition || instanceDefinition.IsReference)
                 {
-                    RhinoApp.WriteLine(string.Format(UniqueBlocksNotLocal, list[0].Id));
+                    RhinoApp.WriteLine(string.Format(UniqueBlocksNotLocal, instances[0].Id));
                     return;
                 }
                 doc.Views.RedrawEnabled = false;
@@ -87,10 +87,10 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 var index = doc.InstanceDefinitions.Add(newName, instanceDefinition.Description, Rhino.Geometry.Point3d.Origin, geometries, attributes);
 
                 var ids = new List<Guid>();
-                foreach (var instance in list)
+                foreach (var instance in instances)
                 {
-                    var t = ((InstanceReferenceGeometry)instance.Geometry).Xform;
-                    ids.Add(doc.Objects.AddInstanceObject(index, t, instance.Attributes));
+                    var xform = ((InstanceReferenceGeometry)instance.Geometry).Xform;
+                    ids.Add(doc.Objects.AddInstanceObject(index, xform, instance.Attributes));
 
                     doc.Objects.Delete(instance, true);
                 }
@@ -99,7 +99,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
 
                 doc.Views.RedrawEnabled = true;
 
-                RhinoApp.WriteLine(string.Format(UniqueBlocksSuccessFormat, list.Count, instanceDefinition.Name, newName));
+                RhinoApp.WriteLine(string.Format(UniqueBlocksSuccessFormat, instances.Count, instanceDefinition.Name, newName));
             }
         }
     }

@@ -37,8 +37,8 @@ namespace AlnoNor.Commands.BelvoRix
         {
             UsageReporter.Record((UsageId)212);
 
-            ObjRef[] meshToMovePts;
-            if (RhinoGet.GetMultipleObjects(Strings.SelectMeshesToProjectPrompt(), false, ObjectType.Mesh, out meshToMovePts) != Result.Success)
+            ObjRef[] meshesToProject;
+            if (RhinoGet.GetMultipleObjects(Strings.SelectMeshesToProjectPrompt(), false, ObjectType.Mesh, out meshesToProject) != Result.Success)
             {
                 return Result.Cancel;
             }
@@ -46,36 +46,36 @@ namespace AlnoNor.Commands.BelvoRix
             doc.Objects.UnselectAll();
             doc.Views.Redraw();
 
-            ObjRef[] surfacesToMoveTo;
-            if (RhinoGet.GetMultipleObjects(Strings.SelectProjectionTargetsPrompt(), false, new GetObjectGeometryFilter(Filter), out surfacesToMoveTo) != Result.Success)
+            ObjRef[] projectionTargets;
+            if (RhinoGet.GetMultipleObjects(Strings.SelectProjectionTargetsPrompt(), false, new GetObjectGeometryFilter(Filter), out projectionTargets) != Result.Success)
             {
                 return Result.Cancel;
             }
 
-            foreach (ObjRef objRef in meshToMovePts)
+            foreach (ObjRef objRef in meshesToProject)
             {
                 Mesh mesh = objRef.Mesh();
 
-                Brep[] breps = surfacesToMoveTo
-                    .Where(e => e.Object().ObjectType == ObjectType.Brep).Select(e => e.Brep()).ToArray();
+                Brep[] breps = projectionTargets
+                    .Where(target => target.Object().ObjectType == ObjectType.Brep).Select(target => target.Brep()).ToArray();
 
-                Point3d[] newVertices = Intersection.ProjectPointsToBrepsEx(breps, mesh.Vertices.ToPoint3dArray(),
-                    Vector3d.ZAxis, 0.001, out int[] borderFailures);
+                Point3d[] brepProjectedPoints = Intersection.ProjectPointsToBrepsEx(breps, mesh.Vertices.ToPoint3dArray(),
+                    Vector3d.ZAxis, 0.001, out int[] brepPointIndices);
 
-                for (int i = 0; i < borderFailures.Length; i++)
+                for (int i = 0; i < brepPointIndices.Length; i++)
                 {
-                    mesh.Vertices.SetVertex(borderFailures[i], newVertices[i]);
+                    mesh.Vertices.SetVertex(brepPointIndices[i], brepProjectedPoints[i]);
                 }
 
-                Mesh[] meshes = surfacesToMoveTo.Where(e => e.Object().ObjectType == ObjectType.Mesh)
-                    .Select(e => e.Mesh()).ToArray();
+                Mesh[] meshes = projectionTargets.Where(target => target.Object().ObjectType == ObjectType.Mesh)
+                    .Select(target => target.Mesh()).ToArray();
 
-                Point3d[] newVertices2 = Intersection.ProjectPointsToMeshesEx(meshes, mesh.Vertices.ToPoint3dArray(),
-                    Vector3d.ZAxis, 0.001, out int[] failures);
+                Point3d[] meshProjectedPoints = Intersection.ProjectPointsToMeshesEx(meshes, mesh.Vertices.ToPoint3dArray(),
+                    Vector3d.ZAxis, 0.001, out int[] meshPointIndices);
 
-                for (int i = 0; i < failures.Length; i++)
+                for (int i = 0; i < meshPointIndices.Length; i++)
                 {
-                    mesh.Vertices.SetVertex(failures[i], newVertices2[i]);
+                    mesh.Vertices.SetVertex(meshPointIndices[i], meshProjectedPoints[i]);
                 }
 
                 doc.Objects.Replace(objRef.ObjectId, mesh);

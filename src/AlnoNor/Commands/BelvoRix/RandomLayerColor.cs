@@ -37,12 +37,12 @@ namespace AlnoNor.Commands.BelvoRix
             if (layers.Count > 0)
             {
                 Random r = new Random();
-                foreach(int layindex in layers)
+                foreach(int layerIndex in layers)
                 {
                     Color c = Color.FromArgb(r.Next(255), r.Next(255), r.Next(255));
-                    Layer l = doc.Layers[layindex];
-                    l.Color = c;
-                    doc.Layers.Modify(l, layindex, true);
+                    Layer layer = doc.Layers[layerIndex];
+                    layer.Color = c;
+                    doc.Layers.Modify(layer, layerIndex, true);
                 }
             }
             doc.Views.Redraw();

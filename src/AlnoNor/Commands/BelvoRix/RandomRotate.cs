@@ -27,24 +27,24 @@ namespace AlnoNor.Commands.BelvoRix
 
             ObjRef[] objRefs;
             Result getResult = RhinoGet.GetMultipleObjects(Strings.SelectObjectsPrompt(), false, ObjectType.AnyObject, out objRefs);
-            int changeingPositions = 0;
+            int rotatedCount = 0;
             if (getResult == Result.Success)
             {
                 Random r = new Random();
-                foreach (ObjRef objRlef in objRefs)
+                foreach (ObjRef objRef in objRefs)
                 {
-                    GeometryBase geometry = objRlef.Geometry();
+                    GeometryBase geometry = objRef.Geometry();
                     if (geometry != null)
                     {
-                        Transform m = Transform.Rotation(r.NextDouble() * Math.PI * 2.0,
+                        Transform rotation = Transform.Rotation(r.NextDouble() * Math.PI * 2.0,
                             geometry.GetBoundingBox(true).Center);
-                        doc.Objects.Transform(objRlef, m, true);
-                        changeingPositions++;
+                        doc.Objects.Transform(objRef, rotation, true);
+                        rotatedCount++;
                     }
                 }
             }
 
-            if (changeingPositions > 0)
+            if (rotatedCount > 0)
             {
                 return Result.Success;
             }

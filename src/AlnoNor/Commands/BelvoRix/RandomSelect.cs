@@ -26,76 +26,76 @@ namespace AlnoNor.Commands.BelvoRix
         {
             UsageReporter.Record((UsageId)216);
 
-            double percentageToSelect = Settings.GetDouble(Strings.RandomSelectFractionSettingKey(), 0.5);
+            double fractionToSelect = Settings.GetDouble(Strings.RandomSelectFractionSettingKey(), 0.5);
             doc.Views.Redraw();
-            OptionDouble percentageToSelectOption = new OptionDouble(percentageToSelect, 0, 1);
+            OptionDouble fractionOption = new OptionDouble(fractionToSelect, 0, 1);
 
-            Rhino.Input.Custom.GetOption getPercentageToSelect = new Rhino.Input.Custom.GetOption();
-            getPercentageToSelect.SetCommandPrompt(Strings.RandomSelectFractionPrompt());
-            getPercentageToSelect.AcceptNothing(true);
+            Rhino.Input.Custom.GetOption getFraction = new Rhino.Input.Custom.GetOption();
+            getFraction.SetCommandPrompt(Strings.RandomSelectFractionPrompt());
+            getFraction.AcceptNothing(true);
 
-            GetResult getPercentageToSelectResult;
+            GetResult getResult;
             while (true)
             {
-                getPercentageToSelect.ClearCommandOptions();
-                int amountFieldOption = getPercentageToSelect.AddOptionDouble(Strings.RandomSelectFractionOption(), ref percentageToSelectOption);
-                getPercentageToSelectResult = getPercentageToSelect.Get();
-                if (getPercentageToSelectResult != GetResult.Option)
+                getFraction.ClearCommandOptions();
+                int fractionOptionIndex = getFraction.AddOptionDouble(Strings.RandomSelectFractionOption(), ref fractionOption);
+                getResult = getFraction.Get();
+                if (getResult != GetResult.Option)
                 {
                     break;
                 }
 
-                CommandLineOption option = getPercentageToSelect.Option();
+                CommandLineOption option = getFraction.Option();
                 if (option != null)
                 {
-                    if (option.Index == amountFieldOption)
+                    if (option.Index == fractionOptionIndex)
                     {
-                        percentageToSelect = percentageToSelectOption.CurrentValue;
+                        fractionToSelect = fractionOption.CurrentValue;
                     }
                     doc.Views.Redraw();
                 }
             }
 
-            if (getPercentageToSelectResult != GetResult.Number && getPercentageToSelectResult != GetResult.Nothing)
+            if (getResult != GetResult.Number && getResult != GetResult.Nothing)
             {
                 return Result.Cancel;
             }
 
-            Settings.SetDouble(Strings.RandomSelectFractionSettingKey(), percentageToSelect);
-            percentageToSelectOption.Dispose();
+            Settings.SetDouble(Strings.RandomSelectFractionSettingKey(), fractionToSelect);
+            fractionOption.Dispose();
             
             RhinoObject[] rhinoObjects = doc.Objects.GetSelectedObjects(true, true).ToArray();
-            int amountObjects = rhinoObjects.Length;
+            int objectCount = rhinoObjects.Length;
             
-            if (amountObjects == 0)
+            if (objectCount == 0)
             {
                 RhinoApp.WriteLine(Strings.RandomSelectNothingSelected());
                 return Result.Nothing;
             }
             
-            int amountToSelect = (int)(amountObjects * percentageToSelect);
-            if (amountToSelect == amountObjects || amountToSelect == 0)
+            int amountToSelect = (int)(objectCount * fractionToSelect);
+            if (amountToSelect == objectCount || amountToSelect == 0)
             {
                 return Result.Nothing;
             }
 
             Random r = new Random();
 
-            if (percentageToSelect < 0.5)
+            if (fractionToSelect < 0.5)
             {
-                HashSet<int> hs = new HashSet<int>();
-                while (hs.Count < amountToSelect)
+                HashSet<int> keptIndices = new HashSet<int>();
+                while (keptIndices.Count < amountToSelect)
                 {
-                    int num = r.Next(amountObjects);
-                    if (!hs.Contains(num))
+                    int num = r.Next(objectCount);
+                    if (!keptIndices.Contains(num))
                     {
-                        hs.Add(num);
+                        keptIndices.Add(num);
                     }
                 }
 
                 for (int i = 0; i < rhinoObjects.Length; i++)
                 {
-                    if (!hs.Contains(i))
+                    if (!keptIndices.Contains(i))
                     {
                         rhinoObjects[i].Select(false);
                     }
@@ -103,20 +103,20 @@ namespace AlnoNor.Commands.BelvoRix
             }
             else
             {
-                amountToSelect = amountObjects - amountToSelect;
-                HashSet<int> hs = new HashSet<int>();
-                while (hs.Count < amountToSelect)
+                amountToSelect = objectCount - amountToSelect;
+                HashSet<int> deselectedIndices = new HashSet<int>();
+                while (deselectedIndices.Count < amountToSelect)
                 {
-                    int num = r.Next(amountObjects);
-                    if (!hs.Contains(num))
+                    int num = r.Next(objectCount);
+                    if (!deselectedIndices.Contains(num))
                     {
-                        hs.Add(num);
+                        deselectedIndices.Add(num);
                     }
                 }
 
                 for (int i = 0; i < rhinoObjects.Length; i++)
                 {
-                    if (hs.Contains(i))
+                    if (deselectedIndices.Contains(i))
                     {
                         rhinoObjects[i].Select(false);
                     }

@@ -30,40 +30,40 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             UsageReporter.Record(UsageId.GroundObjects);
-            if (RhinoGet.GetMultipleObjects(Messages.SelectObjectsToGroundPrompt(), false, ObjectType.AnyObject, out var gumballs) != Result.Success)
+            if (RhinoGet.GetMultipleObjects(Messages.SelectObjectsToGroundPrompt(), false, ObjectType.AnyObject, out var objectsToGround) != Result.Success)
                 return Result.Cancel;
-            doc.Objects.Select(gumballs, false);
+            doc.Objects.Select(objectsToGround, false);
             doc.Views.Redraw();
 
-            if (RhinoGet.GetMultipleObjects(Messages.SelectGroundObjectsPrompt(), false, ObjectType.AnyObject, out var ground_geometry) != Result.Success)
+            if (RhinoGet.GetMultipleObjects(Messages.SelectGroundObjectsPrompt(), false, ObjectType.AnyObject, out var groundRefs) != Result.Success)
                 return Result.Cancel;
-            doc.Objects.Select(ground_geometry, false);
+            doc.Objects.Select(groundRefs, false);
             doc.Views.Redraw();
 
             var breps = new List<Brep>();
             var meshes = new List<Mesh>();
-            foreach (var ground in ground_geometry)
+            foreach (var groundRef in groundRefs)
             {
-                var geom = ground.Geometry();
+                var geom = groundRef.Geometry();
                 if (geom == null)
                     continue;
                 switch (geom)
                 {
-                    case Brep b:
-                        breps.Add(b);
+                    case Brep brep:
+                        breps.Add(brep);
                         break;
-                    case Extrusion e:
-                        breps.Add(e.ToBrep());
+                    case Extrusion extrusion:
+                        breps.Add(extrusion.ToBrep());
                         break;
-                    case Surface s:
-                        breps.Add(s.ToBrep());
+                    case Surface surface:
+                        breps.Add(surface.ToBrep());
                         break;
-                    case Curve c:
-                        if (c.IsClosed)
-                            meshes.Add(Mesh.CreateFromClosedPolyline(c.Tessellate()));
+                    case Curve curve:
+                        if (curve.IsClosed)
+                            meshes.Add(Mesh.CreateFromClosedPolyline(curve.Tessellate()));
                         break;
-                    case Mesh m:
-                        meshes.Add(m);
+                    case Mesh mesh:
+                        meshes.Add(mesh);
                         break;
                 }
             }
@@ -75,16 +75,16 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             }
 
             var transformed = new HashSet<Guid>();
-            foreach (ObjRef gumball in gumballs)
+            foreach (ObjRef objectToGround in objectsToGround)
             {
-                GeometryBase geom = gumball.Geometry();
-                if (transformed.Contains(gumball.ObjectId) || geom is null)
+                GeometryBase geom = objectToGround.Geometry();
+                if (transformed.Contains(objectToGround.ObjectId) || geom is null)
                     continue;
 
-                GeometryUtil.GetRelatedObjects(doc, gumball, out List<RhinoObject> allObjects, out List<Guid> allIds);
-                bool isBlock = allObjects.Count > 1;
+                GeometryUtil.GetRelatedObjects(doc, objectToGround, out List<RhinoObject> allObjects, out List<Guid> allIds);
+                bool isGroup = allObjects.Count > 1;
 
-                if (isBlock)
+                if (isGroup)
                 {
                     BoundingBox bbox = BoundingBox.Empty;
                     foreach (RhinoObject obj in allObjects)
@@ -95,12 +95,12 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     var origin = bbox.PointAt(0.5, 0.5, 0);
                     var ray = new[] { origin };
                     var intersectionPoints = new List<Point3d>();
-                    var breepIntersections = Intersection.ProjectPointsToBreps(breps, ray, Vector3d.ZAxis, 0.001);
-                    if (breepIntersections != null) intersectionPoints.AddRange(breepIntersections);
+                    var brepIntersections = Intersection.ProjectPointsToBreps(breps, ray, Vector3d.ZAxis, 0.001);
+                    if (brepIntersections != null) intersectionPoints.AddRange(brepIntersections);
                     var meshIntersections = Intersection.ProjectPointsToMeshes(meshes, ray, Vector3d.ZAxis, 0.001);
                     if (meshIntersections != null) intersectionPoints.AddRange(meshIntersections);
                     if (intersectionPoints.Count == 0) intersectionPoints.Add(origin);
-                    var translation = Transform.Translation(intersectionPoints.OrderBy(e => e.Z).Last() - origin);
+                    var translation = Transform.Translation(intersectionPoints.OrderBy(pt => pt.Z).Last() - origin);
                     foreach (var obj in allObjects)
                         doc.Objects.Transform(obj, translation, true);
                 }
@@ -109,14 +109,14 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     BoundingBox cbox = geom.GetBoundingBox(true);
                     var origin = cbox.PointAt(0.5, 0.5, 0);
                     var ray = new[] { origin };
-                    var IntersectionPoints = new List<Point3d>();
-                    var breepIntersections = Intersection.ProjectPointsToBreps(breps, ray, Vector3d.ZAxis, 0.001);
-                    if (breepIntersections != null) IntersectionPoints.AddRange(breepIntersections);
+                    var intersectionPoints = new List<Point3d>();
+                    var brepIntersections = Intersection.ProjectPointsToBreps(breps, ray, Vector3d.ZAxis, 0.001);
+                    if (brepIntersections != null) intersectionPoints.AddRange(brepIntersections);
                     var meshIntersections = Intersection.ProjectPointsToMeshes(meshes, ray, Vector3d.ZAxis, 0.001);
-                    if (meshIntersections != null) IntersectionPoints.AddRange(meshIntersections);
-                    if (IntersectionPoints.Count == 0) IntersectionPoints.Add(origin);
-                    var point = IntersectionPoints.OrderBy(e => e.Z).Last();
-                    doc.Objects.Transform(gumball, Transform.Translation(point - origin), true);
+                    if (meshIntersections != null) intersectionPoints.AddRange(meshIntersections);
+                    if (intersectionPoints.Count == 0) intersectionPoints.Add(origin);
+                    var point = intersectionPoints.OrderBy(pt => pt.Z).Last();
+                    doc.Objects.Transform(objectToGround, Transform.Translation(point - origin), true);
                 }
             }
             return Result.Success;

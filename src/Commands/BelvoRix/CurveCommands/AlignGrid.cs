@@ -33,23 +33,23 @@ namespace AlnoNor.Commands.BelvoRix
         {
             UsageReporter.Record(UsageId.AlignGrid);
 
-            봎 con = new 봎(
+            OptionGetter options = new OptionGetter(
                 doc, 
                 "align_grid", 
                 this,
                 true,
                 true
                 );
-            con.뵊("Plane", true, "CPlane", "WorldXY");
-            con.뵊("Objects", true, "MeshesOnly", "MeshesAndBlocks");
-            con.AddDouble("distance", 1, 0.0001, 100000);
+            options.AddToggle("Plane", true, "CPlane", "WorldXY");
+            options.AddToggle("Objects", true, "MeshesOnly", "MeshesAndBlocks");
+            options.AddDouble("distance", 1, 0.0001, 100000);
 
-            con.뵊();
+            options.Get();
 
-            var worldMode = con.뵊("Plane");
-            var alignMode = con.뵊("Objects");
-            _interval = con.GetDouble("distance");
-            con.Dispose();
+            var worldMode = options.GetBool("Plane");
+            var includeBlocks = options.GetBool("Objects");
+            _interval = options.GetDouble("distance");
+            options.Dispose();
 
             if (worldMode)
             {
@@ -65,7 +65,7 @@ namespace AlnoNor.Commands.BelvoRix
             ObjRef[] internalBlocks = null;
             // Pick objects
 
-            if (alignMode) // if pick up objects
+            if (includeBlocks) // if pick up objects
             {
                 if (RhinoGet.GetMultipleObjects(
                         "align_grid.0",
@@ -73,9 +73,9 @@ namespace AlnoNor.Commands.BelvoRix
                         ObjectType.AnyObject,
                         out objs) == Result.Success)
                 {
-                    internalBlocks = objs.Where(e => e.Object().ObjectType == ObjectType.InstanceReference).Where(e =>
-                            this.alignBlock(doc, (InstanceReferenceGeometry)e.Geometry())).ToArray();
-                    objs = objs.Where(e => e.Object().ObjectType == ObjectType.Mesh).ToArray();
+                    internalBlocks = objs.Where(objRef => objRef.Object().ObjectType == ObjectType.InstanceReference).Where(objRef =>
+                            this.CanAlignBlock(doc, (InstanceReferenceGeometry)objRef.Geometry())).ToArray();
+                    objs = objs.Where(objRef => objRef.Object().ObjectType == ObjectType.Mesh).ToArray();
                 }
                 else
                 {
@@ -89,8 +89,8 @@ namespace AlnoNor.Commands.BelvoRix
             }
 
 
-            var lst = new List<Guid>();
-            var flagMsg = true;
+            var alignedIds = new List<Guid>();
+            var nothingAligned = true;
 
             if (objs != null)
             {
@@ -101,9 +101,9 @@ namespace AlnoNor.Commands.BelvoRix
                     AlignObjectOnPlane(_plane, ref mesh);
                     doc.Objects.Replace(obj.ObjectId, mesh);
 
-                    lst.Add(obj.ObjectId);
+                    alignedIds.Add(obj.ObjectId);
                 }
-                flagMsg = false;
+                nothingAligned = false;
             }
 
             if (internalBlocks != null && internalBlocks.Length != 0)
@@ -111,7 +111,7 @@ namespace AlnoNor.Commands.BelvoRix
                 // Transform this blocks
                 // Create new blocks from orgin block
                 // Append objects to these blocks
-                Dictionary<Guid, int> Dic = new Dictionary<Guid, int>();
+                Dictionary<Guid, int> alignedDefinitions = new Dictionary<Guid, int>();
 
                 foreach (var item in internalBlocks)
                 {
@@ -119,30 +119,30 @@ namespace AlnoNor.Commands.BelvoRix
                     var idef = doc.InstanceDefinitions.FindId(InsRefGeo.ParentIdefId);
 
                     // Create a new block if it not exist in dictionary
-                    var newBlockIdex = -999;
-                    if (!Dic.ContainsKey(InsRefGeo.ParentIdefId))
+                    var definitionIndex = -999;
+                    if (!alignedDefinitions.ContainsKey(InsRefGeo.ParentIdefId))
                     {
                         // Create New Block
-                        var objs1 = new List<Mesh>();
-                        var attr1 = new List<ObjectAttributes>();
-                        foreach (var j in idef.GetObjects())
+                        var alignedMeshes = new List<Mesh>();
+                        var memberAttributes = new List<ObjectAttributes>();
+                        foreach (var member in idef.GetObjects())
                         {
-                            attr1.Add(j.Attributes);
-                            var mesh = j.Geometry as Mesh;
+                            memberAttributes.Add(member.Attributes);
+                            var mesh = member.Geometry as Mesh;
                             if (mesh != null)
                             {
                                 this.AlignObjectOnPlane(Plane.WorldXY, ref mesh);
-                                objs1.Add(mesh);
+                                alignedMeshes.Add(mesh);
                             }
                         }
 
-                        doc.InstanceDefinitions.ModifyGeometry(idef.Index, objs1, attr1);
-                        newBlockIdex = idef.Index;
-                        Dic.Add(InsRefGeo.ParentIdefId, newBlockIdex);
+                        doc.InstanceDefinitions.ModifyGeometry(idef.Index, alignedMeshes, memberAttributes);
+                        definitionIndex = idef.Index;
+                        alignedDefinitions.Add(InsRefGeo.ParentIdefId, definitionIndex);
                     }
                     else
                     {
-                        newBlockIdex = Dic[InsRefGeo.ParentIdefId]; // idex of new block
+                        definitionIndex = alignedDefinitions[InsRefGeo.ParentIdefId]; // idex of new block
                     }
 
                     var newinstancePlane = Plane.WorldXY;
@@ -156,18 +156,18 @@ namespace AlnoNor.Commands.BelvoRix
 
                     if (newinstancePlane.IsValid)
                     {
-                        lst.Add(doc.Objects.AddInstanceObject(newBlockIdex,
+                        alignedIds.Add(doc.Objects.AddInstanceObject(definitionIndex,
                             Transform.PlaneToPlane(Plane.WorldXY, newinstancePlane), item.Object().Attributes));
                         // delete the original block
                         doc.Objects.Delete(item, true);
                     }
                 }
 
-                flagMsg = false;
+                nothingAligned = false;
             }
 
-            doc.Objects.Select(lst);
-            if (flagMsg) RhinoApp.WriteLine("align_grid.1");
+            doc.Objects.Select(alignedIds);
+            if (nothingAligned) RhinoApp.WriteLine("align_grid.1");
             return Result.Success;
         }
 
@@ -175,21 +175,21 @@ namespace AlnoNor.Commands.BelvoRix
         /// Align mesh to grid
         /// </summary>
         /// <param name="jigPlane"></param>
-        /// <param name="geometryBase"></param>
-        void AlignObjectOnPlane( Plane jigPlane, ref Mesh geometryBase)
+        /// <param name="mesh"></param>
+        void AlignObjectOnPlane( Plane jigPlane, ref Mesh mesh)
         {
-            if (geometryBase == null) return;
+            if (mesh == null) return;
 
-            for (int i = 0; i < geometryBase.Vertices.Count; i++)
+            for (int i = 0; i < mesh.Vertices.Count; i++)
             {
-                geometryBase.Vertices.SetVertex(i, AlignGridPointOnPlane(geometryBase.Vertices[i], jigPlane));
+                mesh.Vertices.SetVertex(i, AlignGridPointOnPlane(mesh.Vertices[i], jigPlane));
             }
         }
 
 
-        void AlignObjectOnPlane( Plane jigPlane, ref Curve geometryBase)
+        void AlignObjectOnPlane( Plane jigPlane, ref Curve curve)
         {
-            geometryBase.ToNurbsCurve();
+            curve.ToNurbsCurve();
         }
 
         /// <summary>
@@ -200,21 +200,21 @@ namespace AlnoNor.Commands.BelvoRix
         /// <returns></returns>
         Point3d AlignGridPointOnPlane(Point3d point, Plane p)
         {
-            p.RemapToPlaneSpace(point, out Point3d x);
-            x.X = Math.Round(x.X / _interval) * _interval;
-            x.Y = Math.Round(x.Y / _interval) * _interval;
-            x.Z = Math.Round(x.Z / _interval) * _interval;
-            return p.PointAt(x.X, x.Y, x.Z);
+            p.RemapToPlaneSpace(point, out Point3d planePoint);
+            planePoint.X = Math.Round(planePoint.X / _interval) * _interval;
+            planePoint.Y = Math.Round(planePoint.Y / _interval) * _interval;
+            planePoint.Z = Math.Round(planePoint.Z / _interval) * _interval;
+            return p.PointAt(planePoint.X, planePoint.Y, planePoint.Z);
         }
 
         Point3d AlignGridPointOnPlane(Point3d point)
         {
-            _plane.RemapToPlaneSpace(point, out Point3d x);
+            _plane.RemapToPlaneSpace(point, out Point3d planePoint);
 
-            x.X = Math.Round(x.X / _interval) * _interval;
-            x.Y = Math.Round(x.Y / _interval) * _interval;
-            x.Z = Math.Round(x.Z / _interval) * _interval;
-            return _plane.PointAt(x.X, x.Y, x.Z);
+            planePoint.X = Math.Round(planePoint.X / _interval) * _interval;
+            planePoint.Y = Math.Round(planePoint.Y / _interval) * _interval;
+            planePoint.Z = Math.Round(planePoint.Z / _interval) * _interval;
+            return _plane.PointAt(planePoint.X, planePoint.Y, planePoint.Z);
         }
 
         Point3d AlignGridPoint(Point3d point)
@@ -227,25 +227,25 @@ namespace AlnoNor.Commands.BelvoRix
 
         Point3d AlignPoint(Point3d point)
         {
-            _plane.RemapToPlaneSpace(point, out Point3d x);
-            x.X = Math.Round(x.X);
-            x.Y = Math.Round(x.Y);
-            x.Z = Math.Round(x.Z);
-            return _plane.PointAt(x.X, x.Y, x.Z);
+            _plane.RemapToPlaneSpace(point, out Point3d planePoint);
+            planePoint.X = Math.Round(planePoint.X);
+            planePoint.Y = Math.Round(planePoint.Y);
+            planePoint.Z = Math.Round(planePoint.Z);
+            return _plane.PointAt(planePoint.X, planePoint.Y, planePoint.Z);
         }
 
-        bool alignBlock(RhinoDoc doc, InstanceReferenceGeometry obj)
+        bool CanAlignBlock(RhinoDoc doc, InstanceReferenceGeometry obj)
         {
             // Block has scale or non-uniform scale
-            var Blend = obj.Xform.IsRigid(0.0000001);
-            if (Blend == TransformRigidType.NotRigid)
+            var rigidType = obj.Xform.IsRigid(0.0000001);
+            if (rigidType == TransformRigidType.NotRigid)
             {
                 return false;
             }
 
             // Block must hold meshes only
             var idef = doc.InstanceDefinitions.FindId(obj.ParentIdefId);
-            return idef.GetObjects().FirstOrDefault(e => e.ObjectType != ObjectType.Mesh) == null;
+            return idef.GetObjects().FirstOrDefault(member => member.ObjectType != ObjectType.Mesh) == null;
         }
     }
 }

@@ -96,18 +96,18 @@ namespace AlnoNor
             var rotateAxis = ptAt - xyPlane.Origin;
             if (rotateAxis.IsZero) return xyPlane;
 
-            var reversedPlane = Transform.Rotation(xyPlane.XAxis, rotateAxis, xyPlane.Origin);
+            var rotation = Transform.Rotation(xyPlane.XAxis, rotateAxis, xyPlane.Origin);
 
-            xyPlane.Transform(reversedPlane);
+            xyPlane.Transform(rotation);
             return xyPlane;
         }
     }
 
-    internal static class 补助命令
+    internal static class WorkPlanePicker
     {
-        public static Plane 设定工作平面()
+        public static Plane PickWorkPlane()
         {
-            var Input = Plane.Unset;
+            var pickedPlane = Plane.Unset;
 
             using (var getCPlane = new GetCPlane())
             {
@@ -129,8 +129,8 @@ namespace AlnoNor
                     #region 指定点
                     case GetResult.Point:
                         {
-                            Input = getCPlane.CurrentPlane.IsValid ? getCPlane.CurrentPlane : RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane();
-                            Input.Origin = getCPlane.Point();
+                            pickedPlane = getCPlane.CurrentPlane.IsValid ? getCPlane.CurrentPlane : RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane();
+                            pickedPlane.Origin = getCPlane.Point();
                             break;
                         }
                     #endregion
@@ -139,9 +139,9 @@ namespace AlnoNor
                 }
             }
 
-            var current = Input;
+            var current = pickedPlane;
 
-            using (var getRotation = new GetRotation(Input))
+            using (var getRotation = new GetRotation(pickedPlane))
             {
                 switch (getRotation.Get())
                 {
@@ -151,20 +151,20 @@ namespace AlnoNor
                             var optionEnglishName = getRotation.Option().EnglishName;
 
                             if (optionEnglishName == NewEnglish.VisualizeCurrent)
-                                return Input;
+                                return pickedPlane;
                             if (optionEnglishName == NewEnglish.RotateWorldXY)
-                                return new Plane(Input.Origin, Vector3d.XAxis, Vector3d.YAxis);
+                                return new Plane(pickedPlane.Origin, Vector3d.XAxis, Vector3d.YAxis);
                             if (optionEnglishName == NewEnglish.RotateWorldYZ)
-                                return new Plane(Input.Origin, Vector3d.YAxis, Vector3d.ZAxis);
+                                return new Plane(pickedPlane.Origin, Vector3d.YAxis, Vector3d.ZAxis);
                             if (optionEnglishName == NewEnglish.RotateWorldZX)
-                                return new Plane(Input.Origin, Vector3d.ZAxis, Vector3d.XAxis);
+                                return new Plane(pickedPlane.Origin, Vector3d.ZAxis, Vector3d.XAxis);
                         }
                         break;
                     #endregion
                     #region 指定点
                     case GetResult.Point:
                         {
-                            current = Input.RotateCenterX(getRotation.Point());
+                            current = pickedPlane.RotateCenterX(getRotation.Point());
                             break;
                         }
                     #endregion
@@ -196,7 +196,7 @@ namespace AlnoNor
 
     internal class GetRotation : GetPoint
     {
-        private Plane onConstructionPlane;
+        private Plane startPlane;
         private Plane _plane;
 
         public Plane CurrentPlane => _plane;
@@ -204,9 +204,9 @@ namespace AlnoNor
         #region 构造函数
         public GetRotation(Plane plane)
         {
-            onConstructionPlane = Plane.Unset;
+            startPlane = Plane.Unset;
             _plane = Plane.Unset;
-            onConstructionPlane = plane;
+            startPlane = plane;
             _plane = plane;
             SetCommandPrompt(NewEnglish.NewRotatePlane);
             MouseMove += Capture_OnMouseMove;
@@ -220,7 +220,7 @@ namespace AlnoNor
 
         private void Capture_OnMouseMove(object sender, GetPointMouseEventArgs e)
         {
-            _plane = onConstructionPlane.RotateCenterX(e.Point);
+            _plane = startPlane.RotateCenterX(e.Point);
         }
 
         private void Capture_OnDynamicDraw(object sender, GetPointDrawEventArgs e)
@@ -233,7 +233,7 @@ namespace AlnoNor
 
     internal class GetReverse : GetPoint
     {
-        private Plane onConstructionPlane;
+        private Plane startPlane;
         private Plane _plane;
 
         #region 构造函数
@@ -241,9 +241,9 @@ namespace AlnoNor
 
         public GetReverse(Plane plane)
         {
-            onConstructionPlane = Plane.Unset;
+            startPlane = Plane.Unset;
             _plane = Plane.Unset;
-            onConstructionPlane = plane;
+            startPlane = plane;
             _plane = plane;
             SetCommandPrompt(NewEnglish.ReversePlane);
             MouseMove += Capture_OnMouseMove;
@@ -254,7 +254,7 @@ namespace AlnoNor
 
         private void Capture_OnMouseMove(object sender, GetPointMouseEventArgs e)
         {
-            _plane = onConstructionPlane.RotateCenterZ(e.Point);
+            _plane = startPlane.RotateCenterZ(e.Point);
         }
 
         private void Capture_OnDynamicDraw(object sender, GetPointDrawEventArgs e)

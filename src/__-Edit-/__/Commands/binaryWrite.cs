@@ -5,9 +5,9 @@ using System.Text;
 
 namespace AlnoNor
 {
-    internal static class 뵕
+    internal static class UsageReportEncoder
     {
-        public static byte[] 뵊(KeyValuePair<ushort, int>[] vs)
+        public static byte[] ToByteArray(KeyValuePair<ushort, int>[] usageCounts)
         {
             var counter = BriroNoPlugIn.Instance;
 
@@ -25,28 +25,28 @@ namespace AlnoNor
             byteArrays.AddRange(BitConverter.GetBytes(counter.GetPolyCurveCount()));
 
             byteArrays.AddRange(ToByteArrayWithHead(BriroNoPlugIn.guid));
-            byteArrays.AddRange(BitConverter.GetBytes(vs.Length));
+            byteArrays.AddRange(BitConverter.GetBytes(usageCounts.Length));
 
-            foreach (var t in vs)
+            foreach (var pair in usageCounts)
             {
-                byteArrays.AddRange(BitConverter.GetBytes(t.Key));
-                byteArrays.AddRange(BitConverter.GetBytes(t.Value));
+                byteArrays.AddRange(BitConverter.GetBytes(pair.Key));
+                byteArrays.AddRange(BitConverter.GetBytes(pair.Value));
             }
 
             return byteArrays.ToArray();
         }
 
-        public static byte[] 뵊(byte[] byteArrayA)
+        public static byte[] AddHeaderAndTrailer(byte[] payload)
         {
 
-            var byteArrayAddto = new byte[byteArrayA.Length + 20];
+            var framed = new byte[payload.Length + 20];
 
-            BitConverter.GetBytes(8.888888).CopyTo(byteArrayAddto, 0);
-            BitConverter.GetBytes(byteArrayAddto.Length).CopyTo(byteArrayAddto, 8);
-            BitConverter.GetBytes(byteArrayA.Length).CopyTo(byteArrayAddto, 12);
-            byteArrayA.CopyTo(byteArrayAddto, 16);
-            BitConverter.GetBytes(9999).CopyTo(byteArrayAddto, byteArrayA.Length + 16);
-            return byteArrayAddto;
+            BitConverter.GetBytes(8.888888).CopyTo(framed, 0);
+            BitConverter.GetBytes(framed.Length).CopyTo(framed, 8);
+            BitConverter.GetBytes(payload.Length).CopyTo(framed, 12);
+            payload.CopyTo(framed, 16);
+            BitConverter.GetBytes(9999).CopyTo(framed, payload.Length + 16);
+            return framed;
         }
 
         private static List<byte> ToByteArrayWithHead(Guid guid)
@@ -58,22 +58,22 @@ namespace AlnoNor
             return byteArrays;
         }
 
-        private static List<byte> ToByteArrayWithHead(string temps)
+        private static List<byte> ToByteArrayWithHead(string text)
         {
-            var byteArrayA = Encoding.UTF8.GetBytes(temps);
+            var bytes = Encoding.UTF8.GetBytes(text);
             var byteArrays = new List<byte>();
-            byteArrays.AddRange(BitConverter.GetBytes(byteArrayA.Length));
-            byteArrays.AddRange(byteArrayA);
+            byteArrays.AddRange(BitConverter.GetBytes(bytes.Length));
+            byteArrays.AddRange(bytes);
             return byteArrays;
         }
     }
 
-    internal static class 뵖
+    internal static class UsageServerAddress
     {
-        public static string 뵊() => key;
-        public static Int32 봕() => tail;
+        public static string GetHost() => host;
+        public static Int32 GetPort() => port;
 
-        private static readonly string key = UsageHost.Get();
-        private static readonly Int32 tail = 8999;
+        private static readonly string host = UsageHost.Get();
+        private static readonly Int32 port = 8999;
     }
 }

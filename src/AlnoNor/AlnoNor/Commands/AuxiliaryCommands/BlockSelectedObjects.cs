@@ -21,7 +21,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             _instance = this;
         }
         private static BlockSelectedObjects _instance;
-        private readonly bool _sameroT;
+        private readonly bool _allowInstances;
 
         public override Guid Id => new Guid(CommandStatement.BlockSelectedObjectsId());
 
@@ -34,7 +34,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         {
             if (rhinoObject.Attributes.Space != ActiveSpace.ModelSpace)
                 return false;
-            if (!_sameroT)
+            if (!_allowInstances)
                 if (rhinoObject.ObjectType == ObjectType.InstanceReference)
                     return false;
 

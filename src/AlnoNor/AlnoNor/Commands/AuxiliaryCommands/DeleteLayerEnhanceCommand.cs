@@ -19,38 +19,38 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             int[] layerIndices;
-            var getOptions = new 봎(doc, CommandStatement.LayerOptionsPrompt(), this, true, true);
-            string layerOption = CommandStatement.BlockOption();
-            string normalOption = CommandStatement.NormalOption();
-            getOptions.뵊(layerOption, false, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
-            getOptions.뵊(normalOption, true, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
+            var getOptions = new OptionGetter(doc, CommandStatement.LayerOptionsPrompt(), this, true, true);
+            string blockMembersOption = CommandStatement.BlockOption();
+            string objectsOption = CommandStatement.NormalOption();
+            getOptions.AddToggle(blockMembersOption, false, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
+            getOptions.AddToggle(objectsOption, true, CommandStatement.ToggleOff(), CommandStatement.ToggleOn());
 
-            if (getOptions.뵊() == Rhino.Input.GetResult.Cancel)
+            if (getOptions.Get() == Rhino.Input.GetResult.Cancel)
                 return Result.Cancel;
 
-            bool useBlock = getOptions.뵊(layerOption);
-            bool useNormal = getOptions.뵊(normalOption);
+            bool deleteBlockMembers = getOptions.GetBool(blockMembersOption);
+            bool deleteObjects = getOptions.GetBool(objectsOption);
 
             if (!Dialogs.ShowSelectMultipleLayersDialog(null, Briritix_Util.SelectLayersTitle(), false, out layerIndices) || layerIndices.Length == 0)
                 return Result.Cancel;
 
             int destinationLayerIndex = -1;
 
-            if (!(useBlock & useNormal))
+            if (!(deleteBlockMembers & deleteObjects))
             {
-                bool sonov = false;
-                if (!Dialogs.ShowSelectLayerDialog(ref destinationLayerIndex, Briritix_Util.SelectDestinationLayerTitle(), true, false, ref sonov) || destinationLayerIndex < 0)
+                bool setCurrent = false;
+                if (!Dialogs.ShowSelectLayerDialog(ref destinationLayerIndex, Briritix_Util.SelectDestinationLayerTitle(), true, false, ref setCurrent) || destinationLayerIndex < 0)
                     return Result.Cancel;
             }
 
             UsageReporter.Record(UsageId.DeleteLayerEnhance);
             int modifiedCount = 0;
-            int deletedCount = 0;
+            int objectCount = 0;
             int deletedBlockCount = 0;
             doc.Views.RedrawEnabled = false;
             try
             {
-                if (!useBlock)
+                if (!deleteBlockMembers)
                 {
                     foreach (var iDef in doc.InstanceDefinitions)
                     {
@@ -110,7 +110,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     deletedBlockCount = toBeDeletedBlocks.Count;
                 }
 
-                if (!useNormal)
+                if (!deleteObjects)
                 {
                     foreach (var rObj in doc.Objects)
                     {
@@ -118,7 +118,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                         {
                             rObj.Attributes.LayerIndex = destinationLayerIndex;
                             rObj.CommitChanges();
-                            deletedCount++;
+                            objectCount++;
                         }
                     }
                 }
@@ -129,7 +129,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                         if (layerIndices.Contains(rObj.Attributes.LayerIndex))
                         {
                             doc.Objects.Delete(rObj, true, true);
-                            deletedCount++;
+                            objectCount++;
                         }
                     }
                 }
@@ -146,16 +146,16 @@ namespace AlnoNor.Commands.AuxiliaryCommands
             string message = CommandStatement.DefaultText();
 
             string layerName = destinationLayerIndex >= 0 ? doc.Layers[destinationLayerIndex].Name : string.Empty;
-            if (!useBlock)
+            if (!deleteBlockMembers)
                 message += string.Format(Briritix_Util.BlocksMovedFormat(), modifiedCount, layerName);
             else
                 message += string.Format(Briritix_Util.BlocksDeletedFormat(), modifiedCount, deletedBlockCount);
 
             message += CommandStatement.MessageSeparator();
-            if (!useNormal)
-                message += string.Format(Briritix_Util.ObjectsMovedFormat(), deletedCount, layerName);
+            if (!deleteObjects)
+                message += string.Format(Briritix_Util.ObjectsMovedFormat(), objectCount, layerName);
             else
-                message += string.Format(Briritix_Util.ObjectsDeletedFormat(), deletedCount);
+                message += string.Format(Briritix_Util.ObjectsDeletedFormat(), objectCount);
 
             RhinoApp.WriteLine(message);
 

@@ -11,37 +11,37 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
         private const char CloseToken = '>';
         private const int GreedyMatchThreshold = 16;
 
-        private readonly BlockRenameTemplateItem[] _items;
-        private readonly BlockRenameTemplateItem[] _nameItems;
-        private readonly string _originalName;
-        BlockRenameTemplate(string original, IEnumerable<BlockRenameTemplateItem> items, IEnumerable<BlockRenameTemplateItem> nameItems)
+        private readonly BlockRenameTemplateItem[] _sourceItems;
+        private readonly BlockRenameTemplateItem[] _targetItems;
+        private readonly string _sourcePattern;
+        BlockRenameTemplate(string sourcePattern, IEnumerable<BlockRenameTemplateItem> sourceItems, IEnumerable<BlockRenameTemplateItem> targetItems)
         {
-            _originalName = original;
-            _items = items.ToArray();
-            _nameItems = nameItems.ToArray();
+            _sourcePattern = sourcePattern;
+            _sourceItems = sourceItems.ToArray();
+            _targetItems = targetItems.ToArray();
         }
 
-        public static bool Create(string oldPattern, string newPattern, bool displayError,
+        public static bool Create(string oldPattern, string newPattern, bool useLocalizedText,
             out BlockRenameTemplate template, out string error)
         {
             template = null;
             if (string.IsNullOrEmpty(oldPattern))
             {
-                error = displayError ? "How did you break this!" : "Source pattern is empty";
+                error = useLocalizedText ? "How did you break this!" : "Source pattern is empty";
                 return false;
             }
 
             if (string.IsNullOrEmpty(newPattern))
             {
-                error = displayError ? "How did you break this!" : "Target pattern is empty";
+                error = useLocalizedText ? "How did you break this!" : "Target pattern is empty";
                 return false;
             }
 
-            if (!BlockRenameTemplate.ParseNamePattern(oldPattern, displayError, out var sourceTokens, out error))
+            if (!BlockRenameTemplate.ParseNamePattern(oldPattern, useLocalizedText, out var sourceTokens, out error))
             {
                 return false;
             }
-            if (!BlockRenameTemplate.ParseNamePattern(newPattern, displayError, out var targetTokens, out error))
+            if (!BlockRenameTemplate.ParseNamePattern(newPattern, useLocalizedText, out var targetTokens, out error))
             {
                 return false;
             }
@@ -52,7 +52,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                 {
                     if (targetToken.Type == BlockRenameTemplateItemType.Index && targetToken.Index >= sourceTokens.Count(t => t.Type != BlockRenameTemplateItemType.Static))
                     {
-                        error = displayError ? $"Target Token <{targetToken.Index}> Index Referenece error!" : $"<{targetToken.Index}> is out of range!";
+                        error = useLocalizedText ? $"Target Token <{targetToken.Index}> Index Referenece error!" : $"<{targetToken.Index}> is out of range!";
                         return false;
                     }
                 }
@@ -61,11 +61,11 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             template = new BlockRenameTemplate(oldPattern, sourceTokens, targetTokens);
             return true;
         }
-        public bool GetNewName(InstanceName instanceName, bool displayError, out string result, out string error)
+        public bool GetNewName(InstanceName instanceName, bool useLocalizedText, out string result, out string error)
         {
             error = null;
             result = Statics.EmptyText;
-            foreach (var item in _nameItems)
+            foreach (var item in _targetItems)
             {
                 if (item.Type == BlockRenameTemplateItemType.Static)
                 {
@@ -74,54 +74,54 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                 else if (item.Type == BlockRenameTemplateItemType.Index)
                 {
                     var index = item.Index;
-                    if (index < instanceName.Props.Count)
+                    if (index < instanceName.Captures.Count)
                     {
-                        result += instanceName.Props[index].StaticText;
+                        result += instanceName.Captures[index].StaticText;
                     }
                     else
                     {
-                        error = displayError ? $"Could not access Token Properety <{index}>" : $"Token Property <{index}> is out of range!";
+                        error = useLocalizedText ? $"Could not access Token Properety <{index}>" : $"Token Property <{index}> is out of range!";
                         return false;
                     }
                 }
                 else
                 {
-                    error = displayError ? "Only text and token references are allowed in the new name!" : "Unsupported token in target pattern";
+                    error = useLocalizedText ? "Only text and token references are allowed in the new name!" : "Unsupported token in target pattern";
                     return false;
                 }
             }
 
             return true;
         }
-        public bool Match(string str, bool displayError, out string error, out InstanceName identity)
+        public bool Match(string str, bool useLocalizedText, out string error, out InstanceName matchedName)
         {
             str = str.Trim();
             error = null;
-            identity = new InstanceName();
+            matchedName = new InstanceName();
 
             if (string.IsNullOrEmpty(str))
             {
-                error = displayError ? "Empty block name given!" : "Block Name is Empty";
+                error = useLocalizedText ? "Empty block name given!" : "Block Name is Empty";
                 return false;
             }
 
-            if (_items.Length == 0)
+            if (_sourceItems.Length == 0)
             {
-                error = displayError ? $"You broke it..." : $"{Statics.EmptyText}";
+                error = useLocalizedText ? $"You broke it..." : $"{Statics.EmptyText}";
                 return false;
             }
 
             if (str.Contains(OpenToken) || str.Contains(CloseToken))
             {
-                error = displayError ? "Bracket in Block Name!" : "Found bracket in Block Name (-just replace!)";
+                error = useLocalizedText ? "Bracket in Block Name!" : "Found bracket in Block Name (-just replace!)";
                 return false;
             }
 
-            return Match(str, _items, identity);
+            return Match(str, _sourceItems, matchedName);
         }
 
 
-        static bool ParseNamePattern(string pattern, bool displayError,
+        static bool ParseNamePattern(string pattern, bool useLocalizedText,
             out List<BlockRenameTemplateItem> items,
             out string error
         )
@@ -131,7 +131,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
             if (pattern.Count(c => c == OpenToken) != pattern.Count(c => c == CloseToken))
             {
-                error = displayError ? $"Mismatched bracket count!" : "";
+                error = useLocalizedText ? $"Mismatched bracket count!" : "";
                 return false;
             }
 
@@ -153,13 +153,13 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                 var nextClose = pattern.IndexOf(CloseToken, i);
                 if (nextClose == -1)
                 {
-                    error = displayError
+                    error = useLocalizedText
                         ? $"Invalid bracket pair at :{i} / could not find closing "
                         : $"Found {OpenToken} at {i} without any {CloseToken} following!";
                     return false;
                 }
 
-                if (!ParseNamePatternItem(pattern.Substring(i + 1, nextClose - i - 1), displayError, out var item,
+                if (!ParseNamePatternItem(pattern.Substring(i + 1, nextClose - i - 1), useLocalizedText, out var item,
                         out error))
                 {
                     return false;
@@ -171,7 +171,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
             return true;
         }
-        static bool ParseNamePatternItem(string token, bool displayError,
+        static bool ParseNamePatternItem(string token, bool useLocalizedText,
         out BlockRenameTemplateItem item, out string error)
         {
             item = default;
@@ -211,7 +211,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                             }
                         }
 
-                        error = displayError
+                        error = useLocalizedText
                                 ? $"Invalid block name component: {token} (how did you bypass the UI???)"
                                 : $"{Statics.ArbPatternError}{token}{Statics.ArbPatternErrorFollow}";
                         return false;
@@ -256,7 +256,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                             }
                         }
 
-                        error = displayError
+                        error = useLocalizedText
                             ? string.Format(Statics.TemplateParserErrorFormat_0,c)
                             : string.Format(Statics.ArbTemplateError_0,c);
                         return false;
@@ -269,7 +269,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
         #region Matching Function
 
-        private bool Match(string str, BlockRenameTemplateItem[] items, InstanceName by)
+        private bool Match(string str, BlockRenameTemplateItem[] items, InstanceName matchedName)
         {
             var strIndex = 0;
             var itemIndex = 0;
@@ -298,7 +298,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
                     var staticText = str.Substring(oldStrIndex, strIndex - oldStrIndex);
 
-                    by.Props.Add(current.With(staticText));
+                    matchedName.Captures.Add(current.With(staticText));
 
                     itemIndex++;
 
@@ -308,15 +308,15 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
 
             return itemIndex == items.Length && strIndex == str.Length;
         }
-        private bool Match(string str, ref int strIndex, string it)
+        private bool Match(string str, ref int strIndex, string text)
         {
-            if (strIndex + it.Length > str.Length)
+            if (strIndex + text.Length > str.Length)
                 return false;
 
-            if (str.Substring(strIndex, it.Length) != it)
+            if (str.Substring(strIndex, text.Length) != text)
                 return false;
 
-            strIndex += it.Length;
+            strIndex += text.Length;
             return true;
         }
         private bool Match(string str, ref int strIndex, BlockRenameTemplateItem item, BlockRenameTemplateItem next)
@@ -337,7 +337,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             // stop as soon as the following static text matches
             if (next.Type == BlockRenameTemplateItemType.Static)
             {
-                var it = next.StaticText;
+                var nextText = next.StaticText;
                 while (strIndex < str.Length)
                 {
                     if (!IsMatch(str[strIndex], item.Type))
@@ -347,7 +347,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
                     any = true;
 
                     var nextStrIndex = strIndex;
-                    if (Match(str, ref nextStrIndex, it))
+                    if (Match(str, ref nextStrIndex, nextText))
                         return any;
                 }
                 return any;
@@ -417,8 +417,8 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
         #endregion
         public override string ToString()
         {
-            return $"{Statics.BracketOpen}{_originalName}{Statics.FollowsSquareBracket}" + 
-                string.Join(Statics.CommaWhitespace, _items) +
+            return $"{Statics.BracketOpen}{_sourcePattern}{Statics.FollowsSquareBracket}" + 
+                string.Join(Statics.CommaWhitespace, _sourceItems) +
                 Statics.BracketClose;
         }
     }
@@ -439,7 +439,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
     }
     internal class InstanceName
     {
-        public List<BlockRenameTemplateItem> Props { get; } = new List<BlockRenameTemplateItem>();
+        public List<BlockRenameTemplateItem> Captures { get; } = new List<BlockRenameTemplateItem>();
 
     }
     internal readonly struct BlockRenameTemplateItem

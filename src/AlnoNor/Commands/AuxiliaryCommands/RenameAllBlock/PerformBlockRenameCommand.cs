@@ -28,7 +28,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             get => translations;
             set => translations = value;
         }
-        internal void 뵊(BlockRenameTemplateTranslation[] pairs) => translations = pairs;
+        internal void SetTranslations(BlockRenameTemplateTranslation[] pairs) => translations = pairs;
 
         public override Guid Id => new Guid(PerformBatchRenameCommandGuid);
         public override string EnglishName => PerformBatchRenameCommandEnglishName;
@@ -44,10 +44,10 @@ namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock
             var count = 0;
             foreach (var translation in translations)
             {
-                var definitionIndex = doc.InstanceDefinitions.Find(translation.OldName);
-                if (definitionIndex != null)
+                var definition = doc.InstanceDefinitions.Find(translation.OldName);
+                if (definition != null)
                 {
-                    if (doc.InstanceDefinitions.Modify(definitionIndex.Index, translation.NewName, definitionIndex.Description, true))
+                    if (doc.InstanceDefinitions.Modify(definition.Index, translation.NewName, definition.Description, true))
                     {
                         count++;
                     }

@@ -38,54 +38,54 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         {
             UsageReporter.Record((UsageId)153);
 
-            var go = new 봎(doc, LayerToBlockCommandPrompt, this, true, true);
-            var suppressErrors = AllLayersOption;
-            var suppressWarnings = AllObjectsOption;
-            go.뵊(suppressErrors, false, VisibleLayersOnlyValue, suppressErrors);
-            go.뵊(suppressWarnings, false, VisibleObjectsOnlyValue, suppressWarnings);
-            if (go.뵊() == GetResult.Cancel)
+            var go = new OptionGetter(doc, LayerToBlockCommandPrompt, this, true, true);
+            var allLayersOption = AllLayersOption;
+            var allObjectsOption = AllObjectsOption;
+            go.AddToggle(allLayersOption, false, VisibleLayersOnlyValue, allLayersOption);
+            go.AddToggle(allObjectsOption, false, VisibleObjectsOnlyValue, allObjectsOption);
+            if (go.Get() == GetResult.Cancel)
                 return Result.Cancel;
 
-            var suppressed_errors = go.뵊(suppressErrors);
-            var suppressed_warnings = go.뵊(suppressWarnings);
+            var allLayers = go.GetBool(allLayersOption);
+            var allObjects = go.GetBool(allObjectsOption);
 
             var selectedObjects = new List<Guid>();
 
-            var layer = new Layer { Name = LayerToBlockCommandLayerParentName };
+            var parentLayer = new Layer { Name = LayerToBlockCommandLayerParentName };
 
             var parentLayerIndex = doc.Layers.FindByFullPath(LayerToBlockCommandLayerParentName, -1);
             if (parentLayerIndex == -1)
             {
-                parentLayerIndex = doc.Layers.Add(layer);
+                parentLayerIndex = doc.Layers.Add(parentLayer);
             }
             else
             {
                 doc.Layers.ForceLayerVisible(parentLayerIndex);
             }
 
-            foreach (var l in doc.Layers)
+            foreach (var sourceLayer in doc.Layers)
             {
-                if (l.IsReference || !l.IsValid || l.Index == parentLayerIndex)
+                if (sourceLayer.IsReference || !sourceLayer.IsValid || sourceLayer.Index == parentLayerIndex)
                     continue;
 
-                if (!suppressed_errors && l.IsVisible == false)
+                if (!allLayers && sourceLayer.IsVisible == false)
                 {
                     continue;
                 }
-                if (!suppressed_errors && l.IsLocked)
+                if (!allLayers && sourceLayer.IsLocked)
                 {
                     continue;
                 }
 
-                var layerIndex = l.Index;
+                var layerIndex = sourceLayer.Index;
 
 
                 var oes = new ObjectEnumeratorSettings
                 {
                     LayerIndexFilter = layerIndex,
-                    LockedObjects = suppressed_warnings,
+                    LockedObjects = allObjects,
                     ReferenceObjects = false,
-                    HiddenObjects = suppressed_warnings,
+                    HiddenObjects = allObjects,
                     IncludeGrips = false,
                     IncludePhantoms = false,
                 };
@@ -93,7 +93,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 var bb = BoundingBox.Empty;
 
 
-                var name = LayerToBlockCommandBlockPrefix + l.FullPath.Replace(LayerToBlockCommandDelimiters, LayerToBlockNameSeparator);
+                var name = LayerToBlockCommandBlockPrefix + sourceLayer.FullPath.Replace(LayerToBlockCommandDelimiters, LayerToBlockNameSeparator);
                 var geometries = new List<GeometryBase>();
                 var attributes = new List<ObjectAttributes>();
                 foreach (var obj in doc.Objects.GetObjectList(oes))
@@ -125,8 +125,8 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     idefIndex = idef.Index;
                 }
 
-                var block = doc.InstanceDefinitions[idefIndex];
-                var iId = block.Id;
+                var definition = doc.InstanceDefinitions[idefIndex];
+                var definitionId = definition.Id;
 
                 // reuse block instance (enables multiple calls of this command)
                 var skipInstance = false;
@@ -134,7 +134,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 {
                     if (obj.ObjectType == ObjectType.InstanceReference)
                     {
-                        if (((InstanceReferenceGeometry)obj.Geometry).ParentIdefId == iId)
+                        if (((InstanceReferenceGeometry)obj.Geometry).ParentIdefId == definitionId)
                         {
                             skipInstance = true;
                             selectedObjects.Add(obj.Id);
@@ -149,8 +149,8 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                     {
                         LayerIndex = parentLayerIndex
                     };
-                    var result = doc.Objects.AddInstanceObject(idefIndex, Transform.Translation(new Vector3d(origin)), instanceAttributes);
-                    selectedObjects.Add(result);
+                    var instanceId = doc.Objects.AddInstanceObject(idefIndex, Transform.Translation(new Vector3d(origin)), instanceAttributes);
+                    selectedObjects.Add(instanceId);
                 }
             }
 
