@@ -1,6 +1,6 @@
 // STAND-IN for the plug-in's usage server, which can't be had here: not the real server. It listens on this machine
-// (the plug-in's endpoint 뵖 = ALNONOR_USAGE_HOST, default localhost, port 8999), reads each usage report that the
-// usage reporter (뵡, src/_/_.9.cs) sends as framed by 뵕 (src/__-Edit-/__/Commands/binaryWrite.cs), prints it, keeps
+// (the plug-in's endpoint UsageServerAddress = ALNONOR_USAGE_HOST, default localhost, port 8999), reads each usage report that the
+// usage reporter (src/UsageReporter.cs) sends as framed by UsageReportEncoder (src/UsageReportEncoder.cs), prints it, keeps
 // the usage totals, and answers as the reporter expects: "latest version|message|url" (UTF-8), then closes.
 // Settings, as Name=value arguments or ALNONOR_USAGE_<NAME> environment variables:
 //   Port (8999), LatestVersion (yyyy.MM.dd.HHmm, default the plug-in's own version: no update),
