@@ -22,7 +22,7 @@ namespace AlnoNor
             {
                 if (resourceMan == null)
                 {
-                    resourceMan = new System.Resources.ResourceManager("뵊.볦", typeof(ImageResources).Assembly);
+                    resourceMan = new System.Resources.ResourceManager("AlnoNor.ImageResources", typeof(ImageResources).Assembly);
                 }
                 return resourceMan;
             }
@@ -43,18 +43,12 @@ namespace AlnoNor
 
         internal static System.Drawing.Bitmap GuideImageKorean()
         {
-            {
-                object obj = GetImage(Strings.GuideImageNameKorean());
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            return (System.Drawing.Bitmap)GetImage(Strings.GuideImageNameKorean());
         }
 
         internal static System.Drawing.Bitmap GuideImage()
         {
-            {
-                object obj = GetImage(Strings.GuideImageName());
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            return (System.Drawing.Bitmap)GetImage(Strings.GuideImageName());
         }
 
         // The guide image by name; the plug-in carries no image resources, so a missing one is a blank 626x831 placeholder.

@@ -5,7 +5,6 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.PlugIns;
 using Rhino.UI;
-using AlnoNor;
 
 namespace AlnoNor
 {

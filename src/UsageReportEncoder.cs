@@ -71,9 +71,9 @@ namespace AlnoNor
     internal static class UsageServerAddress
     {
         public static string GetHost() => host;
-        public static Int32 GetPort() => port;
+        public static int GetPort() => port;
 
         private static readonly string host = UsageHost.Get();
-        private static readonly Int32 port = 8999;
+        private static readonly int port = 8999;
     }
 }

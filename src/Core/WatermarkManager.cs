@@ -1,6 +1,5 @@
 namespace AlnoNor.Commands.BelvoRix
 {
-    using AlnoNor;
 
     internal static class WatermarkManager
     {

@@ -1,5 +1,6 @@
 using Rhino;
 using System.Collections.Generic;
+using AlnoNor;
 
 namespace Utils
 {
@@ -31,7 +32,7 @@ namespace Utils
         {
             if (!RestoreLayerVisibility(doc))
             {
-                RhinoApp.WriteLine(AlnoNor.Strings.NoIsolatedLayerState());
+                RhinoApp.WriteLine(Strings.NoIsolatedLayerState());
             }
         }
 

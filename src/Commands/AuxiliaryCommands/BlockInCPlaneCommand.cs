@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlnoNor.Helpers;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {

@@ -6,7 +6,6 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {

@@ -9,7 +9,6 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using System.Collections.Generic;
 using AlnoNor.Helpers;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {

@@ -7,7 +7,6 @@ using Rhino.Geometry;
 using Rhino.Input.Custom;
 using Rhino.Input;
 using AlnoNor.Helpers;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -130,10 +129,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
                 try { guid = doc.Objects.Transform(rhinoObject.Id, xform, false); }
                 catch { return null; }
 
-            var result = doc.Objects.Find(guid);
-            if (result == null)
-                return null;
-            return result;
+            return doc.Objects.Find(guid);
         }
     }
 }

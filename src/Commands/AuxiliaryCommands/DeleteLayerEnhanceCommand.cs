@@ -6,7 +6,6 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI;
 using AlnoNor.Helpers;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {

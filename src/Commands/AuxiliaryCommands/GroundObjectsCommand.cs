@@ -7,7 +7,6 @@ using Rhino.DocObjects;
 using Rhino.Input;
 using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
-using AlnoNor;
 using Utils;
 
 

@@ -4,7 +4,6 @@ using Rhino.Geometry;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using AlnoNor;
 
 namespace AlnoNor.Commands.AuxiliaryCommands
 {
@@ -18,9 +17,7 @@ namespace AlnoNor.Commands.AuxiliaryCommands
         public bool HasConflicts;
         private Guid instanceId;
         private string name;
-        [System.Runtime.CompilerServices.SpecialName]
         public bool HasNoOverlaps() => overlappingGroupIds.Count == 0;
-        [System.Runtime.CompilerServices.SpecialName]
         public bool IsOutermostContainer() => overlappingGroupIds.Count > 0 && containingGroupIds.Count == 0;
         private BoundingBox bbox = BoundingBox.Empty;
         public GroupInfo(int groupId, string groupName, RhinoObject[] members)

@@ -8,7 +8,6 @@ using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Input.Custom;
 using Rhino.UI;
-using AlnoNor;
 
 
 

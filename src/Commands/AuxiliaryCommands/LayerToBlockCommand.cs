@@ -5,7 +5,6 @@ using Rhino.Geometry;
 using Rhino.Input;
 using System;
 using System.Collections.Generic;
-using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands

@@ -1,5 +1,4 @@
 #pragma warning disable RECS0017
-using AlnoNor;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
@@ -182,7 +181,7 @@ namespace AlnoNor.Commands.BelvoRix
         /// <param name="useCPlane">if true: uses the construction plane rotation for the columns</param>
         /// <param name="thicknessAlongCPlaneY">
         /// if true: The columns are oriented according
-        /// to the curve directions and curve2 describes its thickness
+        /// to the curve directions and the construction plane's Y axis describes its thickness
         /// </param>
         /// <param name="isOneLine">If true: uses line to describe the thickness of the column</param>
         /// <returns>

@@ -227,7 +227,7 @@ namespace AlnoNor.Commands.BelvoRix
             }
             catch (Exception e)
             {
-                RhinoApp.WriteLine(String.Format(LanguageManager.Get(Commands.GHLoadManagerChangeFailedFormat), this.DisplayName, on ? LanguageManager.Get(Commands.GHLoadManagerEnable) : LanguageManager.Get(Commands.GHLoadManagerDisable), e));
+                RhinoApp.WriteLine(string.Format(LanguageManager.Get(Commands.GHLoadManagerChangeFailedFormat), this.DisplayName, on ? LanguageManager.Get(Commands.GHLoadManagerEnable) : LanguageManager.Get(Commands.GHLoadManagerDisable), e));
                 return false;
             }
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlnoNor;
-using AlnoNor;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;

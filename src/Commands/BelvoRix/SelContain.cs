@@ -6,8 +6,6 @@ using Rhino.Geometry.Intersect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AlnoNor;
-using AlnoNor;
 
 namespace AlnoNor.Commands.BelvoRix
 {

@@ -8,7 +8,6 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
 using AlnoNor.Common;
-using AlnoNor;
 
 namespace AlnoNor.Commands.BelvoRix {
 	public class SelectEveryNth : Command {

@@ -9,7 +9,6 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using AlnoNor.Common;
-using AlnoNor;
 using Polyline = Rhino.Geometry.Polyline;
 
 namespace AlnoNor.Commands.BelvoRix {

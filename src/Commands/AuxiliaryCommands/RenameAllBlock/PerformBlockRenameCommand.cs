@@ -1,7 +1,6 @@
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock

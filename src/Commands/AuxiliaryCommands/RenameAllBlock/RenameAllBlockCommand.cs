@@ -2,7 +2,6 @@ using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
 using System;
-using AlnoNor;
 using static BrariTix.BridaRia.Statics;
 
 namespace AlnoNor.Commands.AuxiliaryCommands.RenameAllBlock

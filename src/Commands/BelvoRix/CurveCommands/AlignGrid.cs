@@ -1,4 +1,3 @@
-using AlnoNor;
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
