@@ -81,9 +81,9 @@ namespace AlnoNor
                 {
                     _session.GetObjectModeController().Lock(other);
                 }
-                foreach (RhinoObject item2 in candidates)
+                foreach (RhinoObject candidate in candidates)
                 {
-                    _session.GetObjectModeController().Unlock(item2);
+                    _session.GetObjectModeController().Unlock(candidate);
                 }
             }
             using (new InstanceEditDC.ConduitPause())
